@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ButtonClickSE : MonoBehaviour
+{
+    Button _button;
+
+    [SerializeField]
+    string soundName = Strings.Sound.se_ui_clickBtn;
+
+    void OnEnable()
+    {
+        // A listener is added on every enable and never removed, so each re-enable adds another
+        // click sound.
+        _button = this.GetComponent<Button>();
+        if (_button != null)
+            _button.onClick.AddListener(() => PlaySound());
+    }
+
+    void PlaySound()
+    {
+        Sounds.Play(soundName);
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Tutorial;
+
+/// <summary>
+/// Holds no fields or behaviour of its own.
+/// </summary>
+public class InventoryBottonMenu : MonoBehaviour
+{
+    
+}
