@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LDHandler;
-using UIAnimationManagerNS;
+using static LDHandler;
 using ResourceBaseCtrl;
 
 public class AtelierLogic : SceneLogic<AtelierLogic> {

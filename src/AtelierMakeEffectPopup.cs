@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using _Datatable;
+using static _Datatable;
 
 public class AtelierMakeEffectPopup : MonoBehaviour 
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using LDHandler;
+using static LDHandler;
 using UnityEngine.UI;
 
 public class AtelierQuickLink : MonoBehaviour

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using _Datatable;
+using static _Datatable;
 
 public class AtelierRecipeInfo : MonoBehaviour 
 {

@@ -1,12 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LDHandler;
+using static LDHandler;
 using Monster;
 using _Character;
 using AppData;
 using AppDataModel;
 using System.Linq;
-using _Datatable;
+using static _Datatable;
 
 /// <summary>
 /// Fills the recipe panel: equipment header, crafting gauge, job marks, description and one thumb

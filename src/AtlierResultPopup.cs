@@ -1,12 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using LDHandler;
+using static LDHandler;
 using Monster;
 using _Character;
 using AppData;
 using AppDataModel;
-using _Datatable;
+using static _Datatable;
 
 /// <summary>
 /// Result popup for crafting and strengthening: title, item, stat values with gains, effects and

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using _Datatable;
+using static _Datatable;
 using LifeDead.Enums;
 using UnityEngine;
 

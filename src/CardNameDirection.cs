@@ -40,8 +40,8 @@ public class CardNameDirection : MonoBehaviour
 	{
 		// Moved under the overlay canvas first so the canvas positions below are computed against
 		// that parent.
-		MonoSingle<OverlayCanvas>.mThis.transform.AddChild(gameObject);
-		RectTransform parentRect = MonoSingle<OverlayCanvas>.mThis.transform as RectTransform;
+		MonoSingle<DirectionUICanvas>.mThis.transform.AddChild(gameObject);
+		RectTransform parentRect = MonoSingle<DirectionUICanvas>.mThis.transform as RectTransform;
 		if (m_NameText != null)
 		{
 			m_NameText.rectTransform.anchoredPosition = GameExtendsMethod.WorldToCanvasPosition(parentRect, m_worldCam, m_NameWorldPos);

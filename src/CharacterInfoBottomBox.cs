@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using UnityEngine.UI;
-using LDHandler;
+using static LDHandler;
 
 /// <summary>
 /// Fills the character's HP/ATK/DEF values, their bonus parts, and the normal attack and two skill

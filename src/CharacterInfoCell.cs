@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using UnityEngine.UI;
-using LDHandler;
+using static LDHandler;
 
 /// <summary>
 /// A character list cell that shows job, type, attribute, level, name, grade, party slots and a

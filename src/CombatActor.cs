@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using _Datatable;
+using static _Datatable;
 using UnityEngine;
 using Spine;
 

@@ -1,4 +1,4 @@
-using LDHandler;
+using static LDHandler;
 using System;
 using System.Collections;
 using System.Collections.Generic;

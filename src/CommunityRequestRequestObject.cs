@@ -1,4 +1,4 @@
-using LDHandler;
+using static LDHandler;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;

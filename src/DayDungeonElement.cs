@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using AL;
-using _Datatable;
+using static _Datatable;
 
 /// <summary>
 /// One difficulty card of the daily dungeon. Init fills it with the background, up to three star

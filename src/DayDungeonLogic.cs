@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using AL;
-using _Datatable;
+using static _Datatable;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

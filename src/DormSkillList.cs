@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ExitGames.Client.Photon;
 using Datas;
-using LDHandler;
+using static LDHandler;
 
 public class DormSkillList : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using _Datatable;
+using static _Datatable;
 
 /// <summary>
 /// One timed buff or debuff on a fighter, added as a component by DurationEffectAgent. It counts

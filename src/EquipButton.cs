@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using LDHandler;
+using static LDHandler;
 
 public class EquipButton : MonoBehaviour {
 

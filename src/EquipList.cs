@@ -1,6 +1,6 @@
 using GameTween;
 using System.Collections.Generic;
-using LDHandler;
+using static LDHandler;
 using AL;
 using UnityEngine;
 using System.Collections;

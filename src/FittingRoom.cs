@@ -4,7 +4,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
-using _Datatable;
+using static _Datatable;
 using System.Collections;
 
 /// <summary>

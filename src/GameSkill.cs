@@ -1,5 +1,5 @@
 using UnityEngine;
-using _Datatable;
+using static _Datatable;
 using System.Collections.Generic;
 
 /// <summary>

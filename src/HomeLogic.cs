@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
-using Strings;
+using static Strings;
 using Spine;
 
 /// <summary>
@@ -128,11 +128,11 @@ public class HomeLogic : SceneLogic<HomeLogic>
 
 		// A button is locked while the player level is below its unlock level. With an unlock
 		// level of 10, level 9 is locked and level 10 is open.
-		mainButtons[(int)Buttons.Pvp].SetLockButton(playUser.Level < GameSetting.Inst.HomeUnlockLevelPVP,
+		mainButtons[(int)HomeMainButtonType.PVP].SetLockButton(playUser.Level < GameSetting.Inst.HomeUnlockLevelPVP,
 													GameSetting.Inst.HomeUnlockLevelPVP);
-		mainButtons[(int)Buttons.KakaoDungeon].SetLockButton(playUser.Level < GameSetting.Inst.HomeUnlockLevelEvent,
+		mainButtons[(int)HomeMainButtonType.Event].SetLockButton(playUser.Level < GameSetting.Inst.HomeUnlockLevelEvent,
 															 GameSetting.Inst.HomeUnlockLevelEvent);
-		mainButtons[(int)Buttons.Tower].SetLockButton(playUser.Level < GameSetting.Inst.HomeUnlockLevelTower,
+		mainButtons[(int)HomeMainButtonType.Tower].SetLockButton(playUser.Level < GameSetting.Inst.HomeUnlockLevelTower,
 													  GameSetting.Inst.HomeUnlockLevelTower);
 
 		var leader = playUser.Units.FindLeaderCharacter();
@@ -264,7 +264,7 @@ public class HomeLogic : SceneLogic<HomeLogic>
 	/// </summary>
 	public void SetAtelierNewMark()
 	{
-		int index = (int)Buttons.Atelier;
+		int index = (int)HomeMainButtonType.Atelier;
 		var recipes = LDHandler.Inst.m_PlayUser.Recipes.Keys.ToList();
 		foreach (int craftId in recipes)
 		{
@@ -279,7 +279,7 @@ public class HomeLogic : SceneLogic<HomeLogic>
 
 	public void SetAchievementNewMark()
 	{
-		int index = (int)Buttons.Achievement;
+		int index = (int)HomeMainButtonType.Achievement;
 		// A pending-achievement flag shows the badge without scanning. Otherwise, any item that is
 		// completed but not yet received (completeAt set, receivedAt 0) turns it on, from
 		// achievements or point rewards.
@@ -314,7 +314,7 @@ public class HomeLogic : SceneLogic<HomeLogic>
 
 	public void SetMissionNewMark()
 	{
-		int index = (int)Buttons.Mission;
+		int index = (int)HomeMainButtonType.Mission;
 
 		if (GameDataManager.inst.isNewMission)
 		{
@@ -336,7 +336,7 @@ public class HomeLogic : SceneLogic<HomeLogic>
 
 	public void SetPostalNewMark()
 	{
-		int index = (int)Buttons.Postal;
+		int index = (int)HomeMainButtonType.Mail;
 		// Shows the badge when any mail is held or the new-mail flag is set.
 		mainButtons[index].SetNewImageActive(LDHandler.Inst.m_PlayUser.Postals.Count > 0 || GameDataManager.inst.isNewPostal);
 	}
@@ -347,7 +347,7 @@ public class HomeLogic : SceneLogic<HomeLogic>
 	/// </summary>
 	public void SetDormNewMark()
 	{
-		int index = (int)Buttons.Dorm;
+		int index = (int)HomeMainButtonType.Dorm;
 
 		// 유닛들 순회
 		var value = LDHandler.Inst.m_PlayUser.Units.Values.ToArray();

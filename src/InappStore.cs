@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using _Datatable;
+using static _Datatable;
 using System.Linq;
 
 /// <summary>

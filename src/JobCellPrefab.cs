@@ -1,8 +1,8 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using LDHandler;
-using _Datatable;
+using static LDHandler;
+using static _Datatable;
 
 public class JobCellPrefab : MonoBehaviour
 {

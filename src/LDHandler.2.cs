@@ -6,8 +6,6 @@ using System.Reflection;
 
 using UnityEngine;
 
-using Dictionary;
-using Util;
 
 using Debug = UnityEngine.Debug;
 
@@ -466,6 +464,24 @@ public class LDMember
         get
         {
             return m_CurrentHp > 0;
+        }
+    }
+
+    public string FindAniClipName(string _aniType)
+    {
+        return CharacterInformation.FindAniClipName(_aniType);
+    }
+
+    /// <summary>
+    /// Adds the SkillPointType table's points for this moment to every skill of the member's
+    /// actor; a type with no row adds nothing.
+    /// </summary>
+    public void AddSkillPointByType(SkillPointType _type)
+    {
+        _Datatable.SkillPointType data;
+        if (m_MemberActor != null && Datatable.Inst.dtSkillPointType.TryGetValue((int)_type, out data))
+        {
+            m_MemberActor.AddSkillPoint(data.skillPoint);
         }
     }
 }

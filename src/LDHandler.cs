@@ -748,6 +748,35 @@ public class LDHandler
 		}
 		#endregion
 
+		/// <summary>
+		/// The table row of the weapon in slot 1: the owned equipment's row, else the job's
+		/// default weapon, as attackTypeId reads it.
+		/// </summary>
+		public _Datatable.ItemEquip FindWeaponEquipData()
+		{
+			if (this.User != null && this.User.EquipmentsSet.ContainsKey(this.weaponItemEquipId))
+				return Datatable.Inst.dtItemEquip[this.User.EquipmentsSet[this.weaponItemEquipId].dtItemEquipId];
+			return Datatable.Inst.dtItemEquip[this.MyJob.dtJob.defaultWeaponId];
+		}
+
+		/// <summary>
+		/// The clip for an action: the character's own customAnim entry first, else the AnimData
+		/// row for the weapon's group and the action, else the action's own name.
+		/// </summary>
+		public string FindAniClipName(string _aniType)
+		{
+			string clip = FindExceptAni(_aniType);
+			if (!string.IsNullOrEmpty(clip))
+				return clip;
+			int weapon = FindWeaponEquipData().group;
+			foreach (var anim in Datatable.Inst.dtAnimData.Values)
+			{
+				if (anim.weapon == weapon && anim.action == _aniType)
+					return anim.clip;
+			}
+			return _aniType;
+		}
+
 		#region 캐릭터 테이블 데이터
 
 		_Datatable.Character m_CharTableData;
@@ -3630,6 +3659,17 @@ public class LDHandler
 
 		#endregion Dice
 
+		#region Quest / TimeEvent
+		AL.NetDictionary<int, LDHandler.QuestInfo> m_Quests = new NetDictionary<int, LDHandler.QuestInfo>();
+		public AL.NetDictionary<int, LDHandler.QuestInfo> Quests { get { return m_Quests; } set { m_Quests = value; } }
+		AL.NetDictionary<int, LDHandler.TimeEvent> m_TimeEvents = new NetDictionary<int, LDHandler.TimeEvent>();
+		public AL.NetDictionary<int, LDHandler.TimeEvent> TimeEvents { get { return m_TimeEvents; } set { m_TimeEvents = value; } }
+		// Hours the server's clock is ahead of GMT; TimeEventNotiPopup moves local hours by it.
+		public int SeverGMTTime;
+		// Rare box entries queued before they are opened (OpenRewardGroup).
+		public List<IList> WaitToAdd = new List<IList>();
+		#endregion
+
 		#endregion ValueAccesser
 
 		#region 편의기능
@@ -3668,6 +3708,41 @@ public class LDHandler
 				return Dices [this.useDice];
 			}
 		}
+	}
+	#endregion
+
+	#region Quest
+	public class QuestObjectInfo
+	{
+		public int currentValue;
+		public int targetValue;
+		public bool isClearQuest { get { return currentValue >= targetValue; } }
+	}
+
+	public class QuestInfo : NetElement
+	{
+		public int questId;
+		public int status;							// QuestState
+		public List<QuestObjectInfo> objectInfos = new List<QuestObjectInfo>();
+		// Filled by QuestManager: objectives that this update completed, in order.
+		public List<int> clearObjectIndexs;
+
+		public _Datatable.Quest questData
+		{
+			get { return Datatable.Inst.dtQuest[questId]; }
+		}
+	}
+	#endregion
+
+	#region TimeEvent
+	public class TimeEvent : NetElement
+	{
+		public int eventId;
+		public string localStartDate;
+		public string localFinishDate;
+		public List<int> week = new List<int>();	// 1 Monday .. 7 Sunday
+		public int localStartTime;					// hours
+		public int localFinishTime;
 	}
 	#endregion
 
@@ -4096,16 +4171,16 @@ public class LDHandler
 
 		if (level == 1)
 		{
-			return m_PlayUser.DungeonEasy.ContainsKey(dungeonId) && m_PlayUser.DungeonEasy[dungeonId].Rank >= SandTimeRank.SSS;
+			return m_PlayUser.DungeonEasy.ContainsKey(dungeonId) && m_PlayUser.DungeonEasy[dungeonId].Rank >= SimulationDungeon.RANK_TYPE.S;
 		}
 		else if (level == 2)
 		{
-			return m_PlayUser.DungeonNormal.ContainsKey(dungeonId) && m_PlayUser.DungeonNormal[dungeonId].Rank >= SandTimeRank.SSS;
+			return m_PlayUser.DungeonNormal.ContainsKey(dungeonId) && m_PlayUser.DungeonNormal[dungeonId].Rank >= SimulationDungeon.RANK_TYPE.S;
 
 		}
 		else if (level == 3)
 		{
-			return m_PlayUser.DungeonHard.ContainsKey(dungeonId) && m_PlayUser.DungeonHard[dungeonId].Rank >= SandTimeRank.SSS;
+			return m_PlayUser.DungeonHard.ContainsKey(dungeonId) && m_PlayUser.DungeonHard[dungeonId].Rank >= SimulationDungeon.RANK_TYPE.S;
 		}
 
 		return false;

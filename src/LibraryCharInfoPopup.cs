@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Strings;
-using LDHandler;
-using _Datatable;
+using static Strings;
+using static LDHandler;
+using static _Datatable;
 
 /// <summary>
 /// Encyclopedia detail popup for one unit. It shows the model, the rank stars, the stat shape and

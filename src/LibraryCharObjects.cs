@@ -1,8 +1,8 @@
 using UnityEngine;
-using LDHandler;
+using static LDHandler;
 using System.Collections.Generic;
 using System.Linq;
-using Strings;
+using static Strings;
 
 public class LibraryCharObjects : MonoBehaviour
 {

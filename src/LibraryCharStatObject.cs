@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using LDHandler;
+using static LDHandler;
 
 public class LibraryCharStatObject : MonoBehaviour
 {

@@ -1,7 +1,7 @@
-using LDHandler;
+using static LDHandler;
 using UnityEngine;
 using UnityEngine.UI;
-using Strings;
+using static Strings;
 
 public class LibraryCharStoryObject : MonoBehaviour
 {

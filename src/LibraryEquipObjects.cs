@@ -2,8 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Strings;
-using _Datatable;
+using static Strings;
+using static _Datatable;
 
 public class LibraryEquipObjects : MonoBehaviour
 {

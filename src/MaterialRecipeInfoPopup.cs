@@ -1,4 +1,3 @@
-using Interrupt;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

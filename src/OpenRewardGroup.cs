@@ -22,6 +22,8 @@ public partial class OpenRewardGroup : MonoBehaviour {
     public UnityEngine.Object NormalBoxObject;
     public UnityEngine.Object RareBoxObject;
     public UnityEngine.Object BagObject;
+    // Seconds that one box's opening animation takes.
+    public float BoxAnimationTime = 1f;
 
     GameObject m_CurrentBox = null;
     public RareBoxOpenDialog m_RareBoxDialg;
@@ -281,7 +283,7 @@ public partial class OpenRewardGroup : MonoBehaviour {
             // Each box is placed at the first centre slot; m_CurrentBox keeps only the latest box
             // so Skip can destroy it.
             GameExtendsMethod.SetMonoUI( m_CurrentBox , m_BoxPos , m_CenterGroup.GetTransform(0) );
-            m_CurrentBox.SetUIAnchor(AnchorPresets.MiddleCenter, PivotPresets.MiddleCenter);
+            m_CurrentBox.SetUIAnchor(PresetAnchorType.MiddleCenter, PresetAnchorType.MiddleCenter);
             m_CurrentBox.SetUIOffset(0, 0, 0, 0);
             
             Animator anim = m_CurrentBox.GetComponent<Animator>();

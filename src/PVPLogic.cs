@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using DataTable;
 using System.Security.Cryptography;
 
 /// <summary>

@@ -1,13 +1,12 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataTable;
 
 /// <summary>
 /// Fills the party cells on every enable, so the shown party follows the current pvpParty.
 /// </summary>
 public class PVPPartyObject : MonoBehaviour {
 
-    [SerializeField] PVPCharCellPrefab[] pvpCharCellPrefabs;
+    [SerializeField] PartyEditCharThumb[] pvpCharCellPrefabs;
 
     void OnEnable() {
 		
@@ -17,10 +16,10 @@ public class PVPPartyObject : MonoBehaviour {
 
         for (int i = 0; i < pvpCharCellPrefabs.Length; i++) {
 			if (LDHandler.Inst.m_PlayUser.Units.ContainsKey(pvpparty[i])) {
-				pvpCharCellPrefabs[i].SetData(LDHandler.Inst.m_PlayUser.Units[pvpparty[i]].CharacterInformation, PVPLogic.mThis);
+				pvpCharCellPrefabs[i].SetData(LDHandler.Inst.m_PlayUser.Units[pvpparty[i]].CharacterInformation, null, PVPLogic.mThis);
 			}
 			else {
-				pvpCharCellPrefabs[i].SetData(null, PVPLogic.mThis);
+				pvpCharCellPrefabs[i].SetData(null, null, PVPLogic.mThis);
 			}
         }
     }

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using _Datatable;
+using static _Datatable;
 
 public partial class PassiveSkillManager : Singleton<PassiveSkillManager> {
 

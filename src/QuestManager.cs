@@ -7,7 +7,7 @@ using UnityEngine;
 using AssetKit;
 using AssetKit.PackageCreater;
 using UnityEngine.UI;
-using _Datatable;
+using static _Datatable;
 
 public class QuestManager : _Manager {
 

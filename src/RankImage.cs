@@ -2,7 +2,7 @@ using UnityEngine;
 
 using UnityEngine.UI;
 
-using _Datatable;
+using static _Datatable;
 public class RankImage : MonoBehaviour {
 
 	/// <summary>

@@ -3,7 +3,7 @@ using System.Collections;
 
 using UnityEngine.UI;
 using System.Collections.Generic;
-using _Datatable;
+using static _Datatable;
 
 public class RareBoxOpenDialog : MonoBehaviour {
 

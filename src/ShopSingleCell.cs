@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using _Datatable;
+using static _Datatable;
 using System;
 
 public class ShopMaterialMenuUnit

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Diagnostics;
-using _Datatable;
+using static _Datatable;
 
 public class SkeletonContainer : Singleton<SkeletonContainer>
 {

@@ -190,10 +190,34 @@ public static class Strings
         public readonly static string HelpSubTitleCellPrefab = UIPrefab + "/Home/HelpSubTitleCellPrefab";
         public readonly static string HelpPopupObject = UIPrefab + "/Home/HelpPopupObject";
 
+        public readonly static string QuestActorPrefab = UIPrefab + "/Quest/QuestActorPrefab";
+        public readonly static string QuestInfoPopup = UIPrefab + "/Quest/QuestInfoPopup";
+        public readonly static string QuestListPopup = UIPrefab + "/Quest/QuestListPopup";
+        public readonly static string QuestListCellPrefab = UIPrefab + "/Quest/QuestListCellPrefab";
+        public readonly static string QuestDugeonInfoPrefab = UIPrefab + "/Quest/QuestDungeonInfoPrefab";
+        public readonly static string QuestDontTouchPannel = UIPrefab + "/Quest/QuestDontTouchPannel";
+        public readonly static string QuestIconMark = UIPrefab + "/Quest/QuestIconMark";
+        public readonly static string QuestIconIng = UIPrefab + "/Quest/QuestIconIng";
+        public readonly static string QuestLetter01 = Effect + "/quest_letter01";
+        public readonly static string npcRelenaIdle01 = Effect + "/npc_relena_idle01";
+        public readonly static string npcSleep01 = Effect + "/npc_sleep01";
+        public readonly static string RewardPopup = UIPrefab + "/Reward/RewardPopup";
+        public readonly static string RepeatDungeonPopup = UIPrefab + "/WorldMap/RepeatDungeonPopup";
+
         public static class File
         {
             public static readonly string BuiltInStringTable = "BuiltInStringTable";
         }
+    }
+
+    /// <summary>
+    /// Names of resources under Path.dungeon; the name is the resource's file name.
+    /// </summary>
+    public enum Resource
+    {
+        dice_excellentdust01,
+        dice_jumpdust01,
+        dice_excellentstar01,
     }
 
     public static class AniType

@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using LDHandler;
-using _Datatable;
+using static LDHandler;
+using static _Datatable;
 
 public static class TableExtendsMethods
 {
@@ -106,16 +106,16 @@ public static class TableExtendsMethods
     {
         ItemEquip rValue;
         // FindJobData returns null for an unknown jobId, so the next line throws in that case.
-        Job job = _me.FindJobData();
+        _Datatable.Job job = _me.FindJobData();
         if (Datatable.Inst.dtItemEquip.TryGetValue(job.defaultWeaponId, out rValue))
             return rValue;
 
         return null;
     }
 
-    static public Job FindJobData(this Character _me)
+    static public _Datatable.Job FindJobData(this Character _me)
     {
-        Job rValue;
+        _Datatable.Job rValue;
         if (Datatable.Inst.dtJob.TryGetValue(_me.jobId, out rValue))
         {
             return rValue;

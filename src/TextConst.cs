@@ -24,6 +24,7 @@ public enum TextConst
     COMMON_UI_RANK = 7,
     COMMON_UI_NEW_FELLOW = 8,
     COMMON_UI_LIST_EMPTY = 9,
+    COMMON_EVENT_TIME = 10,
     /// <summary>
     /// Common pop-up keys continue one step at a time up to 142. The next free common pop-up value
     /// is 143, below the tutorial range at 201.
@@ -133,6 +134,7 @@ public enum TextConst
     HOME_DICE_STAT_EXCELLENTBONUS = 1507,
     HOME_DICE_STAT_EXCELLENTBONUS_DESC = 1508,
     HOME_DICE_STAT_MOVEAI = 1509,
+    HOME_NEWUSERGIFT_DAY = 1601,
     WORLDMAP_NAME = 2000,
     WORLDMAP_DIFFICULTY_EASY = 2001,
     WORLDMAP_DIFFICULTY_NORMAL = 2002,
@@ -855,4 +857,6 @@ public enum TextConst
     ENUM_SCENENAME_TOWER = 100129,
     ENUM_SCENENAME_PVP = 100130,
     ENUM_SCENENAME_PVPSHOP = 100131,
+    ENUM_TIMEEVENTTYPE_GOLDBOOSTEXPLORE = 100132,
+    ENUM_TIMEEVENTTYPE_EXPBOOSTEXPLORE = 100133,
 }

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using DataTables;
 
 /// <summary>
 /// Popup for selling a usable item; SetData must run before OK is clicked, since OK reads the

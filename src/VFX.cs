@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using _Datatable;
+using static _Datatable;
 
 /// <summary>
 /// Configured through the chained setters before Start runs. SetVFXData must come first, because

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 using TileSystem;
 
-using LDHandler;
+using static LDHandler;
 using InventoryMenu;
 using Toast;
 using AL.JsonForDotNet;

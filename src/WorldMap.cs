@@ -4,7 +4,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using _Datatable;
+using Common.ResourceManager;
+using static _Datatable;
 
 /// <summary>
 /// World-map screen for one area: places a button per dungeon of the area, the player marker and

@@ -1,4 +1,4 @@
-using _Datatable;
+using static _Datatable;
 using UnityEngine;
 using UnityEngine.UI;
 

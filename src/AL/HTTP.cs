@@ -2,11 +2,42 @@ using UnityEngine;
 using System;
 using System.Net;
 using System.IO;
+using System.Collections.Generic;
+using System.Threading;
 
 namespace AL
 {
 	public class HTTP
 	{
+		/// <summary>
+		/// Posts body to url with the given headers. cb runs on the main thread (through Response)
+		/// with the status and the answer's bytes, or with status 0 and "NETWORK_ERROR" when no
+		/// answer came, also when none came within timeoutMiliSec.
+		/// </summary>
+		public static void Post(string url, byte[] body, IDictionary<string, string> headers, int timeoutMiliSec, Action<int, object> cb)
+		{
+			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
+			req.Method = "POST";
+			req.ContentType = "application/json; charset=utf-8";
+			if (headers != null)
+				foreach (var h in headers)
+					req.Headers[h.Key] = h.Value;
+			try
+			{
+				using (Stream stream = req.GetRequestStream())
+					stream.Write(body, 0, body.Length);
+				IAsyncResult ar = req.BeginGetResponse(r => Response(req, r, cb), null);
+				ThreadPool.RegisterWaitForSingleObject(ar.AsyncWaitHandle, (state, timedOut) => { if (timedOut) req.Abort(); }, null, timeoutMiliSec, true);
+			}
+			catch (Exception e)
+			{
+				Global.Inst.PushTask(() => {
+					Debug.LogError(Logger.Write("error", "HTTP.Post", url, e.ToString()));
+					cb(0, "NETWORK_ERROR");
+				});
+			}
+		}
+
 		private static void Response(HttpWebRequest req, IAsyncResult ar, Action<int, object> cb)
 		{
 			try

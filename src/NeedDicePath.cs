@@ -1,0 +1,6 @@
+/// <summary>
+/// One route of a TargetNodePathList toward its target node.
+/// </summary>
+public class NeedDicePath
+{
+}

@@ -1,0 +1,77 @@
+/// <summary>
+/// The commands the client sends to the game server; PacketHandler posts each one to
+/// server/&lt;name&gt;, so a member's name is its wire name.
+/// </summary>
+public enum REQ_CMDS
+{
+	// title
+	version,
+	signup,
+	login,
+	createUser,
+	checkTesterUser,
+	checkAccountLink,
+	assignAccount,
+	changePasscode,
+	home,
+	dailyLogin,
+	tutorial,
+	updateInfo,
+	// dungeons
+	getDungeonPartner,
+	entryDungeon,
+	clearDungeon,
+	useSweepingItem,
+	getWeeklyDungeonInfo,
+	entryWeeklyDungeon,
+	clearWeeklyDungeon,
+	getTowerDungeonInfo,
+	clearTowerDungeon,
+	useTicketItem,
+	// party, jobs, skills, equipment, dice
+	updateParty,
+	updatePvPParty,
+	changeJob,
+	promoteCharacter,
+	levelupSkill,
+	changeSkill,
+	setEquipment,
+	makeEquipment,
+	enchantEquipment,
+	strengthenEquipment,
+	buyDice,
+	levelUpDice,
+	setDice,
+	// shop
+	getShopMaterialList,
+	resetShopMaterialList,
+	buyShopItem,
+	chargeCash,
+	// mail, missions, achievements, quests
+	getPostalList,
+	receivePostalItem,
+	getMissionList,
+	receiveMissionReward,
+	getAchieveList,
+	getAchievement,
+	getAchievePointReward,
+	getQuestList,
+	changeQuestStatus,
+	receiveQuestReward,
+	// friends
+	getFriendList,
+	sendFriendGift,
+	sendFriendGiftAll,
+	breakFriend,
+	suggestFriends,
+	searchFriend,
+	requestFriend,
+	getFriendRequestList,
+	cancelFriendRequest,
+	getFriendReceiveList,
+	acceptFriend,
+	denyFriendReceive,
+	// PvP
+	startPvP,
+	finishPvP,
+}

@@ -1,0 +1,106 @@
+// Stand-in for the Unity engine (Application, Screen, SystemInfo and their enums): a Linux player of a portrait phone-sized screen.
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        internal static void RaiseLog(string condition, string stack, LogType type)
+        {
+            var h = logMessageReceived;
+            if (h == null) return;
+            logMessageReceived = null; // a handler that logs must not loop
+            try { h(condition, stack, type); } catch (Exception) { }
+            finally { logMessageReceived = h + logMessageReceived; }
+        }
+
+        /// Settable by the host and tests (the engine's is read-only).
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static bool isFocused => true;
+        public static string version => "1.0.0";
+        public static string unityVersion => "2017.4.0f1";
+        public static string identifier => "com.game.rpg";
+        public static string bundleIdentifier => identifier;
+        public static string productName => "Game";
+        public static string companyName => "Game";
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Korean;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+        /// Set by Quit; the host stops when it sees it.
+        public static bool QuitRequested { get; private set; }
+        public static string LastOpenedURL { get; private set; }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                var env = Environment.GetEnvironmentVariable("GAME_PREFS_DIR");
+                return !string.IsNullOrEmpty(env) ? env
+                    : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "Game");
+            }
+        }
+        public static string dataPath => Engine.DataRoot;
+        public static string streamingAssetsPath => Engine.DataRoot;
+        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "Game");
+
+        public static void OpenURL(string url) { LastOpenedURL = url; }
+        public static void Quit() { QuitRequested = true; }
+        internal static void Reset() { logMessageReceived = null; QuitRequested = false; LastOpenedURL = null; }
+    }
+
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    public struct Resolution { public int width, height, refreshRate; }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 720;
+        public static int height { get; private set; } = 1280;
+        public static float dpi => 320f;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static bool autorotateToPortrait { get; set; } = true;
+        public static bool autorotateToPortraitUpsideDown { get; set; }
+        public static bool autorotateToLandscapeLeft { get; set; }
+        public static bool autorotateToLandscapeRight { get; set; }
+        public static bool fullScreen { get; set; } = true;
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+    }
+
+    public static class SystemInfo
+    {
+        const string IdKey = "__SystemInfo.deviceUniqueIdentifier";
+        /// A stable id, made once and kept in PlayerPrefs.
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                var id = PlayerPrefs.GetString(IdKey, null);
+                if (string.IsNullOrEmpty(id)) PlayerPrefs.SetString(IdKey, id = Guid.NewGuid().ToString("N"));
+                return id;
+            }
+        }
+        public static string deviceModel => "Linux PC";
+        public static string deviceName => Environment.MachineName;
+        public static DeviceType deviceType => DeviceType.Desktop;
+        public static string operatingSystem => RuntimeInformation.OSDescription;
+        public static int systemMemorySize => 4096;
+        public static int processorCount => Environment.ProcessorCount;
+        public static string graphicsDeviceName => "None";
+    }
+}

@@ -1,0 +1,165 @@
+// Stand-in for the Unity engine (UnityEngine.GameObject): components, activation, tags, Find.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal Transform tr;
+        bool selfActive = true;
+        internal bool dontDestroy;
+        internal bool asset;     // a loaded prefab: not in the scene, no callbacks
+        internal bool autoAdd;   // a blank prefab or wired-in object: GetComponent<T> adds T when it is missing
+        string tagName = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, false) { }
+        public GameObject(string name, params Type[] components) : this(name, false)
+        {
+            foreach (var t in components) AddComponent(t);
+        }
+        internal GameObject(string name, bool asAsset)
+        {
+            this.name = name;
+            asset = asAsset;
+            tr = new RectTransform();
+            tr.go = this;
+            this.components.Add(tr);
+            if (!asset) Engine.Register(this);
+        }
+
+        public GameObject gameObject => this;
+        public Transform transform => tr;
+        public int layer { get; set; }
+        public string tag { get => tagName; set => tagName = string.IsNullOrEmpty(value) ? "Untagged" : value; }
+        public bool CompareTag(string t) => tagName == t;
+        public bool isStatic { get; set; }
+
+        public bool activeSelf => selfActive;
+        public bool active { get => activeInHierarchy; set => SetActive(value); }
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (destroyed) return false;
+                for (var t = tr; t != null; t = t.parentTr)
+                    if (!t.go.selfActive) return false;
+                return true;
+            }
+        }
+        internal void SetActiveQuiet(bool value) => selfActive = value;
+        public void SetActive(bool value)
+        {
+            if (selfActive == value || destroyed) return;
+            bool was = activeInHierarchy;
+            selfActive = value;
+            bool now = activeInHierarchy;
+            if (was != now) Engine.ActivationChanged(this, now);
+        }
+
+        // ---- components ----
+        public Component AddComponent(Type componentType) => Engine.AddComponent(this, componentType, 0);
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        internal static bool CanAutoAdd(Type t) =>
+            typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters;
+
+        Component Find(Type type)
+        {
+            foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+        public Component GetComponent(Type type)
+        {
+            var c = Find(type);
+            if (c == null && autoAdd && CanAutoAdd(type)) c = AddComponent(type);
+            return c;
+        }
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type));
+        public bool TryGetComponent<T>(out T component) { component = (T)(object)Find(typeof(T)); return component != null; }
+
+        public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+        public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
+        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
+
+        internal IEnumerable<GameObject> Descendants(bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy) yield break;
+            yield return this;
+            foreach (var child in tr.children.ToArray())
+                foreach (var d in child.go.Descendants(includeInactive)) yield return d;
+        }
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            foreach (var g in Descendants(includeInactive)) { var c = g.Find(type); if (c != null) return c; }
+            return autoAdd && CanAutoAdd(type) ? AddComponent(type) : null;
+        }
+        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
+            Descendants(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => Descendants(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
+        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
+
+        public Component GetComponentInParent(Type type)
+        {
+            for (var t = tr; t != null; t = t.parentTr) { var c = t.go.Find(type); if (c != null) return c; }
+            return null;
+        }
+        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            for (var t = tr; t != null; t = t.parentTr)
+                if (includeInactive || t.go.activeInHierarchy) list.AddRange(t.go.GetComponents<T>());
+            return list.ToArray();
+        }
+
+        // ---- messages ----
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool found = false;
+            foreach (var mb in components.OfType<MonoBehaviour>().ToArray())
+                found |= Engine.CallByName(mb, methodName, value);
+            if (!found && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (var g in Descendants(false).ToArray()) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+        }
+
+        // ---- find ----
+        public static GameObject Find(string name)
+        {
+            if (name == null) return null;
+            if (name.Contains('/'))
+            {
+                // "/A/B" names a path from a root; "A/B" any object whose path ends so
+                string path = name.TrimStart('/');
+                bool fromRoot = name.StartsWith("/");
+                return Engine.AllGameObjects.FirstOrDefault(g =>
+                {
+                    if (!g.activeInHierarchy) return false;
+                    string p = Engine.PathOf(g);
+                    return p == path || !fromRoot && p.EndsWith("/" + path);
+                });
+            }
+            return Engine.AllGameObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        }
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+        public static GameObject FindGameObjectWithTag(string tag) => Engine.AllGameObjects.FirstOrDefault(g => g.tagName == tag && g.activeInHierarchy);
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllGameObjects.Where(g => g.tagName == tag && g.activeInHierarchy).ToArray();
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for the Unity engine (UnityEngine.Random): a seeded generator; Range(int) excludes max, Range(float) includes it.
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static int seedValue = System.Environment.TickCount;
+        static System.Random rng = new System.Random(seedValue);
+
+        public static int seed { get => seedValue; set => InitState(value); }
+        public static void InitState(int seed) { seedValue = seed; rng = new System.Random(seed); }
+        public static float value => (float)rng.NextDouble();
+        public static int Range(int min, int max) => min >= max ? min : rng.Next(min, max);
+        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+        public static Vector2 insideUnitCircle
+        {
+            get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; }
+        }
+        public static Vector3 insideUnitSphere
+        {
+            get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; }
+        }
+        public static Vector3 onUnitSphere { get { Vector3 v; do v = insideUnitSphere; while (v.sqrMagnitude < 1e-6f); return v.normalized; } }
+        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
+    }
+}

@@ -1,0 +1,148 @@
+// Stand-in for the Unity engine (UnityEngine.Transform): the hierarchy and local/world position, rotation, scale.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World = 0, Self = 1 }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentTr;
+        internal readonly List<Transform> children = new List<Transform>();
+        internal Vector3 localPos = Vector3.zero;
+        Quaternion localRot = Quaternion.identity;
+        Vector3 localScl = Vector3.one;
+
+        internal virtual Vector3 GetLocalPosition() => localPos;
+        internal virtual void SetLocalPosition(Vector3 v) => localPos = v;
+
+        public Vector3 localPosition { get => GetLocalPosition(); set { SetLocalPosition(value); hasChanged = true; } }
+        public Quaternion localRotation { get => localRot; set { localRot = value; hasChanged = true; } }
+        public Vector3 localScale { get => localScl; set { localScl = value; hasChanged = true; } }
+        public bool hasChanged { get; set; }
+
+        public Vector3 position
+        {
+            get => parentTr == null ? localPosition : parentTr.TransformPoint(localPosition);
+            set => localPosition = parentTr == null ? value : parentTr.InverseTransformPoint(value);
+        }
+        public Quaternion rotation
+        {
+            get => parentTr == null ? localRot : parentTr.rotation * localRot;
+            set => localRotation = parentTr == null ? value : Quaternion.Inverse(parentTr.rotation) * value;
+        }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 lossyScale => parentTr == null ? localScl : Vector3.Scale(parentTr.lossyScale, localScl);
+
+        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
+
+        static float Inv(float f) => f == 0f ? 0f : 1f / f;
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            var v = localPosition + localRot * Vector3.Scale(localScl, p);
+            return parentTr == null ? v : parentTr.TransformPoint(v);
+        }
+        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            var v = parentTr == null ? p : parentTr.InverseTransformPoint(p);
+            v = Quaternion.Inverse(localRot) * (v - localPosition);
+            return Vector3.Scale(v, new Vector3(Inv(localScl.x), Inv(localScl.y), Inv(localScl.z)));
+        }
+        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
+        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
+
+        public void Translate(Vector3 t) => Translate(t, Space.Self);
+        public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.World ? t : TransformDirection(t);
+        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
+        public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(t) : t;
+        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+        {
+            var q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = localRot * q; else rotation = q * rotation;
+        }
+        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
+        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+        {
+            if (relativeTo == Space.Self) localRotation = localRot * Quaternion.AngleAxis(angle, axis);
+            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            var q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+        public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
+        public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
+        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            var d = worldPosition - position;
+            if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
+        }
+        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
+
+        // ---- hierarchy ----
+        public Transform parent { get => parentTr; set => SetParent(value, true); }
+        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == parentTr) return;
+            for (var t = p; t != null; t = t.parentTr) if (t == this) return; // no cycles
+            bool was = go.activeInHierarchy;
+            Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
+            parentTr?.children.Remove(this);
+            parentTr = p;
+            p?.children.Add(this);
+            if (worldPositionStays)
+            {
+                rotation = wr;
+                var ps = p == null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(ws.x * Inv(ps.x), ws.y * Inv(ps.y), ws.z * Inv(ps.z));
+                position = wp;
+            }
+            bool now = go.activeInHierarchy;
+            if (was != now && !go.asset) Engine.ActivationChanged(go, now);
+        }
+        public Transform root { get { var t = this; while (t.parentTr != null) t = t.parentTr; return t; } }
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public Transform Find(string n)
+        {
+            if (n == null) return null;
+            Transform cur = this;
+            foreach (var part in n.Split('/'))
+            {
+                if (part.Length == 0) continue;
+                Transform next = null;
+                foreach (var c in cur.children) if (c.go.name == part) { next = c; break; }
+                if (next == null) return null;
+                cur = next;
+            }
+            return cur;
+        }
+        public Transform FindChild(string n) => Find(n);
+        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTr) if (t == p) return true; return false; }
+        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null, true); }
+        public int GetSiblingIndex() => parentTr == null ? 0 : parentTr.children.IndexOf(this);
+        public void SetSiblingIndex(int index)
+        {
+            if (parentTr == null) return;
+            var list = parentTr.children;
+            list.Remove(this);
+            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+        }
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+    }
+}
