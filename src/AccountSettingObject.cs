@@ -95,12 +95,12 @@ public class AccountSettingObject : MonoBehaviour
     {
         // GameManager is activated before use, since GPGSCheckAccount runs through it and may be
         // called while it is inactive.
-        GameManager.Inst.gameObject.SetActive(true);
+        GameManager.Instance.gameObject.SetActive(true);
         // Ensures the soft loading overlay is hidden if the player disconnects, so it never stays
         // up on screen.
-        GameManager.Inst.ActionPlayerDisconnectedCB = () => LoadingManager.inst.HideSoftLoading();
+        GameManager.Instance.ActionPlayerDisconnectedCB = () => LoadingManager.inst.HideSoftLoading();
         LoadingManager.inst.ShowSoftLoading();
-        GameManager.Inst.GPGSCheckAccount(ShowUidSelectPopup);
+        GameManager.Instance.GPGSCheckAccount(ShowUidSelectPopup);
     }
 
     #endregion
@@ -175,14 +175,14 @@ public class AccountSettingObject : MonoBehaviour
                     {
                         PublishOption.SetConnectServer(System.Convert.ToString(userInfo["serverType"]));
                     }
-                    GameManager.Inst.evt_Login(uid.ToString());
+                    GameManager.Instance.evt_Login(uid.ToString());
 
                     // With no callback, login continues into loading the full user data; a
                     // supplied callback replaces that step.
                     if (loginCB == null)
                     {
-                        GameManager.Inst.gameObject.SetActive(true);
-                        StartCoroutine(GameManager.Inst.LoadingUserData(isUserData, () =>
+                        GameManager.Instance.gameObject.SetActive(true);
+                        StartCoroutine(GameManager.Instance.LoadingUserData(isUserData, () =>
                         {
                             GameDataManager.inst.InitManagerInit();
                         }));

@@ -29,7 +29,7 @@ public class AchievementLogic : SceneLogic<AchievementLogic>
     {
         base.Start();
 
-        if (GameDataManager.inst.m_AchievementSceneType == AchievementSceneType.ACHIEVEMENT)
+        if (GameDataManager.inst.m_AchievementSceneType == AchievementSceneType.Achivement)
         {
             sceneTitle.SetTitleImage(SceneName.achievement, this);
         }
@@ -51,7 +51,7 @@ public class AchievementLogic : SceneLogic<AchievementLogic>
         _buttonNames.Clear();
         string characterName = string.Empty;
 
-        if(AchievementSceneType.ACHIEVEMENT == _type)
+        if(AchievementSceneType.Achivement == _type)
         {
             achievementObjects.gameObject.SetActive(true);
             missionObject.gameObject.SetActive(false);

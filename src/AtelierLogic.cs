@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using static LDHandler;
-using ResourceBaseCtrl;
 
 public class AtelierLogic : SceneLogic<AtelierLogic> {
 	[SerializeField] SceneTitle sceneTitle;

@@ -1,10 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using static LDHandler;
-using Monster;
-using _Character;
-using AppData;
-using AppDataModel;
 using System.Linq;
 using static _Datatable;
 

@@ -2,10 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using static LDHandler;
-using Monster;
-using _Character;
-using AppData;
-using AppDataModel;
 using static _Datatable;
 
 /// <summary>
@@ -269,9 +265,9 @@ public class AtlierResultPopup : PopupUI {
 			statAddValueText0.text = string.Empty;
 
 		// 부스탯
-		if (_resultEquip.subStatEnum1 != (int) Stat.null_0)
+		if (_resultEquip.subStatEnum1 != (int) Stat.none)
 		{
-			// A sub stat equal to Stat.null_0 clears its three texts so the row disappears.
+			// A sub stat equal to Stat.none clears its three texts so the row disappears.
 			statTitleText1.text = Datatable.Inst.dtUIText.GetML(
 				string.Format("{0}{1}", _uiTextPrefix, _resultEquip.subStat1String.ToUpper()));
 			statValueText1.text = Strings.GetStatValueString((Stat) _resultEquip.subStatEnum1, _resultEquip.subStat1 * _resultEquip.multiple);
@@ -287,7 +283,7 @@ public class AtlierResultPopup : PopupUI {
 			statAddValueText1.text = string.Empty;
 		}
 
-		if (_resultEquip.subStatEnum2 != (int) Stat.null_0)
+		if (_resultEquip.subStatEnum2 != (int) Stat.none)
 		{
 			statTitleText2.text = Datatable.Inst.dtUIText.GetML(
 				string.Format("{0}{1}", _uiTextPrefix, _resultEquip.subStat2String.ToUpper()));

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using static LDHandler;
-using Monster;
 
 /// <summary>
 /// Compares the target and material equipment before a strengthen: success rate, bonus rate and the
@@ -81,14 +80,14 @@ public class AtlierStrengthenInfo : MonoBehaviour {
 		float strengthenValue = (float)Datatable.Inst.dtStrengthen[targetEquip.strengthen].value;
 
 		attackTitleText.text = Datatable.Inst.dtUIText.GetML(string.Format ("{0}{1}", _uiTextPrefix, targetEquip.mainStatString.ToUpper ())); 
-		criticalTitleText.text = (targetEquip.subStatEnum1 == (int)Stat.null_0)
+		criticalTitleText.text = (targetEquip.subStatEnum1 == (int)Stat.none)
 								 ? _noneText : Datatable.Inst.dtUIText.GetML(string.Format ("{0}{1}", _uiTextPrefix, targetEquip.subStat1String.ToUpper ())); 
-		attackSpeedTitleText.text = (targetEquip.subStatEnum2 == (int)Stat.null_0)
+		attackSpeedTitleText.text = (targetEquip.subStatEnum2 == (int)Stat.none)
 									? _noneText : Datatable.Inst.dtUIText.GetML(string.Format ("{0}{1}", _uiTextPrefix, targetEquip.subStat2String.ToUpper ()));
 		originAttack.text = Strings.GetStatValueString (targetEquip.mainStatEnum, targetEquip.mainStat * strengthenValue);
-		originCritical.text = (targetEquip.subStatEnum1 == (int)Stat.null_0)
+		originCritical.text = (targetEquip.subStatEnum1 == (int)Stat.none)
 								 ? _noneText : Strings.GetStatValueString (targetEquip.subStatEnum1, targetEquip.subStat1 * strengthenValue);
-		originAttackSpeed.text = (targetEquip.subStatEnum2 == (int)Stat.null_0)
+		originAttackSpeed.text = (targetEquip.subStatEnum2 == (int)Stat.none)
 									? _noneText : Strings.GetStatValueString (targetEquip.subStatEnum2, targetEquip.subStat2 * strengthenValue);
 		
 		// 좌측 장비 Cell 세팅
@@ -129,9 +128,9 @@ public class AtlierStrengthenInfo : MonoBehaviour {
 			// Shows totals at the next level, not the difference, using the dtStrengthen row for
 			// strengthen + 1.
 			addAttack.text = Strings.GetStatValueString (targetEquip.mainStatEnum, targetEquip.mainStat * strengthenValueAdd);
-			addCritical.text = (targetEquip.subStatEnum1 == (int)Stat.null_0)
+			addCritical.text = (targetEquip.subStatEnum1 == (int)Stat.none)
 				 ? _noneText : Strings.GetStatValueString (targetEquip.subStatEnum1, targetEquip.subStat1 * strengthenValueAdd);
-			addAttackSpeed.text = (targetEquip.subStatEnum2 == (int)Stat.null_0)
+			addAttackSpeed.text = (targetEquip.subStatEnum2 == (int)Stat.none)
 				? _noneText : Strings.GetStatValueString (targetEquip.subStatEnum2, targetEquip.subStat2 * strengthenValueAdd);
 		}
 	}

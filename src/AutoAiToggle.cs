@@ -1,5 +1,4 @@
 using UnityEngine;
-using DTBigData;
 
 public class AutoAiToggle : MonoSingle<AutoAiToggle> {
     UnityEngine.UI.Toggle m_ToggleBtn;

@@ -211,7 +211,7 @@ public class BattleLogic : SceneLogic<BattleLogic>
 			if (isPvpBattle())
 			{
 				BattleManager.inst.MemberList = null;
-				List<LDMember> enemyList = LDHandler.Inst.MakeMemberList(LDHandler.Inst.m_PvpEnemyUser, isProp: false, isInventorySearch: true);
+				List<LDMember> enemyList = LDHandler.Inst.MakeMemberList(LDHandler.Inst.m_PvpEnemyUser, false, true);
 				enemyList.ForEach(delegate (LDMember member)
 				{
 					if (member != null)
@@ -568,7 +568,7 @@ public class BattleLogic : SceneLogic<BattleLogic>
 			LDMember member = playerMembers[j];
 			// Player places use position table entries 100 and up, enemies 200 and up. The z value
 			// cycles -1, -2, -3 by index mod 3 to set the draw order within each row of three.
-			Vector3 position = new Vector3(Datatable.Inst.dtBattlePosition[100 + j].x, Datatable.Inst.dtBattlePosition[100 + j].y, -(j % 3 + 1));
+			Vector3 position = new Vector3((float)Datatable.Inst.dtBattlePosition[100 + j].x, (float)Datatable.Inst.dtBattlePosition[100 + j].y, -(j % 3 + 1));
 			GameObject groundObject = UnityEngine.Object.Instantiate(groundPrefab);
 			groundObject.transform.position = position;
 			groundObject.GetOrAddComponent<GroundTouchObject>().m_Index = j;
@@ -713,7 +713,7 @@ public class BattleLogic : SceneLogic<BattleLogic>
 			CombatActor combatActor = Singleton<ObjectFactory>.Instance.CreateCombatActor(member);
 			combatActor.m_PlaceIndex = i;
 			ActorLayer.AddChild(combatActor);
-			combatActor.transform.localPosition = new Vector3(Datatable.Inst.dtBattlePosition[200 + i].x, Datatable.Inst.dtBattlePosition[200 + i].y, -(i % 3 + 1));
+			combatActor.transform.localPosition = new Vector3((float)Datatable.Inst.dtBattlePosition[200 + i].x, (float)Datatable.Inst.dtBattlePosition[200 + i].y, -(i % 3 + 1));
 			combatActor.PlayAni(member.FindAniClipName(Strings.AniType.idle), isIdle: true, isBlend: true);
 			combatActor.LookDirection = GObject.Direction.Left;
 			GameObject hpBarObject = Singleton<ObjectFactory>.Instance.CreateGameObject(Strings.Path.HPBarEnemy);
@@ -750,7 +750,7 @@ public class BattleLogic : SceneLogic<BattleLogic>
 			// The bonus attack chance is clamped to the game's min/max range and rolled only after
 			// a normal attack by a unit that is still alive. Example: bonusAttack 0.3 inside the
 			// range gives about a 30% chance of a second hit.
-			float rate = Mathf.Clamp(actionUnit.CharacterInformation.bonusAttack, GameSetting.Inst.BattleBonusAttackRateMin, GameSetting.Inst.BattleBonusAttackRateMax);
+			float rate = Mathf.Clamp((float)actionUnit.CharacterInformation.bonusAttack, GameSetting.Inst.BattleBonusAttackRateMin, GameSetting.Inst.BattleBonusAttackRateMax);
 			if (rate > 0f && UnityEngine.Random.value <= rate && actionUnit.isLive)
 			{
 				attacker.OnDamageText(DamageTextType.bonus, 0, 0);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using static _Datatable;
-using LifeDead.Enums;
 using UnityEngine;
 
 /// <summary>
@@ -507,7 +506,7 @@ public class BattleManager
                     var skillAction = Datatable.Inst.dtSkillActionEvent[actionEventId];
                     var skillEffect = Datatable.Inst.dtSkillEffect[skillAction.skillEffectId];
                     resultUnit = FindAllyTarget(_actionUnit, SkillTarget.deadally == targetType,
-                        (int)EffectType.Revives == skillEffect.effectType);
+                        (int)SkillEffectType.ressurection == skillEffect.effectType);
                 }
                 break;
         }

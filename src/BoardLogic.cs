@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using System.Crystalred.Kingdom;
 using UnityEngine.EventSystems;
 
 public partial class BoardLogic : SceneLogic<BoardLogic>
@@ -800,7 +799,7 @@ public partial class BoardLogic : SceneLogic<BoardLogic>
             Debug.Info("JammingEffect Level 2");
             _Datatable.CameraVFX dtcameraVFX = null;
             Datatable.Inst.dtCameraVFX.TryGetValue(62, out dtcameraVFX);
-            Singleton<CameraDirectionManager>.Instance.Shake(dtcameraVFX.numberOfShakes, dtcameraVFX.shakeAmount.GetVector(), Vector3.zero, dtcameraVFX.shakeDistance, dtcameraVFX.shakeSpeed, dtcameraVFX.decayRate);
+            Singleton<CameraDirectionManager>.Instance.Shake(dtcameraVFX.numberOfShakes, dtcameraVFX.shakeAmount.GetVector(), Vector3.zero, (float)dtcameraVFX.shakeDistance, (float)dtcameraVFX.shakeSpeed, (float)dtcameraVFX.decayRate);
             pMaterial.SetFloat("Distortion", 64);
         }
         else if (_rate >= 0.3f)
@@ -808,7 +807,7 @@ public partial class BoardLogic : SceneLogic<BoardLogic>
             Debug.Info("JammingEffect Level 3");
             _Datatable.CameraVFX dtcameraVFX = null;
             Datatable.Inst.dtCameraVFX.TryGetValue(61, out dtcameraVFX);
-            Singleton<CameraDirectionManager>.Instance.Shake(dtcameraVFX.numberOfShakes, dtcameraVFX.shakeAmount.GetVector(), Vector3.zero, dtcameraVFX.shakeDistance, dtcameraVFX.shakeSpeed, dtcameraVFX.decayRate);
+            Singleton<CameraDirectionManager>.Instance.Shake(dtcameraVFX.numberOfShakes, dtcameraVFX.shakeAmount.GetVector(), Vector3.zero, (float)dtcameraVFX.shakeDistance, (float)dtcameraVFX.shakeSpeed, (float)dtcameraVFX.decayRate);
             pMaterial.SetFloat("Distortion", 128);
         }
         else
@@ -816,7 +815,7 @@ public partial class BoardLogic : SceneLogic<BoardLogic>
             Debug.Info("JammingEffect Level 4");
             _Datatable.CameraVFX dtcameraVFX = null;
             Datatable.Inst.dtCameraVFX.TryGetValue(60, out dtcameraVFX);
-            Singleton<CameraDirectionManager>.Instance.Shake(dtcameraVFX.numberOfShakes, dtcameraVFX.shakeAmount.GetVector(), Vector3.zero, dtcameraVFX.shakeDistance, dtcameraVFX.shakeSpeed, dtcameraVFX.decayRate);
+            Singleton<CameraDirectionManager>.Instance.Shake(dtcameraVFX.numberOfShakes, dtcameraVFX.shakeAmount.GetVector(), Vector3.zero, (float)dtcameraVFX.shakeDistance, (float)dtcameraVFX.shakeSpeed, (float)dtcameraVFX.decayRate);
             pMaterial.SetFloat("Distortion", 256);
         }
 
@@ -1441,6 +1440,51 @@ public partial class BoardLogic : SceneLogic<BoardLogic>
     public Coroutine UpdateTurn()
     {
         return StartCoroutine(UpdateTurnRoutine());
+    }
+
+    /// <summary>
+    /// The enemy turn: every prop counts its turn (bows shoot, and the camera follows their arrows
+    /// until they land), the keeper's wait runs down and it appears when it reaches 0, then the
+    /// monsters move and hand the turn back to the player.
+    /// </summary>
+    IEnumerator UpdateTurnRoutine()
+    {
+        enemyTurnEffect.SetActive(true);
+
+        foreach (PropProperty prop in BoardManager.inst.m_PropList.ToArray())
+        {
+            if (prop.propObject != null)
+                yield return prop.propObject.UpdateTurn();
+        }
+
+        while (DungeonProjectTile.IsExist)
+        {
+            MonoSingle<BoardCamera>.mThis.FollowObject(DungeonProjectTile.GetFristProjectile());
+            yield return null;
+        }
+
+        PropProperty keeper = BoardManager.inst.keeperProp;
+        if (keeper != null && keeper.propObject != null)
+        {
+            if (BoardManager.inst.KeeperTurn > 0)
+                BoardManager.inst.KeeperTurn--;
+
+            GameObject keeperObject = keeper.propObject.GetGameObject();
+            if (BoardManager.inst.isKeeperExisting && !keeperObject.activeSelf)
+            {
+                keeper.state = PropState.IDLE;
+                keeperObject.SetActive(true);
+                if (!AppearDungeonKeeperDirection)
+                {
+                    AppearDungeonKeeperDirection = true;
+                    MonoSingle<BoardCamera>.mThis.FocusObject(keeperObject);
+                    yield return StartCoroutine(DungeonKeeperJammingDirection(keeperObject));
+                }
+            }
+        }
+
+        enemyTurnEffect.SetActive(false);
+        yield return MoveEnemies();
     }
 
     public List<IPropObject> GetMoveableMonsters()

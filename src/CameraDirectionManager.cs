@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using GameOptions;
 
 /// <summary>
 /// Camera effect coordinator; every effect runs as a coroutine on this object and drives

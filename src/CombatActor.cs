@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using static _Datatable;
 using UnityEngine;
 using Spine;
+using Spine.Unity;
 
 /// <summary>
 /// 전투 유닛
@@ -83,7 +84,7 @@ public class CombatActor : SpineActor, ICombatAction, IPauseable
     /// 데미지 텍스트 처리 딜리게이트
     /// </summary>
     /// <param name="_dmg">데미지 값</param>
-    public delegate void DelegateOnDamageText( DamageTextType _type, int _dmg, int _defensedValue );
+    public delegate void DelegateOnDamageText( DamageTextType _type, int _dmg = 0, int _defensedValue = 0 );
     public DelegateOnDamageText OnDamageText;
 
 	/// <summary>
@@ -1103,13 +1104,13 @@ public class CombatActor : SpineActor, ICombatAction, IPauseable
 
         AttackType _TypeId = (AttackType)_skillFrom.SimulSkill.SkillData.typeId;
         // An undefined type or attribute falls back to the caster's own.
-        if( _TypeId == AttackType.undefined )
+        if( _TypeId == AttackType.none )
         {
             _TypeId = (AttackType)m_MemberData.CharacterInformation.attackTypeId;
         }
 
         Attr _Attribute = (Attr)_skillFrom.SimulSkill.SkillData.attrId;
-        if( _Attribute == Attr.undefined )
+        if( _Attribute == Attr.none )
         {
             _Attribute = (Attr)m_MemberData.CharacterInformation.attackAttributeId;
         }
@@ -1138,7 +1139,7 @@ public class CombatActor : SpineActor, ICombatAction, IPauseable
 
     public Coroutine DoUnderDamage(SkillSource _skillData, _Datatable.SkillActionEvent _skillEventData, SkillArea _area, 
                                    AttackType _attackType, Attr _attackAttribute, float _atkValue, float _atkPer, float _Penetration,
-                                   bool _PenMaxApply, float _Drain, DamageSourceType _dmgSourceType, LDMember _attacker, float _effectHitRate, float _effectCritRate, float _effectCirtDmg)
+                                   bool _PenMaxApply, float _Drain, DamageSourceType _dmgSourceType, LDMember _attacker, float _effectHitRate = 0, float _effectCritRate = 0, float _effectCirtDmg = 0)
     {
         return StartCoroutine(DoUnderDamageRoutine(_skillData, _skillEventData, _area, _attackType, _attackAttribute, _atkValue, _atkPer, _Penetration, 
                                                    _PenMaxApply, _Drain, _dmgSourceType, _attacker, _effectHitRate, _effectCritRate, _effectCirtDmg));
@@ -1188,12 +1189,12 @@ public class CombatActor : SpineActor, ICombatAction, IPauseable
         }
         else if( _skillData != null )
         {
-            switch((_Datatable.SkillType)_skillData.SimulSkill.SkillData.skillType)
+            switch((SkillType)_skillData.SimulSkill.SkillData.skillType)
             {
-                case _Datatable.SkillType.basicattack:
+                case SkillType.basicattack:
                     m_MemberData.AddSkillPointByType(SkillPointType.dmgbydefault);
                 break;
-                case _Datatable.SkillType.active:
+                case SkillType.active:
                     m_MemberData.AddSkillPointByType(SkillPointType.dmgbyactive);
                 break;
             }
@@ -1650,7 +1651,7 @@ public class CombatActor : SpineActor, ICombatAction, IPauseable
         float baseDmgResult = 0;
 
         float DmgMRRate = 0;
-        if( _attackType == _Datatable.AttackType.magic )
+        if( _attackType == AttackType.magic )
         {
             DmgMRRate = (float)_targetUnit.CharacterInformation.mr;
         }
@@ -1750,23 +1751,23 @@ public class CombatActor : SpineActor, ICombatAction, IPauseable
 			// unscaled value.
 			switch( _area )
 			{
-				case _Datatable.SkillArea.none:
-				case _Datatable.SkillArea.alone:
+				case SkillArea.none:
+				case SkillArea.alone:
 					drainValue *= GameSetting.Inst.BattleDrainAreaAlone;
 					break;
-				case _Datatable.SkillArea.all:
+				case SkillArea.all:
 					drainValue *= GameSetting.Inst.BattleDrainAreaAll;
 					break;
-				case _Datatable.SkillArea.cross:
+				case SkillArea.cross:
 					drainValue *= GameSetting.Inst.BattleDrainAreaCross;
 					break;
-				case _Datatable.SkillArea.line:
+				case SkillArea.line:
 					drainValue *= GameSetting.Inst.BattleDrainAreaLine;
 					break;
-				case _Datatable.SkillArea.row:
+				case SkillArea.row:
 					drainValue *= GameSetting.Inst.BattleDrainAreaRow;
 					break;
-				case _Datatable.SkillArea.xcross:
+				case SkillArea.xcross:
 					drainValue *= GameSetting.Inst.BattleDrainAreaXCross;
 					break;
 			}

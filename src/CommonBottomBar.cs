@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using DB;
 
 /// <summary>
 /// BottomBarCanvas 프리팹에 들어갈 bottom 버튼 기능.

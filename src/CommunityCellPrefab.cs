@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using ProtocolBuffers;
-using SimpleJson;
 
 /// <summary>
 /// One row in the friend screens; the state decides which of the five buttons appear and which

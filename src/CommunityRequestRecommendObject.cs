@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using AL;
-using Packet;
 
 
 /// <summary>

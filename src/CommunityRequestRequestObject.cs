@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using AL;
-using Packet;
 
 
 /// <summary>

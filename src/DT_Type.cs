@@ -1143,6 +1143,89 @@ public class WeeklyDungeon : object {
 }
 
 	/// <summary>
+	/// The tables below (quests, their NPCs, the welcome gifts, the timed events) come from another
+	/// version of the game. A quest keeps three objective slots and three reward slots in numbered
+	/// columns that callers read by name (ObjType_0, rewardId_2...).
+	/// </summary>
+	public Dictionary<int,Quest> dtQuest = new Dictionary<int,Quest>(); // questId	npc	startDialogue	clearDialogue	rewardDialogue	nextQuest	QuesstObjGroup	ObjType_0	objParam_0	objCount_0	objLinkScene_0	objLinkDungeon_0	objDialog_0	ObjType_1	objParam_1	objCount_1	objLinkScene_1	objLinkDungeon_1	objDialog_1	ObjType_2	objParam_2	objCount_2	objLinkScene_2	objLinkDungeon_2	objDialog_2	rewardType_0	rewardId_0	rewardCount_0	rewardType_1	rewardId_1	rewardCount_1	rewardType_2	rewardId_2	rewardCount_2	questName	npcDesc	objDesc.0	objDesc.1	objDesc.2	
+
+public class Quest : object {
+	public int questId;
+	public string npc;
+	public int startDialogue;
+	public int clearDialogue;
+	public int rewardDialogue;
+	public string nextQuest;
+	public int QuesstObjGroup;
+	public int ObjType_0;
+	public string objParam_0;
+	public int objCount_0;
+	public int objLinkScene_0;
+	public int objLinkDungeon_0;
+	public int objDialog_0;
+	public int ObjType_1;
+	public string objParam_1;
+	public int objCount_1;
+	public int objLinkScene_1;
+	public int objLinkDungeon_1;
+	public int objDialog_1;
+	public int ObjType_2;
+	public string objParam_2;
+	public int objCount_2;
+	public int objLinkScene_2;
+	public int objLinkDungeon_2;
+	public int objDialog_2;
+	public int rewardType_0;
+	public int rewardId_0;
+	public int rewardCount_0;
+	public int rewardType_1;
+	public int rewardId_1;
+	public int rewardCount_1;
+	public int rewardType_2;
+	public int rewardId_2;
+	public int rewardCount_2;
+	public virtual string questName { get { return Datatable.Inst.GetML(GetType(), "questName", questId.ToString()); } }
+	public virtual string npcDesc { get { return Datatable.Inst.GetML(GetType(), "npcDesc", questId.ToString()); } }
+	public virtual string objDesc_0 { get { return Datatable.Inst.GetML(GetType(), "objDesc.0", questId.ToString()); } }
+	public virtual string objDesc_1 { get { return Datatable.Inst.GetML(GetType(), "objDesc.1", questId.ToString()); } }
+	public virtual string objDesc_2 { get { return Datatable.Inst.GetML(GetType(), "objDesc.2", questId.ToString()); } }
+}
+	public Dictionary<string,NPCData> dtNPCData = new Dictionary<string,NPCData>(); // npc	prefab	homePrefab	idleAnim	actionAnim	actionMin	actionMax	homeFlip	homePosX	homePosY	name	emptyText	
+
+public class NPCData : object {
+	public string npc;
+	public string prefab;
+	public string homePrefab;
+	public string idleAnim;
+	public string actionAnim;
+	public float actionMin;
+	public float actionMax;
+	public bool homeFlip;
+	public float homePosX;
+	public float homePosY;
+	public virtual string name { get { return Datatable.Inst.GetML(GetType(), "name", npc.ToString()); } }
+	public virtual string emptyText { get { return Datatable.Inst.GetML(GetType(), "emptyText", npc.ToString()); } }
+}
+	public Dictionary<int,WelcomeGift> dtWelcomeGift = new Dictionary<int,WelcomeGift>(); // welcomeGiftId	group	day	rewardType	id	value	rewardThumb	rewardThumbText	
+
+public class WelcomeGift : object {
+	public int welcomeGiftId;
+	public int group;
+	public int day;
+	public int rewardType;
+	public int id;
+	public int value;
+	public string rewardThumb;
+	public virtual string rewardThumbText { get { return Datatable.Inst.GetML(GetType(), "rewardThumbText", welcomeGiftId.ToString()); } }
+}
+	public Dictionary<int,EventData> dtEventData = new Dictionary<int,EventData>(); // eventId	eventType	param	
+
+public class EventData : object {
+	public int eventId;
+	public int eventType;
+	public double param;
+}
+	/// <summary>
 	/// Returns an empty string, not null, when the key is absent, so a missing translation shows as
 	/// blank text instead of throwing. dtML starts out null, so LoadML must run before the first
 	/// lookup.
@@ -1505,5 +1588,21 @@ public class WeeklyDungeon : object {
 	public void LoadWeeklyDungeon(object objs) {
 		dtWeeklyDungeon = new Dictionary<int,WeeklyDungeon>();
 		AL.Util.GetDictFields(dtWeeklyDungeon, objs);
+	}
+	public void LoadQuest(object objs) {
+		dtQuest = new Dictionary<int,Quest>();
+		AL.Util.GetDictFields(dtQuest, objs);
+	}
+	public void LoadNPCData(object objs) {
+		dtNPCData = new Dictionary<string,NPCData>();
+		AL.Util.GetDictFields(dtNPCData, objs);
+	}
+	public void LoadWelcomeGift(object objs) {
+		dtWelcomeGift = new Dictionary<int,WelcomeGift>();
+		AL.Util.GetDictFields(dtWelcomeGift, objs);
+	}
+	public void LoadEventData(object objs) {
+		dtEventData = new Dictionary<int,EventData>();
+		AL.Util.GetDictFields(dtEventData, objs);
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TFrameWork;
 /// <summary>
 /// Board prop bound to one PropProperty and one tile; drives its Animator through idle, active,
 /// done and inactive states and reacts when the player or a companion lands on its tile.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using DB;
 
 [RequireComponent(typeof(Button))]
 public class DiceButton : MonoSingle<DiceButton> 

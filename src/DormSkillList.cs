@@ -4,8 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ExitGames.Client.Photon;
-using Datas;
 using static LDHandler;
 
 public class DormSkillList : MonoBehaviour

@@ -1,4 +1,4 @@
-using GObject;
+using static GObject;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -155,49 +155,49 @@ public class DurationEffect : MonoBehaviour
 	{
 		switch (buffClass)
 		{
-		case _Datatable.BuffClass.stun:
-			m_Owner.OnDamageText (_Datatable.DamageTextType.stun);
+		case BuffClass.stun:
+			m_Owner.OnDamageText (DamageTextType.stun);
 			break;
-		case _Datatable.BuffClass.sleep:
+		case BuffClass.sleep:
 			break;
-		case _Datatable.BuffClass.freeze:
-		case _Datatable.BuffClass.stone:
+		case BuffClass.freeze:
+		case BuffClass.stone:
 			break;
-		case _Datatable.BuffClass.poison:
+		case BuffClass.poison:
 			break;
-		case _Datatable.BuffClass.fire:
-		case _Datatable.BuffClass.shock:
-		case _Datatable.BuffClass.acid:
+		case BuffClass.fire:
+		case BuffClass.shock:
+		case BuffClass.acid:
 			break;
-		case _Datatable.BuffClass.silence:
-			m_Owner.OnDamageText (_Datatable.DamageTextType.silence);
+		case BuffClass.silence:
+			m_Owner.OnDamageText (DamageTextType.silence);
 			break;
-		case _Datatable.BuffClass.metamorphose:
-		case _Datatable.BuffClass.zombie:
+		case BuffClass.metamorphose:
+		case BuffClass.zombie:
 			break;
-		case _Datatable.BuffClass.small:
-		case _Datatable.BuffClass.big:
+		case BuffClass.small:
+		case BuffClass.big:
 			break;
-		case _Datatable.BuffClass.shield:
-			m_Owner.OnDamageText (_Datatable.DamageTextType.shield);
+		case BuffClass.shield:
+			m_Owner.OnDamageText (DamageTextType.shield);
 			break;
-		case _Datatable.BuffClass.guard:
+		case BuffClass.guard:
 			break;
-		case _Datatable.BuffClass.guts:
+		case BuffClass.guts:
 			break;
-		case _Datatable.BuffClass.immuneType:
+		case BuffClass.immuneType:
 			break;
-		case _Datatable.BuffClass.immuneAttr:
+		case BuffClass.immuneAttr:
 			break;
-		case _Datatable.BuffClass.changeType:
+		case BuffClass.changeType:
 			break;
-		case _Datatable.BuffClass.changeAttr:
+		case BuffClass.changeAttr:
 			break;
-		case _Datatable.BuffClass.regenHP:
+		case BuffClass.regenHP:
 			break;
-		case _Datatable.BuffClass.immuneDebuff:
+		case BuffClass.immuneDebuff:
 			break;
-		case _Datatable.BuffClass.immuneCondition:
+		case BuffClass.immuneCondition:
 			break;
 		}
 	}
@@ -210,46 +210,46 @@ public class DurationEffect : MonoBehaviour
     {
         switch (buffClass)
         {
-            case _Datatable.BuffClass.stun:
-            case _Datatable.BuffClass.sleep:
-            case _Datatable.BuffClass.freeze:
-            case _Datatable.BuffClass.stone:
+            case BuffClass.stun:
+            case BuffClass.sleep:
+            case BuffClass.freeze:
+            case BuffClass.stone:
                 break;
-            case _Datatable.BuffClass.poison:
-				m_Owner.DoUnderDamage(null,null,_Datatable.SkillArea.alone, (_Datatable.AttackType)m_BuffData.attackType, (_Datatable.Attr)m_BuffData.attr, m_BuffData.valuePt, (float)m_BuffData.atkPer,1.0f,false,0.0f, CombatActor.DamageSourceType.Duration, m_Creator);
+            case BuffClass.poison:
+				m_Owner.DoUnderDamage(null,null,SkillArea.alone, (AttackType)m_BuffData.attackType, (Attr)m_BuffData.attr, m_BuffData.valuePt, (float)m_BuffData.atkPer,1.0f,false,0.0f, CombatActor.DamageSourceType.Duration, m_Creator);
                 break;
-            case _Datatable.BuffClass.fire:
-            case _Datatable.BuffClass.shock:
-            case _Datatable.BuffClass.acid:
+            case BuffClass.fire:
+            case BuffClass.shock:
+            case BuffClass.acid:
                 break;
-            case _Datatable.BuffClass.silence:
+            case BuffClass.silence:
                 break;
-            case _Datatable.BuffClass.metamorphose:
-            case _Datatable.BuffClass.zombie:
+            case BuffClass.metamorphose:
+            case BuffClass.zombie:
                 break;
-            case _Datatable.BuffClass.small:
-            case _Datatable.BuffClass.big:
+            case BuffClass.small:
+            case BuffClass.big:
                 break;
-            case _Datatable.BuffClass.shield:
+            case BuffClass.shield:
                 break;
-            case _Datatable.BuffClass.guard:
+            case BuffClass.guard:
                 break;
-            case _Datatable.BuffClass.guts:
+            case BuffClass.guts:
                 break;
-            case _Datatable.BuffClass.immuneType:
+            case BuffClass.immuneType:
                 break;
-            case _Datatable.BuffClass.immuneAttr:
+            case BuffClass.immuneAttr:
                 break;
-            case _Datatable.BuffClass.changeType:
+            case BuffClass.changeType:
                 break;
-            case _Datatable.BuffClass.changeAttr:
+            case BuffClass.changeAttr:
                 break;
-            case _Datatable.BuffClass.regenHP:
+            case BuffClass.regenHP:
 				m_Owner.DoUnderHeal(m_BuffData.valuePt, (float)m_BuffData.hpPer, (float)m_BuffData.atkPer, m_Creator, DamageTextType.healduration);
                 break;
-            case _Datatable.BuffClass.immuneDebuff:
+            case BuffClass.immuneDebuff:
                 break;
-            case _Datatable.BuffClass.immuneCondition:
+            case BuffClass.immuneCondition:
                 break;
         }
     }

@@ -193,7 +193,7 @@ public class DurationEffectAgent : ManageObject<DurationEffectAgent>
         if (_SkillEffect.buffId_0 != 0)
         {
             data = Datatable.Inst.dtBuffList[_SkillEffect.buffId_0];
-            if (IsSucess(_Target, data, _SkillEffect.prob_0, ref _resistList))
+            if (IsSucess(_Target, data, (float)_SkillEffect.prob_0, ref _resistList))
             {
                 _list.Add(data);
             }
@@ -206,7 +206,7 @@ public class DurationEffectAgent : ManageObject<DurationEffectAgent>
             if (_SkillEffect.buffId_1 != 0)
             {
                 data = Datatable.Inst.dtBuffList[_SkillEffect.buffId_1];
-                if (IsSucess(_Target, data, _SkillEffect.prob_1, ref _resistList))
+                if (IsSucess(_Target, data, (float)_SkillEffect.prob_1, ref _resistList))
                 {
                     _list.Add(data);
                 }
@@ -219,7 +219,7 @@ public class DurationEffectAgent : ManageObject<DurationEffectAgent>
                 if (_SkillEffect.buffId_2 != 0)
                 {
                     data = Datatable.Inst.dtBuffList[_SkillEffect.buffId_2];
-                    if (IsSucess(_Target, data, _SkillEffect.prob_2, ref _resistList))
+                    if (IsSucess(_Target, data, (float)_SkillEffect.prob_2, ref _resistList))
                     {
                         _list.Add(data);
                     }

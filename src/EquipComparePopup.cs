@@ -67,7 +67,7 @@ public class EquipComparePopup : _Manager
 		_equipCB = equipCB;
 		_cancelCB = cancelCB;
 
-		thisPopup = ObjectFactory.inst.CreateGameObject(Strings.Path.EquipComparePopup).GetComponent<EquipComparePopup>();
+		thisPopup = ObjectFactory.Instance.CreateGameObject(Strings.Path.EquipComparePopup).GetComponent<EquipComparePopup>();
 		thisPopup.SetEquipInfo(equip, scene);
 		thisPopup.FindForegoundCanvas (CanvasType.PopupUI);
 		thisPopup.canvas_.AddChild (thisPopup);
@@ -83,7 +83,7 @@ public class EquipComparePopup : _Manager
 		_equipCB = endCB;
 		_cancelCB = cancelCB;
 
-		thisPopup = ObjectFactory.inst.CreateGameObject(Strings.Path.EquipComparePopup).GetComponent<EquipComparePopup>();
+		thisPopup = ObjectFactory.Instance.CreateGameObject(Strings.Path.EquipComparePopup).GetComponent<EquipComparePopup>();
 		thisPopup.SetRecipeInfo(recipe, scene);
 		thisPopup.FindForegoundCanvas (CanvasType.PopupUI);
 		thisPopup.canvas_.AddChild (thisPopup);
@@ -339,7 +339,7 @@ public class EquipComparePopup : _Manager
 
 		unitScrollView.makeCellDelegate = (RectTransform contentsRectTransform, GameObject cellPreb, int index) =>
 		{
-			var cell = ObjectFactory.inst.CreateGameObject(Strings.Path.EquipComparePopupCharCellPrefab);
+			var cell = ObjectFactory.Instance.CreateGameObject(Strings.Path.EquipComparePopupCharCellPrefab);
 			_Datatable.ItemEquip equip = null;
 			if (targetEquip != null)
 			{

@@ -1,4 +1,3 @@
-using GameTween;
 using System.Collections.Generic;
 using static LDHandler;
 using AL;

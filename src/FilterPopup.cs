@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 
-using Com.Line.Communication;
-using SimpleJSON;
 /// <summary>
 /// Builds filter buttons on demand in a grid of three columns and destroys them on Hide.
 /// </summary>
@@ -30,7 +28,7 @@ public class FilterPopup : PopupUI
             EquipType equipType = (EquipType)i;
 
             // NONE gets no button, so objectIndex, not i, drives the grid layout.
-            if (equipType == EquipType.NONE)
+            if (equipType == EquipType.none)
                 continue;
 
             GameObject typeButtonObject = Singleton<ObjectFactory>.Instance.CreateGameObject(Strings.Path.FilterButtonCellPrefab);

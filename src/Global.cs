@@ -19,26 +19,27 @@ public class Global
         OK,
     }
 
-    static Global _inst;
-    static int _mainThreadId;
+    static Global _inst = new Global();
 
     public static Global Inst
     {
         get
         {
-            if (_inst == null)
-            {
-                _mainThreadId = Thread.CurrentThread.ManagedThreadId;
-                _inst = new Global();
-            }
-            // The runner is remade on the main thread when a scene reset took it away.
-            if (Thread.CurrentThread.ManagedThreadId == _mainThreadId && _inst.m_Runner == null)
-            {
-                GameObject go = new GameObject("Global");
-                UnityEngine.Object.DontDestroyOnLoad(go);
-                _inst.m_Runner = go.AddComponent<GlobalRunner>();
-            }
+            // The runner object is made (again, after a reset of the scenes) by the game's own
+            // thread, never by a pool thread that pushes an answer.
+            if (!Thread.CurrentThread.IsThreadPoolThread)
+                _inst.EnsureRunner();
             return _inst;
+        }
+    }
+
+    void EnsureRunner()
+    {
+        if (m_Runner == null)
+        {
+            GameObject go = new GameObject("Global");
+            UnityEngine.Object.DontDestroyOnLoad(go);
+            m_Runner = go.AddComponent<GlobalRunner>();
         }
     }
 
@@ -50,6 +51,7 @@ public class Global
 
     public void Start()
     {
+        EnsureRunner();
         m_Runner.StartCoroutine(StartRoutine());
     }
 

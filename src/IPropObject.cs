@@ -11,8 +11,8 @@ public interface IPropObject
 	void SetPropData(PropProperty _data);
 	Vector3 GetPosition(int gridX,int gridY );
 	void InitWithData();
-	Coroutine Collide(PropProperty _target, Action _endCollBack);
-	Coroutine CollideActionFriend(PropActor friend,Action _endCollBack);
+	Coroutine Collide(PropProperty _target, Action _endCollBack = null);
+	Coroutine CollideActionFriend(PropActor friend,Action _endCollBack = null);
 	void RemoveObject();
 	Coroutine UpdateTurn();
 	bool IsMoveable();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Tutorial;
 
 /// <summary>
 /// Holds no fields or behaviour of its own.

@@ -102,7 +102,7 @@ public class ItemCell : MonoBehaviour
         if (m_ItemType01Img != null)
         {
             // Without a scene logic no sprite can be looked up, so the icon is hidden instead.
-            if (_attackType == AttackType.NormalType ||
+            if (_attackType == AttackType.none ||
                 _logic == null)
             {
                 m_ItemType01Img.gameObject.SetActive(false);
@@ -122,7 +122,7 @@ public class ItemCell : MonoBehaviour
 
         if (m_ItemType02Img != null)
         {
-            if (_attribute == Attr.None ||
+            if (_attribute == Attr.none ||
                 _logic == null)
             {
                 m_ItemType02Img.gameObject.SetActive(false);

@@ -1997,7 +1997,7 @@ public class LDHandler
 				foreach (object obj in arr) 
 				{
 					DungeonPassive ntype = (DungeonPassive)((int)obj);
-					if (ntype == DungeonPassive.None)
+					if (ntype == DungeonPassive.none)
 						continue;
 					List<SimulationPassiveSkill> list = new List<SimulationPassiveSkill> ();
 					foreach (SimulationPassiveSkill passive_ in _sources) 

@@ -57,8 +57,6 @@ public class LineNoticeManager : MonoBehaviour
 
         GameObject line = Singleton<ObjectFactory>.Instance.CreateGameObject(Strings.Path.LineNoticePrefab);
         line.transform.SetParent(transform, false);
-        Text text = line.GetComponent<Text>();
-        text.supportRichText = current.isUseRichText;
-        text.text = current.notice;
+        line.GetComponent<Text>().text = current.notice;
     }
 }

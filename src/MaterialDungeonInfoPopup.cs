@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Com.Line.Communication;
-using SimpleJSON;
 using System;
 
 public class MaterialDungeonInfoPopup : PopupUI

@@ -554,7 +554,7 @@ public static class MethodExtensionForMonoBehaviourTransform
     /// </summary>
     public static bool IsEquipJob ( this _Datatable.ItemEquip dtData, LDHandler.CharacterInfo _info )
     {
-        if ( dtData.gender != _Datatable.ItemEquip.GENDER.BOTH &&
+        if ( dtData.gender != (int)Gender.all &&
             _info.ParentUnit.dtUnitData.gender != dtData.gender )
         {
             return false;
@@ -562,7 +562,7 @@ public static class MethodExtensionForMonoBehaviourTransform
 
         // If equipJob is not the NONE_EXCEPT value, it is a whitelist and unequipJob is ignored.
         // Otherwise every job is allowed except those in unequipJob.
-        if ( dtData.equipJob != ( ( int )_Datatable.ItemEquip.JOB.NONE_EXCEPT ).ToString () )
+        if ( dtData.equipJob != ( ( int )JobList.all ).ToString () )
         {
             if ( !Array.Exists<string> ( dtData.equipJob.Split ( ',' ),
                 element => element == _info.MyJob.dtJob.job.ToString () ) )

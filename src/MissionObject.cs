@@ -138,8 +138,8 @@ public class MissionObject : MonoBehaviour
 			var names = System.Enum.GetNames(typeof(MissionType));
 			for (int i = 0; i < names.Length; i++) 
 			{
-				if (i == (int)MissionType.login 
-					|| i == (int)MissionType.attendance) continue;
+				if (i == (int)MissionType.none 
+					|| i == (int)MissionType.clear) continue;
 
 				_buttonNames.Add(Datatable.Inst.dtUIText.GetML("MISSION_MENU_" + names[i].ToUpper()));
 				_sortedDic.Add(i, new List<int>());
@@ -152,7 +152,7 @@ public class MissionObject : MonoBehaviour
 			if (Datatable.Inst.dtMission.ContainsKey(missionKeys[i]))
 			{
 				int missionType = m_User.Missions[missionKeys[i]].missionType;
-				if (missionType == (int)MissionType.attendance) continue;
+				if (missionType == (int)MissionType.clear) continue;
 
 				if (_missionsCountDic.ContainsKey(missionType)) {
 					_missionsCountDic[missionType] = _missionsCountDic[missionType] + 1;

@@ -24,7 +24,7 @@ public class NotiSettingObject : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		_isAllEnable = SettingManager.Inst.isEnableAllPush;
+		_isAllEnable = SettingManager.Inst.isUsePush;
 		_isEnergyEnable = SettingManager.Inst.isEnableEnergyPush;
 		_isBattleEnergyEnable = SettingManager.Inst.isEnableBattleEnergyPush;
 		_isEventEnable = SettingManager.Inst.isEnableEventPush;
@@ -58,7 +58,7 @@ public class NotiSettingObject : MonoBehaviour
 			return;
 		}
 
-		SettingManager.Inst.isEnableAllPush = _isAllEnable = isEnable;
+		SettingManager.Inst.isUsePush = _isAllEnable = isEnable;
 
 		SettingManager.Inst.SaveSettingData();
 		this.SetButtonEnable(this.allCheckImages, _isAllEnable);

@@ -90,7 +90,7 @@ public class PacketHandler : IDisposable
 
 		Dictionary<string, string> headers = new Dictionary<string, string>();
 		headers[PublishOption.CompressedPacketKey] = "gzip";
-		AL.HTTP.Post(ServerUrl.TrimEnd('/') + "/" + req.Cmd, Encoding.UTF8.GetBytes(LitJson.JsonMapper.ToJson(body)),
+		AL.HTTP.Post(ServerUrl.TrimEnd('/') + "/" + req.Cmd, Encoding.UTF8.GetBytes(AL.Util.JsonEncode(body)),
 			headers, req.timeOutMiliSec, handler.OnResponse);
 		return handler;
 	}

@@ -74,6 +74,27 @@ public partial class PassiveSkillManager : Singleton<PassiveSkillManager> {
 			}
 		}
 	}
+	/// <summary>
+	/// Casts the member's passives that fire on _condition, one after another, as a death skill
+	/// is cast; the passives that fired spend a use.
+	/// </summary>
+	private IEnumerator UseConditionSkill(LDMember _member, SkillPassiveActivateCondition _condition)
+	{
+		List<SimulationPassiveSkill> usedPassives;
+		List<SimulationSkill> skills = CreateActiveSkills(_member, _condition, out usedPassives);
+		usedPassives.ConsumeUseCount();
+		foreach(SimulationSkill skill in skills)
+		{
+			SkillSource source = new SkillSource();
+			source.SkillFromType = SkillSource.Type.PassiveSkill;
+			source.SimulSkill = skill;
+			LDMember targetUnit = BattleManager.inst.FindSkillTarget(skill, _member);
+			if(targetUnit != null)
+			{
+				yield return MonoSingle<BattleLogic>.mThis.SkillAction(_member, targetUnit, source);
+			}
+		}
+	}
 	#endregion
 	#region DungeonPassive
 	/// <summary>

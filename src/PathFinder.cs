@@ -36,7 +36,7 @@ public class PathFinder
         {
             for (int x = 0; x < mgr.width; ++x)
             {
-                byte tile = mgr.boardAt(x, y);
+                int tile = mgr.boardAt(x, y);
                 // Only tiles with a value above zero get a node, and nodeAt returns null for the
                 // rest, so walls never appear as neighbours.
                 if (tile > 0)
@@ -151,16 +151,16 @@ public class PathFinder
                 {
                     // Each look moves the opposite way along x or y, for example LEFT adds one to
                     // x; the numeric case values come from the table's look field.
-                    case (int)DirType.LEFT:
+                    case (int)GObject.Direction.Left:
                         ++currentX;
                         break;
-                    case (int)DirType.UP:
+                    case (int)GObject.Direction.Up:
                         ++currentY;
                         break;
-                    case (int)DirType.RIGHT:
+                    case (int)GObject.Direction.Right:
                         --currentX;
                         break;
-                    case (int)DirType.DOWN:
+                    case (int)GObject.Direction.Down:
                         --currentY;
                         break;
                 }
@@ -335,7 +335,7 @@ public class PathFinder
         return ret;
     }
 
-    public List<Point> GetPathFromNode(Node node, int fromX, int fromY, int moveCount, PropActor _enemyActor = null)
+    public List<Point> GetPathFromNode(Node node, int fromX = -1, int fromY = -1, int moveCount = -1, PropActor _enemyActor = null)
     {
         List<Point> ret = new List<Point>();
         for (Node n = node; n != null; n = n.prev)

@@ -53,6 +53,16 @@ public class PostalObject : _Manager
 
 	private List<RewardObject> postalRewardList = new List<RewardObject>();
 
+	/// <summary>
+	/// Closes the mailbox if one is open.
+	/// </summary>
+	public static void HidePostalObject()
+	{
+		PostalObject popup = FindObjectOfType<PostalObject>();
+		if (popup != null)
+			popup.Hide();
+	}
+
 	public static void ShowPostal(ISceneLogic scene, Action hideCB = null)
 	{
 

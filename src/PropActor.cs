@@ -212,7 +212,8 @@ public class PropActor : SpineActor, IPropObject
             m_PorpProperty.x = next.x;
             m_PorpProperty.y = next.y;
 
-            TileObject tile = GetCurrentTile();
+            // The tile stepped on bounces, where the board's tiles are shown.
+            TileObject tile = MonoSingle<BoardLogic>.mThis != null ? GetCurrentTile() : null;
             if (tile != null) tile.OnStepOn();
 
             if (_stepAction != null)

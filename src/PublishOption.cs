@@ -22,7 +22,7 @@ public class PublishOption {
 	static public string BundleName = "YOUR_BUNDLE_ID";
 	static public string AppID = "YOUR_APP_ID"; 
 
-	static private ConnectServerType m_ConnectedServerType = ConnectServerType.none;
+	static private ConnectServerType m_ConnectedServerType = ConnectServerType.None;
 	static public System.Action<ConnectServerType> ConnectServerTypeChangeCB;
 
 	static public ConnectServerType ConnectedServerType{get{return m_ConnectedServerType;}}

@@ -89,7 +89,7 @@ public class QuestCharActorPrefab : Button
                 var info = LDHandler.Inst.m_PlayUser.Quests[key];
                 // A quest that is complete or at the reward state gets the unclaimed marker, which
                 // takes priority over the plain has-quest marker.
-                if (info.status == (int)QuestState.complete || info.status == (int)QuestState.reward)
+                if (info.status == (int)QuestState.complete || info.status == (int)QuestState.notreceive)
                 {
                     _isNotRecive = true;
                     break;

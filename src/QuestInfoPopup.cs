@@ -85,7 +85,7 @@ public class QuestInfoPopup : PopupUI {
             var objTypeField = type.GetField("ObjType_" + i);
             var objType = (QuestObjectiveType)Convert.ToInt32(objTypeField.GetValue(_questData));
 
-            if(objType == QuestObjectiveType.None)
+            if(objType == QuestObjectiveType.none)
             {
                 targetObjects[i].gameObject.SetActive(false);
             }
@@ -254,7 +254,7 @@ public class QuestInfoPopup : PopupUI {
                     if (LDHandler.Inst.IsEnableLevelDungeon(dungeonId) == true)
                     {
                         GameDataManager.inst.SetQuestToWorld(dungeonId);
-                        Singleton<GameSceneManager>.Instance.LoadSceneLevel("world");
+                        Singleton<GameSceneManager>.Instance.LoadSceneLevel("World");
                     }
 
                     else

@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using AL;
 using UnityEngine;
-using AssetKit;
-using AssetKit.PackageCreater;
 using UnityEngine.UI;
 using static _Datatable;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Com.Line.Communication;
-using SimpleJSON;
 
 /// <summary>
 /// Shows a recipe's rank, progress and the stat ranges a crafted item can roll.

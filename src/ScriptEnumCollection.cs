@@ -145,6 +145,9 @@ public enum RES_CMDS
 	PvPRewardInfo,
 	PvPShopItem,
 	PvPIndexFlag,
+	QuestList,
+	QuestReward,
+	QuestNotify,
 }
 
 
@@ -188,6 +191,7 @@ public enum RewardType
 	chronoglass,
 	battleenergy,
 	pvpcoin,
+	equip,
 }
 
 public enum SellType

@@ -95,6 +95,12 @@ public class SettingManager
     }
 
 
+    // Which pushes the player takes, under the isUsePush master switch.
+    public bool isEnableEnergyPush { get { return settingData.isEnableEnergyPush; } set { settingData.isEnableEnergyPush = value; } }
+    public bool isEnableBattleEnergyPush { get { return settingData.isEnableBattleEnergyPush; } set { settingData.isEnableBattleEnergyPush = value; } }
+    public bool isEnableEventPush { get { return settingData.isEnableEventPush; } set { settingData.isEnableEventPush = value; } }
+    public bool isEnableRareBoxPush { get { return settingData.isEnableRareBoxPush; } set { settingData.isEnableRareBoxPush = value; } }
+
     public bool isWorldMapDungeonFlag
     {
         get
@@ -147,6 +153,10 @@ public class SettingManager
         public float bgmVolume = 1f;
         public float seVolume = 1f;
         public bool isUsePush = true;
+        public bool isEnableEnergyPush = true;
+        public bool isEnableBattleEnergyPush;
+        public bool isEnableEventPush;
+        public bool isEnableRareBoxPush = true;
         public Dictionary<int, long> popupDisableDic = new Dictionary<int, long>();
         public List<int> noticeReadIds = new List<int>();
         public Dictionary<int, int> helpReadIdDic = new Dictionary<int, int>();

@@ -47,6 +47,16 @@ public class ShopObject : _Manager{
         }
     }
 
+	/// <summary>
+	/// Closes the shop if one is open.
+	/// </summary>
+	static public void HideShopObject()
+	{
+		ShopObject shop = FindObjectOfType<ShopObject>();
+		if (shop != null)
+			shop.Hide();
+	}
+
 	static public void ShowInventory(ISceneLogic scene, ShopType type, Action _hideAction = null )
 	{
         if (isShopPopup) return;

@@ -38,4 +38,10 @@ public class Singleton<T> : MonoBehaviour
         if (_instance == null)
             _instance = this as T;
     }
+
+    public virtual void OnDestroy()
+    {
+        if (_instance == this)
+            _instance = null;
+    }
 }

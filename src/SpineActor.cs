@@ -25,6 +25,7 @@ public class SpineActor : GObject, ISpineBaseObject
             }
             return m_SnapShot;
         }
+        set { m_SnapShot = value; }
     }
 
     public GameObject Shadow { get { return CurrnetSnapShot.Shadow; } }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameTable.InGame;
 
 /// <summary>
 /// Pause popup: it saves and freezes Time.timeScale, and gives it back when closed or disabled.
@@ -47,6 +46,14 @@ public class StopPopup : PopupUI
         thisPopup.transform.SetAsLastSibling();
 
         m_CountinuButton.interactable = m_StopButton.interactable = true;
+    }
+
+    /// <summary>
+    /// Closes the pause like Continue: the time comes back and the panel goes.
+    /// </summary>
+    public void ClosePopup()
+    {
+        TouchContinueButton();
     }
 
     public void TouchContinueButton()

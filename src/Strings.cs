@@ -203,6 +203,8 @@ public static class Strings
         public readonly static string npcSleep01 = Effect + "/npc_sleep01";
         public readonly static string RewardPopup = UIPrefab + "/Reward/RewardPopup";
         public readonly static string RepeatDungeonPopup = UIPrefab + "/WorldMap/RepeatDungeonPopup";
+        public readonly static string WelcomeGifts_Get01 = Effect + "/ui_welcomegift_get01";
+        public readonly static string WelcomeGifts_Get02 = Effect + "/ui_welcomegift_get02";
 
         public static class File
         {
@@ -285,7 +287,7 @@ public static class Strings
     {
         // undefine has no text entry; returning null here keeps it from building a key that would
         // not resolve.
-        if (stat == Stat.undefine) return null;
+        if (stat == Stat.none) return null;
         // The key is the prefix plus the upper-cased enum name, e.g. Stat.atk gives
         // "ENUM_STAT_ATK", so renaming an enum member changes which text entry is looked up.
         return Datatable.Inst.dtUIText.GetML(string.Format("{0}{1}", Prefix.enumStat, stat.ToString().ToUpper()));
@@ -302,7 +304,7 @@ public static class Strings
     {
         // undefine yields null rather than a formatted string, so callers must handle a missing
         // label.
-        if (stat == Stat.undefine) return null;
+        if (stat == Stat.none) return null;
         // These five stats are shown as whole numbers; truncation runs before scaling, so 120.7
         // becomes 120 and then gets multiplied by the row's factor.
         if (stat == Stat.hp || stat == Stat.atk || stat == Stat.def || stat == Stat.attackSpeed || stat == Stat.endurance)

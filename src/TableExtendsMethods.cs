@@ -315,7 +315,7 @@ public static class TableExtendsMethods
         return _me[_Level - 1].totalExp;
     }
 
-    public static string GetML(this Dictionary<string, UIText> _me, TextConst _textConst)
+    public static string GetML(this Dictionary<string, _Datatable.UIText> _me, TextConst _textConst)
     {
         // Builds keys like "UIText.text.<name>" for the shared localization lookup; the dictionary
         // itself is not read.
@@ -323,7 +323,7 @@ public static class TableExtendsMethods
         return Datatable.Inst.GetML(str);
     }
 
-    public static string GetML(this Dictionary<string, UIText> _me, string _string)
+    public static string GetML(this Dictionary<string, _Datatable.UIText> _me, string _string)
     {
         string str = string.Format("UIText.text.{0}", _string);
         return Datatable.Inst.GetML(str);
@@ -432,4 +432,17 @@ public static class TableExtendsMethods
 
         return _releaseBuffClasses;
     }
+
+    /// <summary>
+    /// Reads a quest's numbered column for one slot by name, e.g. ObjType_0 or objParam_2.
+    /// </summary>
+    static object QuestSlot(Quest _me, string _column, int _index)
+    {
+        return typeof(Quest).GetField(_column + "_" + _index).GetValue(_me);
+    }
+    public static QuestObjectiveType GetObjectTypeByIndex(this Quest _me, int _index) { return (QuestObjectiveType)(int)QuestSlot(_me, "ObjType", _index); }
+    public static string GetParamStrByIndex(this Quest _me, int _index) { return (string)QuestSlot(_me, "objParam", _index); }
+    public static int GetLinkDungeonIdByIndex(this Quest _me, int _index) { return (int)QuestSlot(_me, "objLinkDungeon", _index); }
+    public static int GetObjectDialogIdByIndex(this Quest _me, int _index) { return (int)QuestSlot(_me, "objDialog", _index); }
+    public static string GetDescStrByIndex(this Quest _me, int _index) { return Datatable.Inst.GetML(_me.GetType(), "objDesc." + _index, _me.questId.ToString()); }
 }

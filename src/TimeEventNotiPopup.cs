@@ -72,7 +72,7 @@ public class TimeEventNotiPopup : MonoBehaviour
 			buttonGameObject.transform.SetLocalPosXY(this.buttonStartPosition.x - this.positionDeltaX * i, this.buttonStartPosition.y);
 
 			var data = Datatable.Inst.dtEventData[LDHandler.Inst.m_PlayUser.TimeEvents[this._keys[i]].eventId];
-			var sprite = data.eventType == (int)TimeEventType.goldBoostExplore ? goldSprite : expSprite;
+			var sprite = data.eventType == (int)TimeEventType.goldboostexplore ? goldSprite : expSprite;
 			// param is a fraction: 0.25 is shown as "+25%".
 			buttonGameObject.GetComponent<TimeEventButtonCell>().SetData(TouchButton, i, sprite, string.Format("+{0}%", data.param * 100));
 		}
@@ -138,7 +138,7 @@ public class TimeEventNotiPopup : MonoBehaviour
 		}
 
 		var text = string.Format("{0} {1}", weekString, string.Format(Datatable.Inst.dtUIText.GetML(TextConst.COMMON_EVENT_TIME), startHour, finishHour));
-		if (data.eventType == (int)TimeEventType.goldBoostExplore)
+		if (data.eventType == (int)TimeEventType.goldboostexplore)
 		{
 			text = string.Format("{0}\n{1}", text, string.Format(Datatable.Inst.dtUIText.GetML(TextConst.ENUM_TIMEEVENTTYPE_GOLDBOOSTEXPLORE), data.param * 100));
 		}

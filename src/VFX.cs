@@ -67,10 +67,10 @@ public class VFX : EventCheckGameObject<VFX>
     private IEnumerator Start()
     {
         if (m_Data.delay > 0f)
-            yield return new WaitForSeconds(m_Data.delay);
+            yield return new WaitForSeconds((float)m_Data.delay);
         Sounds.Play(m_Data.vfxSound);
 
-        if (m_Data.vfxType == (int)SkillVFXType.Effect)
+        if (m_Data.vfxType == (int)SkillVFXType.effect)
         {
             m_GameEffect = Singleton<ObjectFactory>.Instance.CreateEffect(m_Data.vfx);
             // Destroying the effect also destroys this VFX object, so this object lives exactly as
@@ -111,7 +111,7 @@ public class VFX : EventCheckGameObject<VFX>
                 m_GameEffect.transform.localEulerAngles += m_Data.rotation.GetVector();
             }
             // Overwrites the scale rather than multiplying it.
-            m_GameEffect.transform.localScale = Vector3.one * m_Data.scale;
+            m_GameEffect.transform.localScale = Vector3.one * (float)m_Data.scale;
 
             if(AttachActor == null && Maker != null)
             {
@@ -129,30 +129,30 @@ public class VFX : EventCheckGameObject<VFX>
         {
             var fadeType = (CameraBgType)m_CameraData.bgType;
             if (fadeType == CameraBgType.fadein)
-                Singleton<CameraDirectionManager>.Instance.DirectionBG_FadeIn(m_CameraData.bgColor.GetColor(), m_CameraData.bgFadeTime, m_DirectionTargetList);
+                Singleton<CameraDirectionManager>.Instance.DirectionBG_FadeIn(m_CameraData.bgColor.GetColor(), (float)m_CameraData.bgFadeTime, m_DirectionTargetList);
             else if (fadeType == CameraBgType.fadeout)
-                Singleton<CameraDirectionManager>.Instance.DirectionBG_FadeOut(m_CameraData.bgFadeTime);
+                Singleton<CameraDirectionManager>.Instance.DirectionBG_FadeOut((float)m_CameraData.bgFadeTime);
 
             var blinkType = (CameraBlinkType)m_CameraData.blinkType;
             if (blinkType == CameraBlinkType.blink && m_CameraData.blinkCount > 0)
-                Singleton<CameraDirectionManager>.Instance.BlinkFG(m_CameraData.blinkColor.GetColor(), m_CameraData.blinkFadeInTime, 
-                    m_CameraData.blinkKeepTime, m_CameraData.blinkFadeOutTime, m_CameraData.blinkCount, m_CameraData.blinkGapTime);
+                Singleton<CameraDirectionManager>.Instance.BlinkFG(m_CameraData.blinkColor.GetColor(), (float)m_CameraData.blinkFadeInTime, 
+                    (float)m_CameraData.blinkKeepTime, (float)m_CameraData.blinkFadeOutTime, m_CameraData.blinkCount, (float)m_CameraData.blinkGapTime);
 
             var focusType = (CameraFocusType)m_CameraData.focusType;            
             if (focusType == CameraFocusType.focus)
             {
                 // Focuses on the actor when one is set, otherwise on the center position.
                 if(FocusTarget != null)
-                    Singleton<CameraDirectionManager>.Instance.Focus(FocusTarget, m_CameraData.zoomRate, m_CameraData.focusTime);
+                    Singleton<CameraDirectionManager>.Instance.Focus(FocusTarget, (float)m_CameraData.zoomRate, (float)m_CameraData.focusTime);
                 else
-                    Singleton<CameraDirectionManager>.Instance.Focus(m_CenterPos, m_CameraData.zoomRate, m_CameraData.focusTime);
+                    Singleton<CameraDirectionManager>.Instance.Focus(m_CenterPos, (float)m_CameraData.zoomRate, (float)m_CameraData.focusTime);
             }                
             else if (focusType == CameraFocusType.unfocus)
-                Singleton<CameraDirectionManager>.Instance.UnFocus(m_CameraData.focusTime);
+                Singleton<CameraDirectionManager>.Instance.UnFocus((float)m_CameraData.focusTime);
 
             if (m_CameraData.numberOfShakes > 0)
                 Singleton<CameraDirectionManager>.Instance.Shake(m_CameraData.numberOfShakes, m_CameraData.shakeAmount.GetVector(), Vector3.zero, 
-                    m_CameraData.shakeDistance, m_CameraData.shakeSpeed, m_CameraData.decayRate);
+                    (float)m_CameraData.shakeDistance, (float)m_CameraData.shakeSpeed, (float)m_CameraData.decayRate);
 
             // Camera VFX keeps nothing alive after issuing its requests, so it destroys itself at
             // once.

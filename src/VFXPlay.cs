@@ -51,7 +51,7 @@ public class VFXPlay : MonoBehaviour
             SkillVFX vfxData = null;
             if (Datatable.Inst.dtSkillVFX.TryGetValue(vid, out vfxData))
             {
-                if (vfxData.vfxType != (int)VFX.VFXType.Camera)
+                if (vfxData.vfxType != (int)SkillVFXType.camera)
                 {
                     // Self plays on this actor, other plays on each target's own VFXPlay, and
                     // target places one effect at the centre of all targets.
@@ -178,7 +178,7 @@ public class VFXPlay : MonoBehaviour
         vfx.AddEventOnDestroy(OnDestroyVFX);
 
         // Camera effects are never stored, so RemoveVFX by phase does not clear them.
-        if (_vfxData.vfxType != (int)VFX.VFXType.Camera)
+        if (_vfxData.vfxType != (int)SkillVFXType.camera)
         {
             AddVFX(_status, vfx);
         }

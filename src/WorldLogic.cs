@@ -7,14 +7,9 @@ using UnityEngine.UI;
 
 
 
-using TileSystem;
 
 using static LDHandler;
-using InventoryMenu;
-using Toast;
-using AL.JsonForDotNet;
 using AL;
-using PacketDefine;
 
 /// <summary>
 /// World map scene: area and difficulty browsing, dungeon entry with an optional friend's party,

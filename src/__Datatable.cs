@@ -170,6 +170,8 @@ public class __Datatable : _Datatable
 
 
 		public float DungeonHelpPopupShowTime;
+
+		public string NewUserWelcomeGiftNPCData;
 	}
 
 	Dictionary<int, List<int>> _materialInRecipeList = new Dictionary<int, List<int>>();
@@ -417,7 +419,7 @@ public class __Datatable : _Datatable
 			    Datatable.Inst.dtDungeonInfoList[idx].infoType == (int)DungeonInfoType.rewardrarebox ||
 			    Datatable.Inst.dtDungeonInfoList[idx].infoType == (int)DungeonInfoType.monster)
 			{
-				if( Datatable.Inst.dtDungeonInfoList[idx].rewardType == (int)RewardType.item_material &&
+				if( Datatable.Inst.dtDungeonInfoList[idx].rewardType == (int)RewardType.material &&
 				    Datatable.Inst.dtDungeonInfoList[idx].id == materialId)
 				{
 					returnValue.Add(Datatable.Inst.dtDungeonInfoList[idx].dungeonId);

@@ -131,9 +131,14 @@ namespace GameServer
 			}
 		}
 
+		public static T Clone<T>(T o) { return JsonSerializer.Deserialize<T>(Write(o), s_Options); }
+
 		public static string Write(object o)
 		{
 			return JsonSerializer.Serialize(o, o == null ? typeof(object) : o.GetType(), s_Options);
 		}
 	}
 }
+
+// QuestObjectiveType.cs, shared with the client, says "using UnityEngine;" and uses nothing of it.
+namespace UnityEngine { }

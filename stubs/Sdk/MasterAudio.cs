@@ -1,5 +1,6 @@
 // Stand-in for Master Audio (DarkTonic.MasterAudio): the MasterAudio component and the static calls the game makes.
-// Nothing is heard: a sound plays once the scene's MasterAudio object has woken, and the volume is kept.
+// Nothing is heard; the volume is kept. The scenes are not shipped, so the MasterAudio object that the game's first
+// scene would hold is made on first use and kept across scenes.
 using UnityEngine;
 
 namespace DarkTonic.MasterAudio
@@ -13,14 +14,24 @@ namespace DarkTonic.MasterAudio
     {
         public float _masterAudioVolume = 1f;
 
-        /// The MasterAudio object of the scene, once one has woken; null before.
-        public static MasterAudio Instance { get; set; }
-        public static bool SoundsReady => Instance != null;
+        static MasterAudio instance;
 
-        void Awake()
+        public static MasterAudio Instance
         {
-            if (Instance == null) Instance = this;
+            get
+            {
+                if (instance == null) instance = FindObjectOfType<MasterAudio>();
+                if (instance == null)
+                {
+                    var go = new GameObject("MasterAudio");
+                    DontDestroyOnLoad(go);
+                    instance = go.AddComponent<MasterAudio>();
+                }
+                return instance;
+            }
+            set => instance = value;
         }
+        public static bool SoundsReady => Instance != null;
 
         public static bool PlaySoundAndForget(string sType, float volumePercentage = 1f, float? pitch = null, float delaySoundTime = 0f, string variationName = null) =>
             PlaySound(sType, volumePercentage, pitch, delaySoundTime, variationName).SoundPlayed;

@@ -2,7 +2,6 @@
 // frame by Time.deltaTime times its timeScale, SkeletonUtility with the bone objects it spawns, and the
 // SkeletonDataAsset and AtlasAsset assets, whose files are not shipped (their skeleton is SkeletonData.Blank).
 using Spine;
-using Spine.Unity;
 using UnityEngine;
 
 public class SkeletonDataAsset : ScriptableObject
@@ -12,6 +11,13 @@ public class SkeletonDataAsset : ScriptableObject
 }
 
 public class AtlasAsset : ScriptableObject { }
+
+public class SkeletonUtilityBone : MonoBehaviour
+{
+    public enum Mode { Follow, Override }
+    public string boneName;
+    public Mode mode;
+}
 
 namespace Spine.Unity
 {
@@ -35,13 +41,6 @@ namespace Spine.Unity
         public AnimationState state { get { Init(); return st; } }
 
         void Update() => state.Update(Time.deltaTime * timeScale);
-    }
-
-    public class SkeletonUtilityBone : MonoBehaviour
-    {
-        public enum Mode { Follow, Override }
-        public string boneName;
-        public Mode mode;
     }
 
     public class SkeletonUtility : MonoBehaviour

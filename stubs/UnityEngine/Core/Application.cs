@@ -9,7 +9,6 @@ namespace UnityEngine
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
     public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
 
     public static class Application
     {
@@ -29,13 +28,9 @@ namespace UnityEngine
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isFocused => true;
         public static string version => "1.0.0";
-        public static string unityVersion => "2017.4.0f1";
         public static string identifier => "com.game.rpg";
         public static string bundleIdentifier => identifier;
-        public static string productName => "Game";
-        public static string companyName => "Game";
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Korean;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
@@ -59,27 +54,18 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { LastOpenedURL = url; }
         public static void Quit() { QuitRequested = true; }
-        internal static void Reset() { logMessageReceived = null; QuitRequested = false; LastOpenedURL = null; }
+        internal static void Reset() { logMessageReceived = null; QuitRequested = false; LastOpenedURL = null; platform = RuntimePlatform.LinuxPlayer; }
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
-    public struct Resolution { public int width, height, refreshRate; }
-
     public static class Screen
     {
-        public static int width { get; private set; } = 720;
-        public static int height { get; private set; } = 1280;
+        public static int width => 720;
+        public static int height => 1280;
         public static float dpi => 320f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public static class SystemInfo
@@ -96,11 +82,6 @@ namespace UnityEngine
             }
         }
         public static string deviceModel => "Linux PC";
-        public static string deviceName => Environment.MachineName;
-        public static DeviceType deviceType => DeviceType.Desktop;
         public static string operatingSystem => RuntimeInformation.OSDescription;
-        public static int systemMemorySize => 4096;
-        public static int processorCount => Environment.ProcessorCount;
-        public static string graphicsDeviceName => "None";
     }
 }

@@ -25,10 +25,7 @@ namespace UnityEngine
             catch (IOException) { return null; }
         }
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary) };
 
-        public string[] GetAllAssetNames() => (string[])names.Clone();
-        public bool Contains(string name) => names.Contains(name);
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
         public Object LoadAsset(string name) => LoadAsset(name, typeof(GameObject));
         public Object LoadAsset(string name, Type type)
@@ -41,7 +38,6 @@ namespace UnityEngine
             if (o != null) loaded[(name, type)] = o;
             return o;
         }
-        public T[] LoadAllAssets<T>() where T : Object => names.Select(n => LoadAsset<T>(n)).Where(a => a != null).ToArray();
         public void Unload(bool unloadAllLoadedObjects)
         {
             if (unloadAllLoadedObjects) foreach (var o in loaded.Values) o.destroyed = true;

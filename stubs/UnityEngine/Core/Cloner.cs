@@ -62,7 +62,9 @@ namespace UnityEngine
             foreach (var c in src.components)
             {
                 if (c is Transform || c.destroyed) continue;
-                var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                Component copy;
+                try { copy = (Component)Activator.CreateInstance(c.GetType(), true); }
+                catch (Exception e) { Engine.ReportException(e); continue; }
                 copy.go = dst;
                 if (c is Behaviour b) ((Behaviour)copy).SetEnabledQuiet(b.enabled);
                 dst.components.Add(copy);

@@ -67,6 +67,5 @@ namespace UnityEngine
         public virtual bool isDone => sceneName != null ? done : done || Time.frameCount > frame;
         public virtual float progress { get => isDone ? 1f : prog; internal set => prog = value; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
         static readonly bool verbose = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
         public static int ErrorCount { get; private set; }
         public static string LastError { get; private set; }
-        public static bool isDebugBuild => false;
-        public static bool developerConsoleVisible { get; set; }
 
         static void Write(LogType type, object message)
         {
@@ -36,10 +34,5 @@ namespace UnityEngine
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
         public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) Write(LogType.Assert, string.Format(format, args)); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void Break() { }
     }
 }

@@ -137,7 +137,7 @@ namespace UnityEngine
         static void EndOfFrame()
         {
             for (int i = 0; i < timedDestroys.Count; i++)
-                if (Time.time >= timedDestroys[i].Value) { destroyQueue.Add(timedDestroys[i].Key); timedDestroys.RemoveAt(i--); }
+                if (Time.time + 1e-4f >= timedDestroys[i].Value) { destroyQueue.Add(timedDestroys[i].Key); timedDestroys.RemoveAt(i--); }
             while (destroyQueue.Count > 0)
             {
                 var o = destroyQueue[0];
@@ -177,7 +177,9 @@ namespace UnityEngine
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && go.GetComponents(t).Length == 0 && GameObject.CanAutoAdd(t)) AddComponent(go, t, depth);
-            var c = (Component)Activator.CreateInstance(type, true);
+            Component c;
+            try { c = (Component)Activator.CreateInstance(type, true); }
+            catch (Exception e) { ReportException(e); return null; }
             c.go = go;
             go.components.Add(c);
             if (depth < FillDepth) Fill(c, depth);
@@ -436,7 +438,6 @@ namespace UnityEngine
             invokes.Any(i => !i.dead && ReferenceEquals(i.mb, mb) && (method == null || i.method == method));
 
         // ---------------- scenes ----------------
-        internal static bool HasScene(string name) => sceneTypes.ContainsKey(name);
         internal static void LoadScene(string name, LoadSceneMode mode)
         {
             if (!sceneTypes.ContainsKey(name))
@@ -475,12 +476,13 @@ namespace UnityEngine
         // ---------------- reset ----------------
         public static void Reset()
         {
-            InFrame = false;
+            InFrame = true; // scene loads asked for while tearing down are dropped below
             foreach (var go in objects.ToArray())
                 if (!go.destroyed && go.transform.parentTr == null)
                 {
                     try { DestroyObject(go); } catch (Exception e) { ReportException(e); }
                 }
+            InFrame = false;
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear();
             destroyQueue.Clear(); timedDestroys.Clear(); sceneOps.Clear();
             CurrentSceneName = null;

@@ -37,7 +37,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get => tagName; set => tagName = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         public bool CompareTag(string t) => tagName == t;
-        public bool isStatic { get; set; }
 
         public bool activeSelf => selfActive;
         public bool active { get => activeInHierarchy; set => SetActive(value); }
@@ -81,7 +80,6 @@ namespace UnityEngine
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type));
-        public bool TryGetComponent<T>(out T component) { component = (T)(object)Find(typeof(T)); return component != null; }
 
         public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
@@ -115,30 +113,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = tr; t != null; t = t.parentTr)
-                if (includeInactive || t.go.activeInHierarchy) list.AddRange(t.go.GetComponents<T>());
-            return list.ToArray();
-        }
-
-        // ---- messages ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool found = false;
-            foreach (var mb in components.OfType<MonoBehaviour>().ToArray())
-                found |= Engine.CallByName(mb, methodName, value);
-            if (!found && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in Descendants(false).ToArray()) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
 
         // ---- find ----
         public static GameObject Find(string name)

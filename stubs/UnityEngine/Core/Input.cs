@@ -34,10 +34,6 @@ namespace UnityEngine
         public static Vector2 mouseScrollDelta => Vector2.zero;
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int index) => touches[index];
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKey(KeyCode key) => held.Contains(key);
@@ -46,10 +42,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
 
         // a key is down during the frame after the press, held for that frame, and up the frame after
         internal static void Press(KeyCode key) => queued.Add(key);

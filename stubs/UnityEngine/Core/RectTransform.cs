@@ -26,7 +26,7 @@ namespace UnityEngine
         internal override void SetLocalPosition(Vector3 v) { var r = AnchorReference; anchoredPos = new Vector2(v.x - r.x, v.y - r.y); z = v.z; }
 
         // changing anchors or pivot keeps anchoredPosition, as the engine does
-        public Vector2 anchoredPosition { get => anchoredPos; set { anchoredPos = value; hasChanged = true; } }
+        public Vector2 anchoredPosition { get => anchoredPos; set => anchoredPos = value; }
         public Vector3 anchoredPosition3D { get => new Vector3(anchoredPos.x, anchoredPos.y, z); set { anchoredPos = new Vector2(value.x, value.y); z = value.z; } }
         public Vector2 anchorMin { get => aMin; set => aMin = value; }
         public Vector2 anchorMax { get => aMax; set => aMax = value; }
@@ -91,6 +91,5 @@ namespace UnityEngine
             GetLocalCorners(fourCorners);
             for (int i = 0; i < 4; i++) fourCorners[i] = TransformPoint(fourCorners[i]);
         }
-        public void ForceUpdateRectTransforms() { }
     }
 }

@@ -12,11 +12,8 @@ namespace UnityEngine
         public static float timeSinceLevelLoad => time - levelLoadTime;
         public static float deltaTime => Engine.FrameTime * timeScale;
         public static float unscaledDeltaTime => Engine.FrameTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => time;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
 
         internal static void Advance()
         {

@@ -45,7 +45,6 @@ namespace UnityEngine
         public override bool keepWaiting => !isDone;
         public string error { get { Poll(); return err; } }
         public byte[] bytes { get { Poll(); return data ?? new byte[0]; } }
-        public int bytesDownloaded => bytes.Length;
         public string text
         {
             get
@@ -59,7 +58,6 @@ namespace UnityEngine
         public AssetBundle assetBundle => AssetBundle.LoadFromMemory(bytes);
         public void LoadImageIntoTexture(Texture2D tex) => tex?.LoadImage(bytes);
         public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
         public void Dispose() { }
     }
 }

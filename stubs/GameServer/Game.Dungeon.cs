@@ -1,0 +1,319 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using D = System.Collections.Generic.Dictionary<string, object>;
+
+namespace GameServer
+{
+	// Dungeons: entry lays out the board's events, clear checks the run and pays it out.
+	public partial class Game
+	{
+		static readonly string[] s_Ranks = { "", "F", "C", "B", "A", "S" };
+
+		/// <summary>
+		/// The board events of a dungeon (the "dungeonEvent" that BoardManager reads), keyed by
+		/// DungeonEvent uid: the first DungeonEvent row of each of start, battle, gold, material and
+		/// boss, each on a walkable tile of the dungeon's DungeonTile (x, y 1-based): start on the
+		/// first, the boss on the last, the rest spread between. The battle fights the dungeon's
+		/// DungeonBattle rows (group = dungeon uid) of battleType 1 as its waves, the boss those of
+		/// battleType 2.
+		/// </summary>
+		D Layout(Row dungeon)
+		{
+			var tileRow = T.Find("DungeonTile", dungeon.I("tileId"));
+			var cells = new List<int[]>();
+			var rows = tileRow == null ? null : Json.Read(tileRow.S("tiles")) as List<object>;
+			for (int y = 0; rows != null && y < rows.Count; y++)
+			{
+				var line = rows[y] as List<object> ?? new List<object>();
+				for (int x = 0; x < line.Count; x++)
+					if (Convert.ToInt32(line[x]) > 0) cells.Add(new[] { x + 1, y + 1 });
+			}
+			if (cells.Count == 0) cells.Add(new[] { 1, 1 });
+			var events = new List<Row>();
+			foreach (var type in new[] { DgEvent.start, DgEvent.battle, DgEvent.gold, DgEvent.material, DgEvent.boss })
+			{
+				var e = T["DungeonEvent"].FirstOrDefault(x => x.I("type") == (int)type);
+				if (e != null) events.Add(e);
+			}
+			var ordered = events.OrderBy(e => e.I("type") == (int)DgEvent.start ? 0 : e.I("type") == (int)DgEvent.boss ? 2 : 1).ToList();
+			var board = new D();
+			for (int i = 0; i < ordered.Count; i++)
+			{
+				var e = ordered[i];
+				var type = (DgEvent)e.I("type");
+				int[] cell = i == 0 ? cells[0] : i == ordered.Count - 1 ? cells[cells.Count - 1] : cells[i * (cells.Count - 1) / Math.Max(1, ordered.Count - 1)];
+				var ev = new D { { "type", type.ToString() }, { "x", cell[0] }, { "y", cell[1] } };
+				switch (type)
+				{
+					case DgEvent.battle:
+					case DgEvent.boss:
+						var waves = T["DungeonBattle"].Where(b => b.I("group") == dungeon.I("uid") && b.I("battleType") == (type == DgEvent.boss ? 2 : 1)).ToList();
+						if (waves.Count == 0) continue;
+						D monsters = new D(), rewards = new D(), levels = new D();
+						foreach (var w in waves)
+						{
+							var slots = Enumerable.Range(0, 6).Where(s => w.I("monster_" + s) != 0).ToList();
+							monsters[w.S("uid")] = slots.Select(s => w.I("monster_" + s)).ToList();
+							levels[w.S("uid")] = slots.Select(s => Math.Max(1, w.I("level_" + s))).ToList();
+							rewards[w.S("uid")] = slots.Select(s => new List<string>()).ToList();
+						}
+						ev["monsters"] = monsters; ev["rewards"] = rewards; ev["levels"] = levels;
+						break;
+					case DgEvent.card:
+						var card = T["DungeonEventCard"].FirstOrDefault();
+						ev["cardUid"] = card == null ? 0 : card.I("uid");
+						ev["value0"] = 0; ev["value1"] = 0; ev["value2"] = 0;
+						break;
+					case DgEvent.material:
+						var mat = T["ItemMaterial"].FirstOrDefault(m => m.Ints("dropDungeonList").Contains(dungeon.I("uid"))) ?? T["ItemMaterial"].FirstOrDefault();
+						ev["itemId"] = mat == null ? 0 : mat.I("itemId");
+						ev["value"] = 1;
+						break;
+					case DgEvent.gold:
+						ev["value"] = 50 * Math.Max(1, dungeon.I("level")) * Math.Max(1, dungeon.I("no"));
+						break;
+				}
+				board[e.S("uid")] = ev;
+			}
+			return board;
+		}
+
+		D Enter(Req r, D d, Row dungeon, string kind)
+		{
+			User u = U(r);
+			SpendEnergy(u, dungeon.I("enterCost"));
+			var entry = new Entry { entryNumber = m_NextEntry++, dungeonId = dungeon.I("uid"), kind = kind, events = Layout(dungeon) };
+			r.a.entry = entry;
+			Progress(r.a, d, AchievementObject.dungeontry, entry.dungeonId, 1);
+			d["User"] = u;
+			return new D { { "entryNumber", entry.entryNumber }, { "dungeonId", entry.dungeonId }, { "jammingDungeonEnter", 0.0 }, { "jammingDungeonKeeper", 0.0 }, { "dungeonEvent", entry.events } };
+		}
+
+		void entryDungeon(Req r, D d)
+		{
+			var dungeon = T.Find("Dungeon", r.Int("dungeonId"));
+			Check(dungeon != null, NET_ERROR_CODE.NOT_FOUND_DATA);
+			DungeonHist hist;
+			Check(r.a.dungeons[Difficulty(dungeon.I("level"))].TryGetValue(dungeon.I("uid"), out hist), NET_ERROR_CODE.LOCKED_DUNGEON);
+			d["EntryDungeon"] = Enter(r, d, dungeon, "normal");
+			hist.tryCount++;
+		}
+
+		void getDungeonPartner(Req r, D d)
+		{
+			long uid = r.Long("uidFriend");
+			Account f = FindAccount(uid);
+			Check(f != null && f.user != null && r.a.friends.ContainsKey(uid), NET_ERROR_CODE.NOT_FOUND_FRIEND);
+			long at;
+			Check(!r.a.partnerAt.TryGetValue(uid, out at) || DateTimeOffset.FromUnixTimeMilliseconds(at).UtcDateTime.Date < DateTime.UtcNow.Date, NET_ERROR_CODE.ALREADY_RECEIVED);
+			r.a.partnerAt[uid] = Now;
+			PutPlayer(f, d);
+			Progress(r.a, d, AchievementObject.friendwithdungeon, 0, 1);
+			d["FriendInfo"] = new D { { uid.ToString(), FriendInfo(f, r.a.friends[uid], Now) } };
+		}
+
+		/// <summary>
+		/// Checks the run's entry number, grades it by the share of its battles the player won
+		/// (all: S, two thirds: A, a third: B, else C; a fail or give-up is F), pays the exp and
+		/// gold, and on a clear opens the next dungeon.
+		/// </summary>
+		D Clear(Req r, D d, string kind, Row dungeon)
+		{
+			User u = U(r);
+			var data = r.Obj("dungeonData") as D;
+			Check(data != null, NET_ERROR_CODE.INVALID_PARAMETER);
+			var entry = r.a.entry;
+			Check(entry != null && entry.kind == kind && entry.entryNumber == Convert.ToInt64(data["entryNumber"]) && entry.dungeonId == dungeon.I("uid"), NET_ERROR_CODE.NOT_ENTERED_DUNGEON);
+			r.a.entry = null;
+			string clearType = Convert.ToString(data.ContainsKey("clearType") ? data["clearType"] : "");
+			bool clear = clearType != "fail" && clearType != "giveup";
+			var hit = (data.ContainsKey("events") ? data["events"] as D : null) ?? new D();
+			int battles = entry.events.Values.Count(e => IsBattle(e)), won = entry.events.Where(e => IsBattle(e.Value) && hit.ContainsKey(e.Key)).Count();
+			int rank = !clear ? 1 : battles == 0 || won == battles ? 5 : won * 3 >= battles * 2 ? 4 : won * 3 >= battles ? 3 : 2;
+
+			int oldExp = u.totalExp, oldLevel = u.level;
+			var bag = new D();
+			var box = new D();
+			if (clear)
+			{
+				int exp = 10 * Math.Max(1, dungeon.I("level")) * (5 + dungeon.I("no"));
+				Grant(r.a, bag, RewardType.exp, 0, exp);
+				long gold = 0;
+				foreach (var e in entry.events.Where(x => hit.ContainsKey(x.Key)).Select(x => (D)x.Value))
+				{
+					if ((string)e["type"] == "gold") gold += Convert.ToInt64(e["value"]);
+					if ((string)e["type"] == "material") Grant(r.a, box, RewardType.material, Convert.ToInt32(e["itemId"]), Convert.ToInt32(e["value"]));
+				}
+				Grant(r.a, bag, RewardType.gold, 0, (int)(gold + 20 * rank));
+			}
+			var jobOld = new D();
+			var jobNew = new D();
+			foreach (int unitId in u.partyList[u.usingPartyIndex].Where(x => x > 0))
+			{
+				Unit unit; Character c; Job job;
+				if (!r.a.units.TryGetValue(unitId, out unit) || !r.a.characters.TryGetValue(unit.setCharacterId, out c) || !r.a.jobs.TryGetValue(c.jobId, out job)) continue;
+				jobOld[job.id.ToString()] = new D { { "level", job.level }, { "totalExp", job.totalExp } };
+				if (clear) AddJobExp(job, 5 * Math.Max(1, dungeon.I("level")) * (5 + dungeon.I("no")));
+				jobNew[job.id.ToString()] = job;
+			}
+			if (clear)
+			{
+				Progress(r.a, d, AchievementObject.dungeonclear, dungeon.I("uid"), 1);
+				Progress(r.a, d, AchievementObject.dungeonbattlewin, 0, won);
+				if (kind == "weekly") QuestProgress(r.a, d, QuestObjectiveType.weeklydungeonclear, dungeon.I("uid"), 1, false);
+			}
+			foreach (var e in hit.Values.OfType<D>().Where(e => e.ContainsKey("monsters")))
+				foreach (var killed in ((D)e["monsters"]).Values.OfType<List<object>>().SelectMany(x => x))
+					QuestProgress(r.a, d, QuestObjectiveType.killcharacter, Convert.ToInt32(killed), 1, false);
+			return new D {
+				{ "dungeonId", dungeon.I("uid") }, { "clearType", clear ? "clear" : clearType }, { "currentGrade", s_Ranks[rank] },
+				{ "rewards", new D { { "box", box }, { "bag", bag }, { "rarebox", new List<object>() } } },
+				{ "jobInfo", new D { { "old", jobOld }, { "new", jobNew } } },
+				{ "userInfo", new D { { "oldExp", oldExp }, { "newExp", u.totalExp }, { "oldLevel", oldLevel }, { "newLevel", u.level }, { "newEnergy", u.energy } } },
+				{ "passiveBonusRate", new D() } };
+		}
+
+		static bool IsBattle(object e) { var t = (string)((D)e)["type"]; return t == "battle" || t == "boss"; }
+
+		static void Record(DungeonHist hist, D result)
+		{
+			if ((string)result["clearType"] != "clear") return;
+			hist.clearCount++;
+			hist.clearDate = Now;
+			if (Array.IndexOf(s_Ranks, (string)result["currentGrade"]) > Array.IndexOf(s_Ranks, hist.grade ?? "")) hist.grade = (string)result["currentGrade"];
+		}
+
+		void clearDungeon(Req r, D d)
+		{
+			var dungeon = T.Find("Dungeon", Convert.ToInt32(((r.Obj("dungeonData") as D) ?? new D { { "dungeonId", 0 } })["dungeonId"]));
+			Check(dungeon != null, NET_ERROR_CODE.NOT_FOUND_DATA);
+			var result = Clear(r, d, "normal", dungeon);
+			var hists = r.a.dungeons[Difficulty(dungeon.I("level"))];
+			var hist = hists[dungeon.I("uid")];
+			Record(hist, result);
+			var next = T.Find("Dungeon", dungeon.I("nextUid"));
+			if ((string)result["clearType"] == "clear" && next != null && !r.a.dungeons[Difficulty(next.I("level"))].ContainsKey(next.I("uid")))
+				r.a.dungeons[Difficulty(next.I("level"))][next.I("uid")] = new DungeonHist { id = next.I("uid") };
+			result["dungeonGrade"] = hist;
+			d["ClearDungeon"] = result;
+			d["Dices"] = r.a.dices;
+		}
+
+		/// <summary>A sweep (time sand) pays a cleared S-rank dungeon without playing: one chronoglass and the entry energy a run.</summary>
+		void useSweepingItem(Req r, D d)
+		{
+			User u = U(r);
+			var dungeon = T.Find("Dungeon", r.Int("dungeonId"));
+			Check(dungeon != null, NET_ERROR_CODE.NOT_FOUND_DATA);
+			DungeonHist hist;
+			Check(r.a.dungeons[Difficulty(dungeon.I("level"))].TryGetValue(dungeon.I("uid"), out hist) && hist.grade == "S", NET_ERROR_CODE.LOCKED_DUNGEON);
+			int runs = r.Str("useType") == "single" ? 1 : Setting("ChronoglassUseBundleCount", 10);
+			Item glass;
+			Check(r.a.useItems.TryGetValue(Setting("ChronoglassItemId", 0), out glass) && glass.count >= runs, NET_ERROR_CODE.NOT_ENOUGH_ITEM);
+			SpendEnergy(u, dungeon.I("enterCost") * runs);
+			glass.count -= runs;
+			var basic = new D();
+			var jobOld = new D();
+			var jobNew = new D();
+			var party = u.partyList[u.usingPartyIndex].Where(x => x > 0 && r.a.units.ContainsKey(x)).Select(x => r.a.jobs[r.a.characters[r.a.units[x].setCharacterId].jobId]).ToList();
+			foreach (var job in party) jobOld[job.id.ToString()] = new D { { "level", job.level }, { "totalExp", job.totalExp } };
+			for (int i = 0; i < runs; i++)
+			{
+				Grant(r.a, basic, RewardType.exp, 0, 10 * Math.Max(1, dungeon.I("level")) * (5 + dungeon.I("no")));
+				Grant(r.a, basic, RewardType.gold, 0, 100);
+				foreach (var job in party) AddJobExp(job, 5 * Math.Max(1, dungeon.I("level")) * (5 + dungeon.I("no")));
+			}
+			foreach (var job in party) jobNew[job.id.ToString()] = job;
+			d["SweepingDungeon"] = new D { { "basicReward", basic }, { "bonusRewards", new D() }, { "jobInfo", new D { { "old", jobOld }, { "new", jobNew } } } };
+			d["User"] = u;
+			d["UseItems"] = r.a.useItems;
+		}
+
+		#region weekly and tower dungeons
+		// The WeeklyDungeon row of today: weekId 0 is Sunday.
+		static int DayOfWeek { get { return (int)DateTime.UtcNow.DayOfWeek; } }
+
+		void getWeeklyDungeonInfo(Req r, D d)
+		{
+			U(r);
+			d["DungeonWeeklyHists"] = r.a.weekly;
+			d["DungeonWeeklyInfo"] = new D { { "dayOfWeek", DayOfWeek }, { "nextResetTime", new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds() } };
+		}
+
+		/// <summary>Only the dungeons of today's WeeklyDungeon row may be entered, each at most WeeklyDungeonLimit times a day.</summary>
+		void entryWeeklyDungeon(Req r, D d)
+		{
+			int id = r.Int("dungeonId");
+			var week = T.Find("WeeklyDungeon", DayOfWeek);
+			Check(week != null && (week.I("easyDungeonId") == id || week.I("normalDungeonId") == id || week.I("hardDungeonId") == id), NET_ERROR_CODE.LOCKED_DUNGEON);
+			var dungeon = T.Find("Dungeon", id);
+			Check(dungeon != null, NET_ERROR_CODE.NOT_FOUND_DATA);
+			DungeonHist hist;
+			if (!r.a.weekly.TryGetValue(id, out hist) || DateTimeOffset.FromUnixTimeMilliseconds(hist.clearDate).UtcDateTime.Date < DateTime.UtcNow.Date)
+				r.a.weekly[id] = hist = new DungeonHist { id = id, grade = hist == null ? "" : hist.grade };
+			Check(hist.tryCount < Setting("WeeklyDungeonLimit", 3), NET_ERROR_CODE.LOCKED_DUNGEON);
+			d["EntryWeeklyDungeon"] = Enter(r, d, dungeon, "weekly");
+			hist.tryCount++;
+			hist.clearDate = Now;
+		}
+
+		void clearWeeklyDungeon(Req r, D d)
+		{
+			var data = (r.Obj("dungeonData") as D) ?? new D { { "dungeonId", 0 } };
+			var dungeon = T.Find("Dungeon", Convert.ToInt32(data["dungeonId"]));
+			Check(dungeon != null, NET_ERROR_CODE.NOT_FOUND_DATA);
+			var result = Clear(r, d, "weekly", dungeon);
+			Record(r.a.weekly[dungeon.I("uid")], result);
+			d["ClearWeeklyDungeon"] = result;
+			d["DungeonWeeklyHists"] = r.a.weekly;
+			d["Dices"] = r.a.dices;
+		}
+
+		readonly Dictionary<long, D> m_Tower = new Dictionary<long, D>();
+
+		void getTowerDungeonInfo(Req r, D d)
+		{
+			U(r);
+			D hist;
+			d["DungeonTowerHists"] = m_Tower.TryGetValue(r.a.uid, out hist) ? hist : new D();
+			var friends = new D();
+			foreach (var f in r.a.friends.Keys)
+				if (m_Tower.TryGetValue(f, out hist))
+				{
+					var info = FriendInfo(FindAccount(f));
+					info["towerId"] = hist["towerId"];
+					friends[f.ToString()] = info;
+				}
+			d["DungeonTowerFriendPos"] = friends;
+		}
+
+		/// <summary>A tower floor is reached by clearing the previous one (the board of the floor's dungeon).</summary>
+		void clearTowerDungeon(Req r, D d)
+		{
+			var data = (r.Obj("dungeonData") as D) ?? new D();
+			var tower = T.Find("TowerDungeon", data.ContainsKey("towerId") ? data["towerId"] : 0);
+			Check(tower != null, NET_ERROR_CODE.NOT_FOUND_DATA);
+			var dungeon = T.Find("Dungeon", tower.I("dungeonId"));
+			Check(dungeon != null, NET_ERROR_CODE.NOT_FOUND_DATA);
+			if (r.a.entry == null || r.a.entry.kind != "tower")
+				r.a.entry = new Entry { entryNumber = Convert.ToInt64(data.ContainsKey("entryNumber") ? data["entryNumber"] : 0), dungeonId = dungeon.I("uid"), kind = "tower", events = Layout(dungeon) };
+			var result = Clear(r, d, "tower", dungeon);
+			if ((string)result["clearType"] == "clear")
+				m_Tower[r.a.uid] = new D { { "id", dungeon.I("uid") }, { "towerId", tower.I("towerId") }, { "clearCount", 1 }, { "clearDate", Now }, { "grade", result["currentGrade"] } };
+			d["ClearTowerDungeon"] = result;
+			D hist;
+			d["DungeonTowerHists"] = m_Tower.TryGetValue(r.a.uid, out hist) ? hist : new D();
+		}
+
+		void useTicketItem(Req r, D d)
+		{
+			U(r);
+			Item ticket;
+			Check(r.a.useItems.TryGetValue(r.Int("ticketId"), out ticket) && ticket.count > 0, NET_ERROR_CODE.NOT_ENOUGH_ITEM);
+			ticket.count--;
+			d["UseItems"] = new D { { ticket.id.ToString(), ticket } };
+		}
+		#endregion
+	}
+}
