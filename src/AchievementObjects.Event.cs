@@ -110,7 +110,7 @@ public partial class AchievementObjects : MonoBehaviour
                                     // user before the popup shows them.
                                     this.rewardPopup.SetData (CheckRewardDic (dic),
                                         title: Datatable.Inst.dtUIText.GetML (TextConst.COMMON_POPUP_REWARDTITLE_ACHIEVEMENT),
-                                        callback: null);
+                                        scene: MonoSingle<AchievementLogic>.mThis, callback: null);
 
                                     // User fields come in through a temporary object and are
                                     // merged with UpdateUserData instead of being overwritten

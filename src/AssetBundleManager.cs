@@ -124,6 +124,16 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 		yield break;
 	}
 
+    /// <summary>
+    /// Lets go of the loaded bundles; IsExist answers false for them afterwards.
+    /// </summary>
+    public void UnloadBundles()
+    {
+        foreach (AssetBundle bundle in m_AssetBundles.Values)
+            bundle.Unload(false);
+        m_AssetBundles.Clear();
+    }
+
     public static AssetBundle GetBundle(BundleResourceName resourceName)
     {
         return Singleton<AssetBundleManager>.Instance.GetAssetBundle(resourceName);

@@ -169,7 +169,7 @@ public class AtlierResultPopup : PopupUI {
 		// A useCharacterId of 0 means nobody wears the item, so the name is cleared; charNameText
 		// may be unassigned.
 		if (charNameText != null && resultEquip.useCharacterId != 0)
-			charNameText.text = LDHandler.LDHandler.Inst.m_PlayUser.Characters[resultEquip.useCharacterId].UnitName;
+			charNameText.text = LDHandler.Inst.m_PlayUser.Characters[resultEquip.useCharacterId].UnitName;
 		else if (charNameText != null)
 			charNameText.text = string.Empty;
 

@@ -141,9 +141,9 @@ public class AtlierStrengthenInfo : MonoBehaviour {
 	/// </summary>
 	public void UpdateCellData()
 	{
-		var equip = (LDHandler.LDHandler.Inst.m_PlayUser.EquipmentsSet.ContainsKey(_equipId))
-					? LDHandler.LDHandler.Inst.m_PlayUser.EquipmentsSet[_equipId]
-				    : LDHandler.LDHandler.Inst.m_PlayUser.Equipments[_equipId];
+		var equip = (LDHandler.Inst.m_PlayUser.EquipmentsSet.ContainsKey(_equipId))
+					? LDHandler.Inst.m_PlayUser.EquipmentsSet[_equipId]
+				    : LDHandler.Inst.m_PlayUser.Equipments[_equipId];
 		leftCell.SetEquipData(equip, _touchLeftCellCB);
 	}
 

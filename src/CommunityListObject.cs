@@ -323,7 +323,7 @@ public class CommunityListObject : MonoBehaviour
     {
         // The play user is read once; the reply handler still reads the friend map again through
         // LDHandler.
-        LDHandler.User EditUser = LDHandler.LDHandler.Inst.m_PlayUser;
+        LDHandler.User EditUser = LDHandler.Inst.m_PlayUser;
 
         Debug.LogWarning("GetFriendList Send...Start");
         // This request uses a 30000 timeout; the single-gift and delete requests set none.
@@ -343,7 +343,7 @@ public class CommunityListObject : MonoBehaviour
                                                       // other screen reading Friends sees the same data.
                                                       EditUser.Friends.UpdateValues(recvFriendList);
 
-                                                      _friendDic = LDHandler.LDHandler.Inst.m_PlayUser.Friends;
+                                                      _friendDic = LDHandler.Inst.m_PlayUser.Friends;
                                                       // The keys are copied into a new list, so sorting
                                                       // them never changes the order of the dictionary.
                                                       _keys = _friendDic.Keys.ToList();
@@ -420,7 +420,7 @@ public class CommunityListObject : MonoBehaviour
     /// <param name="friendId">상대편 user id</param>
     IEnumerator GiftRoutine(long friendId)
     {
-        LDHandler.User EditUser = LDHandler.LDHandler.Inst.m_PlayUser;
+        LDHandler.User EditUser = LDHandler.Inst.m_PlayUser;
 
         Debug.LogWarning("Friend Gift Send...Start");
         ReqObject ReqAccout = ReqObject.Create(REQ_CMDS.sendFriendGift)
@@ -437,7 +437,7 @@ public class CommunityListObject : MonoBehaviour
                                               // The friend map is updated, but _keys and the cells
                                               // are left as they are, so the list is not rebuilt
                                               // after a single gift.
-                                              LDHandler.LDHandler.Inst.m_PlayUser.Friends.UpdateValues(recvFriendList);
+                                              LDHandler.Inst.m_PlayUser.Friends.UpdateValues(recvFriendList);
 
                                               //user 업데이트
                                               var recvUser = recv.GetData(RES_CMDS.User);
@@ -445,7 +445,7 @@ public class CommunityListObject : MonoBehaviour
                                               // The user data is only replaced when the reply
                                               // includes a user block.
                                               if (recvUser != null)
-                                                  LDHandler.LDHandler.Inst.UpdateUser(recvUser);
+                                                  LDHandler.Inst.UpdateUser(recvUser);
 
                                               // Only the remembered cell is changed; it may be
                                               // null if no cell was stored.
@@ -514,7 +514,7 @@ public class CommunityListObject : MonoBehaviour
     /// </summary>
     IEnumerator AllGiftRoutine()
     {
-        LDHandler.User EditUser = LDHandler.LDHandler.Inst.m_PlayUser;
+        LDHandler.User EditUser = LDHandler.Inst.m_PlayUser;
 
         Debug.LogWarning("All Friend Gift Send...Start");
         ReqObject ReqAccout = ReqObject.Create(REQ_CMDS.sendFriendGiftAll).SetTimeOut(30000);
@@ -526,17 +526,17 @@ public class CommunityListObject : MonoBehaviour
 
                                               //받아온 친구 목록 파싱
                                               var recvFriendList = recv.GetData(RES_CMDS.FriendList);
-                                              LDHandler.LDHandler.Inst.m_PlayUser.Friends.UpdateValues(recvFriendList);
+                                              LDHandler.Inst.m_PlayUser.Friends.UpdateValues(recvFriendList);
                                               // After a gift to all, the list, keys and gift
                                               // states are all rebuilt.
-                                              _friendDic = LDHandler.LDHandler.Inst.m_PlayUser.Friends;
+                                              _friendDic = LDHandler.Inst.m_PlayUser.Friends;
                                               _keys = _friendDic.Keys.ToList();
 
                                               //user 업데이트
                                               var recvUser = recv.GetData(RES_CMDS.User);
 
                                               if (recvUser != null)
-                                                  LDHandler.LDHandler.Inst.UpdateUser(recvUser);
+                                                  LDHandler.Inst.UpdateUser(recvUser);
 
                                               // SortList goes through ReloadAndInitUI, which
                                               // clears the map again; this earlier clear only
@@ -587,7 +587,7 @@ public class CommunityListObject : MonoBehaviour
     /// </summary>
     IEnumerator DeleteRoutine(long id)
     {
-        LDHandler.User EditUser = LDHandler.LDHandler.Inst.m_PlayUser;
+        LDHandler.User EditUser = LDHandler.Inst.m_PlayUser;
 
         Debug.LogWarning("breakFriend Send...Start");
         ReqObject ReqAccout = ReqObject.Create(REQ_CMDS.breakFriend)
@@ -601,11 +601,11 @@ public class CommunityListObject : MonoBehaviour
 
                                               //받아온 친구 목록 파싱
                                               var recvFriendList = recv.GetData(RES_CMDS.FriendList);
-                                              LDHandler.LDHandler.Inst.m_PlayUser.Friends.UpdateValues(recvFriendList);
+                                              LDHandler.Inst.m_PlayUser.Friends.UpdateValues(recvFriendList);
                                               // The keys are taken before _friendDic is assigned,
                                               // but both read the same map, so they match.
-                                              _keys = LDHandler.LDHandler.Inst.m_PlayUser.Friends.Keys.ToList();
-                                              _friendDic = LDHandler.LDHandler.Inst.m_PlayUser.Friends;
+                                              _keys = LDHandler.Inst.m_PlayUser.Friends.Keys.ToList();
+                                              _friendDic = LDHandler.Inst.m_PlayUser.Friends;
 
                                               // The count text is only changed on delete and on
                                               // list load, because gifts do not change the number
@@ -697,7 +697,7 @@ public class CommunityListObject : MonoBehaviour
     {
         // The alert is chosen from the shared friend count: already sent when friends exist, no
         // friends otherwise.
-        if (LDHandler.LDHandler.Inst.m_PlayUser.Friends.Count > 0)
+        if (LDHandler.Inst.m_PlayUser.Friends.Count > 0)
             AlertManager.inst.ShowAlertView(TextConst.COMMUNITY_POPUP_ALL_ALREADYDONE_TITLE, TextConst.COMMUNITY_POPUP_ALL_ALREADYDONE_TEXT, new TextConst[] { TextConst.COMMON_POPUP_CONFIRM });
         else
             AlertManager.inst.ShowAlertView(TextConst.COMMUNITY_POPUP_ALL_NOFRIEND_TITLE, TextConst.COMMUNITY_POPUP_ALL_NOFRIEND_TEXT, new TextConst[] { TextConst.COMMON_POPUP_CONFIRM });

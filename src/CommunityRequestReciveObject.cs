@@ -123,7 +123,7 @@ public class CommunityRequestReciveObject : MonoBehaviour
     /// </summary>
     private IEnumerator GetFriendReciveListRoutine()
     {
-        LDHandler.User EditUser = LDHandler.LDHandler.Inst.m_PlayUser;
+        LDHandler.User EditUser = LDHandler.Inst.m_PlayUser;
 
         Debug.LogWarning("GetFriendRequestListRoutine Send...Start");
         ReqObject ReqAccout = ReqObject.Create(REQ_CMDS.getFriendReceiveList)
@@ -138,9 +138,9 @@ public class CommunityRequestReciveObject : MonoBehaviour
                                                       var recvFriendList = recv.GetData(RES_CMDS.ReceiveFriendList);
                                                       // The shared received-request map is updated in
                                                       // place and then used directly here.
-                                                      LDHandler.LDHandler.Inst.m_PlayUser.FriendRecives.UpdateValues(recvFriendList);
+                                                      LDHandler.Inst.m_PlayUser.FriendRecives.UpdateValues(recvFriendList);
 
-                                                      _reciveDic = LDHandler.LDHandler.Inst.m_PlayUser.FriendRecives;
+                                                      _reciveDic = LDHandler.Inst.m_PlayUser.FriendRecives;
                                                       // Keys are copied to an array in dictionary order;
                                                       // this list is never sorted.
                                                       _keys = _reciveDic.Keys.ToArray();
@@ -193,7 +193,7 @@ public class CommunityRequestReciveObject : MonoBehaviour
     /// </summary>
     IEnumerator AgreeRoutine(string uuid)
     {
-        LDHandler.User EditUser = LDHandler.LDHandler.Inst.m_PlayUser;
+        LDHandler.User EditUser = LDHandler.Inst.m_PlayUser;
 
         Debug.LogWarning("agree friend Send...Start");
         ReqObject ReqAccout = ReqObject.Create(REQ_CMDS.acceptFriend)
@@ -207,22 +207,22 @@ public class CommunityRequestReciveObject : MonoBehaviour
 
                                                       //받아온 친구 목록 파싱
                                                       var recvFriendList = recv.GetData(RES_CMDS.FriendList);
-                                                      LDHandler.LDHandler.Inst.m_PlayUser.Friends.UpdateValues(recvFriendList);
+                                                      LDHandler.Inst.m_PlayUser.Friends.UpdateValues(recvFriendList);
                                                       // The accepted entry is removed first; the map is
                                                       // then replaced by the server's received list below.
                                                       _reciveDic.Remove(_selectKey);
                                                       reciveCountText.text = _keys.Length.ToString();
                                                       // The friend count uses the shared friend map just
                                                       // updated above, for example "13/50".
-                                                      friendCountText.text = string.Format("{0}/{1}", LDHandler.LDHandler.Inst.m_PlayUser.Friends.Count, GameSetting.Inst.FriendCountMax);
+                                                      friendCountText.text = string.Format("{0}/{1}", LDHandler.Inst.m_PlayUser.Friends.Count, GameSetting.Inst.FriendCountMax);
 
 												      var recvReciveFriendList = recv.GetData(RES_CMDS.ReceiveFriendList);                                                      
                                                       // Rebuilding from the server list keeps the view
                                                       // right even if the local removal above found no
                                                       // entry.
-                                                      LDHandler.LDHandler.Inst.m_PlayUser.FriendRecives.UpdateValues(recvReciveFriendList);
+                                                      LDHandler.Inst.m_PlayUser.FriendRecives.UpdateValues(recvReciveFriendList);
 
-                                                      _reciveDic = LDHandler.LDHandler.Inst.m_PlayUser.FriendRecives;
+                                                      _reciveDic = LDHandler.Inst.m_PlayUser.FriendRecives;
                                                       _keys = _reciveDic.Keys.ToArray();
                                                       scrollView.reload();
                                                       // The count is set again after _keys is rebuilt, so
@@ -272,7 +272,7 @@ public class CommunityRequestReciveObject : MonoBehaviour
     /// </summary>
     IEnumerator DisagreeRoutine(string uuid)
     {
-        LDHandler.User EditUser = LDHandler.LDHandler.Inst.m_PlayUser;
+        LDHandler.User EditUser = LDHandler.Inst.m_PlayUser;
 
         Debug.LogWarning("denyFriendReceive Send...Start");
         ReqObject ReqAccout = ReqObject.Create(REQ_CMDS.denyFriendReceive)
@@ -288,9 +288,9 @@ public class CommunityRequestReciveObject : MonoBehaviour
                                               var recvFriendList = recv.GetData(RES_CMDS.ReceiveFriendList);
                                               // Deny only refreshes the received list; the friend
                                               // list and the count texts are left unchanged.
-                                              LDHandler.LDHandler.Inst.m_PlayUser.FriendRecives.UpdateValues(recvFriendList);
+                                              LDHandler.Inst.m_PlayUser.FriendRecives.UpdateValues(recvFriendList);
 
-                                              _reciveDic = LDHandler.LDHandler.Inst.m_PlayUser.FriendRecives;
+                                              _reciveDic = LDHandler.Inst.m_PlayUser.FriendRecives;
                                               _keys = _reciveDic.Keys.ToArray();
 
                                               // The count text is not updated after a deny.

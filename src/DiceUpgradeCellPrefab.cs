@@ -150,7 +150,7 @@ public class DiceUpgradeCellPrefab : MonoBehaviour
 				// example, 30 of 100 exp and a base of 200 gives ratio 0.7 and a cost of 140. The
 				// value is rounded up, so any shortfall costs at least 1.
 				float levelRatio = (1 - (float)dice.currnetExp/(float)dice.currentTargetExp);
-				float diceLevelUpCost = dtDice.levelUpPrice * Datatable.Inst.dtDiceExp[dice.level].levelUpCost;
+				float diceLevelUpCost = (float)(dtDice.levelUpPrice * Datatable.Inst.dtDiceExp[dice.level].levelUpCost);
 				_levelUpCose = Mathf.CeilToInt(diceLevelUpCost*levelRatio);
 
 				leftLevelUpButtonText.text = _levelUpCose.ToString();

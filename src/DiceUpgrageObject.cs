@@ -46,7 +46,7 @@ public class DiceUpgrageObject : PopupUI
 		};
 		
 		scrollView.makeCellDelegate = (contentsRectTransform, cellPreb, index) =>{
-			var cellObject = LowLevel.Singleton<ObjectFactory>.Instance.CreateGameObject(Strings.Path.DiceCellPrefab);
+			var cellObject = Singleton<ObjectFactory>.Instance.CreateGameObject(Strings.Path.DiceCellPrefab);
 			cellObject.GetComponent<DiceUpgradeCellPrefab>().SetData(_keys[index], MonoSingle<HomeLogic>.mThis, BuyDiceCB, LevelUpDiceCB, EquipDiceCB, DiceAiCB, ReloadCB);
 
 			// A row created for the dice in use becomes the tracked equipped row.

@@ -245,6 +245,11 @@ public static partial class GameExtendsMethod
         return member.CharacterInformation.FindAniClipName(aniType);
     }
 
+    public static string FindAniClipName(LDHandler.CharacterInfo info, string aniType)
+    {
+        return info.FindAniClipName(aniType);
+    }
+
     public static _Datatable.ItemEquip FindWeaponEquipData(LDMember member)
     {
         return member.CharacterInformation.FindWeaponEquipData();

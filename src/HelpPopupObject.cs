@@ -69,7 +69,7 @@ public class HelpPopupObject : _Manager
         isHelpPopuped = true;
         _scene = scene;
 
-        var objec = LowLevel.Singleton<ObjectFactory>.Instance.CreateGameObject(Strings.Path.HelpPopupObject);
+        var objec = Singleton<ObjectFactory>.Instance.CreateGameObject(Strings.Path.HelpPopupObject);
         var helpPopupObject = objec.GetComponent<HelpPopupObject>();
 
         helpPopupObject.SetData();
@@ -108,7 +108,7 @@ public class HelpPopupObject : _Manager
 
         for (int i = 0; i < keyList.Count; i++)
         {
-            var groupCell = LowLevel.Singleton<ObjectFactory>.Instance.CreateGameObject(Strings.Path.HelpTitleCellPrefab);
+            var groupCell = Singleton<ObjectFactory>.Instance.CreateGameObject(Strings.Path.HelpTitleCellPrefab);
             int cellHeight = groupCell.GetComponent<HelpTitleCellPrefab>().SetData(keyList[i], TouchSubTitleCB);
 
             if (i == 0) 

@@ -483,6 +483,31 @@ public class HomeLogic : SceneLogic<HomeLogic>
 		_actor.AddAni(LDHandler.Inst.m_PlayUser.Units.FindLeaderCharacter().FindAniClipName(AniType.idle), true);
 	}
 
+	[SerializeField] GameObject questActorParent;
+	GameObject[] _questIcons = new GameObject[System.Enum.GetValues(typeof(HomeMainButtonType)).Length];
+
+	/// <summary>Places the NPCs that hold quests, after each quest list.</summary>
+	public void InitQuestActor()
+	{
+		QuestManager.inst.InitHomeNpcActor(questActorParent);
+	}
+
+	/// <summary>Marks the buttons that lead to an ongoing quest objective: the gate for dungeons, the
+	/// atelier for recipes and strengthening, the dorm for promotions and skill levels.</summary>
+	public void SetQuestIconHomeButtons()
+	{
+		var quest = QuestManager.inst;
+		SetQuestIcon(HomeMainButtonType.Gate, quest.IsContainDungeonId());
+		SetQuestIcon(HomeMainButtonType.Atelier, quest.IsContainRecipeId() || quest.IsContainStrengthenEquipId());
+		SetQuestIcon(HomeMainButtonType.Dorm, quest.IsContainPromotionChar() || quest.IsSkillLevelUpCharId());
+	}
+
+	void SetQuestIcon(HomeMainButtonType type, bool isActive)
+	{
+		if ((int)type < mainButtons.Length)
+			_questIcons[(int)type] = QuestManager.SetQuestIconActive(isActive, mainButtons[(int)type].gameObject, _questIcons[(int)type], false);
+	}
+
 	public void OnClickTowerDungeon()
 	{
 		StartCoroutine(OnClickTowerDungeonRoutine());

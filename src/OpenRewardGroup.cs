@@ -205,6 +205,7 @@ public partial class OpenRewardGroup : MonoBehaviour {
                         
             if (openCount >= 0)
             {
+#if RAREBOX_OPEN_REQUEST // another version's request layer (RequestManager); this version has no command that opens a rare box here
                 using (ReqObject reqOpen = new ReqObject(RequestCommand.RareBoxAction))
                 {
                     reqOpen.AddData(RequestDataKeys.Action, RES_CMDS.OpenBox);
@@ -256,17 +257,17 @@ public partial class OpenRewardGroup : MonoBehaviour {
 
                     yield return new WaitForSeconds(BoxAnimationTime);                    
                 }
-
+#endif
             }
 
             yield return new WaitForSeconds(BoxAnimationTime * 0.25f);     
 
             // The dialog is shown only while no choice has been made; once m_Select is set, later
             // boxes pass through without waiting.
-            if( m_RareBoxDialg.m_Select == RareBoxOpenDialog.SelectType.NONE )                           
+            if( m_RareBoxDialg.selectType == RareBoxOpenDialog.SelectType.None )                           
             {
-                m_RareBoxDialg.Show();
-                while (m_RareBoxDialg.m_Select == RareBoxOpenDialog.SelectType.NONE)
+                m_RareBoxDialg.Show(GameSetting.Inst.BoxOpenGoldKeyCount);
+                while (m_RareBoxDialg.selectType == RareBoxOpenDialog.SelectType.None)
                     yield return null;
             }
         }

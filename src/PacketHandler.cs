@@ -105,7 +105,10 @@ public class PacketHandler : IDisposable
 			IDictionary answer = null;
 			byte[] bytes = data as byte[];
 			if (bytes == null)
-				Enum.TryParse(Convert.ToString(data), out code);
+			{
+				if (!Enum.TryParse(Convert.ToString(data), out code) || code == NET_ERROR_CODE.SUCCESS)
+					code = NET_ERROR_CODE.NETWORK_ERROR;
+			}
 			else
 			{
 				answer = Decode(bytes);

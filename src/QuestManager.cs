@@ -625,7 +625,7 @@ public class QuestManager : _Manager {
             rewardPopup = Singleton<ObjectFactory>.Instance.CreateGameObject(Strings.Path.RewardPopup).GetComponent<RewardPopupScroll>();
             canvas_.AddChild(rewardPopup);
         }
-        rewardPopup.SetData(AchievementObjects.CheckRewardDic(rewardDic, true), Datatable.Inst.dtUIText.GetML(TextConst.DUNGEON_RESULT_DETAIL_QUEST), SceneLogicInfo.current, info.questData.questName, true, closeCB);
+        rewardPopup.SetData(AchievementObjects.CheckRewardDic(rewardDic), Datatable.Inst.dtUIText.GetML(TextConst.DUNGEON_RESULT_DETAIL_QUEST), SceneLogicInfo.current, info.questData.questName, closeCB);
         rewardPopup.transform.SetAsLastSibling();
         return rewardPopup;
     }

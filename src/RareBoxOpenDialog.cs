@@ -3,6 +3,7 @@ using System.Collections;
 
 using UnityEngine.UI;
 using System.Collections.Generic;
+using System.Linq;
 using static _Datatable;
 
 public class RareBoxOpenDialog : MonoBehaviour {
@@ -29,6 +30,8 @@ public class RareBoxOpenDialog : MonoBehaviour {
 	SelectType m_Button2Type;
 
 	int m_NeedKey;
+	// Set by OpenRewardGroup for the boxes that the clear gave beyond those found on the board.
+	public bool IsBonus;
 
 	public SelectType selectType
 	{
@@ -79,7 +82,7 @@ public class RareBoxOpenDialog : MonoBehaviour {
 		DialogText.text = Datatable.Inst.dtUIText.GetML(TextConst.DUNGEON_RESULT_RARE_TEXT_GOLDKEY);
 		
 		//Have Key of Count =======
-		int _haveKeyCount = userData.UseItems.GetCount(ItemUseType.key);
+		int _haveKeyCount = userData.UseItems.Values.Where(x => x.dtData != null && x.dtData.type == (int)ItemUseType.key).Sum(x => x.count);
 		Debug.Log("Have Key Count.." + _haveKeyCount);
 		m_KeyCountText.text = string.Format("{0} / {1}", _haveKeyCount, m_NeedKey);
 		
@@ -122,7 +125,7 @@ public class RareBoxOpenDialog : MonoBehaviour {
 		EnableButtons(false);
 
 		//Have Key보유 갯수
-		if( userData.UseItems.GetCount(ItemUseType.key) >= m_NeedKey ) 
+		if( userData.UseItems.Values.Where(x => x.dtData != null && x.dtData.type == (int)ItemUseType.key).Sum(x => x.count) >= m_NeedKey ) 
 		{
 			m_SelectType = m_Button2Type;
 		}

@@ -23,12 +23,15 @@ public class RewardPopupScroll : PopupUI
 
 	List<RewardObject> _postalRewardList;
     ISceneLogic _scene;
+    // Runs once when the popup is closed.
+    System.Action _callback;
 	/// <summary>
 	/// The list is kept by reference and read by the cell delegates, so it must stay unchanged
 	/// while the popup is open.
 	/// </summary>
-	public void SetData(List<RewardObject> postalRewardList, string title, ISceneLogic scene, string subTitleStr = null)
+	public void SetData(List<RewardObject> postalRewardList, string title, ISceneLogic scene, string subTitleStr = null, System.Action callback = null)
     {
+        _callback = callback;
         _postalRewardList = postalRewardList;
         _scene = scene;
         titleText.text = title;
@@ -75,6 +78,10 @@ public class RewardPopupScroll : PopupUI
 
     public override void Hide(bool isFinishDisable = true, bool isDestroy = false)
     {
+        System.Action cb = _callback;
+        _callback = null;
+        if (cb != null)
+            cb();
 
         base.Hide(isFinishDisable, isDestroy);
     }

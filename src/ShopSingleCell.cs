@@ -226,7 +226,7 @@ public class ShopSingleCell : MonoBehaviour
 		}
 
 		string goodsThumb = _goods.goodsThumb;
-		thumbImage.rectTransform.sizeDelta = new Vector2 (_goods.thumbSizeX, _goods.thumbSizeY);
+		thumbImage.rectTransform.sizeDelta = new Vector2 ((float)_goods.thumbSizeX, (float)_goods.thumbSizeY);
 		thumbImage.sprite = scene.GetSprite (goodsThumb.GetAtlasName (), goodsThumb.GetSpriteName ());
 		// goodsThumb is reused to hold the currency icon key, taken from the money type's
 		// uppercased enum name.
@@ -328,7 +328,7 @@ public class ShopSingleCell : MonoBehaviour
         }
 
         string goodsThumb = _pvpGoods.goodsThumb;
-        thumbImage.rectTransform.sizeDelta = new Vector2(_pvpGoods.thumbSizeX, _pvpGoods.thumbSizeY);
+        thumbImage.rectTransform.sizeDelta = new Vector2((float)_pvpGoods.thumbSizeX, (float)_pvpGoods.thumbSizeY);
         thumbImage.sprite = scene.GetSprite(goodsThumb.GetAtlasName(), goodsThumb.GetSpriteName());
         goodsThumb = Datatable.Inst.dtUIImage.GetML(Strings.Prefix.enumMoneyType + ((MoneyType)(_pvpGoods.moneyType)).ToString().ToUpper());
         moneyImage.sprite = scene.GetSprite(goodsThumb.GetAtlasName(), goodsThumb.GetSpriteName());

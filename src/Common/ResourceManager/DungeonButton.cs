@@ -126,7 +126,7 @@ namespace Common.ResourceManager
 
                         // Scale is applied after the aura is attached, so the aura grows with the
                         // boss; a scale of 2 doubles both.
-                        m_BossActor.transform.localScale *= dungeonData.scale;
+                        m_BossActor.transform.localScale *= (float)dungeonData.scale;
                     }
                     else
                     {

@@ -73,7 +73,7 @@ namespace UnityEngine
                 var prefab = Prefab(path, last);
                 return type == typeof(Object) || type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
             }
-            var blank = Blank(type);
+            var blank = typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract ? ScriptableObject.CreateInstance(type) : Blank(type);
             if (blank != null) blank.name = last;
             return blank;
         }
