@@ -363,7 +363,7 @@ public class AtlierCraftList : MonoBehaviour
 
 	void EquipComparePopupCB () {
 		isNoInit = true;
-		EquipComparePopup.ShowEquipInfo (makeEquip, MonoSingle<AtelierLogic>.mThis);
+		EquipComparePopup.ShowEquipInfo (makeEquip, MonoSingle<AtelierLogic>.mThis, null, null);
 		atlierResultPopup.gameObject.SetActive (false);
 	}
 

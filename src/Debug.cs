@@ -8,6 +8,7 @@ public static class Debug
 {
     public static void Log(object message) { UnityEngine.Debug.Log(message); }
     public static void LogWarning(object message) { UnityEngine.Debug.LogWarning(message); }
+    public static void LogWarning(object message, UnityEngine.Object context) { UnityEngine.Debug.LogWarning(message); }
     public static void LogError(object message) { UnityEngine.Debug.LogError(message); }
     public static void LogException(Exception exception) { UnityEngine.Debug.LogException(exception); }
     public static void Info(object message) { UnityEngine.Debug.Log(message); }

@@ -374,10 +374,10 @@ public class DormPartyEdit : MonoBehaviour
 	{
 		if (_selectCell != null)
 		{
-			_selectCell.SetSelectCell(isSelected: false);
+			_selectCell.SetSelectCell(isSelect: false);
 		}
 		_selectCell = cell;
-		_selectCell.SetSelectCell(isSelected: true);
+		_selectCell.SetSelectCell(isSelect: true);
 		if (_currentPartyList.Contains(cell.data.unitId))
 		{
 			changePositionButton.GetComponentInChildren<Text>().text = TableExtendsMethods.GetML(Datatable.Inst.dtUIText, TextConst.DORMITORY_PARTY_BUTTON_MOVE);
@@ -400,7 +400,7 @@ public class DormPartyEdit : MonoBehaviour
 		{
 			TableExtendsMethods.GetML(Datatable.Inst.dtUIText, TextConst.COMMON_POPUP_CONFIRM),
 			TableExtendsMethods.GetML(Datatable.Inst.dtUIText, TextConst.COMMON_POPUP_CANCEL)
-		}, ignoreBackButton: false, delegate
+		}, isEnableOutSideTouch: false, delegate
 		{
 			AutoPartyMake();
 		}, null);

@@ -312,4 +312,14 @@ public static partial class GameExtendsMethod
         return last;
     }
     #endregion
+
+    /// <summary>
+    /// Puts a UI object under parent, at target's position, at its own scale.
+    /// </summary>
+    public static void SetMonoUI(GameObject obj, Transform parent, Transform target)
+    {
+        obj.transform.SetParent(parent, false);
+        obj.transform.position = target.position;
+        obj.transform.localScale = Vector3.one;
+    }
 }

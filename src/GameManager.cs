@@ -168,6 +168,14 @@ public class GameManager : Singleton<GameManager>
 
     #region PlatformLogin API
     /// <summary>
+    /// Opens the platform's achievement screen.
+    /// </summary>
+    public void ShowAchivement()
+    {
+        SA_Singleton<GooglePlayManager>.Instance.ShowAchievementsUI();
+    }
+
+    /// <summary>
     /// True only if an achievement with this ID exists in the loaded list and is unlocked. An
     /// unknown ID or an empty list gives false.
     /// </summary>

@@ -7,7 +7,6 @@ using System.Reflection;
 using UnityEngine;
 
 
-using Debug = UnityEngine.Debug;
 
 //for Thread
 using System.Net.Sockets;

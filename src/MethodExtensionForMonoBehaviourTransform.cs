@@ -590,4 +590,35 @@ public static class MethodExtensionForMonoBehaviourTransform
 
         return true;
     }
+
+    /// <summary>
+    /// Anchors and pivots a UI object at one of the nine preset points of its parent.
+    /// </summary>
+    public static void SetUIAnchor ( this GameObject me, PresetAnchorType anchor, PresetAnchorType pivot )
+    {
+        RectTransform rt = me.GetComponent<RectTransform>();
+        Vector2 point = PresetPoint(anchor);
+        rt.anchorMin = point;
+        rt.anchorMax = point;
+        rt.pivot = PresetPoint(pivot);
+    }
+
+    static Vector2 PresetPoint ( PresetAnchorType type )
+    {
+        // The enum lists top, middle and bottom for the centre, left and right columns in turn.
+        int index = (int)type;
+        float y = 1f - (index % 3) * 0.5f;
+        float x = index / 3 == 0 ? 0.5f : (index / 3 == 1 ? 0f : 1f);
+        return new Vector2(x, y);
+    }
+
+    /// <summary>
+    /// Sets the distances of a UI object's edges from its anchors.
+    /// </summary>
+    public static void SetUIOffset ( this GameObject me, float left, float right, float top, float bottom )
+    {
+        RectTransform rt = me.GetComponent<RectTransform>();
+        rt.offsetMin = new Vector2(left, bottom);
+        rt.offsetMax = new Vector2(-right, -top);
+    }
 }

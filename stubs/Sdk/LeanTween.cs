@@ -29,6 +29,7 @@ public class LTDescr
     public LTDescr setOnUpdate(Action<float, object> f, object param = null) { onValue = v => f(v.x, param); return this; }
     public LTDescr setOnUpdate(Action<Vector2> f) { onValue = v => f(new Vector2(v.x, v.y)); return this; }
     public LTDescr setOnUpdate(Action<Vector3> f) { onValue = v => f(new Vector3(v.x, v.y, v.z)); return this; }
+    public LTDescr setOnUpdate(Action<Vector3> f, object param) { onValue = v => f(new Vector3(v.x, v.y, v.z)); return this; }
     public LTDescr setOnUpdate(Action<Vector3, object> f, object param = null) { onValue = v => f(new Vector3(v.x, v.y, v.z), param); return this; }
     public LTDescr setOnUpdate(Action<Color> f) { onValue = v => f(new Color(v.x, v.y, v.z, v.w)); return this; }
     public LTDescr setOnUpdateRatio(Action<float, float> f) { onRatio = f; return this; }

@@ -70,6 +70,7 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 
     public void RetrieveDeviceGoogleAccounts() => ActionAvailableDeviceAccountsLoaded(deviceGoogleAccountList);
 
+    public void ShowAchievementsUI() { } // no Play Games screen on this machine
     public void LoadAchievements() => ActionAchievementsLoaded(new GooglePlayResult(GooglePlayConnection.Instance.IsConnected));
 
     public void UnlockAchievement(string achievementId)

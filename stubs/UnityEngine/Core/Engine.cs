@@ -83,6 +83,11 @@ namespace UnityEngine
             return cond();
         }
 
+        /// Real milliseconds each frame waits at its end, so that answers of other threads (HTTP) can come
+        /// in between frames: env GAME_FRAME_MS, else 1. 33 plays in real time; 0 runs flat out.
+        public static int FrameDelayMs { get; set; } =
+            int.TryParse(Environment.GetEnvironmentVariable("GAME_FRAME_MS"), out var ms) ? ms : 1;
+
         public static void Step()
         {
             if (InFrame) return;
@@ -125,6 +130,7 @@ namespace UnityEngine
                 objects.RemoveAll(g => g.destroyed);
                 behaviours.RemoveAll(b => b.destroyed);
             }
+            if (FrameDelayMs > 0) System.Threading.Thread.Sleep(FrameDelayMs);
         }
 
         static void Pass(string message)
@@ -440,7 +446,7 @@ namespace UnityEngine
         // ---------------- scenes ----------------
         internal static void LoadScene(string name, LoadSceneMode mode)
         {
-            if (!sceneTypes.ContainsKey(name))
+            if (name == null || !sceneTypes.ContainsKey(name))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return;
@@ -451,7 +457,7 @@ namespace UnityEngine
         internal static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode)
         {
             var op = new AsyncOperation { sceneName = name, mode = mode };
-            if (!sceneTypes.ContainsKey(name))
+            if (name == null || !sceneTypes.ContainsKey(name))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return null;
