@@ -33,7 +33,11 @@ public class Global
         }
     }
 
-    void EnsureRunner()
+    /// <summary>
+    /// Makes the object whose frames run the pushed tasks; AL.HTTP calls it from the game's thread
+    /// before it sends, so that the answer finds it.
+    /// </summary>
+    public void EnsureRunner()
     {
         if (m_Runner == null)
         {

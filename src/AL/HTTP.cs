@@ -16,6 +16,7 @@ namespace AL
 		/// </summary>
 		public static void Post(string url, byte[] body, IDictionary<string, string> headers, int timeoutMiliSec, Action<int, object> cb)
 		{
+			Global.Inst.EnsureRunner();
 			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
 			req.Method = "POST";
 			req.ContentType = "application/json; charset=utf-8";
