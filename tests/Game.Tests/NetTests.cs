@@ -10,27 +10,6 @@ using Xunit;
 [Collection("engine")]
 public class NetTests
 {
-	/// <summary>Loads stubs/GameServer's build output and starts its listener; Dispose stops it.</summary>
-	sealed class Server : IDisposable
-	{
-		readonly object m_Running;
-		public readonly string Url;
-
-		public Server()
-		{
-			string root = AppContext.BaseDirectory;
-			while (!File.Exists(Path.Combine(root, "Game.sln")))
-				root = Path.GetDirectoryName(root);
-			string dll = Directory.GetFiles(Path.Combine(root, "stubs", "GameServer", "bin"), "GameServer.dll", SearchOption.AllDirectories)
-				.OrderByDescending(File.GetLastWriteTimeUtc).First();
-			Type program = Assembly.LoadFrom(dll).GetType("GameServer.Program");
-			m_Running = program.GetMethod("Start").Invoke(null, new object[] { 0, Path.Combine(root, "data") });
-			Url = (string)m_Running.GetType().GetField("Url").GetValue(m_Running);
-		}
-
-		public void Dispose() { m_Running.GetType().GetMethod("Stop").Invoke(m_Running, null); }
-	}
-
 	static PacketHandler Send(ReqObject req, Action<RecvData> onRecv = null, Action<object> onError = null)
 	{
 		using (var handler = PacketHandler.Request(req, onRecv, onError))
@@ -58,9 +37,8 @@ public class NetTests
 	{
 		Engine.Reset();
 		var global = Global.Inst;
-		using (var server = new Server())
+		using (new Play.Server())
 		{
-			PacketHandler.ServerUrl = server.Url;
 			IDictionary account = SignUp();
 			long uid = Convert.ToInt64(account["uidUser"]);
 			string passcode = Convert.ToString(account["passcode"]);
@@ -93,9 +71,8 @@ public class NetTests
 	{
 		Engine.Reset();
 		var global = Global.Inst;
-		using (var server = new Server())
+		using (new Play.Server())
 		{
-			PacketHandler.ServerUrl = server.Url;
 			IDictionary account = SignUp();
 			object error = null;
 			bool received = false;

@@ -13,68 +13,6 @@ using Xunit;
 [Collection("engine")]
 public class TutorialQuestTests
 {
-	/// <summary>Starts stubs/GameServer's listener in this process (as NetTests does); Dispose stops it.</summary>
-	sealed class Server : IDisposable
-	{
-		readonly object m_Running;
-
-		public Server()
-		{
-			string root = AppContext.BaseDirectory;
-			while (!File.Exists(Path.Combine(root, "Game.sln")))
-				root = Path.GetDirectoryName(root);
-			string dll = Directory.GetFiles(Path.Combine(root, "stubs", "GameServer", "bin"), "GameServer.dll", SearchOption.AllDirectories)
-				.OrderByDescending(File.GetLastWriteTimeUtc).First();
-			m_Running = Assembly.LoadFrom(dll).GetType("GameServer.Program").GetMethod("Start").Invoke(null, new object[] { 0, Path.Combine(root, "data") });
-			PacketHandler.ServerUrl = (string)m_Running.GetType().GetField("Url").GetValue(m_Running);
-		}
-
-		public void Dispose() { m_Running.GetType().GetMethod("Stop").Invoke(m_Running, null); }
-	}
-
-	/// <summary>Runs frames until cond holds; the server answers on its own threads, so frames wait for it.</summary>
-	static bool Wait(Func<bool> cond)
-	{
-		var until = DateTime.UtcNow.AddSeconds(10);
-		while (!cond() && DateTime.UtcNow < until)
-		{
-			Engine.Step();
-			System.Threading.Thread.Sleep(1);
-		}
-		return cond();
-	}
-
-	static void Send(ReqObject req, Action<RecvData> onRecv = null)
-	{
-		using (var handler = PacketHandler.Request(req, onRecv, null))
-		{
-			Assert.True(Wait(() => handler.isDone), "no answer for " + req.Cmd);
-			Assert.True(handler.isSucess, req.Cmd + " failed");
-		}
-	}
-
-	/// <summary>A guest signs up, logs in and makes a user; then the game's after-login step runs.</summary>
-	static void NewUser()
-	{
-		Engine.Reset();
-		var global = Global.Inst;
-		if (Datatable.Inst.dtDungeon.Count == 0)
-		{
-			var load = Datatable.Inst.Load();
-			while (load.MoveNext()) { }
-		}
-		IDictionary account = null;
-		Send(ReqObject.Create(REQ_CMDS.signup).AddParam("accountType", "guest"), recv => account = recv.GetData(RES_CMDS.signup));
-		long uid = Convert.ToInt64(account["uidUser"]);
-		LDHandler.Inst.privateData.SetData(uid, Convert.ToString(account["passcode"]));
-		Send(ReqObject.Create(REQ_CMDS.login).AddParam("uidUser", uid).AddParam("passcode", Convert.ToString(account["passcode"]))
-			.AddParam("platform", PublishOption.Platform).AddParam("version", PublishOption.Version),
-			recv => LDHandler.Inst.Token = Convert.ToString(recv.GetData(RES_CMDS.login)["token"]));
-		Send(ReqObject.Create(REQ_CMDS.createUser).AddParam("nickname", "Tester").AddParam("gender", "female"),
-			recv => LDHandler.Inst.UpdateUser(recv.GetData(RES_CMDS.User)));
-		GameDataManager.inst.InitManagerInit();
-	}
-
 	static TutorialStory Story()
 	{
 		Engine.Step();
@@ -91,9 +29,9 @@ public class TutorialQuestTests
 	[Fact]
 	public void FirstHomePlaysStoryOneThenStoryTwo()
 	{
-		using (new Server())
+		using (new Play.Server())
 		{
-			NewUser();
+			Play.NewUser();
 			Engine.RegisterScene("Home", typeof(HomeLogic));
 			SceneManager.LoadScene("Home");
 
@@ -124,35 +62,35 @@ public class TutorialQuestTests
 	[Fact]
 	public void QuestGoesFromAcceptedToRewarded()
 	{
-		using (new Server())
+		using (new Play.Server())
 		{
-			NewUser();
+			Play.NewUser();
 			Engine.RegisterScene("Home", typeof(HomeLogic));
 			SceneManager.LoadScene("Home");
 			Engine.Step();
 			Func<AL.NetDictionary<int, LDHandler.QuestInfo>> quests = () => LDHandler.Inst.m_PlayUser.Quests;
 			QuestManager.inst.StartCoroutine(QuestManager.inst.UpdateQuestInfosFromServer());
-			Assert.True(Wait(() => quests().ContainsKey(1001)));
+			Assert.True(Play.Wait(() => quests().ContainsKey(1001)));
 			Assert.Equal((int)QuestState.start, quests()[1001].status);
 			_Datatable.Quest data = Datatable.Inst.dtQuest[1001];
 
 			QuestManager.inst.questNpcActorPrefabDic[data.npc].TouchButton();
 			QuestManager.inst.infoPopup.TouchCloseButton();
-			Assert.True(Wait(() => quests()[1001].status == (int)QuestState.ongoing));
+			Assert.True(Play.Wait(() => quests()[1001].status == (int)QuestState.ongoing));
 
 			IDictionary entry = null;
-			Send(ReqObject.Create(REQ_CMDS.entryDungeon).AddParam("dungeonId", data.objLinkDungeon_0), recv => entry = recv.GetData(RES_CMDS.EntryDungeon));
+			Play.Send(ReqObject.Create(REQ_CMDS.entryDungeon).AddParam("dungeonId", data.objLinkDungeon_0), recv => entry = recv.GetData(RES_CMDS.EntryDungeon));
 			var dungeonData = new System.Collections.Generic.Dictionary<string, object> {
 				{ "dungeonId", data.objLinkDungeon_0 }, { "entryNumber", entry["entryNumber"] }, { "clearType", "clear" } };
-			Send(ReqObject.Create(REQ_CMDS.clearDungeon).AddParam("dungeonData", dungeonData));
-			Assert.True(Wait(() => quests()[1001].status == (int)QuestState.complete));
+			Play.Send(ReqObject.Create(REQ_CMDS.clearDungeon).AddParam("dungeonData", dungeonData));
+			Assert.True(Play.Wait(() => quests()[1001].status == (int)QuestState.complete));
 
 			var user = LDHandler.Inst.m_PlayUser;
 			long gold = user.Gold;
 			int material = user.Materials.ContainsKey(data.rewardId_1) ? user.Materials[data.rewardId_1].count : 0;
 			QuestManager.inst.questNpcActorPrefabDic[data.npc].TouchButton();
 			QuestManager.inst.infoPopup.TouchReciveRewarButton();
-			Assert.True(Wait(() => !quests().ContainsKey(1001)));
+			Assert.True(Play.Wait(() => !quests().ContainsKey(1001)));
 			Assert.True(QuestManager.inst.rewardPopup.gameObject.activeSelf);
 			Assert.Equal((int)QuestState.start, quests()[Convert.ToInt32(data.nextQuest)].status);
 			// The clear's own gold reached the server's user only, so the quest's gold is at least added.
@@ -161,7 +99,7 @@ public class TutorialQuestTests
 			Assert.Equal(material + data.rewardCount_1, LDHandler.Inst.m_PlayUser.Materials[data.rewardId_1].count);
 
 			QuestManager.inst.rewardPopup.TouchCloseButton();
-			Assert.True(Wait(() => !QuestManager.inst.rewardPopup.gameObject.activeSelf));
+			Assert.True(Play.Wait(() => !QuestManager.inst.rewardPopup.gameObject.activeSelf));
 		}
 	}
 }

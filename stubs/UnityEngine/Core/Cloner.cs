@@ -41,6 +41,7 @@ namespace UnityEngine
             if (position.HasValue) { rt.position = position.Value; rt.rotation = rotation.Value; }
             else if (parent == null || worldStays) { rt.position = src.transform.position; rt.rotation = src.transform.rotation; }
             Engine.Adopt(root);
+            Views.ApplyPrefab(src, root);
             return map[original];
         }
 

@@ -476,6 +476,7 @@ namespace UnityEngine
             }
             var root = new GameObject(name);
             AddComponent(root, sceneTypes[name], 0);
+            Views.ApplyScene(root, name);
             SceneManager.RaiseSceneLoaded(new Scene(name, sceneNames.IndexOf(name)), mode);
         }
 

@@ -1,0 +1,174 @@
+// Stand-in for the wiring that the Unity scene and prefab files did (they are not in the project): which controls a
+// screen has and which of the program's methods they call. data/views/<Scene>.txt is applied when the scene's Logic
+// has been added (its fields filled); data/views/prefabs/<prefab name>.txt when a copy of that prefab is made.
+// One line a control, '#' starts a comment; a path is under the scene's root (or the prefab copy's root):
+//   path | Type.Method [| label]          a Button (made if missing) whose onClick calls Method on the nearest Type
+//   path | Type.field [| label]           the path's object, or its component of the field's type, put in that field
+//                                         of the nearest Type (appended when the field is a list or array)
+//   path | onValueChanged -> Type.Method  the control's event (an InputField unless the object has another control)
+//   path | hidden                         the object starts inactive
+// A Button or InputField of a view gets a Text child ("Label") holding the label, so that the screen shows it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    static class Views
+    {
+        const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        static readonly Dictionary<string, string[]> files = new Dictionary<string, string[]>();
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+        internal static void ApplyScene(GameObject root, string scene) => Apply(root, Path.Combine("views", scene + ".txt"), false);
+        internal static void ApplyPrefab(GameObject prefab, GameObject copy)
+        {
+            if (prefab.asset) Apply(copy, Path.Combine("views", "prefabs", prefab.name + ".txt"), true);
+        }
+
+        static void Apply(GameObject root, string file, bool prefab)
+        {
+            if (!files.TryGetValue(file, out var lines))
+            {
+                var f = Path.Combine(Engine.DataRoot, file);
+                files[file] = lines = File.Exists(f) ? File.ReadAllLines(f) : null;
+            }
+            if (lines == null) return;
+            foreach (var raw in lines)
+            {
+                var line = raw.Split('#')[0];
+                if (line.Trim().Length == 0) continue;
+                var parts = line.Split('|').Select(p => p.Trim()).ToArray();
+                try { Wire(root, parts[0], parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? parts[2] : null, prefab); }
+                catch (Exception e) { Debug.LogError("view " + file + ": " + raw + ": " + e.Message); }
+            }
+        }
+
+        static void Wire(GameObject root, string path, string action, string label, bool prefab)
+        {
+            var go = At(root, path);
+            if (action == "hidden") { go.SetActive(false); return; }
+            int arrow = action.IndexOf("->", StringComparison.Ordinal);
+            if (arrow >= 0)
+            {
+                var (type, method) = Member(action.Substring(arrow + 2).Trim());
+                string evName = action.Substring(0, arrow).Trim();
+                var control = go.GetComponents<Selectable>().FirstOrDefault(s => s.GetType().GetProperty(evName) != null || s.GetType().GetField(evName) != null)
+                              ?? Add<InputField>(go);
+                var ev = control.GetType().GetProperty(evName)?.GetValue(control) ?? control.GetType().GetField(evName)?.GetValue(control);
+                Action<object> call = v => Call(go, type, method, v, root, prefab);
+                switch (ev)
+                {
+                    case UnityEvent<string> s: s.AddListener(v => call(v)); break;
+                    case UnityEvent<bool> b: b.AddListener(v => call(v)); break;
+                    case UnityEvent<float> n: n.AddListener(v => call(v)); break;
+                    default: throw new ArgumentException("no event " + evName);
+                }
+                Label(go, label);
+                return;
+            }
+            var (t, name) = Member(action);
+            var field = FindField(t, name);
+            if (field == null)
+            {
+                if (Engine.FindMethod(t, name, 0) == null && Engine.FindMethod(t, name, 1) == null) throw new ArgumentException("no method " + action);
+                var button = Add<Button>(go);
+                button.onClick.AddListener(() => Call(go, t, name, null, root, prefab));
+                Label(go, label);
+                return;
+            }
+            var owner = Nearest(go, t, root, prefab) ?? throw new ArgumentException("no " + t.Name);
+            var ft = field.FieldType;
+            var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && typeof(IList).IsAssignableFrom(ft) ? ft.GetGenericArguments()[0] : ft;
+            object value = et == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(et) ? go.transform : go.GetComponent(et) ?? Engine.AddComponent(go, et, 0);
+            if (value is Button) Label(go, label);
+            var old = field.GetValue(owner);
+            if (ft.IsArray)
+            {
+                var a = (Array)old;
+                var na = Array.CreateInstance(et, (a?.Length ?? 0) + 1);
+                a?.CopyTo(na, 0);
+                na.SetValue(value, na.Length - 1);
+                field.SetValue(owner, na);
+            }
+            else if (ft != et)
+            {
+                if (old == null) field.SetValue(owner, old = Activator.CreateInstance(ft));
+                ((IList)old).Add(value);
+            }
+            else field.SetValue(owner, value);
+        }
+
+        static T Add<T>(GameObject go) where T : Component => go.TryGetComponent(out T c) ? c : (T)Engine.AddComponent(go, typeof(T), 0);
+
+        // the object at the path, each missing part made as a child
+        static GameObject At(GameObject root, string path)
+        {
+            var go = root;
+            foreach (var part in path.Split('/').Where(p => p.Length > 0 && p != "."))
+            {
+                var next = go.transform.Find(part);
+                if (next == null)
+                {
+                    var child = new GameObject(part);
+                    child.transform.SetParent(go.transform, false);
+                    next = child.transform;
+                }
+                go = next.gameObject;
+            }
+            return go;
+        }
+
+        static void Label(GameObject go, string label)
+        {
+            var text = go.GetComponentsInChildren<Text>(true).FirstOrDefault();
+            if (text == null) text = Add<Text>(At(go, "Label"));
+            if (!string.IsNullOrEmpty(label) && text.text.Length == 0) text.text = label;
+        }
+
+        static (Type, string) Member(string s)
+        {
+            int dot = s.LastIndexOf('.');
+            if (dot <= 0) throw new ArgumentException("expected Type.Member: " + s);
+            string tn = s.Substring(0, dot);
+            if (!types.TryGetValue(tn, out var t))
+                types[tn] = t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
+                    .FirstOrDefault(x => typeof(Component).IsAssignableFrom(x) && (x.Name == tn || x.FullName == tn));
+            return (t ?? throw new ArgumentException("no type " + tn), s.Substring(dot + 1));
+        }
+
+        static FieldInfo FindField(Type t, string name)
+        {
+            for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                var f = t.GetField(name, AnyInstance | BindingFlags.DeclaredOnly);
+                if (f != null) return f;
+            }
+            return null;
+        }
+
+        // the component of the type nearest the object: in it or under it, then under each parent in turn, then in
+        // the scene; a prefab copy that has none gets one on its root, as the prefab carried it
+        static Component Nearest(GameObject go, Type type, GameObject root, bool prefab)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+            {
+                var c = t.gameObject.GetComponentsInChildren(type, true).FirstOrDefault();
+                if (c != null) return c;
+            }
+            return (Component)Object.FindObjectOfType(type) ?? (prefab && root ? Engine.AddComponent(root, type, 0) : null);
+        }
+
+        static void Call(GameObject go, Type type, string method, object arg, GameObject root, bool prefab)
+        {
+            var target = Nearest(go, type, root, prefab);
+            if (target == null || !Engine.CallByName(target, method, arg))
+                Debug.LogError("view: no " + type.Name + "." + method + " for " + Engine.PathOf(go));
+        }
+    }
+}
