@@ -475,8 +475,10 @@ namespace UnityEngine
                 Time.levelLoadTime = Time.time;
             }
             var root = new GameObject(name);
+            root.SetActive(false); // as in Unity, the scene's objects wake once the whole scene is wired
             AddComponent(root, sceneTypes[name], 0);
             Views.ApplyScene(root, name);
+            root.SetActive(true);
             SceneManager.RaiseSceneLoaded(new Scene(name, sceneNames.IndexOf(name)), mode);
         }
 

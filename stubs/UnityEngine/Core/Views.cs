@@ -2,12 +2,16 @@
 // screen has and which of the program's methods they call. data/views/<Scene>.txt is applied when the scene's Logic
 // has been added (its fields filled); data/views/prefabs/<prefab name>.txt when a copy of that prefab is made.
 // One line a control, '#' starts a comment; a path is under the scene's root (or the prefab copy's root):
-//   path | Type.Method [| label]          a Button (made if missing) whose onClick calls Method on the nearest Type
+//   path | Type.Method [| label]          a Button (made if missing) whose onClick calls Method on the nearest Type;
+//   path | Type.Method(arg) [| label]     Type.Method(arg) passes that value, as the editor's static argument did
 //   path | Type.field [| label]           the path's object, or its component of the field's type, put in that field
 //                                         of the nearest Type (appended when the field is a list or array)
 //   path | onValueChanged -> Type.Method  the control's event (an InputField unless the object has another control)
+//   path | Type                           the object carries a component of that type (a part the scene placed)
 //   path | hidden                         the object starts inactive
-// A Button or InputField of a view gets a Text child ("Label") holding the label, so that the screen shows it.
+// Several actions for one path may share a line, split by ", ".
+// A Button or InputField of a view gets a Text child "Label" holding the label, so that the screen shows it (a Button
+// with no label and no Text gets an empty one, for its code to fill).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,24 +48,34 @@ namespace UnityEngine
                 var line = raw.Split('#')[0];
                 if (line.Trim().Length == 0) continue;
                 var parts = line.Split('|').Select(p => p.Trim()).ToArray();
-                try { Wire(root, parts[0], parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? parts[2] : null, prefab); }
+                try
+                {
+                    foreach (var action in (parts.Length > 1 ? parts[1] : "").Split(", "))
+                        Wire(root, parts[0], action.Trim(), parts.Length > 2 ? parts[2] : null, prefab);
+                }
                 catch (Exception e) { Debug.LogError("view " + file + ": " + raw + ": " + e.Message); }
             }
         }
 
         static void Wire(GameObject root, string path, string action, string label, bool prefab)
         {
+            int arrow = action.IndexOf("->", StringComparison.Ordinal);
+            if (action != "hidden" && arrow < 0 && !action.Contains('.'))
+            {
+                Engine.AddComponent(At(root, path), TypeNamed(action), 0);
+                return;
+            }
+            var (t, name, arg) = action == "hidden" ? (null, null, null) : Member(arrow >= 0 ? action.Substring(arrow + 2).Trim() : action);
+            if (prefab && t != null) Nearest(root, t, root, true); // the prefab's own components come first, with their fields
             var go = At(root, path);
             if (action == "hidden") { go.SetActive(false); return; }
-            int arrow = action.IndexOf("->", StringComparison.Ordinal);
             if (arrow >= 0)
             {
-                var (type, method) = Member(action.Substring(arrow + 2).Trim());
                 string evName = action.Substring(0, arrow).Trim();
                 var control = go.GetComponents<Selectable>().FirstOrDefault(s => s.GetType().GetProperty(evName) != null || s.GetType().GetField(evName) != null)
                               ?? Add<InputField>(go);
                 var ev = control.GetType().GetProperty(evName)?.GetValue(control) ?? control.GetType().GetField(evName)?.GetValue(control);
-                Action<object> call = v => Call(go, type, method, v, root, prefab);
+                Action<object> call = v => Call(go, t, name, v, root, prefab);
                 switch (ev)
                 {
                     case UnityEvent<string> s: s.AddListener(v => call(v)); break;
@@ -72,13 +86,12 @@ namespace UnityEngine
                 Label(go, label);
                 return;
             }
-            var (t, name) = Member(action);
             var field = FindField(t, name);
             if (field == null)
             {
                 if (Engine.FindMethod(t, name, 0) == null && Engine.FindMethod(t, name, 1) == null) throw new ArgumentException("no method " + action);
                 var button = Add<Button>(go);
-                button.onClick.AddListener(() => Call(go, t, name, null, root, prefab));
+                button.onClick.AddListener(() => Call(go, t, name, arg, root, prefab));
                 Label(go, label);
                 return;
             }
@@ -126,20 +139,27 @@ namespace UnityEngine
 
         static void Label(GameObject go, string label)
         {
-            var text = go.GetComponentsInChildren<Text>(true).FirstOrDefault();
-            if (text == null) text = Add<Text>(At(go, "Label"));
-            if (!string.IsNullOrEmpty(label) && text.text.Length == 0) text.text = label;
+            if (string.IsNullOrEmpty(label) && go.GetComponentsInChildren<Text>(true).Length > 0) return;
+            var text = Add<Text>(At(go, "Label"));
+            if (text.text.Length == 0) text.text = label ?? "";
         }
 
-        static (Type, string) Member(string s)
+        static (Type, string, string) Member(string s)
         {
+            string arg = null;
+            int paren = s.IndexOf('(');
+            if (paren > 0 && s.EndsWith(")")) { arg = s.Substring(paren + 1, s.Length - paren - 2).Trim(); s = s.Substring(0, paren).Trim(); }
             int dot = s.LastIndexOf('.');
             if (dot <= 0) throw new ArgumentException("expected Type.Member: " + s);
-            string tn = s.Substring(0, dot);
+            return (TypeNamed(s.Substring(0, dot)), s.Substring(dot + 1), arg);
+        }
+
+        static Type TypeNamed(string tn)
+        {
             if (!types.TryGetValue(tn, out var t))
                 types[tn] = t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
                     .FirstOrDefault(x => typeof(Component).IsAssignableFrom(x) && (x.Name == tn || x.FullName == tn));
-            return (t ?? throw new ArgumentException("no type " + tn), s.Substring(dot + 1));
+            return t ?? throw new ArgumentException("no type " + tn);
         }
 
         static FieldInfo FindField(Type t, string name)
@@ -156,17 +176,20 @@ namespace UnityEngine
         // the scene; a prefab copy that has none gets one on its root, as the prefab carried it
         static Component Nearest(GameObject go, Type type, GameObject root, bool prefab)
         {
-            for (var t = go.transform; t != null; t = t.parent)
+            for (var t = go.transform; t != null; t = t == root.transform ? null : t.parent)
             {
                 var c = t.gameObject.GetComponentsInChildren(type, true).FirstOrDefault();
                 if (c != null) return c;
             }
-            return (Component)Object.FindObjectOfType(type) ?? (prefab && root ? Engine.AddComponent(root, type, 0) : null);
+            return prefab ? root.GetComponent(type) ?? Engine.AddComponent(root, type, 0) : (Component)Object.FindObjectOfType(type);
         }
 
         static void Call(GameObject go, Type type, string method, object arg, GameObject root, bool prefab)
         {
             var target = Nearest(go, type, root, prefab);
+            var p = target == null || arg is not string s ? null : Engine.FindMethod(target.GetType(), method, 1)?.GetParameters()[0].ParameterType;
+            if (p != null && p != typeof(string) && p != typeof(object))
+                arg = p.IsEnum ? Enum.Parse(p, (string)arg) : Convert.ChangeType(arg, p, System.Globalization.CultureInfo.InvariantCulture);
             if (target == null || !Engine.CallByName(target, method, arg))
                 Debug.LogError("view: no " + type.Name + "." + method + " for " + Engine.PathOf(go));
         }
