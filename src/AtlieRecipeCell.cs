@@ -31,7 +31,7 @@ public class AtlieRecipeCell : MonoBehaviour
     {
         recipeData = tempRecipeData;
         var recipe = Datatable.Inst.dtItemRecipe[recipeData.id];
-        var item = Datatable.Inst.dtItemEquip[recipe.itemId];
+        var item = Datatable.Inst.dtItemEquip[recipe.craftItemId];
         // Progress is counted out of 10. For example, a count of 7 fills the gauge to 7/10 and
         // shows "70.00%".
         recipeGauge.SetGauge(recipeData.count, 10);

@@ -36,7 +36,7 @@ public class LibraryCharObjects : MonoBehaviour
             return 1;
         };
 
-        // Sorted by character id before the cell is built, because the cell receives this list.
+        // Sorted by unit id before the cell is built, because the cell receives this list.
         charList.Sort();
         scrollView.makeCellDelegate = (RectTransform contentsRectTransform, GameObject cellPreb, int index) =>
         {
@@ -70,7 +70,7 @@ public class LibraryCharObjects : MonoBehaviour
             if (Datatable.Inst.dtUnit[unitKeys[i]].unitType != 2)
                 continue;
 
-            charList.Add(Datatable.Inst.dtUnit[unitKeys[i]].defaultCharacterId);
+            charList.Add(unitKeys[i]);
         }
     }
 }

@@ -164,7 +164,7 @@ public class LibraryEquipObjects : MonoBehaviour
             {
                 this.equipDictionary[dt.type].Add(dtItemId, new List<int>());
             }
-            this.equipDictionary[dt.type][dtItemId].Add(id);
+            this.equipDictionary[dt.type][dtItemId].Add(recipeKeys[i]);
         }
     }
 }

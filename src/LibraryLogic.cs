@@ -33,13 +33,13 @@ public class LibraryLogic : SceneLogic<LibraryLogic>
 		base.Start();
 		sceneTitle.SetTitleImage(SceneName.library, this);
 		LDHandler.User mPlayUser = LDHandler.Inst.m_PlayUser;
-		// Several owned characters can share one dtCharacterId, so duplicates are skipped.
+		// Several owned characters can share one unit, so duplicates are skipped.
 		int[] array = (from t in mPlayUser.Characters.Keys
 		select t).ToArray();
 		int[] array2 = array;
 		for (int i = 0; i < array2.Length; i++)
 		{
-			int dtUnitId = mPlayUser.Characters[array2[i]].dtCharacterId;
+			int dtUnitId = mPlayUser.Characters[array2[i]].unitId;
 			if (!haveCharList.Contains(dtUnitId))
 			{
 				haveCharList.Add(dtUnitId);

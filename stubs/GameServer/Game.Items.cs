@@ -192,6 +192,7 @@ namespace GameServer
 			if (main.Count > 0) { e.mainStatEnum = main[0]; e.mainStat = Math.Round(itemRow.D(((Stat)main[0]).ToString()) * scale("ItemCraftStatMainMin", "ItemCraftStatMainMax"), 2); }
 			if (sub.Count > 0) { e.subStatEnum1 = sub[0]; e.subStat1 = Math.Round(itemRow.D(((Stat)sub[0]).ToString()) * scale("ItemCraftStatSubMin", "ItemCraftStatSubMax"), 2); }
 			if (sub.Count > 1) { e.subStatEnum2 = sub[1]; e.subStat2 = Math.Round(itemRow.D(((Stat)sub[1]).ToString()) * scale("ItemCraftStatSubMin", "ItemCraftStatSubMax"), 2); }
+			for (int i = 0; i < e.grade; i++) e.enchantSlots[i] = new EnchantSlot { id = i };	// an empty gem slot a star
 			return e;
 		}
 

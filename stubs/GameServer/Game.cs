@@ -273,6 +273,7 @@ namespace GameServer
 					}
 				}
 			}
+			while (job.setSkills.Count < 2) job.setSkills.Add(0);	// two skill slots, 0 when empty
 			a.jobs[job.id] = job;
 			c.jobId = job.id;
 			a.characters[c.id] = c;

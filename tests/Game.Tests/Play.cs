@@ -53,7 +53,7 @@ static class Play
 	}
 
 	/// <summary>A guest signs up, logs in and makes a user; then the game's after-login step runs.</summary>
-	public static void NewUser()
+	public static void NewUser(string nickname = "Tester")
 	{
 		Engine.Reset();
 		var global = Global.Inst;
@@ -69,7 +69,7 @@ static class Play
 		Send(ReqObject.Create(REQ_CMDS.login).AddParam("uidUser", uid).AddParam("passcode", Convert.ToString(account["passcode"]))
 			.AddParam("platform", PublishOption.Platform).AddParam("version", PublishOption.Version),
 			recv => LDHandler.Inst.Token = Convert.ToString(recv.GetData(RES_CMDS.login)["token"]));
-		Send(ReqObject.Create(REQ_CMDS.createUser).AddParam("nickname", "Tester").AddParam("gender", "female"),
+		Send(ReqObject.Create(REQ_CMDS.createUser).AddParam("nickname", nickname).AddParam("gender", "female"),
 			recv => LDHandler.Inst.UpdateUser(recv.GetData(RES_CMDS.User)));
 		GameDataManager.inst.InitManagerInit();
 	}

@@ -95,7 +95,8 @@ namespace UnityEngine
                 Label(go, label);
                 return;
             }
-            var owner = Nearest(go, t, root, prefab) ?? throw new ArgumentException("no " + t.Name);
+            // the owner of a reference is looked for from the object's parent: a thing seldom holds what points at it
+            var owner = Nearest(go == root ? go : go.transform.parent.gameObject, t, root, prefab) ?? throw new ArgumentException("no " + t.Name);
             var ft = field.FieldType;
             var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && typeof(IList).IsAssignableFrom(ft) ? ft.GetGenericArguments()[0] : ft;
             object value = et == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(et) ? go.transform : go.GetComponent(et) ?? Engine.AddComponent(go, et, 0);
@@ -114,7 +115,14 @@ namespace UnityEngine
                 if (old == null) field.SetValue(owner, old = Activator.CreateInstance(ft));
                 ((IList)old).Add(value);
             }
-            else field.SetValue(owner, value);
+            else
+            {
+                // the object that stood in for this reference (made when the fields were filled) gives way
+                var stale = (old as GameObject) ?? (old as Component)?.gameObject;
+                if (stale && stale.autoAdd && stale.name == field.Name && stale.transform.parent == owner.transform && stale != go)
+                    Object.DestroyImmediate(stale);
+                field.SetValue(owner, value);
+            }
         }
 
         static T Add<T>(GameObject go) where T : Component => go.TryGetComponent(out T c) ? c : (T)Engine.AddComponent(go, typeof(T), 0);
@@ -172,14 +180,20 @@ namespace UnityEngine
             return null;
         }
 
-        // the component of the type nearest the object: in it or under it, then under each parent in turn, then in
-        // the scene; a prefab copy that has none gets one on its root, as the prefab carried it
+        // the component of the type nearest the object: in it or under it, then under each parent in turn (the shallowest
+        // first), then in the scene; a prefab copy that has none gets one on its root, as the prefab carried it
         static Component Nearest(GameObject go, Type type, GameObject root, bool prefab)
         {
             for (var t = go.transform; t != null; t = t == root.transform ? null : t.parent)
             {
-                var c = t.gameObject.GetComponentsInChildren(type, true).FirstOrDefault();
-                if (c != null) return c;
+                var queue = new Queue<Transform>(new[] { t });  // the shallowest under t
+                while (queue.Count > 0)
+                {
+                    var q = queue.Dequeue();
+                    var c = q.gameObject.GetComponents(type).FirstOrDefault();
+                    if (c != null) return c;
+                    foreach (Transform child in q) queue.Enqueue(child);
+                }
             }
             return prefab ? root.GetComponent(type) ?? Engine.AddComponent(root, type, 0) : (Component)Object.FindObjectOfType(type);
         }
