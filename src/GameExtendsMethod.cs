@@ -32,13 +32,18 @@ public static partial class GameExtendsMethod
     }
 
     /// <summary>
-    /// The sprite of the atlas's sprites with that name; null with a warning when it has none.
+    /// The sprite of the atlas's sprites with that name; when it has none (the stand-in's atlases hold
+    /// no sprites), a warning and a blank sprite of that name, as the atlas would have given.
     /// </summary>
     public static Sprite GetSprite(Sprite[] sprites, string atlas, string sprite)
     {
         Sprite ret = sprites.FindSprite(sprite);
         if (ret == null)
+        {
             Debug.LogWarning("No sprite " + sprite + " in atlas " + atlas);
+            ret = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+            ret.name = sprite;
+        }
         return ret;
     }
 

@@ -380,7 +380,7 @@ public class PostalObject : _Manager
 			_uuidList.Clear();
 			// Clearing postalDic is required, because SetList otherwise returns early and keeps
 			// the pre-claim grouping.
-			postalDic.Clear();
+			this.postalDic.Clear();
 			
 			SetList();
 			SetNewIcons();

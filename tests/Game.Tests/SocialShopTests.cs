@@ -1,0 +1,337 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// Community, PvP, mail, achievements, settings and the shop, driven by their own touch handlers against the
+// game-server stand-in.
+[Collection("engine")]
+public class SocialShopTests
+{
+	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	static void Load(string scene, Type logic)
+	{
+		Engine.RegisterScene(scene, logic);
+		SceneManager.LoadScene(scene);
+		Engine.Step();
+	}
+
+	/// Logs in to an account made before and loads its data as the title does.
+	static void LogIn(long uid, string passcode)
+	{
+		LDHandler.Inst.privateData.SetData(uid, passcode);
+		Play.Send(ReqObject.Create(REQ_CMDS.login).AddParam("uidUser", uid).AddParam("passcode", passcode)
+			.AddParam("platform", PublishOption.Platform).AddParam("version", PublishOption.Version),
+			recv => LDHandler.Inst.Token = Convert.ToString(recv.GetData(RES_CMDS.login)["token"]));
+		LoadUserData(true);
+	}
+
+	/// The player's data (units, dungeons, friends, mail..) as the title loads it after the login.
+	static void LoadUserData(bool fresh)
+	{
+		bool loaded = false;
+		Singleton<GameManager>.Instance.StartCoroutine(LDHandler.Inst.Req_UserDataRoutine(() => loaded = true, fresh));
+		Assert.True(Play.Wait(() => loaded));
+	}
+
+	static CommunityCellPrefab Cell(string nickname)
+	{
+		return UnityEngine.Object.FindObjectsOfType<CommunityCellPrefab>()
+			.FirstOrDefault(c => c.transform.Find("nameText").GetComponent<Text>().text.StartsWith(nickname + "("));
+	}
+
+	static Button CellButton(CommunityCellPrefab cell, int index) { return cell.transform.Find("Button" + index).GetComponent<Button>(); }
+
+	static AlertView Alert() { return UnityEngine.Object.FindObjectsOfType<AlertView>().LastOrDefault(); }
+
+	static string AlertText() { return Alert() == null ? null : Alert().transform.Find("subTitleLabel").GetComponent<Text>().text; }
+
+	/// A player invites a recommended player; that player accepts the request in the received list, then
+	/// sends the new friend a gift from the friend list. A gift to someone who is no friend gives the
+	/// client's error.
+	[Fact]
+	public void FriendRequestIsAcceptedAndAGiftSent()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser("Friend");
+			long friendUid = LDHandler.Inst.privateData.uid;
+			string friendPasscode = LDHandler.Inst.privateData.passcode;
+			Play.NewUser();
+			BuiltInStringTable.Instance.Load(); // as the title does
+			long myUid = LDHandler.Inst.privateData.uid;
+
+			Load("Community", typeof(CommunityLogic));
+			CommunityLogic.mThis.TouchMenuButton((int)CommunityLogic.CommunityState.request);
+			Find<CommunityRequestObject>().transform.Find("tapButtons").GetComponent<TapButtons>().TouchTapUIButton(2);
+			Assert.True(Play.Wait(() => Cell("Friend") != null));
+			CellButton(Cell("Friend"), 3).onClick.Invoke();
+			Assert.True(Play.Wait(() => Cell("Friend") == null));
+
+			LogIn(friendUid, friendPasscode);
+			Load("Community", typeof(CommunityLogic));
+			CommunityLogic.mThis.TouchMenuButton((int)CommunityLogic.CommunityState.request);
+			Assert.True(Play.Wait(() => Cell("Tester") != null));
+			CellButton(Cell("Tester"), 2).onClick.Invoke();
+			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.Friends.ContainsKey(myUid)));
+
+			CommunityLogic.mThis.TouchMenuButton((int)CommunityLogic.CommunityState.list);
+			Assert.True(Play.Wait(() => Cell("Tester") != null));
+			CommunityCellPrefab cell = Cell("Tester");
+			Assert.True(cell.isSendOK);
+			Find<CommunityListObject>().GiftButtonCB(myUid + 1000, cell);
+			string error = BuiltInStringTable.Instance.GetString(NET_ERROR_CODE.NOT_FOUND_FRIEND.ToString());
+			Assert.True(Play.Wait(() => AlertText() == error));
+
+			CellButton(cell, 0).onClick.Invoke();
+			Assert.True(Play.Wait(() => !cell.isSendOK));
+			Assert.True(LDHandler.Inst.m_PlayUser.Friends[myUid].sendFriendPointDate > 0);
+		}
+	}
+
+	/// The PvP start request meets the other player (its battle energy paid, the rival's party loaded) and
+	/// takes the player to the battle; the battle's result is sent and a win pays PvP coins and points.
+	[Fact]
+	public void PvpMatchStartsAndAWinPays()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser("Rival");
+			long rival = LDHandler.Inst.privateData.uid;
+			Play.NewUser();
+			Engine.RegisterScene("Battle", typeof(BattleLogic));
+			Load("PVP", typeof(PVPLogic));
+			LDHandler.User me = LDHandler.Inst.m_PlayUser;
+			int energy = me.BattleEnergy, coins = me.PVPCoin;
+
+			Singleton<PvpManager>.Instance.PvpStartProcess(1, true);
+			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "Battle"));
+			Assert.Equal(rival, LDHandler.Inst.m_PvpEnemyUser.uidUser);
+			Assert.NotEmpty(LDHandler.Inst.m_PvpEnemyUser.Units);
+			Assert.Equal(energy - __Datatable.GameSettingEx.Inst.PVPCostBattleEnergy, me.BattleEnergy);
+
+			int after = 0;
+			Singleton<PvpManager>.Instance.PvpResult(BattleLogic.BATTLE_RESULT.BattleWin, recv => after = Convert.ToInt32(recv.GetData(RES_CMDS.PvPResult)["obtainPoint"]));
+			Assert.True(Play.Wait(() => after != 0));
+			Assert.True(me.PVPCoin > coins);
+		}
+	}
+
+	/// A player past the tutorial comes home, where the day's attendance reward arrives as mail; the mailbox
+	/// lists it, and receiving it gives its reward to the player.
+	[Fact]
+	public void MailIsListedAndItsRewardReceived()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
+			GameDataManager.inst.isCheckedLogin = false;
+			Load("Home", typeof(HomeLogic));
+			Assert.True(Play.Wait(() => GameDataManager.inst.isCheckedLogin));
+
+			HomeLogic.mThis.OpenPostal();
+			PostalCellPrefab cell = null;
+			Assert.True(Play.Wait(() => (cell = Find<PostalCellPrefab>()) != null));
+			LDHandler.User me = LDHandler.Inst.m_PlayUser;
+			LDHandler.Postal mail = me.Postals.Values.Single();
+			Assert.Equal(mail.senderName, cell.transform.Find("senderText").GetComponent<Text>().text);
+			long wealth = me.Gold + me.Crystal + me.FriendPoint;
+
+			cell.transform.Find("reciveButton").GetComponent<Button>().onClick.Invoke();
+			Assert.True(Play.Wait(() => me.Postals.Count == 0));
+			Assert.True(me.Gold + me.Crystal + me.FriendPoint > wealth);
+			Assert.Null(Find<PostalCellPrefab>());
+		}
+	}
+
+	/// The first dungeon is entered and cleared through the server's commands, which counts a dungeon try
+	/// and a dungeon clear.
+	static void ClearTheFirstDungeon()
+	{
+		LoadUserData(false);
+		int dungeon = LDHandler.Inst.m_PlayUser.DungeonEasy.Keys.First();
+		long entry = 0;
+		Play.Send(ReqObject.Create(REQ_CMDS.entryDungeon).AddParam("dungeonId", dungeon), recv => entry = Convert.ToInt64(recv.GetData(RES_CMDS.EntryDungeon)["entryNumber"]));
+		var data = new Dictionary<string, object> { { "dungeonId", dungeon }, { "entryNumber", entry }, { "clearType", "clear" }, { "events", new Dictionary<string, object>() } };
+		Play.Send(ReqObject.Create(REQ_CMDS.clearDungeon).AddParam("dungeonData", data));
+	}
+
+	static AchievementCell CellTitled(string title)
+	{
+		return UnityEngine.Object.FindObjectsOfType<AchievementCell>().FirstOrDefault(c => c.transform.Find("titleText").GetComponent<Text>().text == title);
+	}
+
+	/// After a first dungeon clear, the achievements screen lists the dungeon achievements of the tables; the
+	/// completed one's reward is received, and the next of its group takes its place.
+	[Fact]
+	public void AchievementRewardIsReceived()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			GameDataManager.inst.m_AchievementSceneType = AchievementSceneType.Achivement;
+			Load("Achievement", typeof(AchievementLogic));
+			ClearTheFirstDungeon();
+			Load("Achievement", typeof(AchievementLogic));
+			_Datatable.Achievement row = Datatable.Inst.dtAchievement.Values.First(a => a.count == 1 && Datatable.Inst.dtAchievementGroup[a.achievementGroupId].achievementObject == (int)AchievementObject.dungeonclear);
+			AchievementCell cell = null;
+			Assert.True(Play.Wait(() => (cell = CellTitled(row.name)) != null));
+			Assert.Equal(Datatable.Inst.dtAchievementGroup.Values.Count(g => g.achievementType == (int)AchievementType.dungeon), UnityEngine.Object.FindObjectsOfType<AchievementCell>().Length);
+
+			LDHandler.User me = LDHandler.Inst.m_PlayUser;
+			int crystals = me.Crystal;
+			cell.transform.Find("reciveButton").GetComponent<Button>().onClick.Invoke();
+			Assert.True(Play.Wait(() => me.Achievements[row.achievementId].receivedAt != 0));
+			Assert.Equal(crystals + row.rewardCount, me.Crystal);
+			Assert.True(me.Achievements.ContainsKey(row.achievementId + 1));
+		}
+	}
+
+	/// After a first dungeon try, the missions screen lists the day's missions; the completed one's reward
+	/// is received.
+	[Fact]
+	public void MissionRewardIsReceived()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			GameDataManager.inst.m_AchievementSceneType = AchievementSceneType.Mission;
+			Load("Achievement", typeof(AchievementLogic));
+			ClearTheFirstDungeon();
+			Load("Achievement", typeof(AchievementLogic));
+			_Datatable.Mission row = Datatable.Inst.dtMission.Values.First(m => Datatable.Inst.dtMissionGroup[m.missionGroupId].missionObject == (int)AchievementObject.dungeontry);
+			AchievementCell cell = null;
+			Assert.True(Play.Wait(() => (cell = CellTitled(row.name)) != null));
+
+			LDHandler.User me = LDHandler.Inst.m_PlayUser;
+			long gold = me.Gold;
+			cell.transform.Find("reciveButton").GetComponent<Button>().onClick.Invoke();
+			Assert.True(Play.Wait(() => me.Missions[row.missionId].receivedAt != 0));
+			Assert.Equal(gold + row.rewardCount, me.Gold);
+		}
+	}
+
+	/// In the home's option popup the music volume and the push switch are set; closing the popup saves them,
+	/// and the game's next start reads them back.
+	[Fact]
+	public void SettingsAreSavedAndReadBack()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
+			Load("Home", typeof(HomeLogic));
+			float bgm = SettingManager.Inst.bgmVolume;
+			bool push = SettingManager.Inst.isUsePush;
+			try
+			{
+				GameObject.Find("topUI/HUD/OptionButton").GetComponent<Button>().onClick.Invoke();
+				Transform page = Find<GameSettingObject>().transform;
+				page.Find("bgmVolumeSlider").GetComponent<Slider>().value = 0.25f;
+				page.Find("pushOff").GetComponent<Button>().onClick.Invoke();
+				page.parent.gameObject.SetActive(false);
+
+				var next = new SettingManager();
+				Assert.Equal(0.25f, next.bgmVolume);
+				Assert.False(next.isUsePush);
+			}
+			finally
+			{
+				SettingManager.Inst.bgmVolume = bgm;
+				SettingManager.Inst.isUsePush = push;
+				SettingManager.Inst.SaveSettingData();
+			}
+		}
+	}
+
+	/// The account page's passcode change popup sends the new passcode; the server takes it, the page shows
+	/// it, and it logs the player in.
+	[Fact]
+	public void PasscodeIsChanged()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
+			Load("Home", typeof(HomeLogic));
+			GameObject.Find("topUI/HUD/OptionButton").GetComponent<Button>().onClick.Invoke();
+			ChangePasscodePopup popup = Find<AccountSettingObject>().transform.Find("changePasscodePopup").GetComponent<ChangePasscodePopup>();
+			popup.gameObject.SetActive(true); // the page's change button shows it
+			popup.transform.Find("passcodeField").GetComponent<InputField>().text = "24681357";
+			popup.transform.Find("confirmButton").GetComponent<Button>().onClick.Invoke();
+
+			Assert.True(Play.Wait(() => LDHandler.Inst.privateData.passcode == "24681357"));
+			Assert.False(popup.gameObject.activeSelf);
+			Assert.Equal("24681357", Find<AccountSettingObject>().transform.Find("passcodeText").GetComponent<Text>().text);
+			LogIn(LDHandler.Inst.privateData.uid, "24681357");
+		}
+	}
+
+	static ShopSingleCell ShopCell(int goodsId)
+	{
+		string name = Datatable.Inst.dtGoods[goodsId].goodsName;
+		return UnityEngine.Object.FindObjectsOfType<ShopSingleCell>().FirstOrDefault(c => c.transform.Find("nameText").GetComponent<Text>().text == name);
+	}
+
+	/// The home's shop button opens the shop on its event goods; one is bought with crystals after the
+	/// confirmation, and the bill is shown.
+	[Fact]
+	public void ShopItemIsBoughtWithCrystals()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
+			Load("Home", typeof(HomeLogic));
+			GameObject.Find("MainButtons/Shop").GetComponent<Button>().onClick.Invoke();
+			_Datatable.Goods goods = Datatable.Inst.dtGoods.Values.First(g => g.moneyType == (int)MoneyType.crystal && Datatable.Inst.dtShop[(int)ShopType.evt].size1GoodsIds.Split(',').Contains(g.goodsId.ToString()));
+			Assert.True(Play.Wait(() => ShopCell(goods.goodsId) != null));
+			LDHandler.User me = LDHandler.Inst.m_PlayUser;
+			int crystals = me.Crystal;
+
+			ShopCell(goods.goodsId).transform.Find("thisButton").GetComponent<Button>().onClick.Invoke();
+			Alert().transform.Find("LeftButton").GetComponent<Button>().onClick.Invoke();
+			Assert.True(Play.Wait(() => me.Crystal == crystals - goods.price));
+			string bill = string.Format(Datatable.Inst.dtUIText.GetML(TextConst.SHOP_POPUP_BILL_TEXT), goods.goodsName);
+			Assert.True(Play.Wait(() => AlertText() == bill));
+		}
+	}
+
+	/// In the material tab a material is bought with gold and comes to the player; after it the dice tab's
+	/// goods cost more gold than is left, and the shop gives its gold alert without asking the server.
+	[Fact]
+	public void ShopItemIsBoughtWithGoldUntilTooLittleIsLeft()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
+			Load("Home", typeof(HomeLogic));
+			ShopObject.ShowInventory(HomeLogic.mThis, ShopType.material);
+			TapButtons tabs = Find<ShopObject>().transform.Find("tapButtons").GetComponent<TapButtons>();
+			_Datatable.Goods material = Datatable.Inst.dtGoods.Values.First(g => g.moneyType == (int)MoneyType.gold && g.materialId != 0);
+			Assert.True(Play.Wait(() => ShopCell(material.goodsId) != null));
+			LDHandler.User me = LDHandler.Inst.m_PlayUser;
+			long gold = me.Gold;
+
+			ShopCell(material.goodsId).transform.Find("thisButton").GetComponent<Button>().onClick.Invoke();
+			Alert().transform.Find("LeftButton").GetComponent<Button>().onClick.Invoke();
+			Assert.True(Play.Wait(() => me.Gold == gold - material.price));
+			Assert.Equal(1, me.Materials[material.materialId].count);
+			Alert().transform.Find("OkButton").GetComponent<Button>().onClick.Invoke();
+
+			tabs.TouchTapUIButton((int)ShopType.dice - 1);
+			_Datatable.Goods dice = Datatable.Inst.dtGoods[int.Parse(Datatable.Inst.dtShop[(int)ShopType.dice].size1GoodsIds.Split(',')[0])];
+			Assert.True(dice.moneyType == (int)MoneyType.gold && dice.price > me.Gold);
+			ShopCell(dice.goodsId).transform.Find("thisButton").GetComponent<Button>().onClick.Invoke();
+			Assert.Equal(Datatable.Inst.dtUIText.GetML(TextConst.COMMON_POPUP_GOLD_TEXT), AlertText());
+			Engine.Run(5);
+			Assert.Equal(gold - material.price, me.Gold);
+		}
+	}
+}
