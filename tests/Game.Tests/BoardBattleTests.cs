@@ -27,21 +27,13 @@ namespace Game.Tests
             }
         }
 
-        static void LoadTables()
-        {
-            if (Datatable.Inst.dtDungeon.Count > 0)
-                return;
-            var load = Datatable.Inst.Load();
-            while (load.MoveNext()) { }
-        }
-
         /// A dice value of 4: PathFinder lists the routes of four steps from the player's tile on a
         /// board of the tables, and the player's actor walks one of them tile by tile to its end.
         [Fact]
         public void DiceValueMovesThePlayerAlongPathFindersRouteToItsEnd()
         {
             Engine.Reset();
-            LoadTables();
+            Play.LoadTables();
             BoardManager board = BoardManager.inst;
             board.Cleanup();
             _Datatable.Dungeon dungeon = Datatable.Inst.dtDungeon.Values.First();
@@ -99,7 +91,7 @@ namespace Game.Tests
         public void PartyFightsTheMonstersOfABattleToTheEnd()
         {
             Engine.Reset();
-            LoadTables();
+            Play.LoadTables();
             LDHandler.Inst.m_PvpEnemyUser = null;
             TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId; // a player past the tutorial
             BoardManager.inst.Cleanup();

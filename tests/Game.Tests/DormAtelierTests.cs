@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,51 +9,12 @@ using Xunit;
 [Collection("engine")]
 public class DormAtelierTests
 {
-	class Loader : MonoBehaviour { }
-
-	static object Game(Play.Server server)
-	{
-		object running = typeof(Play.Server).GetField("m_Running", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(server);
-		return running.GetType().GetField("Game").GetValue(running);
-	}
-
-	/// The user's account in the server stand-in.
-	static dynamic Account(Play.Server server)
-	{
-		object game = Game(server);
-		return game.GetType().GetMethod("FindAccount").Invoke(game, new object[] { LDHandler.Inst.privateData.uid });
-	}
-
-	/// The server gives the user a reward, as a dungeon or a quest would have given it by then.
-	static void Give(Play.Server server, RewardType type, int id, int value)
-	{
-		object game = Game(server);
-		MethodInfo grant = game.GetType().GetMethod("Grant", BindingFlags.Instance | BindingFlags.NonPublic);
-		lock (game)
-			grant.Invoke(game, new object[] { (object)Account(server), new Dictionary<string, object>(), Enum.ToObject(grant.GetParameters()[2].ParameterType, (int)type), id, value });
-	}
-
-	/// The user past the tutorial, the user's data loaded as the game loads it, then the scene.
-	static void Enter(string scene, Type logic)
-	{
-		TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
-		bool loaded = false;
-		new GameObject("loader").AddComponent<Loader>().StartCoroutine(LDHandler.Inst.Req_UserDataRoutine(() => loaded = true, true));
-		Assert.True(Play.Wait(() => loaded));
-		Datatable.Inst.MakeItemRecipeWithMaterialList();
-		Engine.RegisterScene(scene, logic);
-		Singleton<GameSceneManager>.Instance.LoadSceneLevel(scene);
-		Engine.Run(3);
-	}
-
-	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 	static T[] All<T>() where T : Component { return Engine.AllGameObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray(); }
-	static T At<T>(string path) where T : Component { return Engine.AllGameObjects.First(g => Engine.PathOf(g).EndsWith(path)).GetComponent<T>(); }
 
 	/// The cell of a tab's list (not of its info panel) that holds the item.
 	static void Touch(string list, int itemId)
 	{
-		At<Transform>(list + "/scrollView").GetComponentsInChildren<StrengthenCell>().Single(c => c.equipData.id == itemId).GetComponent<Button>().onClick.Invoke();
+		Play.At<Transform>(list + "/scrollView").GetComponentsInChildren<StrengthenCell>().Single(c => c.equipData.id == itemId).GetComponent<Button>().onClick.Invoke();
 	}
 
 	static void NoExceptions() { Assert.True(Engine.ExceptionCount == 0, Engine.ExceptionCount + " " + Engine.LastException); }
@@ -67,15 +27,15 @@ public class DormAtelierTests
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
-			Enter("Dorm", typeof(DormLogic));
+			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			var edit = Find<DormPartyEdit>();
+			var edit = Play.Find<DormPartyEdit>();
 			edit.TouchChangePartyPositionButton();
 			edit.TouchPartyPanelCellCB(2);
 
 			string name = user.Units[user.playerUnitId].CharacterInformation.UnitName;
-			Assert.True(Play.Wait(() => At<Text>("partyCell2/nameText").text == name));
-			List<int> saved = Account(server).user.partyList[user.usingPartyIndex];
+			Assert.True(Play.Wait(() => Play.At<Text>("partyCell2/nameText").text == name));
+			List<int> saved = server.Account().user.partyList[user.usingPartyIndex];
 			Assert.Equal(new[] { -1, 0, user.playerUnitId, 0, 0 }, saved);
 			Assert.Equal(saved, user.partyList[user.usingPartyIndex]);
 			NoExceptions();
@@ -90,10 +50,10 @@ public class DormAtelierTests
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
-			Give(server, RewardType.equip, 20001, 1);
-			Enter("Dorm", typeof(DormLogic));
+			server.Give(RewardType.equip, 20001, 1);
+			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Find<DormPartyEdit>().TouchEquipChangeButton();
+			Play.Find<DormPartyEdit>().TouchEquipChangeButton();
 			Engine.Step();
 
 			DormEquipInfoCell cell = Assert.Single(All<DormEquipInfoCell>());
@@ -102,8 +62,8 @@ public class DormAtelierTests
 			var character = user.Units[user.playerUnitId].CharacterInformation;
 			Assert.True(Play.Wait(() => user.EquipmentsSet.ContainsKey(id)));
 			Assert.Equal(id, user.Characters[character.id].equipments[2]);
-			Assert.Equal(id, (int)Account(server).characters[character.id].equipments[2]);
-			Assert.False(Account(server).equipments.ContainsKey(id));
+			Assert.Equal(id, (int)server.Account().characters[character.id].equipments[2]);
+			Assert.False(server.Account().equipments.ContainsKey(id));
 			NoExceptions();
 		}
 	}
@@ -116,19 +76,19 @@ public class DormAtelierTests
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
-			Enter("Dorm", typeof(DormLogic));
+			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Find<DormPartyEdit>().TouchEquipChangeButton();
-			Find<FittingRoom>().GetComponentInChildren<TapButtons>(true).TouchTapUIButton((int)FittingRoom.FittingRoomState.skill);
+			Play.Find<DormPartyEdit>().TouchEquipChangeButton();
+			Play.Find<FittingRoom>().GetComponentInChildren<TapButtons>(true).TouchTapUIButton((int)FittingRoom.FittingRoomState.skill);
 			Engine.Step();
 
 			var job = user.Units[user.playerUnitId].CharacterInformation.MyJob;
 			int skill = job.setSkills[0];
 			All<DormSkillCell>()[0].TouchButton();
-			Find<DormSkillList>().TouchChangeButtonCB();
+			Play.Find<DormSkillList>().TouchChangeButtonCB();
 			Assert.True(Play.Wait(() => user.JobBag[job.id].setSkills[0] == 0));
 			Assert.Equal(new[] { 0, skill }, user.JobBag[job.id].setSkills);
-			Assert.Equal(new[] { 0, skill }, (List<int>)Account(server).jobs[job.id].setSkills);
+			Assert.Equal(new[] { 0, skill }, (List<int>)server.Account().jobs[job.id].setSkills);
 			NoExceptions();
 		}
 	}
@@ -141,17 +101,17 @@ public class DormAtelierTests
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
-			Give(server, RewardType.fellow, 2002, 1);
-			Enter("Dorm", typeof(DormLogic));
+			server.Give(RewardType.fellow, 2002, 1);
+			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Find<DormPartyEdit>().TouchEquipChangeButton();
-			Find<FittingRoom>().TouchChangeJobButton();
+			Play.Find<DormPartyEdit>().TouchEquipChangeButton();
+			Play.Find<FittingRoom>().TouchChangeJobButton();
 			Engine.Step();
 
 			JobCellPrefab cell = All<JobCellPrefab>().Single(c => c.GetComponentsInChildren<Button>().Any(b => b.gameObject.activeInHierarchy && b.name == "jobChnageButton"));
 			cell.TouchJobChangeButton();
 			Assert.True(Play.Wait(() => user.Units[user.playerUnitId].CharacterInformation.dtCharacterId == 2002));
-			Assert.Equal(user.Units[user.playerUnitId].setCharacterId, (int)Account(server).units[user.playerUnitId].setCharacterId);
+			Assert.Equal(user.Units[user.playerUnitId].setCharacterId, (int)server.Account().units[user.playerUnitId].setCharacterId);
 			NoExceptions();
 		}
 	}
@@ -165,19 +125,19 @@ public class DormAtelierTests
 		{
 			Play.NewUser();
 			_Datatable.ItemRecipe recipe = Datatable.Inst.dtItemRecipe[40001];
-			Give(server, RewardType.recipe, 40001, 1);
-			Give(server, RewardType.material, recipe.materialId_0, recipe.materialCount_0);
-			Give(server, RewardType.material, recipe.materialId_1, recipe.materialCount_1);
-			Enter("Atelier", typeof(AtelierLogic));
+			server.Give(RewardType.recipe, 40001, 1);
+			server.Give(RewardType.material, recipe.materialId_0, recipe.materialCount_0);
+			server.Give(RewardType.material, recipe.materialId_1, recipe.materialCount_1);
+			Play.Enter("Atelier", typeof(AtelierLogic));
 			var user = LDHandler.Inst.m_PlayUser;
 
 			All<AtlieRecipeCell>().Single(c => c.recipeData != null && c.recipeData.id == 40001).GetComponent<Button>().onClick.Invoke();
-			At<Button>("craft/doButton").onClick.Invoke();
-			Find<AtlierConfirmPopup>().TouchConfirmButton();
+			Play.At<Button>("craft/doButton").onClick.Invoke();
+			Play.Find<AtlierConfirmPopup>().TouchConfirmButton();
 			Assert.True(Play.Wait(() => user.Equipments.Count == 1));
 			Assert.Equal(recipe.craftItemId, user.Equipments.Values.Single().dtItemEquipId);
 			Assert.Equal(0, user.Materials[recipe.materialId_0].count);
-			Assert.Equal(0, (int)Account(server).recipes[40001].count);
+			Assert.Equal(0, (int)server.Account().recipes[40001].count);
 			NoExceptions();
 		}
 	}
@@ -190,20 +150,20 @@ public class DormAtelierTests
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
-			Give(server, RewardType.equip, 20001, 1);
-			Give(server, RewardType.enchant, 50201, 1);
-			Enter("Atelier", typeof(AtelierLogic));
+			server.Give(RewardType.equip, 20001, 1);
+			server.Give(RewardType.enchant, 50201, 1);
+			Play.Enter("Atelier", typeof(AtelierLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Find<AtelierLogic>().TouchEnchentButton();
+			Play.Find<AtelierLogic>().TouchEnchentButton();
 			Engine.Step();
 
 			var item = user.Equipments.Values.Single();
 			Touch("enchant", item.id);
-			Find<AtlierEnchantList>().TouchSelectGemCell(null);
+			Play.Find<AtlierEnchantList>().TouchSelectGemCell(null);
 			Engine.Step();
 			All<EnchantGemCell>().First(c => c.gemId == 50201).GetComponent<Button>().onClick.Invoke();
-			At<Button>("enchant/doButton").onClick.Invoke();
-			Find<AtlierConfirmPopup>().TouchConfirmButton();
+			Play.At<Button>("enchant/doButton").onClick.Invoke();
+			Play.Find<AtlierConfirmPopup>().TouchConfirmButton();
 			Assert.True(Play.Wait(() => user.Equipments[item.id].enchantSlots[0].gemId == 50201));
 			Assert.Equal(1, user.Equipments[item.id].enchantSlots[0].enchantEffectId);
 
@@ -224,23 +184,23 @@ public class DormAtelierTests
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
-			Give(server, RewardType.equip, 20001, 2);
-			Enter("Atelier", typeof(AtelierLogic));
+			server.Give(RewardType.equip, 20001, 2);
+			Play.Enter("Atelier", typeof(AtelierLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Find<AtelierLogic>().TouchStrengthenButton();
+			Play.Find<AtelierLogic>().TouchStrengthenButton();
 			Engine.Step();
 
 			int[] ids = user.Equipments.Keys.ToArray();
 			Touch("strengthen", ids[0]);
 			// the info panel's material cell turns the list to the materials for it
-			Find<AtlierStrengthenInfo>().GetComponentsInChildren<StrengthenCell>().Last().GetComponent<Button>().onClick.Invoke();
+			Play.Find<AtlierStrengthenInfo>().GetComponentsInChildren<StrengthenCell>().Last().GetComponent<Button>().onClick.Invoke();
 			Engine.Step();
 			Touch("strengthen", ids[1]);
-			At<Button>("strengthen/doButton").onClick.Invoke();
-			Find<AtlierConfirmPopup>().TouchConfirmButton();
+			Play.At<Button>("strengthen/doButton").onClick.Invoke();
+			Play.Find<AtlierConfirmPopup>().TouchConfirmButton();
 			Assert.True(Play.Wait(() => !user.Equipments.ContainsKey(ids[1])));
-			Assert.Equal(new[] { ids[0] }, ((IEnumerable<int>)Account(server).equipments.Keys).ToArray());
-			Assert.Equal((int)Account(server).equipments[ids[0]].strengthen, user.Equipments[ids[0]].strengthen);
+			Assert.Equal(new[] { ids[0] }, ((IEnumerable<int>)server.Account().equipments.Keys).ToArray());
+			Assert.Equal((int)server.Account().equipments[ids[0]].strengthen, user.Equipments[ids[0]].strengthen);
 			NoExceptions();
 		}
 	}

@@ -1,21 +1,26 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
 /// What the job tests share: the game-server stand-in in this process, frames that wait for its answers,
-/// and a new user made the way the game makes one.
+/// a new user made the way the game makes one, and the ways into a scene and to its objects.
 /// </summary>
 static class Play
 {
-	/// <summary>Starts stubs/GameServer's listener in this process (as NetTests does); Dispose stops it.</summary>
+	/// <summary>Starts stubs/GameServer's listener in this process; Dispose stops it.</summary>
 	public sealed class Server : IDisposable
 	{
 		readonly object m_Running;
+
+		/// <summary>The server's state (GameServer.Game).</summary>
+		public readonly object Game;
 
 		public Server()
 		{
@@ -26,6 +31,21 @@ static class Play
 				.OrderByDescending(File.GetLastWriteTimeUtc).First();
 			m_Running = Assembly.LoadFrom(dll).GetType("GameServer.Program").GetMethod("Start").Invoke(null, new object[] { 0, Path.Combine(root, "data") });
 			PacketHandler.ServerUrl = (string)m_Running.GetType().GetField("Url").GetValue(m_Running);
+			Game = m_Running.GetType().GetField("Game").GetValue(m_Running);
+		}
+
+		/// <summary>The logged-in user's account in the server.</summary>
+		public dynamic Account()
+		{
+			return Game.GetType().GetMethod("FindAccount").Invoke(Game, new object[] { LDHandler.Inst.privateData.uid });
+		}
+
+		/// <summary>The server gives the user a reward, as a dungeon or a quest would have given it by then.</summary>
+		public void Give(RewardType type, int id, int value)
+		{
+			MethodInfo grant = Game.GetType().GetMethod("Grant", BindingFlags.Instance | BindingFlags.NonPublic);
+			lock (Game)
+				grant.Invoke(Game, new object[] { (object)Account(), new Dictionary<string, object>(), Enum.ToObject(grant.GetParameters()[2].ParameterType, (int)type), id, value });
 		}
 
 		public void Dispose() { m_Running.GetType().GetMethod("Stop").Invoke(m_Running, null); }
@@ -43,13 +63,48 @@ static class Play
 		return cond();
 	}
 
-	public static void Send(ReqObject req, Action<RecvData> onRecv = null)
+	/// <summary>Sends req and waits for its answer, whether success or error; the handler tells which.</summary>
+	public static PacketHandler Request(ReqObject req, Action<RecvData> onRecv = null, Action<object> onError = null)
 	{
-		using (var handler = PacketHandler.Request(req, onRecv, null))
+		using (var handler = PacketHandler.Request(req, onRecv, onError))
 		{
 			Assert.True(Wait(() => handler.isDone), "no answer for " + req.Cmd);
-			Assert.True(handler.isSucess, req.Cmd + " failed");
+			return handler;
 		}
+	}
+
+	public static void Send(ReqObject req, Action<RecvData> onRecv = null)
+	{
+		Assert.True(Request(req, onRecv).isSucess, req.Cmd + " failed");
+	}
+
+	/// <summary>A guest account made by the server: its uidUser and passcode.</summary>
+	public static IDictionary SignUp()
+	{
+		IDictionary account = null;
+		Send(ReqObject.Create(REQ_CMDS.signup).AddParam("accountType", "guest"), recv => account = recv.GetData(RES_CMDS.signup));
+		return account;
+	}
+
+	public static ReqObject Login(long uid, string passcode)
+	{
+		return ReqObject.Create(REQ_CMDS.login).AddParam("uidUser", uid).AddParam("passcode", passcode)
+			.AddParam("platform", PublishOption.Platform).AddParam("version", PublishOption.Version);
+	}
+
+	/// <summary>Logs in to an account as the title does: its passcode kept, the login's token taken.</summary>
+	public static void LogIn(long uid, string passcode)
+	{
+		LDHandler.Inst.privateData.SetData(uid, passcode);
+		Send(Login(uid, passcode), recv => LDHandler.Inst.Token = Convert.ToString(recv.GetData(RES_CMDS.login)["token"]));
+	}
+
+	public static void LoadTables()
+	{
+		if (Datatable.Inst.dtDungeon.Count > 0)
+			return;
+		var load = Datatable.Inst.Load();
+		while (load.MoveNext()) { }
 	}
 
 	/// <summary>A guest signs up, logs in and makes a user; then the game's after-login step runs.</summary>
@@ -57,20 +112,54 @@ static class Play
 	{
 		Engine.Reset();
 		var global = Global.Inst;
-		if (Datatable.Inst.dtDungeon.Count == 0)
-		{
-			var load = Datatable.Inst.Load();
-			while (load.MoveNext()) { }
-		}
-		IDictionary account = null;
-		Send(ReqObject.Create(REQ_CMDS.signup).AddParam("accountType", "guest"), recv => account = recv.GetData(RES_CMDS.signup));
-		long uid = Convert.ToInt64(account["uidUser"]);
-		LDHandler.Inst.privateData.SetData(uid, Convert.ToString(account["passcode"]));
-		Send(ReqObject.Create(REQ_CMDS.login).AddParam("uidUser", uid).AddParam("passcode", Convert.ToString(account["passcode"]))
-			.AddParam("platform", PublishOption.Platform).AddParam("version", PublishOption.Version),
-			recv => LDHandler.Inst.Token = Convert.ToString(recv.GetData(RES_CMDS.login)["token"]));
+		LoadTables();
+		IDictionary account = SignUp();
+		LogIn(Convert.ToInt64(account["uidUser"]), Convert.ToString(account["passcode"]));
 		Send(ReqObject.Create(REQ_CMDS.createUser).AddParam("nickname", nickname).AddParam("gender", "female"),
 			recv => LDHandler.Inst.UpdateUser(recv.GetData(RES_CMDS.User)));
 		GameDataManager.inst.InitManagerInit();
+	}
+
+	/// <summary>The player's data (units, dungeons, friends, mail..) as the title loads it after the login.</summary>
+	public static void LoadUserData(bool fresh = true)
+	{
+		bool loaded = false;
+		Singleton<GameManager>.Instance.StartCoroutine(LDHandler.Inst.Req_UserDataRoutine(() => loaded = true, fresh));
+		Assert.True(Wait(() => loaded));
+	}
+
+	/// <summary>
+	/// The user past the tutorial, the user's data loaded as GameManager.LoadingUserData loads it after the
+	/// login (with the tables it rebuilds), the last dungeon set, then the scene through GameSceneManager.
+	/// </summary>
+	public static void Enter(string scene, Type logic)
+	{
+		TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
+		LoadUserData();
+		Datatable.Inst.dungeonInfoRewardDictionary.Clear();
+		Datatable.Inst.MakeDungeonInfoRewardList();
+		Datatable.Inst.MakeItemRecipeWithMaterialList();
+		GameDataManager.inst.SetLastDungeon();
+		GameDataManager.inst.m_DifficultyLevel = 1; // the world map takes it from the last dungeon
+		Engine.RegisterScene(scene, logic);
+		Singleton<GameSceneManager>.Instance.LoadSceneLevel(scene);
+		Engine.Run(3);
+	}
+
+	/// <summary>Only the scene: loaded as Unity's SceneManager loads it, one frame run.</summary>
+	public static void Load(string scene, Type logic)
+	{
+		Engine.RegisterScene(scene, logic);
+		SceneManager.LoadScene(scene);
+		Engine.Step();
+	}
+
+	public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	/// <summary>The object at a path under the scene's root, else the first object whose path ends with it.</summary>
+	public static T At<T>(string path) where T : Component
+	{
+		Transform under = SceneLogicInfo.current == null ? null : ((Component)SceneLogicInfo.current).transform.Find(path);
+		return (under != null ? under.gameObject : Engine.AllGameObjects.First(g => Engine.PathOf(g).EndsWith(path))).GetComponent<T>();
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -11,33 +10,6 @@ using Xunit;
 [Collection("engine")]
 public class SocialShopTests
 {
-	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
-	static void Load(string scene, Type logic)
-	{
-		Engine.RegisterScene(scene, logic);
-		SceneManager.LoadScene(scene);
-		Engine.Step();
-	}
-
-	/// Logs in to an account made before and loads its data as the title does.
-	static void LogIn(long uid, string passcode)
-	{
-		LDHandler.Inst.privateData.SetData(uid, passcode);
-		Play.Send(ReqObject.Create(REQ_CMDS.login).AddParam("uidUser", uid).AddParam("passcode", passcode)
-			.AddParam("platform", PublishOption.Platform).AddParam("version", PublishOption.Version),
-			recv => LDHandler.Inst.Token = Convert.ToString(recv.GetData(RES_CMDS.login)["token"]));
-		LoadUserData(true);
-	}
-
-	/// The player's data (units, dungeons, friends, mail..) as the title loads it after the login.
-	static void LoadUserData(bool fresh)
-	{
-		bool loaded = false;
-		Singleton<GameManager>.Instance.StartCoroutine(LDHandler.Inst.Req_UserDataRoutine(() => loaded = true, fresh));
-		Assert.True(Play.Wait(() => loaded));
-	}
-
 	static CommunityCellPrefab Cell(string nickname)
 	{
 		return UnityEngine.Object.FindObjectsOfType<CommunityCellPrefab>()
@@ -65,15 +37,16 @@ public class SocialShopTests
 			BuiltInStringTable.Instance.Load(); // as the title does
 			long myUid = LDHandler.Inst.privateData.uid;
 
-			Load("Community", typeof(CommunityLogic));
+			Play.Load("Community", typeof(CommunityLogic));
 			CommunityLogic.mThis.TouchMenuButton((int)CommunityLogic.CommunityState.request);
-			Find<CommunityRequestObject>().transform.Find("tapButtons").GetComponent<TapButtons>().TouchTapUIButton(2);
+			Play.Find<CommunityRequestObject>().transform.Find("tapButtons").GetComponent<TapButtons>().TouchTapUIButton(2);
 			Assert.True(Play.Wait(() => Cell("Friend") != null));
 			CellButton(Cell("Friend"), 3).onClick.Invoke();
 			Assert.True(Play.Wait(() => Cell("Friend") == null));
 
-			LogIn(friendUid, friendPasscode);
-			Load("Community", typeof(CommunityLogic));
+			Play.LogIn(friendUid, friendPasscode);
+			Play.LoadUserData(true);
+			Play.Load("Community", typeof(CommunityLogic));
 			CommunityLogic.mThis.TouchMenuButton((int)CommunityLogic.CommunityState.request);
 			Assert.True(Play.Wait(() => Cell("Tester") != null));
 			CellButton(Cell("Tester"), 2).onClick.Invoke();
@@ -83,7 +56,7 @@ public class SocialShopTests
 			Assert.True(Play.Wait(() => Cell("Tester") != null));
 			CommunityCellPrefab cell = Cell("Tester");
 			Assert.True(cell.isSendOK);
-			Find<CommunityListObject>().GiftButtonCB(myUid + 1000, cell);
+			Play.Find<CommunityListObject>().GiftButtonCB(myUid + 1000, cell);
 			string error = BuiltInStringTable.Instance.GetString(NET_ERROR_CODE.NOT_FOUND_FRIEND.ToString());
 			Assert.True(Play.Wait(() => AlertText() == error));
 
@@ -104,7 +77,7 @@ public class SocialShopTests
 			long rival = LDHandler.Inst.privateData.uid;
 			Play.NewUser();
 			Engine.RegisterScene("Battle", typeof(BattleLogic));
-			Load("PVP", typeof(PVPLogic));
+			Play.Load("PVP", typeof(PVPLogic));
 			LDHandler.User me = LDHandler.Inst.m_PlayUser;
 			int energy = me.BattleEnergy, coins = me.PVPCoin;
 
@@ -131,12 +104,12 @@ public class SocialShopTests
 			Play.NewUser();
 			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
 			GameDataManager.inst.isCheckedLogin = false;
-			Load("Home", typeof(HomeLogic));
+			Play.Load("Home", typeof(HomeLogic));
 			Assert.True(Play.Wait(() => GameDataManager.inst.isCheckedLogin));
 
 			HomeLogic.mThis.OpenPostal();
 			PostalCellPrefab cell = null;
-			Assert.True(Play.Wait(() => (cell = Find<PostalCellPrefab>()) != null));
+			Assert.True(Play.Wait(() => (cell = Play.Find<PostalCellPrefab>()) != null));
 			LDHandler.User me = LDHandler.Inst.m_PlayUser;
 			LDHandler.Postal mail = me.Postals.Values.Single();
 			Assert.Equal(mail.senderName, cell.transform.Find("senderText").GetComponent<Text>().text);
@@ -145,7 +118,7 @@ public class SocialShopTests
 			cell.transform.Find("reciveButton").GetComponent<Button>().onClick.Invoke();
 			Assert.True(Play.Wait(() => me.Postals.Count == 0));
 			Assert.True(me.Gold + me.Crystal + me.FriendPoint > wealth);
-			Assert.Null(Find<PostalCellPrefab>());
+			Assert.Null(Play.Find<PostalCellPrefab>());
 		}
 	}
 
@@ -153,7 +126,7 @@ public class SocialShopTests
 	/// and a dungeon clear.
 	static void ClearTheFirstDungeon()
 	{
-		LoadUserData(false);
+		Play.LoadUserData(false);
 		int dungeon = LDHandler.Inst.m_PlayUser.DungeonEasy.Keys.First();
 		long entry = 0;
 		Play.Send(ReqObject.Create(REQ_CMDS.entryDungeon).AddParam("dungeonId", dungeon), recv => entry = Convert.ToInt64(recv.GetData(RES_CMDS.EntryDungeon)["entryNumber"]));
@@ -175,9 +148,9 @@ public class SocialShopTests
 		{
 			Play.NewUser();
 			GameDataManager.inst.m_AchievementSceneType = AchievementSceneType.Achivement;
-			Load("Achievement", typeof(AchievementLogic));
+			Play.Load("Achievement", typeof(AchievementLogic));
 			ClearTheFirstDungeon();
-			Load("Achievement", typeof(AchievementLogic));
+			Play.Load("Achievement", typeof(AchievementLogic));
 			_Datatable.Achievement row = Datatable.Inst.dtAchievement.Values.First(a => a.count == 1 && Datatable.Inst.dtAchievementGroup[a.achievementGroupId].achievementObject == (int)AchievementObject.dungeonclear);
 			AchievementCell cell = null;
 			Assert.True(Play.Wait(() => (cell = CellTitled(row.name)) != null));
@@ -201,9 +174,9 @@ public class SocialShopTests
 		{
 			Play.NewUser();
 			GameDataManager.inst.m_AchievementSceneType = AchievementSceneType.Mission;
-			Load("Achievement", typeof(AchievementLogic));
+			Play.Load("Achievement", typeof(AchievementLogic));
 			ClearTheFirstDungeon();
-			Load("Achievement", typeof(AchievementLogic));
+			Play.Load("Achievement", typeof(AchievementLogic));
 			_Datatable.Mission row = Datatable.Inst.dtMission.Values.First(m => Datatable.Inst.dtMissionGroup[m.missionGroupId].missionObject == (int)AchievementObject.dungeontry);
 			AchievementCell cell = null;
 			Assert.True(Play.Wait(() => (cell = CellTitled(row.name)) != null));
@@ -225,13 +198,13 @@ public class SocialShopTests
 		{
 			Play.NewUser();
 			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
-			Load("Home", typeof(HomeLogic));
+			Play.Load("Home", typeof(HomeLogic));
 			float bgm = SettingManager.Inst.bgmVolume;
 			bool push = SettingManager.Inst.isUsePush;
 			try
 			{
 				GameObject.Find("topUI/HUD/OptionButton").GetComponent<Button>().onClick.Invoke();
-				Transform page = Find<GameSettingObject>().transform;
+				Transform page = Play.Find<GameSettingObject>().transform;
 				page.Find("bgmVolumeSlider").GetComponent<Slider>().value = 0.25f;
 				page.Find("pushOff").GetComponent<Button>().onClick.Invoke();
 				page.parent.gameObject.SetActive(false);
@@ -258,17 +231,18 @@ public class SocialShopTests
 		{
 			Play.NewUser();
 			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
-			Load("Home", typeof(HomeLogic));
+			Play.Load("Home", typeof(HomeLogic));
 			GameObject.Find("topUI/HUD/OptionButton").GetComponent<Button>().onClick.Invoke();
-			ChangePasscodePopup popup = Find<AccountSettingObject>().transform.Find("changePasscodePopup").GetComponent<ChangePasscodePopup>();
+			ChangePasscodePopup popup = Play.Find<AccountSettingObject>().transform.Find("changePasscodePopup").GetComponent<ChangePasscodePopup>();
 			popup.gameObject.SetActive(true); // the page's change button shows it
 			popup.transform.Find("passcodeField").GetComponent<InputField>().text = "24681357";
 			popup.transform.Find("confirmButton").GetComponent<Button>().onClick.Invoke();
 
 			Assert.True(Play.Wait(() => LDHandler.Inst.privateData.passcode == "24681357"));
 			Assert.False(popup.gameObject.activeSelf);
-			Assert.Equal("24681357", Find<AccountSettingObject>().transform.Find("passcodeText").GetComponent<Text>().text);
-			LogIn(LDHandler.Inst.privateData.uid, "24681357");
+			Assert.Equal("24681357", Play.Find<AccountSettingObject>().transform.Find("passcodeText").GetComponent<Text>().text);
+			Play.LogIn(LDHandler.Inst.privateData.uid, "24681357");
+			Play.LoadUserData(true);
 		}
 	}
 
@@ -287,7 +261,7 @@ public class SocialShopTests
 		{
 			Play.NewUser();
 			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
-			Load("Home", typeof(HomeLogic));
+			Play.Load("Home", typeof(HomeLogic));
 			GameObject.Find("MainButtons/Shop").GetComponent<Button>().onClick.Invoke();
 			_Datatable.Goods goods = Datatable.Inst.dtGoods.Values.First(g => g.moneyType == (int)MoneyType.crystal && Datatable.Inst.dtShop[(int)ShopType.evt].size1GoodsIds.Split(',').Contains(g.goodsId.ToString()));
 			Assert.True(Play.Wait(() => ShopCell(goods.goodsId) != null));
@@ -311,9 +285,9 @@ public class SocialShopTests
 		{
 			Play.NewUser();
 			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
-			Load("Home", typeof(HomeLogic));
+			Play.Load("Home", typeof(HomeLogic));
 			ShopObject.ShowInventory(HomeLogic.mThis, ShopType.material);
-			TapButtons tabs = Find<ShopObject>().transform.Find("tapButtons").GetComponent<TapButtons>();
+			TapButtons tabs = Play.Find<ShopObject>().transform.Find("tapButtons").GetComponent<TapButtons>();
 			_Datatable.Goods material = Datatable.Inst.dtGoods.Values.First(g => g.moneyType == (int)MoneyType.gold && g.materialId != 0);
 			Assert.True(Play.Wait(() => ShopCell(material.goodsId) != null));
 			LDHandler.User me = LDHandler.Inst.m_PlayUser;

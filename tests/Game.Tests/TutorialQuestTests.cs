@@ -16,7 +16,7 @@ public class TutorialQuestTests
 	static TutorialStory Story()
 	{
 		Engine.Step();
-		return UnityEngine.Object.FindObjectOfType<TutorialStory>();
+		return Play.Find<TutorialStory>();
 	}
 
 	static void Tap(TutorialStory story)
@@ -65,9 +65,7 @@ public class TutorialQuestTests
 		using (new Play.Server())
 		{
 			Play.NewUser();
-			Engine.RegisterScene("Home", typeof(HomeLogic));
-			SceneManager.LoadScene("Home");
-			Engine.Step();
+			Play.Load("Home", typeof(HomeLogic));
 			Func<AL.NetDictionary<int, LDHandler.QuestInfo>> quests = () => LDHandler.Inst.m_PlayUser.Quests;
 			QuestManager.inst.StartCoroutine(QuestManager.inst.UpdateQuestInfosFromServer());
 			Assert.True(Play.Wait(() => quests().ContainsKey(1001)));

@@ -10,14 +10,6 @@ namespace Game.Tests
     [Collection("engine")]
     public class UiTests
     {
-        static void LoadTables()
-        {
-            if (Datatable.Inst.dtDungeon.Count > 0)
-                return;
-            var load = Datatable.Inst.Load();
-            while (load.MoveNext()) { }
-        }
-
         /// The scene part that the reward cells take their sprites from.
         class SpriteScene : ISceneLogic
         {
@@ -34,7 +26,7 @@ namespace Game.Tests
         public void PopupOpensAndClosesOnTheBackKey()
         {
             Engine.Reset();
-            LoadTables();
+            Play.LoadTables();
             GameDataManager.inst.m_PopupList.Clear();
             _Datatable.DiceMoveAI row = Datatable.Inst.dtDiceMoveAI.Values.First();
             int id = Datatable.Inst.dtDiceMoveAI.First(p => p.Value == row).Key;
@@ -69,7 +61,7 @@ namespace Game.Tests
         public void RewardPopupListsTheRewardsOfATableReward()
         {
             Engine.Reset();
-            LoadTables();
+            Play.LoadTables();
             var shown = new HashSet<RewardType> { RewardType.gold, RewardType.crystal, RewardType.material, RewardType.recipe };
             List<_Datatable.RewardList> rows = Datatable.Inst.dtRewardList.Values.GroupBy(r => r.rewardListId)
                 .Select(g => g.Where(r => shown.Contains((RewardType)r.type)).ToList())

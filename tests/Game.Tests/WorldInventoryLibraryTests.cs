@@ -11,20 +11,11 @@ using Xunit;
 [Collection("engine")]
 public class WorldInventoryLibraryTests
 {
-	class Loader : MonoBehaviour { }
-
-	static object Game(Play.Server server)
-	{
-		object running = typeof(Play.Server).GetField("m_Running", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(server);
-		return running.GetType().GetField("Game").GetValue(running);
-	}
-
 	/// The server opens a dungeon of a difficulty to the user, as clearing the one before would have.
 	static void Reach(Play.Server server, string difficulty, int dungeonId)
 	{
-		object game = Game(server);
-		dynamic account = game.GetType().GetMethod("FindAccount").Invoke(game, new object[] { LDHandler.Inst.privateData.uid });
-		lock (game)
+		dynamic account = server.Account();
+		lock (server.Game)
 		{
 			dynamic hists = account.dungeons[difficulty];
 			dynamic hist = Activator.CreateInstance(((object)hists).GetType().GetGenericArguments()[1]);
@@ -33,43 +24,11 @@ public class WorldInventoryLibraryTests
 		}
 	}
 
-	/// The server gives the user a reward, as a dungeon or a quest would have given it by then.
-	static void Give(Play.Server server, RewardType type, int id, int value)
-	{
-		object game = Game(server);
-		object account = game.GetType().GetMethod("FindAccount").Invoke(game, new object[] { LDHandler.Inst.privateData.uid });
-		MethodInfo grant = game.GetType().GetMethod("Grant", BindingFlags.Instance | BindingFlags.NonPublic);
-		lock (game)
-			grant.Invoke(game, new object[] { account, new System.Collections.Generic.Dictionary<string, object>(), Enum.ToObject(grant.GetParameters()[2].ParameterType, (int)type), id, value });
-	}
-
-	/// The user's data loaded as GameManager.LoadingUserData loads it after the login, then the scene.
-	static void Enter(string scene, Type logic)
-	{
-		TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
-		bool loaded = false;
-		new GameObject("loader").AddComponent<Loader>().StartCoroutine(LDHandler.Inst.Req_UserDataRoutine(() => loaded = true, true));
-		Assert.True(Play.Wait(() => loaded));
-		Datatable.Inst.dungeonInfoRewardDictionary.Clear();
-		Datatable.Inst.MakeDungeonInfoRewardList();
-		GameDataManager.inst.SetLastDungeon();
-		GameDataManager.inst.m_DifficultyLevel = 1; // the world map takes it from the last dungeon
-		Engine.RegisterScene(scene, logic);
-		Singleton<GameSceneManager>.Instance.LoadSceneLevel(scene);
-		Engine.Run(3);
-	}
-
-	/// The object at a path under the scene's root (WorldLogic's map sits in its container).
-	static T At<T>(string path) where T : Component
-	{
-		return ((Component)SceneLogicInfo.current).transform.Find(path).GetComponent<T>();
-	}
-
 	const string Map = "worldMapContainerObj/worldMapObj/";
 
-	static void Click(string path) { At<Button>(path).onClick.Invoke(); }
+	static void Click(string path) { Play.At<Button>(path).onClick.Invoke(); }
 
-	static string TextOf(string path) { return At<Text>(path).text; }
+	static string TextOf(string path) { return Play.At<Text>(path).text; }
 
 	/// The world map opens on the area of the user's last dungeon, with a button for each of its
 	/// dungeons (only the opened first one playable); the arrows step to the next area and back.
@@ -79,10 +38,10 @@ public class WorldInventoryLibraryTests
 		using (new Play.Server())
 		{
 			Play.NewUser();
-			Enter("World", typeof(WorldLogic));
+			Play.Enter("World", typeof(WorldLogic));
 
 			Assert.Equal("1. " + Datatable.Inst.dtArea[1].name, TextOf(Map + "worldNameText"));
-			var buttons = Enumerable.Range(1, 4).Select(i => At<Common.ResourceManager.DungeonButton>(Map + "Dungeon" + i)).ToArray();
+			var buttons = Enumerable.Range(1, 4).Select(i => Play.At<Common.ResourceManager.DungeonButton>(Map + "Dungeon" + i)).ToArray();
 			Assert.Equal(new[] { true, true, true, false }, buttons.Select(b => b.gameObject.activeSelf));
 			Assert.Equal("1-2", buttons[1].transform.Find("dungeonName").GetComponent<Text>().text);
 			Assert.Equal(new[] { true, false, false }, buttons.Take(3).Select(b => b.GetComponent<Button>().interactable));
@@ -106,7 +65,7 @@ public class WorldInventoryLibraryTests
 		using (new Play.Server())
 		{
 			Play.NewUser();
-			Enter("World", typeof(WorldLogic));
+			Play.Enter("World", typeof(WorldLogic));
 			var dungeon = Datatable.Inst.dtDungeon[110101];
 			int energy = LDHandler.Inst.m_PlayUser.Energy;
 			Engine.RegisterScene("Board", typeof(BoardLogic));
@@ -114,10 +73,10 @@ public class WorldInventoryLibraryTests
 			Click(Map + "Dungeon1");
 			Assert.StartsWith("[" + Datatable.Inst.dtUIText.GetML(TextConst.WORLDMAP_DIFFICULTY_EASY) + "][1-1]", TextOf(Map + "rewardInfoPopup/titleText"));
 			Click(Map + "rewardInfoPopup/normalButton");
-			Assert.True(At<DungeonInfoPopup>(Map + "dungeonInfoPopup").gameObject.activeSelf);
-			Assert.Equal(dungeon.desc, At<DungeonInfoPopup>(Map + "dungeonInfoPopup").transform.Find("descText").GetComponent<Text>().text);
+			Assert.True(Play.At<DungeonInfoPopup>(Map + "dungeonInfoPopup").gameObject.activeSelf);
+			Assert.Equal(dungeon.desc, Play.At<DungeonInfoPopup>(Map + "dungeonInfoPopup").transform.Find("descText").GetComponent<Text>().text);
 			Click(Map + "dungeonInfoPopup/readyButton");
-			Assert.True(At<FriendChoicePopup>(Map + "friendChoicePopup").gameObject.activeSelf);
+			Assert.True(Play.At<FriendChoicePopup>(Map + "friendChoicePopup").gameObject.activeSelf);
 			Click(Map + "friendChoicePopup/startButton"); // no partner chosen
 
 			Assert.True(Play.Wait(() => SceneManager.GetActiveScene().name == "Board"));
@@ -135,22 +94,22 @@ public class WorldInventoryLibraryTests
 		{
 			Play.NewUser();
 			Reach(server, "normal", 120101);
-			Enter("World", typeof(WorldLogic));
+			Play.Enter("World", typeof(WorldLogic));
 			Assert.Equal(2, GameDataManager.inst.m_DifficultyLevel);
 			Assert.Equal(Datatable.Inst.dtUIText.GetML(TextConst.WORLDMAP_DIFFICULTY_NORMAL), TextOf(Map + "difficultButton/Label"));
 
 			Click(Map + "difficultButton");
-			Assert.True(At<Transform>(Map + "worldMapDifficultPanel").gameObject.activeSelf);
-			Assert.True(At<Button>(Map + "worldMapDifficultPanel/normalButton").interactable);
-			Assert.False(At<Button>(Map + "worldMapDifficultPanel/hardButton").interactable);
+			Assert.True(Play.At<Transform>(Map + "worldMapDifficultPanel").gameObject.activeSelf);
+			Assert.True(Play.At<Button>(Map + "worldMapDifficultPanel/normalButton").interactable);
+			Assert.False(Play.At<Button>(Map + "worldMapDifficultPanel/hardButton").interactable);
 
 			Click(Map + "worldMapDifficultPanel/easyButton");
 			Engine.Step();
 			Assert.Equal(1, GameDataManager.inst.m_DifficultyLevel);
-			Assert.False(At<Transform>(Map + "worldMapDifficultPanel").gameObject.activeSelf);
+			Assert.False(Play.At<Transform>(Map + "worldMapDifficultPanel").gameObject.activeSelf);
 			Assert.Equal(Datatable.Inst.dtUIText.GetML(TextConst.WORLDMAP_DIFFICULTY_EASY), TextOf(Map + "difficultButton/Label"));
-			Assert.True(At<Button>(Map + "Dungeon1").interactable);
-			Assert.False(At<Button>(Map + "Dungeon2").interactable);
+			Assert.True(Play.At<Button>(Map + "Dungeon1").interactable);
+			Assert.False(Play.At<Button>(Map + "Dungeon2").interactable);
 			Click(Map + "Dungeon1");
 			Assert.StartsWith("[" + Datatable.Inst.dtUIText.GetML(TextConst.WORLDMAP_DIFFICULTY_EASY) + "][1-1]", TextOf(Map + "rewardInfoPopup/titleText"));
 			Assert.Equal(0, Engine.ExceptionCount);
@@ -160,7 +119,7 @@ public class WorldInventoryLibraryTests
 	/// Home's weekly-dungeon button asks getWeeklyDungeonInfo and opens DayDungeon; its cards.
 	static Transform[] OpenDayDungeon()
 	{
-		Enter("Home", typeof(HomeLogic));
+		Play.Enter("Home", typeof(HomeLogic));
 		// The reward line prefab holds its three star sprites.
 		var line = Resources.Load<GameObject>(Strings.GetResourcePath(Strings.Path.UIDungeon, "DayDungeonRewardElement")).GetComponent<DayDungeonRewardElement>();
 		typeof(DayDungeonRewardElement).GetField("m_Stars", BindingFlags.Instance | BindingFlags.NonPublic)
@@ -169,7 +128,7 @@ public class WorldInventoryLibraryTests
 		Click("MainButtons/DayDungeon");
 		Assert.True(Play.Wait(() => SceneManager.GetActiveScene().name == "DayDungeon"));
 		Engine.Run(3);
-		return At<Transform>("m_DungeonLayoutRoot").Cast<Transform>().ToArray();
+		return Play.At<Transform>("m_DungeonLayoutRoot").Cast<Transform>().ToArray();
 	}
 
 	/// DayDungeon shows today's title, the entries left this week, and a card for each of today's
@@ -221,27 +180,27 @@ public class WorldInventoryLibraryTests
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
-			Give(server, RewardType.recipe, 40002, 1);
-			Enter("Library", typeof(LibraryLogic));
+			server.Give(RewardType.recipe, 40002, 1);
+			Play.Enter("Library", typeof(LibraryLogic));
 
 			Engine.Run(10); // a list a frame
 			var recipes = Datatable.Inst.dtItemRecipe.Values.Where(r => r.showLibrary).Select(r => Datatable.Inst.dtItemEquip[r.craftItemId])
 				.Where(e => e.level > 0 && e.group != 2).ToList();
 			for (int type = (int)EquipType.weapon; type <= (int)EquipType.accessory; type++)
 			{
-				Transform list = At<Transform>("libraryEquipObject/list" + (type - 2) + "/contentsRectTransform");
+				Transform list = Play.At<Transform>("libraryEquipObject/list" + (type - 2) + "/contentsRectTransform");
 				Assert.Equal(recipes.Where(e => e.type == type).Select(e => e.group).Distinct().Count(), list.childCount);
 				Assert.Equal(recipes.Count(e => e.type == type), list.GetComponentsInChildren<LibrarySmallCell>(true).Length);
 			}
 			// the weapon boxes by group (sword, bow, staff): the user has the staff's recipe
-			Assert.Equal(new[] { "0/1", "0/1", "1/1" }, At<Transform>("libraryEquipObject/list0/contentsRectTransform").Cast<Transform>()
+			Assert.Equal(new[] { "0/1", "0/1", "1/1" }, Play.At<Transform>("libraryEquipObject/list0/contentsRectTransform").Cast<Transform>()
 				.Select(box => box.Find("countText").GetComponent<Text>().text));
 
 			Click("libraryEquipObject/filter1");
-			Assert.True(At<Transform>("libraryEquipObject/list1").gameObject.activeSelf);
-			Assert.False(At<Transform>("libraryEquipObject/list0").gameObject.activeSelf);
-			At<Transform>("libraryEquipObject/list1/contentsRectTransform").GetComponentInChildren<LibrarySmallCell>().GetComponent<Button>().onClick.Invoke();
-			Assert.True(At<Transform>("libraryEquipObject/libraryEquipPopup").gameObject.activeSelf);
+			Assert.True(Play.At<Transform>("libraryEquipObject/list1").gameObject.activeSelf);
+			Assert.False(Play.At<Transform>("libraryEquipObject/list0").gameObject.activeSelf);
+			Play.At<Transform>("libraryEquipObject/list1/contentsRectTransform").GetComponentInChildren<LibrarySmallCell>().GetComponent<Button>().onClick.Invoke();
+			Assert.True(Play.At<Transform>("libraryEquipObject/libraryEquipPopup").gameObject.activeSelf);
 			Assert.Equal(0, Engine.ExceptionCount);
 		}
 	}
@@ -254,18 +213,18 @@ public class WorldInventoryLibraryTests
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
-			Give(server, RewardType.material, 30001, 3);
-			Give(server, RewardType.fellow, 1101, 1);
-			Enter("Library", typeof(LibraryLogic));
+			server.Give(RewardType.material, 30001, 3);
+			server.Give(RewardType.fellow, 1101, 1);
+			Play.Enter("Library", typeof(LibraryLogic));
 
 			var user = LDHandler.Inst.m_PlayUser;
 			Click("tapButtons/tab1");
 			Engine.Step();
-			Assert.False(At<Transform>("libraryEquipObject").gameObject.activeSelf);
+			Assert.False(Play.At<Transform>("libraryEquipObject").gameObject.activeSelf);
 			for (int type = 1; type <= 6; type++)
 			{
 				int[] ids = Datatable.Inst.dtItemMaterial.Where(m => m.Value.type == type).Select(m => m.Key).ToArray();
-				var cells = At<Transform>("libraryMaterialObject/list" + (type - 1) + "/contentsRectTransform").GetComponentsInChildren<LibrarySmallCell>(true);
+				var cells = Play.At<Transform>("libraryMaterialObject/list" + (type - 1) + "/contentsRectTransform").GetComponentsInChildren<LibrarySmallCell>(true);
 				Assert.Equal(ids.OrderBy(id => id).Select(id => user.Materials.ContainsKey(id) ? user.Materials[id].count.ToString() : ""),
 					cells.Select(c => c.transform.Find("materialCountText").GetComponent<Text>().text));
 			}
@@ -274,7 +233,7 @@ public class WorldInventoryLibraryTests
 			Engine.Step();
 			int fellows = Datatable.Inst.dtUnit.Values.Count(u => u.unitType == 2);
 			int owned = user.Units.Keys.Count(id => Datatable.Inst.dtUnit[id].unitType == 2);
-			Transform box = At<Transform>("libraryCharObjects/scrollView/contentsRectTransform").GetChild(0);
+			Transform box = Play.At<Transform>("libraryCharObjects/scrollView/contentsRectTransform").GetChild(0);
 			Assert.Equal(fellows, box.GetComponentsInChildren<LibrarySmallCell>().Length);
 			Assert.Equal(owned + "/" + fellows, box.Find("countText").GetComponent<Text>().text);
 			Assert.Equal(0, Engine.ExceptionCount);
@@ -289,14 +248,14 @@ public class WorldInventoryLibraryTests
 		using (new Play.Server())
 		{
 			Play.NewUser();
-			Enter("Home", typeof(HomeLogic));
+			Play.Enter("Home", typeof(HomeLogic));
 			Engine.RegisterScene("Inventory", typeof(InventoryLogic));
 
 			Click("MainButtons/Inventory");
 			Engine.Step();
 			Assert.Equal("Inventory", SceneManager.GetActiveScene().name);
 			Assert.Same(InventoryLogic.mThis, SceneLogicInfo.current);
-			Assert.False(At<Transform>("sceneTitle/backButton").gameObject.activeSelf); // no scene to go back to
+			Assert.False(Play.At<Transform>("sceneTitle/backButton").gameObject.activeSelf); // no scene to go back to
 
 			Click("sceneTitle/homeButton");
 			Engine.Step();
@@ -307,11 +266,7 @@ public class WorldInventoryLibraryTests
 
 	static LDHandler.User UserWith(params (string difficulty, int id)[] dungeons)
 	{
-		if (Datatable.Inst.dtDungeon.Count == 0)
-		{
-			var load = Datatable.Inst.Load();
-			while (load.MoveNext()) { }
-		}
+		Play.LoadTables();
 		var user = new LDHandler.User();
 		foreach (var (difficulty, id) in dungeons)
 		{
@@ -337,10 +292,8 @@ public class WorldInventoryLibraryTests
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
-			Give(server, RewardType.fellow, 1101, 1);
-			bool loaded = false;
-			new GameObject("loader").AddComponent<Loader>().StartCoroutine(LDHandler.Inst.Req_UserDataRoutine(() => loaded = true, true));
-			Assert.True(Play.Wait(() => loaded));
+			server.Give(RewardType.fellow, 1101, 1);
+			Play.LoadUserData();
 
 			var user = LDHandler.Inst.m_PlayUser;
 			var fellowFirst = new AL.NetDictionary<int, LDHandler.Unit>();
