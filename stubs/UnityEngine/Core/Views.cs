@@ -5,9 +5,13 @@
 //   path | Type.Method [| label]          a Button (made if missing) whose onClick calls Method on the nearest Type;
 //   path | Type.Method(arg) [| label]     Type.Method(arg) passes that value, as the editor's static argument did
 //   path | Type.field [| label]           the path's object, or its component of the field's type, put in that field
-//                                         of the nearest Type (appended when the field is a list or array)
+//                                         of the nearest Type (appended when the field is a list or array); for
+//                                         an asset field (Sprite...), a blank asset named as the path's last part
 //   path | onValueChanged -> Type.Method  the control's event (an InputField unless the object has another control)
-//   path | Type                           the object carries a component of that type (a part the scene placed)
+//   path | Type [| label]                 the object carries a component of that type (a part the scene placed)
+//   path | Type.field = none              that field of the nearest Type stays empty (a runtime slot the scene left
+//                                         unset); the object that stood in for it goes
+//   path | hides target [| label]         a Button that turns the target path's object off (GameObject.SetActive)
 //   path | hidden                         the object starts inactive
 // Several actions for one path may share a line, split by ", ".
 // A Button or InputField of a view gets a Text child "Label" holding the label, so that the screen shows it (a Button
@@ -59,10 +63,22 @@ namespace UnityEngine
 
         static void Wire(GameObject root, string path, string action, string label, bool prefab)
         {
+            if (action.StartsWith("hides ", StringComparison.Ordinal))
+            {
+                var target = At(root, action.Substring(6).Trim());
+                var b = Add<Button>(At(root, path));
+                b.onClick.AddListener(() => target.SetActive(false));
+                Label(b.gameObject, label);
+                return;
+            }
+            bool none = action.EndsWith("= none", StringComparison.Ordinal);
+            if (none) action = action.Substring(0, action.Length - 6).Trim();
             int arrow = action.IndexOf("->", StringComparison.Ordinal);
             if (action != "hidden" && arrow < 0 && !action.Contains('.'))
             {
-                Engine.AddComponent(At(root, path), TypeNamed(action), 0);
+                var (part, type) = (At(root, path), TypeNamed(action));
+                if (part.GetComponents(type).Length == 0) Engine.AddComponent(part, type, 0);
+                if (label != null) Label(part, label);
                 return;
             }
             var (t, name, arg) = action == "hidden" ? (null, null, null) : Member(arrow >= 0 ? action.Substring(arrow + 2).Trim() : action);
@@ -99,7 +115,8 @@ namespace UnityEngine
             var owner = Nearest(go == root ? go : go.transform.parent.gameObject, t, root, prefab) ?? throw new ArgumentException("no " + t.Name);
             var ft = field.FieldType;
             var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && typeof(IList).IsAssignableFrom(ft) ? ft.GetGenericArguments()[0] : ft;
-            object value = et == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(et) ? go.transform : go.GetComponent(et) ?? Engine.AddComponent(go, et, 0);
+            object value = none ? null : et == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(et) ? go.transform
+                : !typeof(Component).IsAssignableFrom(et) ? Blank(et, go.name) : go.GetComponent(et) ?? Engine.AddComponent(go, et, 0);
             if (value is Button) Label(go, label);
             var old = field.GetValue(owner);
             if (ft.IsArray)
@@ -124,6 +141,9 @@ namespace UnityEngine
                 field.SetValue(owner, value);
             }
         }
+
+        // an asset (a sprite, a clip...) that a field holds: a blank one named as the path's last part
+        static Object Blank(Type t, string name) { var a = (Object)Activator.CreateInstance(t, true); a.name = name; return a; }
 
         static T Add<T>(GameObject go) where T : Component => go.TryGetComponent(out T c) ? c : (T)Engine.AddComponent(go, typeof(T), 0);
 
