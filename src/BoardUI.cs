@@ -82,7 +82,8 @@ public class BoardUI : MonoSingle<BoardUI>
     /// <summary>
     /// The gauge's height aims at a face (1 at the bottom, the highest at the top). The dice's
     /// control rate is the chance that the aimed face comes up, an excellent roll; otherwise any
-    /// face comes up.
+    /// face comes up. The main tutorial's board steps aim the gauge at the faces that reach their
+    /// tiles, so there the aimed face always comes up.
     /// </summary>
     IEnumerator StopDiceRoutine()
     {
@@ -92,7 +93,7 @@ public class BoardUI : MonoSingle<BoardUI>
 
         int aimed = Mathf.Clamp(Mathf.CeilToInt(gauge.StopDice() * max), 1, max);
         float rate = LDHandler.Inst.m_PlayUser.CurrentDice.DiceControlRate(mode, true, BoardManager.inst.isKeeperExisting);
-        bool excellent = Random.value <= rate;
+        bool excellent = Random.value <= rate || (!TutorialManager.inst.isClearTutorial && TutorialManager.inst.CurrentTutorialId < 400);
         int num = excellent ? aimed : Random.Range(1, max + 1);
 
         yield return gauge.DiceRoll(mode, num, excellent);
