@@ -36,7 +36,7 @@ public class DormAtelierTests
 			string name = user.Units[user.playerUnitId].CharacterInformation.UnitName;
 			Assert.True(Play.Wait(() => Play.At<Text>("partyCell2/nameText").text == name));
 			List<int> saved = server.Account().user.partyList[user.usingPartyIndex];
-			Assert.Equal(new[] { -1, 0, user.playerUnitId, 0, 0 }, saved);
+			Assert.Equal(new[] { -1, 0, user.playerUnitId, 0, 0, 0 }, saved);
 			Assert.Equal(saved, user.partyList[user.usingPartyIndex]);
 			NoExceptions();
 		}
