@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -23,14 +22,7 @@ public class Global
 
     public static Global Inst
     {
-        get
-        {
-            // The runner object is made (again, after a reset of the scenes) by the game's own
-            // thread, never by a pool thread that pushes an answer.
-            if (!Thread.CurrentThread.IsThreadPoolThread)
-                _inst.EnsureRunner();
-            return _inst;
-        }
+        get { return _inst; }
     }
 
     /// <summary>
