@@ -1,13 +1,16 @@
-// The start: registers each scene with its Logic class, loads Title and runs frames, then reads the
-// player's lines from stdin:
-//   click NAME        onClick of the active Button whose object name or path is NAME
-//   type NAME TEXT    sets the text of the active InputField whose name or path is NAME
+// The start: registers each scene with its Logic class, loads CI (the splash, which goes on to Title; each scene
+// that loads is printed as `loaded: NAME`) and runs frames, then reads the player's lines from stdin:
+//   click NAME        a tap on the active Button or Toggle whose object name or path is NAME (the rest of
+//                     the line, spaces included); `click NAME #N` taps the Nth of several such (1 is the first)
+//   type NAME TEXT    sets the text of the active InputField, or the value of the Slider, whose name or path is NAME
 //   frames N          runs N frames
 //   screen            prints the scene's name and the text of every active Text
 //   quit
 // After each line it runs some frames so the effect shows.
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -33,11 +36,13 @@ static class Program
         Engine.RegisterScene("PVP", typeof(PVPLogic));
         Engine.RegisterScene("DayDungeon", typeof(DayDungeonLogic));
 
-        SceneManager.LoadScene("Title");
+        SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("loaded: " + scene.name);
+        SceneManager.LoadScene("CI");
         Engine.Run(FramesAfterCommand);
 
         string line;
-        while ((line = Console.ReadLine()) != null)
+        // The program ends where the player does, at Application.Quit.
+        while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
         {
             string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
@@ -45,18 +50,31 @@ static class Program
             switch (words[0])
             {
                 case "click":
-                    Button button = Find<Button>(words.ElementAtOrDefault(1));
-                    if (button == null)
-                        Console.WriteLine("no active button " + words.ElementAtOrDefault(1));
+                    string name = line.Trim().Substring(words[0].Length).Trim();
+                    int nth = 1;
+                    Match m = Regex.Match(name, @"^(.*\S)\s+#(\d+)$");
+                    if (m.Success)
+                    {
+                        name = m.Groups[1].Value;
+                        nth = int.Parse(m.Groups[2].Value);
+                    }
+                    Selectable control = Find<Selectable>(name, nth);
+                    if (control is Button)
+                        ((Button)control).OnPointerClick(null);
+                    else if (control is Toggle)
+                        ((Toggle)control).OnPointerClick(null);
                     else
-                        button.OnPointerClick(null);
+                        Console.WriteLine("no active button " + name + (nth > 1 ? " #" + nth : ""));
                     break;
                 case "type":
-                    InputField field = Find<InputField>(words.ElementAtOrDefault(1));
-                    if (field == null)
-                        Console.WriteLine("no active input field " + words.ElementAtOrDefault(1));
+                    Selectable target = Find<Selectable>(words.ElementAtOrDefault(1), 1, c => c is InputField || c is Slider);
+                    float value;
+                    if (target is InputField)
+                        ((InputField)target).text = words.ElementAtOrDefault(2) ?? "";
+                    else if (target is Slider && float.TryParse(words.ElementAtOrDefault(2), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                        ((Slider)target).value = value;
                     else
-                        field.text = words.ElementAtOrDefault(2) ?? "";
+                        Console.WriteLine("no active input field or slider " + words.ElementAtOrDefault(1));
                     break;
                 case "frames":
                     int n;
@@ -75,12 +93,14 @@ static class Program
         }
     }
 
-    static T Find<T>(string name) where T : Selectable
+    // The Nth active control of type T (and of kind, when given) whose object name or path is NAME.
+    static T Find<T>(string name, int nth, Func<T, bool> kind = null) where T : Selectable
     {
         return Engine.AllGameObjects
             .Where(go => go.activeInHierarchy && (go.name == name || Engine.PathOf(go) == name))
             .Select(go => { T c; go.TryGetComponent(out c); return c; })
-            .FirstOrDefault(c => c != null && c.isActiveAndEnabled);
+            .Where(c => c != null && c.isActiveAndEnabled && (kind == null || kind(c)))
+            .Skip(nth - 1).FirstOrDefault();
     }
 
     static void Screen()

@@ -115,7 +115,7 @@ namespace Game.Tests
             // The battle scene's own objects besides its logic: the PvP timer that damage reads.
             new GameObject("PvpTimer").AddComponent<PvpTimer>();
             GiveTwoSlots(Resources.Load<GameObject>(Strings.Path.SkillPanel).GetComponent<SkillSetPanel>());
-            new GameObject("BattleLogic").AddComponent<BattleLogic>();
+            Play.Load("Battle", typeof(BattleLogic));
             try
             {
                 Assert.True(Engine.RunUntil(() => BattleManager.inst.m_BattleResult != BattleLogic.BATTLE_RESULT.None, 30000));

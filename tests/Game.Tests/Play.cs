@@ -154,6 +154,14 @@ static class Play
 		Engine.Step();
 	}
 
+	/// <summary>A copy of the prefab named as T, made as ObjectFactory makes one: the prefab's T with its parts.</summary>
+	public static T Prefab<T>() where T : Component
+	{
+		GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name));
+		go.SetActive(false);
+		return go.GetComponent<T>();
+	}
+
 	public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
 	/// <summary>The object at a path under the scene's root, else the first object whose path ends with it.</summary>

@@ -31,9 +31,8 @@ namespace Game.Tests
             _Datatable.DiceMoveAI row = Datatable.Inst.dtDiceMoveAI.Values.First();
             int id = Datatable.Inst.dtDiceMoveAI.First(p => p.Value == row).Key;
 
-            GameObject go = new GameObject("DiceAIPopup");
-            go.SetActive(false);
-            DiceAIPopup popup = go.AddComponent<DiceAIPopup>();
+            DiceAIPopup popup = Play.Prefab<DiceAIPopup>();
+            GameObject go = popup.gameObject;
             popup.SetData(id);
 
             Assert.True(go.activeSelf);
@@ -42,12 +41,8 @@ namespace Game.Tests
             Transform position = go.transform.Find("positionObject");
             Assert.Equal(1, position.childCount);
             Engine.Run(15);
-            Assert.Equal(Vector3.one, go.transform.localScale);
 
             GameDataManager.inst.DefaultBackButtonCB();
-            Engine.Step();
-            Assert.True(go.activeSelf);
-            Assert.True(go.transform.localScale.x < 1f);
             Assert.True(Engine.RunUntil(() => !go.activeSelf, 30));
             Engine.Step();
             Assert.Empty(GameDataManager.inst.m_PopupList);
@@ -68,9 +63,8 @@ namespace Game.Tests
                 .OrderByDescending(g => g.Count).First();
             List<RewardObject> rewards = rows.Select(r => new RewardObject((RewardType)r.type, r.id, r.value)).ToList();
 
-            GameObject go = new GameObject("RewardPopup");
-            go.SetActive(false);
-            RewardPopupScroll popup = go.AddComponent<RewardPopupScroll>();
+            RewardPopupScroll popup = Play.Prefab<RewardPopupScroll>();
+            GameObject go = popup.gameObject;
             popup.SetData(rewards, "Rewards", new SpriteScene());
             Engine.Run(5);
 

@@ -45,6 +45,7 @@ public class GooglePlayConnection : SA_Singleton<GooglePlayConnection>
     {
         SetState(GPConnectionState.STATE_CONNECTING);
         SetState(GPConnectionState.STATE_DISCONNECTED);
+        ActionPlayerDisconnected(); // as the plug-in does when a connection fails
         ActionConnectionResultReceived(new GooglePlayConnectionResult { code = GP_ConnectionResultCode.SERVICE_MISSING });
     }
 

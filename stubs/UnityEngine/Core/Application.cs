@@ -23,8 +23,10 @@ namespace UnityEngine
             finally { logMessageReceived = h + logMessageReceived; }
         }
 
-        /// Settable by the host and tests (the engine's is read-only).
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        /// Settable by the host and tests (the engine's is read-only); GAME_PLATFORM (Android...) names the start's.
+        public static RuntimePlatform platform { get; set; } = StartPlatform;
+        static RuntimePlatform StartPlatform =>
+            Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static bool isEditor => false;
         public static bool isPlaying => true;
@@ -54,7 +56,7 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { LastOpenedURL = url; }
         public static void Quit() { QuitRequested = true; }
-        internal static void Reset() { logMessageReceived = null; QuitRequested = false; LastOpenedURL = null; platform = RuntimePlatform.LinuxPlayer; }
+        internal static void Reset() { logMessageReceived = null; QuitRequested = false; LastOpenedURL = null; platform = StartPlatform; }
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }

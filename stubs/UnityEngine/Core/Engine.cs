@@ -72,7 +72,8 @@ namespace UnityEngine
         public static void Tap(Vector2 screenPosition) => Input.Tap(screenPosition);
 
         // ---------------- frames ----------------
-        public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
+        // The player ends at Application.Quit: no frame runs after it.
+        public static void Run(int frames) { for (int i = 0; i < frames && !Application.QuitRequested; i++) Step(); }
         public static bool RunUntil(Func<bool> cond, int maxFrames)
         {
             for (int i = 0; i < maxFrames; i++)
@@ -171,7 +172,8 @@ namespace UnityEngine
             if (root.activeInHierarchy) ActivationChanged(root, true);
         }
 
-        internal static Component AddComponent(GameObject go, Type type, int depth)
+        /// fill: the component is one that a scene or a prefab placed, so its empty serialized references are filled.
+        internal static Component AddComponent(GameObject go, Type type, int depth, bool fill = true)
         {
             if (go == null || go.destroyed) return null;
             if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface)
@@ -182,13 +184,13 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && go.GetComponents(t).Length == 0 && GameObject.CanAutoAdd(t)) AddComponent(go, t, depth);
+                    if (t != null && go.GetComponents(t).Length == 0 && GameObject.CanAutoAdd(t)) AddComponent(go, t, depth, fill);
             Component c;
             try { c = (Component)Activator.CreateInstance(type, true); }
             catch (Exception e) { ReportException(e); return null; }
             c.go = go;
             go.components.Add(c);
-            if (depth < FillDepth) Fill(c, depth);
+            if (fill && depth < FillDepth) Fill(c, depth);
             if (c is MonoBehaviour mb && !go.asset)
             {
                 behaviours.Add(mb);

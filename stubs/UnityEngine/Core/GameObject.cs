@@ -61,7 +61,8 @@ namespace UnityEngine
         }
 
         // ---- components ----
-        public Component AddComponent(Type componentType) => Engine.AddComponent(this, componentType, 0);
+        // A component that code adds gets no serialized references, as in the engine.
+        public Component AddComponent(Type componentType) => Engine.AddComponent(this, componentType, 0, false);
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         internal static bool CanAutoAdd(Type t) =>
@@ -75,7 +76,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var c = Find(type);
-            if (c == null && autoAdd && CanAutoAdd(type)) c = AddComponent(type);
+            if (c == null && autoAdd && CanAutoAdd(type)) c = Engine.AddComponent(this, type, 0);
             return c;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
@@ -97,7 +98,7 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             foreach (var g in Descendants(includeInactive)) { var c = g.Find(type); if (c != null) return c; }
-            return autoAdd && CanAutoAdd(type) ? AddComponent(type) : null;
+            return autoAdd && CanAutoAdd(type) ? Engine.AddComponent(this, type, 0) : null;
         }
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);

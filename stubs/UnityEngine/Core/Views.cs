@@ -11,6 +11,7 @@
 //   path | Type [| label]                 the object carries a component of that type (a part the scene placed)
 //   path | Type.field = none              that field of the nearest Type stays empty (a runtime slot the scene left
 //                                         unset); the object that stood in for it goes
+//   path | Type.field = VALUE             that field (a string or a number) of the nearest Type holds VALUE
 //   path | hides target [| label]         a Button that turns the target path's object off (GameObject.SetActive)
 //   path | hidden                         the object starts inactive
 // Several actions for one path may share a line, split by ", ".
@@ -73,6 +74,15 @@ namespace UnityEngine
             }
             bool none = action.EndsWith("= none", StringComparison.Ordinal);
             if (none) action = action.Substring(0, action.Length - 6).Trim();
+            int eq = action.IndexOf(" = ", StringComparison.Ordinal);
+            if (eq > 0)
+            {
+                var (vt, vname, _) = Member(action.Substring(0, eq).Trim());
+                var vf = FindField(vt, vname) ?? throw new ArgumentException("no field " + action);
+                var holder = Nearest(At(root, path), vt, root, prefab) ?? throw new ArgumentException("no " + vt.Name);
+                vf.SetValue(holder, Convert.ChangeType(action.Substring(eq + 3).Trim(), vf.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                return;
+            }
             int arrow = action.IndexOf("->", StringComparison.Ordinal);
             if (action != "hidden" && arrow < 0 && !action.Contains('.'))
             {

@@ -18,8 +18,9 @@ namespace UnityEngine.Events
         protected TDelegate[] Calls() => listeners.ToArray();
     }
 
+    // As the engine does, a listener that throws is logged and the others still run.
     [Serializable] public class UnityEvent : UnityEventBase<UnityAction>
-    { public void Invoke() { foreach (var c in Calls()) c(); } }
+    { public void Invoke() { foreach (var c in Calls()) try { c(); } catch (Exception e) { Engine.ReportException(e); } } }
     [Serializable] public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
-    { public void Invoke(T0 a) { foreach (var c in Calls()) c(a); } }
+    { public void Invoke(T0 a) { foreach (var c in Calls()) try { c(a); } catch (Exception e) { Engine.ReportException(e); } } }
 }
