@@ -110,7 +110,37 @@ public class ObjectFactory : Singleton<ObjectFactory>
         CombatActor actor = CreateSpineActor<CombatActor>(member.CharacterInformation);
         actor.m_MemberData = member;
         member.m_MemberActor = actor;
+        foreach (SimulationActiveSkill skill in CombatSkills(member.CharacterInformation))
+        {
+            GameSkill gameSkill = new GameObject("GameSkill").AddComponent<GameSkill>();
+            gameSkill.SimulationSkill = skill;
+            actor.AddSkill(gameSkill);
+        }
         return actor;
+    }
+
+    /// <summary>
+    /// A player's character fights with its job's set skills; a monster (no user) with the active
+    /// skills of its job row's defaultSkillSetIds, at their default level.
+    /// </summary>
+    static List<SimulationActiveSkill> CombatSkills(LDHandler.CharacterInfo info)
+    {
+        if (info.User != null)
+            return info.MyJob.GetEquipSkills();
+        List<SimulationActiveSkill> skills = new List<SimulationActiveSkill>();
+        foreach (int setId in info.MyJob.dtJob.defaultSkillSetIds.GetInts())
+        {
+            _Datatable.JobSkillSet set;
+            if (!Datatable.Inst.dtJobSkillSet.TryGetValue(setId, out set) || set.skillType == 3)
+                continue;
+            SimulationActiveSkill skill = new SimulationActiveSkill();
+            skill.skillId = set.skillId;
+            skill.level = set.defaultLevel;
+            skill.skillSetId = setId;
+            skill.OnUpdated();
+            skills.Add(skill);
+        }
+        return skills;
     }
     #endregion
 

@@ -12,11 +12,14 @@ namespace GameServer
 
 		/// <summary>
 		/// The board events of a dungeon (the "dungeonEvent" that BoardManager reads), keyed by
-		/// DungeonEvent uid: the first DungeonEvent row of each of start, battle, gold, material and
-		/// boss, each on a walkable tile of the dungeon's DungeonTile (x, y 1-based): start on the
-		/// first, the boss on the last, the rest spread between. The battle fights the dungeon's
-		/// DungeonBattle rows (group = dungeon uid) of battleType 1 as its waves, the boss those of
-		/// battleType 2.
+		/// DungeonEvent uid, so each DungeonEvent row is one prop of the board: on the walkable tiles
+		/// of the dungeon's DungeonTile (x, y 1-based), start on the first and the boss on the last;
+		/// between them, spread evenly, one battle per battleType 1 DungeonBattle row of the dungeon
+		/// (group = dungeon uid), each on its own battle row of DungeonEvent, then gold and material;
+		/// then a box, a heal, a card and a trap on the free tiles, while the props take at most half
+		/// of the tiles. The client's battle fights the first wave it is given and counts the rest, so
+		/// each battle sends its one row, the boss the battleType 2 row: all six slots, 0 where empty,
+		/// as the battle finds the boss at the row's bossPos slot.
 		/// </summary>
 		D Layout(Row dungeon)
 		{
@@ -30,48 +33,54 @@ namespace GameServer
 					if (Convert.ToInt32(line[x]) > 0) cells.Add(new[] { x + 1, y + 1 });
 			}
 			if (cells.Count == 0) cells.Add(new[] { 1, 1 });
-			var events = new List<Row>();
-			foreach (var type in new[] { DgEvent.start, DgEvent.battle, DgEvent.gold, DgEvent.material, DgEvent.boss })
+			Func<DgEvent, List<Row>> of = type => T["DungeonEvent"].Where(x => x.I("type") == (int)type).ToList();
+			var waves = T["DungeonBattle"].Where(b => b.I("group") == dungeon.I("uid")).ToList();
+			var placed = new List<Tuple<Row, Row>>();
+			Func<DgEvent[], IEnumerable<Tuple<Row, Row>>> firsts = types => types.SelectMany(t => of(t).Take(1)).Select(e => Tuple.Create(e, (Row)null));
+			placed.AddRange(firsts(new[] { DgEvent.start }));
+			placed.AddRange(of(DgEvent.battle).Zip(waves.Where(b => b.I("battleType") == 1), Tuple.Create));
+			placed.AddRange(firsts(new[] { DgEvent.gold, DgEvent.material }));
+			placed.AddRange(of(DgEvent.boss).Take(1).Zip(waves.Where(b => b.I("battleType") == 2), Tuple.Create));
+			var at = new List<int[]>();
+			for (int i = 0; i < placed.Count; i++)
+				at.Add(cells[i == placed.Count - 1 ? cells.Count - 1 : i * (cells.Count - 1) / Math.Max(1, placed.Count - 1)]);
+			var free = cells.Where(c => !at.Contains(c)).ToList();
+			var extras = firsts(new[] { DgEvent.box, DgEvent.heal, DgEvent.card, DgEvent.trap }).Take(Math.Max(0, cells.Count / 2 - placed.Count)).ToList();
+			for (int i = 0; i < extras.Count; i++)
 			{
-				var e = T["DungeonEvent"].FirstOrDefault(x => x.I("type") == (int)type);
-				if (e != null) events.Add(e);
+				placed.Add(extras[i]);
+				at.Add(free[(2 * i + 1) * free.Count / (2 * extras.Count)]);
 			}
-			var ordered = events.OrderBy(e => e.I("type") == (int)DgEvent.start ? 0 : e.I("type") == (int)DgEvent.boss ? 2 : 1).ToList();
+			int level = Math.Max(1, dungeon.I("level")) * Math.Max(1, dungeon.I("no"));
+			// "value": gold and heal amounts, boxes and materials counts, a trap's damage (added to HP)
+			var values = new Dictionary<DgEvent, int> { { DgEvent.gold, 50 * level }, { DgEvent.material, 1 }, { DgEvent.box, 1 }, { DgEvent.heal, 20 * level }, { DgEvent.trap, -10 * level } };
 			var board = new D();
-			for (int i = 0; i < ordered.Count; i++)
+			for (int i = 0; i < placed.Count; i++)
 			{
-				var e = ordered[i];
+				var e = placed[i].Item1;
 				var type = (DgEvent)e.I("type");
-				int[] cell = i == 0 ? cells[0] : i == ordered.Count - 1 ? cells[cells.Count - 1] : cells[i * (cells.Count - 1) / Math.Max(1, ordered.Count - 1)];
-				var ev = new D { { "type", type.ToString() }, { "x", cell[0] }, { "y", cell[1] } };
+				var ev = new D { { "type", type.ToString() }, { "x", at[i][0] }, { "y", at[i][1] } };
+				if (values.ContainsKey(type)) ev["value"] = values[type];
 				switch (type)
 				{
 					case DgEvent.battle:
 					case DgEvent.boss:
-						var waves = T["DungeonBattle"].Where(b => b.I("group") == dungeon.I("uid") && b.I("battleType") == (type == DgEvent.boss ? 2 : 1)).ToList();
-						if (waves.Count == 0) continue;
-						D monsters = new D(), rewards = new D(), levels = new D();
-						foreach (var w in waves)
-						{
-							var slots = Enumerable.Range(0, 6).Where(s => w.I("monster_" + s) != 0).ToList();
-							monsters[w.S("uid")] = slots.Select(s => w.I("monster_" + s)).ToList();
-							levels[w.S("uid")] = slots.Select(s => Math.Max(1, w.I("level_" + s))).ToList();
-							rewards[w.S("uid")] = slots.Select(s => new List<string>()).ToList();
-						}
-						ev["monsters"] = monsters; ev["rewards"] = rewards; ev["levels"] = levels;
+						var w = placed[i].Item2;
+						var slots = Enumerable.Range(0, 6).ToList();
+						ev["monsters"] = new D { { w.S("uid"), slots.Select(s => w.I("monster_" + s)).ToList() } };
+						ev["levels"] = new D { { w.S("uid"), slots.Select(s => w.I("level_" + s)).ToList() } };
+						ev["rewards"] = new D { { w.S("uid"), slots.Select(s => new List<string>()).ToList() } };
 						break;
-					case DgEvent.card:
-						var card = T["DungeonEventCard"].FirstOrDefault();
-						ev["cardUid"] = card == null ? 0 : card.I("uid");
-						ev["value0"] = 0; ev["value1"] = 0; ev["value2"] = 0;
+					case DgEvent.card:	// value1: the gold, heal or box count of the card's kind
+						var cards = T["DungeonEventCard"];
+						var card = cards[(Math.Max(1, dungeon.I("no")) - 1) % cards.Count];
+						var kind = (CardEvent)card.I("type") == CardEvent.gold ? DgEvent.gold : (CardEvent)card.I("type") == CardEvent.heal ? DgEvent.heal : DgEvent.box;
+						ev["cardUid"] = card.I("uid");
+						ev["value0"] = 0; ev["value1"] = values[kind]; ev["value2"] = 0;
 						break;
 					case DgEvent.material:
 						var mat = T["ItemMaterial"].FirstOrDefault(m => m.Ints("dropDungeonList").Contains(dungeon.I("uid"))) ?? T["ItemMaterial"].FirstOrDefault();
 						ev["itemId"] = mat == null ? 0 : mat.I("itemId");
-						ev["value"] = 1;
-						break;
-					case DgEvent.gold:
-						ev["value"] = 50 * Math.Max(1, dungeon.I("level")) * Math.Max(1, dungeon.I("no"));
 						break;
 				}
 				board[e.S("uid")] = ev;
@@ -116,7 +125,8 @@ namespace GameServer
 		/// <summary>
 		/// Checks the run's entry number, grades it by the share of its battles the player won
 		/// (all: S, two thirds: A, a third: B, else C; a fail or give-up is F), pays the exp and
-		/// gold, and on a clear opens the next dungeon.
+		/// gold (rewards.exp holds the exp too, as the result's readers take it), and on a clear opens the
+		/// next dungeon.
 		/// </summary>
 		D Clear(Req r, D d, string kind, Row dungeon)
 		{
@@ -168,7 +178,7 @@ namespace GameServer
 					QuestProgress(r.a, d, QuestObjectiveType.killcharacter, Convert.ToInt32(killed), 1, false);
 			return new D {
 				{ "dungeonId", dungeon.I("uid") }, { "clearType", clear ? "clear" : clearType }, { "currentGrade", s_Ranks[rank] },
-				{ "rewards", new D { { "box", box }, { "bag", bag }, { "rarebox", new List<object>() } } },
+				{ "rewards", new D { { "box", box }, { "bag", bag }, { "exp", clear ? bag["exp"] : 0 }, { "rarebox", new List<object>() } } },
 				{ "jobInfo", new D { { "old", jobOld }, { "new", jobNew } } },
 				{ "userInfo", new D { { "oldExp", oldExp }, { "newExp", u.totalExp }, { "oldLevel", oldLevel }, { "newLevel", u.level }, { "newEnergy", u.energy } } },
 				{ "passiveBonusRate", new D() } };
