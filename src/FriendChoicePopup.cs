@@ -69,6 +69,7 @@ public class FriendChoicePopup : PopupUI
 
     public void TouchStartButton()
     {
+        TutorialManager.inst.NextSetpTutorial();
         if (_cb != null)
             _cb(_friendId, _dungeonId);
         Hide();
