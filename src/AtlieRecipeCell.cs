@@ -23,7 +23,7 @@ public class AtlieRecipeCell : MonoBehaviour
     public LDHandler.SimulationRecipe recipeData;
 
     /// <summary>
-    /// Fills the tile from recipe and equipment tables keyed by the recipe id, and registers cb to
+    /// Fills the tile from the recipe row of the recipe id and the equipment row of its crafted item, and registers cb to
     /// receive this cell when the tile's Button is clicked. A missing id in either table fails
     /// here, before any field is set.
     /// </summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DTBigData;
 
 public class AutoAiToggle : MonoSingle<AutoAiToggle> {
     UnityEngine.UI.Toggle m_ToggleBtn;

@@ -262,20 +262,6 @@ public class BoardManager {
 			_isAutoMove = value;
 		}
 	}
-	/// <summary>
-	/// The board's auto (AI) play mode, kept on this device between runs; off until set.
-	/// </summary>
-	public bool LoadBoardAiMode()
-	{
-		return PlayerPrefs.GetInt("BoardAiMode", 0) == 1;
-	}
-
-	public void SetBoardAiMode(bool _enable)
-	{
-		PlayerPrefs.SetInt("BoardAiMode", _enable ? 1 : 0);
-		PlayerPrefs.Save();
-	}
-
 	public GObject.Direction SaveDirection {
 		get { return m_SaveDirection; }
 		set { m_SaveDirection = value; }

@@ -131,7 +131,7 @@ public class MissionObject : MonoBehaviour
 		}
 		_sortedDic = new Dictionary<int, List<int>>();
 
-		// Enum index i is used as the type key, so skipping login and attendance leaves those keys
+		// Enum index i is used as the type key, so skipping none and clear leaves those keys
 		// out of _sortedDic.
 		if (_buttonNames.Count == 0) 
 		{

@@ -31,8 +31,8 @@ public class PacketHandler : IDisposable
 	public NET_ERROR_CODE errorCode { get; private set; }
 
 	/// <summary>
-	/// The server's address: the GAME_SERVER environment variable, else the "server" PlayerPrefs
-	/// key, else "server" in the settings file (data/settings.json).
+	/// The server's address: the GAME_SERVER environment variable, else "server" in the settings
+	/// file (data/settings.json).
 	/// </summary>
 	public static string ServerUrl
 	{
@@ -41,8 +41,6 @@ public class PacketHandler : IDisposable
 			if (string.IsNullOrEmpty(s_ServerUrl))
 			{
 				s_ServerUrl = Environment.GetEnvironmentVariable("GAME_SERVER");
-				if (string.IsNullOrEmpty(s_ServerUrl))
-					s_ServerUrl = PlayerPrefs.GetString("server", string.Empty);
 				if (string.IsNullOrEmpty(s_ServerUrl))
 				{
 					TextAsset settings = Resources.Load<TextAsset>("settings");

@@ -3,7 +3,6 @@ using System.Collections;
 
 using UnityEngine.UI;
 using System.Collections.Generic;
-using System.Linq;
 using static _Datatable;
 
 public class RareBoxOpenDialog : MonoBehaviour {
@@ -82,7 +81,7 @@ public class RareBoxOpenDialog : MonoBehaviour {
 		DialogText.text = Datatable.Inst.dtUIText.GetML(TextConst.DUNGEON_RESULT_RARE_TEXT_GOLDKEY);
 		
 		//Have Key of Count =======
-		int _haveKeyCount = userData.UseItems.Values.Where(x => x.dtData != null && x.dtData.type == (int)ItemUseType.key).Sum(x => x.count);
+		int _haveKeyCount = userData.UseItems.GetCount(ItemUseType.key);
 		Debug.Log("Have Key Count.." + _haveKeyCount);
 		m_KeyCountText.text = string.Format("{0} / {1}", _haveKeyCount, m_NeedKey);
 		
@@ -125,7 +124,7 @@ public class RareBoxOpenDialog : MonoBehaviour {
 		EnableButtons(false);
 
 		//Have Key보유 갯수
-		if( userData.UseItems.Values.Where(x => x.dtData != null && x.dtData.type == (int)ItemUseType.key).Sum(x => x.count) >= m_NeedKey ) 
+		if( userData.UseItems.GetCount(ItemUseType.key) >= m_NeedKey ) 
 		{
 			m_SelectType = m_Button2Type;
 		}

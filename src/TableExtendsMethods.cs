@@ -445,4 +445,16 @@ public static class TableExtendsMethods
     public static int GetLinkDungeonIdByIndex(this Quest _me, int _index) { return (int)QuestSlot(_me, "objLinkDungeon", _index); }
     public static int GetObjectDialogIdByIndex(this Quest _me, int _index) { return (int)QuestSlot(_me, "objDialog", _index); }
     public static string GetDescStrByIndex(this Quest _me, int _index) { return Datatable.Inst.GetML(_me.GetType(), "objDesc." + _index, _me.questId.ToString()); }
+
+    /// <summary>
+    /// How many use items of this type (keys...) the user holds, over all the items of the type.
+    /// </summary>
+    static public int GetCount(this AL.NetDictionary<int, UseItem> _me, ItemUseType _type)
+    {
+        int count = 0;
+        foreach (UseItem item in _me.Values)
+            if (item.dtData.type == (int)_type)
+                count += item.count;
+        return count;
+    }
 }
