@@ -77,6 +77,7 @@ public class HomeLogic : SceneLogic<HomeLogic>
 						break;
 
 					default:
+						TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.HomeResumeId();
 						// When the server sequence differs from the local id, local progress is
 						// saved first and only then advanced, unless the server is already at or
 						// past the end id.
@@ -109,7 +110,7 @@ public class HomeLogic : SceneLogic<HomeLogic>
 
 		// The top UI stays hidden through tutorial id 106 and is shown from 107 on, even while the
 		// tutorial is still running.
-		if (TutorialManager.inst.CurrentTutorialId > 106)
+		if (TutorialManager.inst.CurrentTutorialId > 106 || LDHandler.Inst.m_PlayUser.TutorialSeq > 106)
 		{
 			topUI.gameObject.SetActive(true);
 		}

@@ -141,6 +141,21 @@ public class TutorialManager : Singleton<TutorialManager> {
     }
 
     /// <summary>
+    /// The id from which Home goes on: a step of a group played in another scene (a saved step, or
+    /// one left by walking home) goes back to the step before the Home panel that leads there
+    /// (the gate, the dorm or the atelier panel), so Home shows that panel again.
+    /// </summary>
+    public int HomeResumeId() {
+        int id = _currentTutorialId;
+        if (id >= 106 && id < 502) return 105;
+        if (id >= 602 && id < 704) return 601;
+        if (id >= 802 && id < 1002) return 801;
+        if (id >= 1101 && id < 1127) return 1100;
+        if (id >= 1202 && id < 1207) return 1201;
+        return id;
+    }
+
+    /// <summary>
     /// Runs the action for the current id. Story steps advance on their own once the scene closes.
     /// Panel steps wait for a screen or event to call NextSetpTutorial. The caller's cb is run only
     /// where a handler invokes it, so a waiting coroutine can stay suspended until then.

@@ -100,4 +100,52 @@ public class TutorialQuestTests
 			Assert.True(Play.Wait(() => !QuestManager.inst.rewardPopup.gameObject.activeSelf));
 		}
 	}
+
+	static void Click(string path)
+	{
+		Play.At<Button>(path).OnPointerClick(null);
+		Engine.Run(3);
+	}
+
+	/// In World at step 201, the dungeon, its ready button and the partner choice's start each move the
+	/// tutorial on, so the board starts at 301 and shows story 4.
+	[Fact]
+	public void PartnerChoiceStartMovesTheTutorialOnToTheBoard()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			Play.LoadUserData();
+			TutorialManager.inst.CurrentTutorialId = 106;
+			Engine.RegisterScene("Board", typeof(BoardLogic));
+			Play.Load("World", typeof(WorldLogic));
+			Assert.Equal(201, TutorialManager.inst.CurrentTutorialId);
+			Click("worldMapObj/Dungeon1");
+			Click("worldMapObj/rewardInfoPopup/readyButton");
+			Assert.Equal(203, TutorialManager.inst.CurrentTutorialId);
+			Click("worldMapObj/friendChoicePopup/startButton");
+			Assert.True(Play.Wait(() => Play.Find<TutorialStory>() != null));
+			Assert.Equal(301, TutorialManager.inst.CurrentTutorialId);
+			Assert.Equal(4, Play.Find<TutorialStory>().storyId);
+		}
+	}
+
+	/// A user whose saved step is one of World's (201) logs in again: Home goes back to the gate panel
+	/// that leads to World, with the header, and World goes on at 201.
+	[Fact]
+	public void SavedWorldStepGoesOnFromHomesGate()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			Play.Send(ReqObject.Create(REQ_CMDS.tutorial).AddParam("tutorialType", "main").AddParam("sequence", 201));
+			Play.LoadUserData();
+			GameDataManager.inst.InitManagerInit();
+			Play.Load("Home", typeof(HomeLogic));
+			Assert.True(Play.Wait(() => HomeLogic.mThis.gateTutorialPanel.activeInHierarchy));
+			Assert.True(Play.At<Transform>("topUI").gameObject.activeSelf);
+			Play.Load("World", typeof(WorldLogic));
+			Assert.Equal(201, TutorialManager.inst.CurrentTutorialId);
+		}
+	}
 }
