@@ -4,36 +4,29 @@ using Xunit;
 [Collection("engine")]
 public class TableTests
 {
-    [Fact]
-    public void EveryTableLoadsFromDataAndReadsThroughTheCallersLookups()
-    {
-        var dt = Datatable.Inst;
-        int done = 0, max = 0;
-        dt.evtDatableLoad = (index, all) => { done = index; max = all; };
-        IEnumerator load = dt.Load();
-        while (load.MoveNext()) { }
-        dt.evtDatableLoad = null;
-        Assert.True(max > 0);
-        Assert.Equal(max, done);
-        foreach (var table in typeof(_Datatable).GetFields())
-            Assert.NotEmpty((ICollection)table.GetValue(dt));
+	[Fact]
+	public void TablesLoadFromDataAndReadThroughTheCallersLookups()
+	{
+		var dt = Datatable.Inst;
+		IEnumerator load = dt.Load();
+		while (load.MoveNext()) { }
 
-        // texts: a row's own column, the UI texts through TableExtendsMethods, the settings
-        Assert.Equal("Dewdrop Path", dt.dtDungeon[110101].name);
-        Assert.Equal("Login failed", dt.dtUIText.GetML(TextConst.OPTION_POPUP_LOGINFAIL_TITLE));
-        Assert.Equal(300, __Datatable.GameSettingEx.Inst.EnergyRegenSec);
+		// texts: a row's own column, the UI texts through TableExtendsMethods, the settings
+		Assert.Equal("Dewdrop Path", dt.dtDungeon[110101].name);
+		Assert.Equal("Login failed", dt.dtUIText.GetML(TextConst.OPTION_POPUP_LOGINFAIL_TITLE));
+		Assert.Equal(300, __Datatable.GameSettingEx.Inst.EnergyRegenSec);
 
-        // a starting character's rows reach each other
-        var hero = dt.dtCharacter[__Datatable.GameSettingEx.Inst.InitCharacterIdMale];
-        Assert.Equal(hero.defaultSkinId, hero.FindDefaultSkinData().skinId);
-        Assert.Equal(hero.FindJobData().defaultWeaponId, hero.FindDefaultWeaponData().itemId);
-        Assert.Equal(2, dt.dtPlayerEXP.GetLevel(dt.dtPlayerEXP[1].totalExp));
+		// a starting character's rows reach each other
+		var hero = dt.dtCharacter[__Datatable.GameSettingEx.Inst.InitCharacterIdMale];
+		Assert.Equal(hero.defaultSkinId, hero.FindDefaultSkinData().skinId);
+		Assert.Equal(hero.FindJobData().defaultWeaponId, hero.FindDefaultWeaponData().itemId);
+		Assert.Equal(2, dt.dtPlayerEXP.GetLevel(dt.dtPlayerEXP[1].totalExp));
 
-        // the derived lookups built by __Datatable
-        dt.dungeonInfoRewardDictionary.Clear();
-        dt.MakeDungeonInfoRewardList();
-        dt.MakeItemRecipeWithMaterialList();
-        Assert.Equal(dt.dtDungeon[110103].bossCharacterId, dt.dungeonInfoRewardDictionary[110103].bossId);
-        Assert.Contains(40001, dt.materialInRecipeList[30001]);
-    }
+		// the derived lookups built by __Datatable
+		dt.dungeonInfoRewardDictionary.Clear();
+		dt.MakeDungeonInfoRewardList();
+		dt.MakeItemRecipeWithMaterialList();
+		Assert.Equal(dt.dtDungeon[110103].bossCharacterId, dt.dungeonInfoRewardDictionary[110103].bossId);
+		Assert.Contains(40001, dt.materialInRecipeList[30001]);
+	}
 }

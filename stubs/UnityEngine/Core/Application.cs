@@ -6,9 +6,6 @@ using System.Runtime.InteropServices;
 namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
     public static class Application
     {
@@ -28,15 +25,8 @@ namespace UnityEngine
         static RuntimePlatform StartPlatform =>
             Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static string version => "1.0.0";
-        public static string identifier => "com.game.rpg";
-        public static string bundleIdentifier => identifier;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Korean;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         /// Set by Quit; the host stops when it sees it.
         public static bool QuitRequested { get; private set; }
         public static string LastOpenedURL { get; private set; }
@@ -51,8 +41,6 @@ namespace UnityEngine
             }
         }
         public static string dataPath => Engine.DataRoot;
-        public static string streamingAssetsPath => Engine.DataRoot;
-        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "Game");
 
         public static void OpenURL(string url) { LastOpenedURL = url; }
         public static void Quit() { QuitRequested = true; }
@@ -67,22 +55,10 @@ namespace UnityEngine
         public static int height => 1280;
         public static float dpi => 320f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
     }
 
     public static class SystemInfo
     {
-        const string IdKey = "__SystemInfo.deviceUniqueIdentifier";
-        /// A stable id, made once and kept in PlayerPrefs.
-        public static string deviceUniqueIdentifier
-        {
-            get
-            {
-                var id = PlayerPrefs.GetString(IdKey, null);
-                if (string.IsNullOrEmpty(id)) PlayerPrefs.SetString(IdKey, id = Guid.NewGuid().ToString("N"));
-                return id;
-            }
-        }
         public static string deviceModel => "Linux PC";
         public static string operatingSystem => RuntimeInformation.OSDescription;
     }

@@ -67,10 +67,6 @@ namespace UnityEngine
             return string.Join("/", parts);
         }
 
-        public static void PressKey(KeyCode key) => Input.Press(key);
-        /// A tap (mouse button 0) at a screen position: down the next frame, up the frame after.
-        public static void Tap(Vector2 screenPosition) => Input.Tap(screenPosition);
-
         // ---------------- frames ----------------
         // The player ends at Application.Quit: no frame runs after it.
         public static void Run(int frames) { for (int i = 0; i < frames && !Application.QuitRequested; i++) Step(); }
@@ -96,7 +92,6 @@ namespace UnityEngine
             try
             {
                 Time.Advance();
-                Input.BeginFrame();
                 int f = Time.frameCount;
                 foreach (var mb in behaviours.ToArray())
                     if (Live(mb) && mb.awoken && !mb.started && mb.enabled)
@@ -126,7 +121,6 @@ namespace UnityEngine
             finally
             {
                 InFrame = false;
-                Input.EndFrame();
                 coroutines.RemoveAll(c => c.done);
                 objects.RemoveAll(g => g.destroyed);
                 behaviours.RemoveAll(b => b.destroyed);
@@ -474,7 +468,6 @@ namespace UnityEngine
                 foreach (var go in objects.ToArray())
                     if (!go.destroyed && go.transform.parentTr == null && !go.dontDestroy && !go.asset) DestroyObject(go);
                 CurrentSceneName = name;
-                Time.levelLoadTime = Time.time;
             }
             var root = new GameObject(name);
             root.SetActive(false); // as in Unity, the scene's objects wake once the whole scene is wired
@@ -498,7 +491,6 @@ namespace UnityEngine
             destroyQueue.Clear(); timedDestroys.Clear(); sceneOps.Clear();
             CurrentSceneName = null;
             Time.Reset();
-            Input.Reset();
             Resources.Reset();
             SceneManager.Reset();
             Application.Reset();

@@ -135,8 +135,6 @@ namespace UnityEngine
             }
             return Engine.AllGameObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => Engine.AllGameObjects.FirstOrDefault(g => g.tagName == tag && g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllGameObjects.Where(g => g.tagName == tag && g.activeInHierarchy).ToArray();
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Input, KeyCode, Touch): keys and taps that the host presses, one frame each.
-using System.Collections.Generic;
+// Stand-in for the Unity engine (UnityEngine.Input, KeyCode, Touch): the host presses no key and touches no screen
+// (its taps are clicks on controls), so no key, button or touch is ever down.
 
 namespace UnityEngine
 {
@@ -17,47 +17,22 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly List<Touch> touches = new List<Touch>();
-
-        public static Vector3 mousePosition { get; private set; }
+        public static Vector3 mousePosition => Vector3.zero;
         public static Vector2 mouseScrollDelta => Vector2.zero;
-        public static int touchCount => touches.Count;
-        public static Touch GetTouch(int index) => touches[index];
+        public static int touchCount => 0;
+        public static Touch GetTouch(int index) => throw new System.ArgumentException("Index out of bounds.");
 
-        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
-        public static float GetAxis(string axisName) => 0f;
-
-        // a key is down during the frame after the press, held for that frame, and up the frame after
-        internal static void Press(KeyCode key) => queued.Add(key);
-        internal static void Tap(Vector3 screenPosition) { mousePosition = screenPosition; queued.Add(KeyCode.Mouse0); }
-        internal static void BeginFrame()
-        {
-            foreach (var k in queued) { down.Add(k); held.Add(k); }
-            queued.Clear();
-        }
-        internal static void EndFrame()
-        {
-            up.Clear();
-            foreach (var k in held) if (!down.Contains(k)) up.Add(k);
-            foreach (var k in up) held.Remove(k);
-            down.Clear();
-        }
-        internal static void Reset() { queued.Clear(); down.Clear(); held.Clear(); up.Clear(); touches.Clear(); mousePosition = Vector3.zero; }
+        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetMouseButtonDown(int button) => false;
+        public static bool GetMouseButton(int button) => false;
+        public static bool GetMouseButtonUp(int button) => false;
     }
 }

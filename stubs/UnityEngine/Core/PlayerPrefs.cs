@@ -43,7 +43,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         public static void Save()
         {
             try

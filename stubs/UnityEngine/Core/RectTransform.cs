@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public class RectTransform : Transform
     {
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
 
         Vector2 anchoredPos = Vector2.zero;
         float z;
@@ -63,21 +61,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float s)
-        {
-            var pr = ParentRect;
-            int i = (int)axis;
-            size[i] = s - (i == 0 ? pr.width : pr.height) * (aMax[i] - aMin[i]);
-        }
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float s)
-        {
-            int i = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            aMin[i] = end ? 1 : 0;
-            aMax[i] = end ? 1 : 0;
-            size[i] = s;
-            anchoredPos[i] = end ? -inset - s * (1 - piv[i]) : inset + s * piv[i];
-        }
         public void GetLocalCorners(Vector3[] fourCorners)
         {
             var r = rect;

@@ -4,12 +4,9 @@ namespace UnityEngine
     public static class Time
     {
         static double scaled, unscaled;
-        internal static float levelLoadTime;
         public static int frameCount { get; private set; }
         public static float time => (float)scaled;
-        public static float unscaledTime => (float)unscaled;
         public static float realtimeSinceStartup => (float)unscaled;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         public static float deltaTime => Engine.FrameTime * timeScale;
         public static float unscaledDeltaTime => Engine.FrameTime;
         public static float timeScale { get; set; } = 1f;
@@ -23,7 +20,7 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            scaled = unscaled = 0; levelLoadTime = 0; frameCount = 0;
+            scaled = unscaled = 0; frameCount = 0;
             timeScale = 1f; fixedDeltaTime = 0.02f;
         }
     }

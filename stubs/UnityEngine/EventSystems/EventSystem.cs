@@ -19,7 +19,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; }
         public int pixelDragThreshold { get; set; } = 10;
         public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
         public bool IsPointerOverGameObject() => false;
         protected override void OnEnable() { current = this; }
         protected override void OnDisable() { if (current == this) current = null; }

@@ -122,7 +122,6 @@ namespace UnityEngine.UI
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
-        public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
     }
 }
