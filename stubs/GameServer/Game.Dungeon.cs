@@ -144,8 +144,13 @@ namespace GameServer
 				{
 					if ((string)e["type"] == "gold") gold += Convert.ToInt64(e["value"]);
 					if ((string)e["type"] == "material") Grant(r.a, box, RewardType.material, Convert.ToInt32(e["itemId"]), Convert.ToInt32(e["value"]));
+					if ((string)e["type"] == "box") GrantDungeonInfo(r.a, box, entry.dungeonId, DungeonInfoType.rewardbox);
+					if ((string)e["type"] == "rarebox") GrantDungeonInfo(r.a, box, entry.dungeonId, DungeonInfoType.rewardrarebox);
+					if (IsBattle(e)) GrantDungeonInfo(r.a, box, entry.dungeonId, DungeonInfoType.rewardmonster);
 				}
+				GrantDungeonInfo(r.a, box, entry.dungeonId, DungeonInfoType.rewardrecipe);
 				Grant(r.a, bag, RewardType.gold, 0, (int)(gold + 20 * rank));
+				if (box.ContainsKey("fellow")) PutPlayer(r.a, d);	// the client reloads the characters a fellow brings
 			}
 			var jobOld = new D();
 			var jobNew = new D();
@@ -172,6 +177,17 @@ namespace GameServer
 				{ "jobInfo", new D { { "old", jobOld }, { "new", jobNew } } },
 				{ "userInfo", new D { { "oldExp", oldExp }, { "newExp", u.totalExp }, { "oldLevel", oldLevel }, { "newLevel", u.level }, { "newEnergy", u.energy } } },
 				{ "passiveBonusRate", new D() } };
+		}
+
+		/// <summary>
+		/// What a dungeon gives by the tables: one of each of its DungeonInfoList rows of that kind, the
+		/// rows its info popup shows (rewardmonster for a battle won, rewardbox for a box opened,
+		/// rewardrarebox for a rare box opened, rewardrecipe for the clear).
+		/// </summary>
+		void GrantDungeonInfo(Account a, D outDic, int dungeonId, DungeonInfoType kind)
+		{
+			foreach (var row in T["DungeonInfoList"].Where(x => x.I("dungeonId") == dungeonId && x.I("infoType") == (int)kind))
+				Grant(a, outDic, (RewardType)row.I("rewardType"), row.I("id"), 1);
 		}
 
 		static bool IsBattle(object e) { var t = (string)((D)e)["type"]; return t == "battle" || t == "boss"; }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -202,6 +203,30 @@ public class DormAtelierTests
 			Assert.Equal(new[] { ids[0] }, ((IEnumerable<int>)server.Account().equipments.Keys).ToArray());
 			Assert.Equal((int)server.Account().equipments[ids[0]].strengthen, user.Equipments[ids[0]].strengthen);
 			NoExceptions();
+		}
+	}
+
+	/// A dungeon's clear gives what its DungeonInfoList rows say: the recipes of the clear, a
+	/// monster's materials for each battle won, a box's contents for each box opened.
+	[Fact]
+	public void DungeonClearGivesTheRecipesMaterialsAndBoxOfItsTables()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			IDictionary events = null;
+			Play.Send(ReqObject.Create(REQ_CMDS.entryDungeon).AddParam("dungeonId", 110101), recv => events = recv.GetData(RES_CMDS.EntryDungeon));
+			var hit = ((IDictionary)events["dungeonEvent"]).Keys.Cast<object>().ToDictionary(k => k.ToString(), k => (object)new Dictionary<string, object>());
+			var data = new Dictionary<string, object> { { "dungeonId", 110101 }, { "entryNumber", events["entryNumber"] }, { "clearType", "" }, { "events", hit } };
+			Play.Send(ReqObject.Create(REQ_CMDS.clearDungeon).AddParam("dungeonData", data));
+
+			var a = server.Account();
+			Assert.Equal(1, (int)a.recipes[40004].count);
+			Assert.Equal(1, (int)a.recipes[40007].count);
+			int battles = ((IDictionary)events["dungeonEvent"]).Values.Cast<IDictionary>().Count(e => e.Contains("monsters"));
+			Assert.True((int)a.materials[30002].count >= battles);
+			bool box = ((IDictionary)events["dungeonEvent"]).Values.Cast<IDictionary>().Any(e => (string)e["type"] == "box");
+			Assert.Equal(box, (bool)a.useItems.ContainsKey(50101));
 		}
 	}
 }
