@@ -1,3 +1,4 @@
+// Part of the game-server stand-in (a console program standing in for the game's server): dungeons, the board's layout and the clear.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+// Part of the game-server stand-in (a console program standing in for the game's server): party, jobs, skills, equipment, dice and the shop.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

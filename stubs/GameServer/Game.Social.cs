@@ -1,3 +1,4 @@
+// Part of the game-server stand-in (a console program standing in for the game's server): friends, gifts and PvP.
 using System;
 using System.Collections.Generic;
 using System.Linq;

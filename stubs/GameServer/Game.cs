@@ -1,3 +1,4 @@
+// Part of the game-server stand-in (a console program standing in for the game's server): the commands' dispatch, accounts, sign-up and login.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -357,9 +358,8 @@ namespace GameServer
 
 		void checkTesterUser(Req r, D d)
 		{
-			// No tester list is kept: every address may play.
-			Check(r.Str("email").Length > 0, NET_ERROR_CODE.INVALID_TESTER_USER);
-			d["CheckTesterUser"] = new D { { "email", r.Str("email") } };
+			// No tester list is kept, so no address is on it.
+			Fail(NET_ERROR_CODE.INVALID_TESTER_USER);
 		}
 
 		void checkAccountLink(Req r, D d)

@@ -1,3 +1,4 @@
+// Part of the game-server stand-in (a console program standing in for the game's server): the in-memory state of users, characters, items and dungeons.
 using System.Collections.Generic;
 
 namespace GameServer

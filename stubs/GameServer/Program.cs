@@ -19,13 +19,9 @@ namespace GameServer
 		public static int Main(string[] args)
 		{
 			int port = 0;
-			string dataDir = null;
 			for (int i = 0; i + 1 < args.Length; i++)
-			{
 				if (args[i] == "--port") port = int.Parse(args[i + 1]);
-				if (args[i] == "--data") dataDir = args[i + 1];
-			}
-			var server = Start(port, dataDir ?? Tables.FindDataDir());
+			var server = Start(port, Tables.FindDataDir());
 			Console.WriteLine("listening on " + server.Url);
 			Console.Out.Flush();
 			server.Thread.Join();

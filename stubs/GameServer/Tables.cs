@@ -1,3 +1,4 @@
+// Part of the game-server stand-in: the client's tables (data/tables), read as rows of text cells.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,9 +14,7 @@ namespace GameServer
 		public readonly Dictionary<string, string> Cells = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		public string S(string col) { string v; return Cells.TryGetValue(col, out v) && v != null ? v : string.Empty; }
 		public int I(string col) { double d; return double.TryParse(S(col), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (int)d : 0; }
-		public long L(string col) { double d; return double.TryParse(S(col), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (long)d : 0; }
 		public double D(string col) { double d; return double.TryParse(S(col), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0; }
-		public bool Has(string col) { return Cells.ContainsKey(col); }
 		/// <summary>"1,2,3" or "[1,2,3]" as ints.</summary>
 		public List<int> Ints(string col)
 		{
@@ -24,9 +23,8 @@ namespace GameServer
 	}
 
 	/// <summary>
-	/// The client's tables, read from the files under data/ (one file per table, named after the
-	/// table: Dungeon.json or dtDungeon.tsv...). A JSON file holds a list of row objects (or an
-	/// object of them); a text file holds a header line of column names and tab-separated rows.
+	/// The client's tables, read from the files under data/ (one JSON file per table, named after the
+	/// table: Dungeon.json...), holding a list of row objects (or an object of them).
 	/// </summary>
 	public class Tables
 	{
@@ -36,11 +34,9 @@ namespace GameServer
 
 		public Tables(string dir) { m_Dir = dir; }
 
-		/// <summary>GAME_DATA, else the data/ folder beside Game.sln above the program or the working folder.</summary>
+		/// <summary>The data/ folder beside Game.sln above the program or the working folder.</summary>
 		public static string FindDataDir()
 		{
-			string env = Environment.GetEnvironmentVariable("GAME_DATA");
-			if (!string.IsNullOrEmpty(env)) return env;
 			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
 			{
 				for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
@@ -61,11 +57,11 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The row whose first column (or the given key column) equals key.</summary>
-		public Row Find(string table, object key, string keyCol = null)
+		/// <summary>The row whose first column equals key.</summary>
+		public Row Find(string table, object key)
 		{
 			string k = Convert.ToString(key, CultureInfo.InvariantCulture);
-			return this[table].FirstOrDefault(r => (keyCol == null ? r.Cells.Values.FirstOrDefault() : r.S(keyCol)) == k);
+			return this[table].FirstOrDefault(r => r.Cells.Values.FirstOrDefault() == k);
 		}
 
 		Dictionary<string, string> m_Settings;
@@ -96,39 +92,22 @@ namespace GameServer
 					}
 			}
 			string file;
-			if (!m_Files.TryGetValue(name, out file) && !m_Files.TryGetValue("dt" + name, out file))
+			if (!m_Files.TryGetValue(name, out file))
 				return new List<Row>();
 			string text = File.ReadAllText(file);
 			var rows = new List<Row>();
-			if (text.TrimStart().StartsWith("[") || text.TrimStart().StartsWith("{"))
+			object o = Json.Read(text);
+			IEnumerable items = o as IList;
+			var dict = o as IDictionary<string, object>;
+			if (items == null && dict != null)
+				items = dict.Count == 1 && dict.Values.First() is IList ? (IList)dict.Values.First() : (IEnumerable)dict.Values;
+			foreach (object item in items ?? new List<object>())
 			{
-				object o = Json.Read(text);
-				IEnumerable items = o as IList;
-				var dict = o as IDictionary<string, object>;
-				if (items == null && dict != null)
-					items = dict.Count == 1 && dict.Values.First() is IList ? (IList)dict.Values.First() : (IEnumerable)dict.Values;
-				foreach (object item in items ?? new List<object>())
-				{
-					var row = new Row();
-					var rd = item as IDictionary<string, object>;
-					var rl = item as IList;
-					if (rd != null)
-						foreach (var kv in rd) row.Cells[kv.Key] = Text(kv.Value);
-					rows.Add(row);
-				}
-			}
-			else
-			{
-				var lines = text.Replace("\r", "").Split('\n').Where(l => l.Trim().Length > 0).ToList();
-				if (lines.Count == 0) return rows;
-				string[] head = lines[0].Split('\t');
-				foreach (string line in lines.Skip(1))
-				{
-					string[] cells = line.Split('\t');
-					var row = new Row();
-					for (int i = 0; i < head.Length && i < cells.Length; i++) row.Cells[head[i].Trim()] = cells[i];
-					rows.Add(row);
-				}
+				var row = new Row();
+				var rd = item as IDictionary<string, object>;
+				if (rd != null)
+					foreach (var kv in rd) row.Cells[kv.Key] = Text(kv.Value);
+				rows.Add(row);
 			}
 			return rows;
 		}
