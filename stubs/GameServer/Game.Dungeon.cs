@@ -312,7 +312,7 @@ namespace GameServer
 			Item ticket;
 			Check(r.a.useItems.TryGetValue(r.Int("ticketId"), out ticket) && ticket.count > 0, NET_ERROR_CODE.NOT_ENOUGH_ITEM);
 			ticket.count--;
-			d["UseItems"] = new D { { ticket.id.ToString(), ticket } };
+			d["UseItems"] = r.a.useItems;
 		}
 		#endregion
 	}

@@ -185,7 +185,7 @@ namespace GameServer
 			else if (result.Contains("lose")) { r.a.pvpPoint = Math.Max(0, r.a.pvpPoint - 20); other.pvpPoint += 20; u.pvpCoin += 2; }
 			d["User"] = u;
 			d["PvPUserInfo"] = new D { { "pvpPoint", before } };
-			d["PvPResult"] = new D { { "obtainPoint", r.a.pvpPoint }, { "result", result } };
+			d["PvPResult"] = new D { { "obtainPoint", r.a.pvpPoint - before }, { "result", result } };
 		}
 		#endregion
 	}

@@ -108,7 +108,7 @@ namespace GameServer
 			if (u.energy >= max) u.energySync = -1;
 			else if (u.energySync <= 0) u.energySync = now;
 			else { long n = (now - u.energySync) / (sec * 1000L); u.energy = (int)Math.Min(max, u.energy + n); u.energySync = u.energy >= max ? -1 : u.energySync + n * sec * 1000L; }
-			sec = Setting("BattleEnergyRegenSec", 600); max = Setting("BattleEnergyMax", 5);
+			sec = Setting("BattleEnergyRegenSec", 600); max = Setting("BattleEnergyRegenMax", 5);
 			if (u.battleEnergy >= max) u.battleEnergySync = -1;
 			else if (u.battleEnergySync <= 0) u.battleEnergySync = now;
 			else { long n = (now - u.battleEnergySync) / (sec * 1000L); u.battleEnergy = (int)Math.Min(max, u.battleEnergy + n); u.battleEnergySync = u.battleEnergy >= max ? -1 : u.battleEnergySync + n * sec * 1000L; }
@@ -400,7 +400,7 @@ namespace GameServer
 			{
 				uidUser = a.uid, nickname = name, uniqueName = a.uid.ToString(), lastLogin = Now,
 				gold = Setting("GoldInit", 0), crystal = Setting("CrystalInit", 0), friendPoint = Setting("FriendPointInit", 0),
-				energy = Setting("EnergyInit", Setting("EnergyRegenMax", 30)), battleEnergy = Setting("BattleEnergyMax", 5),
+				energy = Setting("EnergyInit", Setting("EnergyRegenMax", 30)), battleEnergy = Setting("BattleEnergyRegenMax", 5),
 				inventoryEquipmentSlot = Setting("InitInventoryEquip", 50), inventoryBoxSlot = Setting("InitInventoryBox", 4),
 			};
 			a.user = u;

@@ -22,11 +22,23 @@ public class SocialShopTests
 
 	static string AlertText() { return Alert() == null ? null : Alert().transform.Find("subTitleLabel").GetComponent<Text>().text; }
 
-	/// A player invites a recommended player; that player accepts the request in the received list, then
-	/// sends the new friend a gift from the friend list. A gift to someone who is no friend gives the
-	/// client's error.
+	static void Tap(string path) { Play.At<Button>(path).OnPointerClick(null); }
+
+	static void Tap(CommunityCellPrefab cell, int index) { CellButton(cell, index).OnPointerClick(null); }
+
+	static void LogInAgain(long uid, string passcode)
+	{
+		Play.LogIn(uid, passcode);
+		Play.LoadUserData(true);
+		Play.Load("Community", typeof(CommunityLogic));
+	}
+
+	/// Through the community's wired tabs, with two players: a search with no name keeps the list, an unknown
+	/// name lists nobody, a part of a nickname finds its player, who is invited; that player refuses, which
+	/// takes the request off the list; invited again, accepts; a gift goes to the new friend and a second one
+	/// gives the limit alert; the friend is removed and leaves the list.
 	[Fact]
-	public void FriendRequestIsAcceptedAndAGiftSent()
+	public void FriendIsSearchedInvitedAcceptedGiftedAndRemoved()
 	{
 		using (new Play.Server())
 		{
@@ -36,33 +48,74 @@ public class SocialShopTests
 			Play.NewUser();
 			BuiltInStringTable.Instance.Load(); // as the title does
 			long myUid = LDHandler.Inst.privateData.uid;
+			string myPasscode = LDHandler.Inst.privateData.passcode;
 
 			Play.Load("Community", typeof(CommunityLogic));
-			CommunityLogic.mThis.TouchMenuButton((int)CommunityLogic.CommunityState.request);
-			Play.Find<CommunityRequestObject>().transform.Find("tapButtons").GetComponent<TapButtons>().TouchTapUIButton(2);
+			Tap("requestButton");
+			Tap("recommendTab");
 			Assert.True(Play.Wait(() => Cell("Friend") != null));
-			CellButton(Cell("Friend"), 3).onClick.Invoke();
+			Tap("searchButton");
+			Engine.Run(5);
+			Assert.NotNull(Cell("Friend"));
+			Play.At<InputField>("nameField").text = "Nobody";
+			Tap("searchButton");
+			Assert.True(Play.Wait(() => Cell("Friend") == null));
+			Play.At<InputField>("nameField").text = "frie";
+			Tap("searchButton");
+			Assert.True(Play.Wait(() => Cell("Friend") != null));
+			Tap(Cell("Friend"), 3);
 			Assert.True(Play.Wait(() => Cell("Friend") == null));
 
-			Play.LogIn(friendUid, friendPasscode);
-			Play.LoadUserData(true);
-			Play.Load("Community", typeof(CommunityLogic));
-			CommunityLogic.mThis.TouchMenuButton((int)CommunityLogic.CommunityState.request);
+			LogInAgain(friendUid, friendPasscode);
+			Tap("requestButton");
 			Assert.True(Play.Wait(() => Cell("Tester") != null));
-			CellButton(Cell("Tester"), 2).onClick.Invoke();
+			Tap(Cell("Tester"), 4);
+			Assert.True(Play.Wait(() => Cell("Tester") == null));
+
+			LogInAgain(myUid, myPasscode);
+			Tap("requestButton");
+			Tap("recommendTab");
+			Assert.True(Play.Wait(() => Cell("Friend") != null));
+			Tap(Cell("Friend"), 3);
+			Assert.True(Play.Wait(() => Cell("Friend") == null));
+
+			LogInAgain(friendUid, friendPasscode);
+			Tap("requestButton");
+			Assert.True(Play.Wait(() => Cell("Tester") != null));
+			Tap(Cell("Tester"), 2);
 			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.Friends.ContainsKey(myUid)));
 
-			CommunityLogic.mThis.TouchMenuButton((int)CommunityLogic.CommunityState.list);
+			Tap("listButton");
 			Assert.True(Play.Wait(() => Cell("Tester") != null));
 			CommunityCellPrefab cell = Cell("Tester");
-			Assert.True(cell.isSendOK);
-			Play.Find<CommunityListObject>().GiftButtonCB(myUid + 1000, cell);
-			string error = BuiltInStringTable.Instance.GetString(NET_ERROR_CODE.NOT_FOUND_FRIEND.ToString());
-			Assert.True(Play.Wait(() => AlertText() == error));
-
-			CellButton(cell, 0).onClick.Invoke();
+			Tap(cell, 0);
 			Assert.True(Play.Wait(() => !cell.isSendOK));
 			Assert.True(LDHandler.Inst.m_PlayUser.Friends[myUid].sendFriendPointDate > 0);
+			Tap(cell, 0);
+			Assert.Equal(Datatable.Inst.dtUIText.GetML(TextConst.COMMUNITY_BALLOON_LIMIT_GIFT), AlertText());
+
+			Tap(cell, 4);
+			Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
+			Assert.True(Play.Wait(() => Cell("Tester") == null));
+			Assert.Empty(LDHandler.Inst.m_PlayUser.Friends);
+		}
+	}
+
+	/// A gift to someone who is no friend (the list out of date) gives the client's error.
+	[Fact]
+	public void AGiftToNoFriendGivesTheError()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			BuiltInStringTable.Instance.Load();
+			Play.Load("Community", typeof(CommunityLogic));
+			Assert.True(Play.Wait(() => Play.At<Text>("listObject/friendCountText").text.Length > 0));
+			CommunityCellPrefab cell = Play.Prefab<CommunityCellPrefab>();
+			cell.isSendOK = true;
+			Play.Find<CommunityListObject>().GiftButtonCB(LDHandler.Inst.privateData.uid + 1000, cell);
+			string error = BuiltInStringTable.Instance.GetString(NET_ERROR_CODE.NOT_FOUND_FRIEND.ToString());
+			Assert.True(Play.Wait(() => AlertText() == error));
 		}
 	}
 

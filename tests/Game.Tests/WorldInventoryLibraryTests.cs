@@ -269,10 +269,7 @@ public class WorldInventoryLibraryTests
 		Play.LoadTables();
 		var user = new LDHandler.User();
 		foreach (var (difficulty, id) in dungeons)
-		{
-			var hist = new System.Collections.Hashtable { { id.ToString(), new System.Collections.Hashtable { { "id", id } } } };
-			(difficulty == "easy" ? user.DungeonEasy : difficulty == "normal" ? user.DungeonNormal : user.DungeonHard).UpdateValues(hist);
-		}
+			(difficulty == "easy" ? user.DungeonEasy : difficulty == "normal" ? user.DungeonNormal : user.DungeonHard).UpdateValue(id, new System.Collections.Hashtable { { "id", id } });
 		return user;
 	}
 
