@@ -1,3 +1,4 @@
+// Part of the game-server stand-in (a console program standing in for the game's server): dungeons, the board's layout and the clear.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -328,7 +329,7 @@ namespace GameServer
 			Item ticket;
 			Check(r.a.useItems.TryGetValue(r.Int("ticketId"), out ticket) && ticket.count > 0, NET_ERROR_CODE.NOT_ENOUGH_ITEM);
 			ticket.count--;
-			d["UseItems"] = new D { { ticket.id.ToString(), ticket } };
+			d["UseItems"] = r.a.useItems;
 		}
 		#endregion
 	}
