@@ -1,3 +1,4 @@
+// Part of the game-server stand-in (a console program standing in for the game's server): friends, gifts and PvP.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -185,7 +186,7 @@ namespace GameServer
 			else if (result.Contains("lose")) { r.a.pvpPoint = Math.Max(0, r.a.pvpPoint - 20); other.pvpPoint += 20; u.pvpCoin += 2; }
 			d["User"] = u;
 			d["PvPUserInfo"] = new D { { "pvpPoint", before } };
-			d["PvPResult"] = new D { { "obtainPoint", r.a.pvpPoint }, { "result", result } };
+			d["PvPResult"] = new D { { "obtainPoint", r.a.pvpPoint - before }, { "result", result } };
 		}
 		#endregion
 	}
