@@ -464,6 +464,7 @@ public class BoardManager {
 		MakeBoard( _tileInfo );
 		MakeProp();
 		MakePlayerProp();
+		InitDungeonQuest();
 		
 		SetupKeeperProp();
 

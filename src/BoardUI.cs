@@ -21,6 +21,7 @@ public class BoardUI : MonoSingle<BoardUI>
 
     public Text m_FriendThrowCountText;
     public GameObject m_FriendCharBoxCancel;
+    public BoardQuestPanel m_BoardQuestPanel;
 
     protected override void Awake()
     {
@@ -28,10 +29,18 @@ public class BoardUI : MonoSingle<BoardUI>
         diceButton.GetComponent<Button>().onClick.AddListener(OnClickDice);
     }
 
+    /// <summary>
+    /// A board with boxes has its box quest (BoardManager.boardQuest): its panel shows it.
+    /// </summary>
     public void Init()
     {
         UpdateFriendThrowCount();
         FriendCharBoxCancelMode(false);
+        if (BoardManager.inst.boardQuest != null)
+        {
+            m_BoardQuestPanel.SetBoardQuest(BoardManager.inst.boardQuest);
+            m_BoardQuestPanel.gameObject.SetActive(true);
+        }
     }
 
     /// <summary>

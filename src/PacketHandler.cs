@@ -67,8 +67,12 @@ public class PacketHandler : IDisposable
 		s_ErrorObservers[code] = old + observer;
 	}
 
+	/// <summary>
+	/// An error is shown in an alert unless the caller says otherwise: the callers that leave it out
+	/// only log the error in their own callback.
+	/// </summary>
 	public static PacketHandler Request(ReqObject req, Action<RecvData> onRecv, Action<object> onError,
-		bool isShowError = false, bool isShowLoading = false, bool bDimBackground = false)
+		bool isShowError = true, bool isShowLoading = false, bool bDimBackground = false)
 	{
 		PacketHandler handler = new PacketHandler();
 		handler.m_OnRecv = onRecv;

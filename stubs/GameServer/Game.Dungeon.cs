@@ -264,11 +264,22 @@ namespace GameServer
 		void getWeeklyDungeonInfo(Req r, D d)
 		{
 			U(r);
-			d["DungeonWeeklyHists"] = r.a.weekly;
+			d["DungeonWeeklyHists"] = Weekly(r.a);
 			d["DungeonWeeklyInfo"] = new D { { "dayOfWeek", DayOfWeek }, { "nextResetTime", new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds() } };
 		}
 
-		/// <summary>Only the dungeons of today's WeeklyDungeon row may be entered, each at most WeeklyDungeonLimit times a day.</summary>
+		/// <summary>Today's weekly hists: those of an earlier day are dropped, as the day's count starts again.</summary>
+		Dictionary<int, DungeonHist> Weekly(Account a)
+		{
+			foreach (var old in a.weekly.Where(h => DateTimeOffset.FromUnixTimeMilliseconds(h.Value.clearDate).UtcDateTime.Date < DateTime.UtcNow.Date).ToList())
+				a.weekly.Remove(old.Key);
+			return a.weekly;
+		}
+
+		/// <summary>
+		/// Only the dungeons of today's WeeklyDungeon row may be entered, while today's clears of them all
+		/// stay under WeeklyDungeonLimit (the day dungeon screen shows the limit less those clears).
+		/// </summary>
 		void entryWeeklyDungeon(Req r, D d)
 		{
 			int id = r.Int("dungeonId");
@@ -276,10 +287,10 @@ namespace GameServer
 			Check(week != null && (week.I("easyDungeonId") == id || week.I("normalDungeonId") == id || week.I("hardDungeonId") == id), NET_ERROR_CODE.LOCKED_DUNGEON);
 			var dungeon = T.Find("Dungeon", id);
 			Check(dungeon != null, NET_ERROR_CODE.NOT_FOUND_DATA);
+			Check(Weekly(r.a).Values.Sum(h => h.clearCount) < Setting("WeeklyDungeonLimit", 3), NET_ERROR_CODE.LOCKED_DUNGEON);
 			DungeonHist hist;
-			if (!r.a.weekly.TryGetValue(id, out hist) || DateTimeOffset.FromUnixTimeMilliseconds(hist.clearDate).UtcDateTime.Date < DateTime.UtcNow.Date)
-				r.a.weekly[id] = hist = new DungeonHist { id = id, grade = hist == null ? "" : hist.grade };
-			Check(hist.tryCount < Setting("WeeklyDungeonLimit", 3), NET_ERROR_CODE.LOCKED_DUNGEON);
+			if (!r.a.weekly.TryGetValue(id, out hist))
+				r.a.weekly[id] = hist = new DungeonHist { id = id };
 			d["EntryWeeklyDungeon"] = Enter(r, d, dungeon, "weekly");
 			hist.tryCount++;
 			hist.clearDate = Now;
@@ -293,7 +304,7 @@ namespace GameServer
 			var result = Clear(r, d, "weekly", dungeon);
 			Record(r.a.weekly[dungeon.I("uid")], result);
 			d["ClearWeeklyDungeon"] = result;
-			d["DungeonWeeklyHists"] = r.a.weekly;
+			d["DungeonWeeklyHists"] = Weekly(r.a);
 			d["Dices"] = r.a.dices;
 		}
 
