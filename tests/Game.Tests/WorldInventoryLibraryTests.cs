@@ -30,6 +30,15 @@ public class WorldInventoryLibraryTests
 
 	static string TextOf(string path) { return Play.At<Text>(path).text; }
 
+	/// A dungeon of the map's area taken alone: its reward list, its info, the partner choice's start.
+	static void StartAlone(int no)
+	{
+		Click(Map + "Dungeon" + no);
+		Click(Map + "rewardInfoPopup/normalButton");
+		Click(Map + "dungeonInfoPopup/readyButton");
+		Click(Map + "friendChoicePopup/startButton");
+	}
+
 	/// The world map opens on the area of the user's last dungeon, with a button for each of its
 	/// dungeons (only the opened first one playable); the arrows step to the next area and back.
 	[Fact]
@@ -85,6 +94,22 @@ public class WorldInventoryLibraryTests
 		}
 	}
 
+	/// Out of energy, the server refuses the entry and the request's alert says why; the map stays.
+	[Fact]
+	public void EntryWithoutEnergyShowsTheServersError()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			BuiltInStringTable.Instance.Load(); // as Title loads it
+			lock (server.Game) server.Account().user.energy = 0;
+			Play.Enter("World", typeof(WorldLogic));
+			StartAlone(1);
+			Assert.True(Play.Wait(() => UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.isActiveAndEnabled && t.text == BuiltInStringTable.Instance.GetString("NOT_ENOUGH_ENERGY"))));
+			Assert.Equal("World", SceneManager.GetActiveScene().name);
+		}
+	}
+
 	/// With a normal dungeon reached, the map opens on normal (the furthest difficulty); the panel
 	/// keeps hard shut, and picking easy shows area 1 of easy with its first dungeon playable.
 	[Fact]
@@ -116,14 +141,37 @@ public class WorldInventoryLibraryTests
 		}
 	}
 
+	/// The last easy dungeon cleared (the board's clear) opens the first normal one: the result's
+	/// next-dungeon button takes the map to it, on normal, and the difficulty panel opens normal.
+	[Fact]
+	public void ClearingTheLastEasyDungeonOpensNormal()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			Reach(server, "easy", 110203);
+			Play.Enter("World", typeof(WorldLogic));
+			Engine.RegisterScene("Board", typeof(BoardLogic));
+			StartAlone(3);
+			Assert.True(Play.Wait(() => SceneManager.GetActiveScene().name == "Board" && BoardManager.inst.BoardState == BoardState.PLAYER_TURN_BEFORE_DICE));
+			Assert.Equal(110203, BoardManager.inst.m_Dungeon.uid);
+			BoardLogic.mThis.ChangeState(BoardState.BOARD_CLEAR);
+			Assert.True(Play.Wait(() => Play.Find<MenuSelect>() != null && Play.Find<MenuSelect>().NextBtn.isActiveAndEnabled));
+			Play.Find<MenuSelect>().NextBtn.OnPointerClick(null);
+			Assert.True(Play.Wait(() => SceneManager.GetActiveScene().name == "World"));
+			Engine.Run(3);
+			Assert.Equal(2, GameDataManager.inst.m_DifficultyLevel);
+			Assert.Contains(120101, LDHandler.Inst.m_PlayUser.DungeonNormal.Keys);
+			Click(Map + "difficultButton");
+			Assert.True(Play.At<Button>(Map + "worldMapDifficultPanel/normalButton").interactable);
+			BoardManager.inst.Cleanup();
+		}
+	}
+
 	/// Home's weekly-dungeon button asks getWeeklyDungeonInfo and opens DayDungeon; its cards.
 	static Transform[] OpenDayDungeon()
 	{
 		Play.Enter("Home", typeof(HomeLogic));
-		// The reward line prefab holds its three star sprites.
-		var line = Resources.Load<GameObject>(Strings.GetResourcePath(Strings.Path.UIDungeon, "DayDungeonRewardElement")).GetComponent<DayDungeonRewardElement>();
-		typeof(DayDungeonRewardElement).GetField("m_Stars", BindingFlags.Instance | BindingFlags.NonPublic)
-			.SetValue(line, Enumerable.Range(0, 3).Select(_ => Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero)).ToList());
 		Engine.RegisterScene("DayDungeon", typeof(DayDungeonLogic));
 		Click("MainButtons/DayDungeon");
 		Assert.True(Play.Wait(() => SceneManager.GetActiveScene().name == "DayDungeon"));
@@ -169,6 +217,42 @@ public class WorldInventoryLibraryTests
 			Assert.Equal(id, BoardManager.inst.m_Dungeon.uid);
 			Assert.True(BoardManager.inst.isWeeklyDungeon);
 			Assert.Equal(energy - Datatable.Inst.dtDungeon[id].enterCost, LDHandler.Inst.m_PlayUser.Energy);
+		}
+	}
+
+	/// Each day dungeon cleared (the board's clear) takes one off today's count that DayDungeon shows;
+	/// when none is left, the cards are locked and the server refuses an entry, which the alert says.
+	[Fact]
+	public void DayDungeonClearsLowerTodaysCountUntilTheEntryIsRefused()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			BuiltInStringTable.Instance.Load(); // as Title loads it
+			int limit = __Datatable.GameSettingEx.Inst.WeeklyDungeonLimit;
+			try
+			{
+				for (int clear = 1; clear <= limit; clear++)
+				{
+					Transform[] cards = OpenDayDungeon();
+					Engine.RegisterScene("Board", typeof(BoardLogic));
+					cards[0].Find("m_DungeonButton").GetComponent<Button>().OnPointerClick(null);
+					Assert.True(Play.Wait(() => SceneManager.GetActiveScene().name == "Board" && BoardManager.inst.BoardState == BoardState.PLAYER_TURN_BEFORE_DICE));
+					BoardLogic.mThis.ChangeState(BoardState.BOARD_CLEAR);
+					Assert.True(Play.Wait(() => DayDungeonLogic.m_DungeonInfo.Values.Sum(h => h.clearCount) == clear));
+				}
+				Transform[] locked = OpenDayDungeon();
+				Assert.Equal("0/" + limit, TextOf("m_EnterContText"));
+				Assert.True(locked[0].Find("m_Lock").gameObject.activeSelf);
+				locked[0].Find("m_DungeonButton").GetComponent<Button>().OnPointerClick(null);
+				Assert.True(Play.Wait(() => UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.isActiveAndEnabled && t.text == BuiltInStringTable.Instance.GetString("LOCKED_DUNGEON"))));
+				Assert.Equal("DayDungeon", SceneManager.GetActiveScene().name);
+			}
+			finally
+			{
+				DayDungeonLogic.m_DungeonInfo.Clear();
+				BoardManager.inst.Cleanup();
+			}
 		}
 	}
 

@@ -7,7 +7,8 @@
 //                                         to a method taking a component, (#N) passes the Nth live one (a place in
 //                                         the world that a tap through the button's hole reaches)
 //   path | Type.field [| label]           the path's object, or its component of the field's type, put in that field
-//                                         of the nearest Type (appended when the field is a list or array); for
+//                                         of the nearest Type (appended when the field is a list or array; an engine
+//                                         part's property, such as Canvas.worldCamera, is set the same way); for
 //                                         an asset field (Sprite...), a blank asset named as the path's last part
 //   path | onValueChanged -> Type.Method  the control's event (an InputField unless the object has another control)
 //   path | Type [| label]                 the object carries a component of that type (a part the scene placed)
@@ -115,6 +116,13 @@ namespace UnityEngine
                 return;
             }
             var field = FindField(t, name);
+            var property = field == null ? t.GetProperty(name, AnyInstance) : null;
+            if (property != null && typeof(Component).IsAssignableFrom(property.PropertyType))
+            {   // an engine part's reference kept in a property (Canvas.worldCamera), set as a field is
+                var holder = Nearest(go.transform.parent.gameObject, t, root, prefab) ?? throw new ArgumentException("no " + t.Name);
+                property.SetValue(holder, go.GetComponent(property.PropertyType) ?? Engine.AddComponent(go, property.PropertyType, 0));
+                return;
+            }
             if (field == null)
             {
                 if (Engine.FindMethod(t, name, 0) == null && Engine.FindMethod(t, name, 1) == null) throw new ArgumentException("no method " + action);
