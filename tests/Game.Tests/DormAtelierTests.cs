@@ -20,33 +20,48 @@ public class DormAtelierTests
 
 	static void NoExceptions() { Assert.True(Engine.ExceptionCount == 0, Engine.ExceptionCount + " " + Engine.LastException); }
 
-	/// The party editor puts the selected member in the third slot; the server saves the party
-	/// (the friend's slot taking the first empty one) and the slot shows the member.
+	/// A tap as the host makes it: on the active Button whose path ends with path (the nth of them).
+	static void Click(string path, int nth = 0)
+	{
+		Engine.AllGameObjects.Where(g => g.activeInHierarchy && Engine.PathOf(g).EndsWith(path)).Select(g => g.GetComponent<Button>()).Where(b => b != null).ElementAt(nth).OnPointerClick(null);
+		Engine.Step();
+	}
+
+	static string Shown(string path) { return Play.At<Text>(path).text; }
+
+	/// The party editor's move puts the member in the third slot (the friend's slot taking the
+	/// first empty one); leaving the party is refused for its last member; auto party fills it.
 	[Fact]
-	public void PartyEditSavesTheMemberInItsNewSlot()
+	public void PartyEditMovesRefusesTheLastLeaverAndMakesAnAutoParty()
 	{
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
+			server.Give(RewardType.fellow, 1101, 1);
 			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			var edit = Play.Find<DormPartyEdit>();
-			edit.TouchChangePartyPositionButton();
-			edit.TouchPartyPanelCellCB(2);
-
+			Click("dormPartyEdit/changePositionButton");
+			Click("patyPositionChangeButton/slot2");
 			string name = user.Units[user.playerUnitId].CharacterInformation.UnitName;
-			Assert.True(Play.Wait(() => Play.At<Text>("partyCell2/nameText").text == name));
-			List<int> saved = server.Account().user.partyList[user.usingPartyIndex];
-			Assert.Equal(new[] { -1, 0, user.playerUnitId, 0, 0, 0 }, saved);
-			Assert.Equal(saved, user.partyList[user.usingPartyIndex]);
+			Assert.True(Play.Wait(() => Shown("partyCell2/nameText") == name));
+			Assert.Equal(new[] { -1, 0, user.playerUnitId, 0, 0, 0 }, server.Account().user.partyList[user.usingPartyIndex]);
+
+			Click("dormPartyEdit/partyOffButton");
+			Assert.True(Play.Wait(() => !LoadingManager.inst.IsShowingLoading()));
+			Assert.Equal(new[] { -1, 0, user.playerUnitId, 0, 0, 0 }, server.Account().user.partyList[user.usingPartyIndex]);
+			Assert.Equal(name, Shown("partyCell2/nameText"));
+
+			Click("dormPartyEdit/autoButton");
+			Click("LeftButton");
+			Assert.True(Play.Wait(() => ((List<int>)server.Account().user.partyList[user.usingPartyIndex]).Count(id => id > 0) == 2));
 			NoExceptions();
 		}
 	}
 
-	/// In the fitting room the equip list shows an armour of the bag; its equip button puts it on
-	/// the character (slot 2) and the server moves it to the worn items.
+	/// In the fitting room the equip list's armour goes on (slot 2) and the shown HP rises; the
+	/// worn item's popup takes it off and the HP falls back.
 	[Fact]
-	public void FittingRoomEquipsAnArmourOfTheBag()
+	public void FittingRoomEquipsAndUnequipsAnArmour()
 	{
 		using (var server = new Play.Server())
 		{
@@ -54,41 +69,45 @@ public class DormAtelierTests
 			server.Give(RewardType.equip, 20001, 1);
 			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Play.Find<DormPartyEdit>().TouchEquipChangeButton();
-			Engine.Step();
+			Click("dormPartyEdit/equipButton");
+			string hp = Shown("characterInfoBottomBox/stat1ValueText");
 
-			DormEquipInfoCell cell = Assert.Single(All<DormEquipInfoCell>());
-			int id = cell.equip.id;
-			cell.transform.Find("equipButton").GetComponent<Button>().onClick.Invoke();
-			var character = user.Units[user.playerUnitId].CharacterInformation;
+			int id = Assert.Single(All<DormEquipInfoCell>()).equip.id;
+			Click("EquipInfoCellPrefab(Clone)/equipButton");
 			Assert.True(Play.Wait(() => user.EquipmentsSet.ContainsKey(id)));
-			Assert.Equal(id, user.Characters[character.id].equipments[2]);
-			Assert.Equal(id, (int)server.Account().characters[character.id].equipments[2]);
-			Assert.False(server.Account().equipments.ContainsKey(id));
+			Assert.Equal(id, (int)server.Account().characters[user.Units[user.playerUnitId].setCharacterId].equipments[2]);
+			Assert.True(int.Parse(Shown("characterInfoBottomBox/stat1ValueText")) > int.Parse(hp));
+
+			Click("fitting/equipButton2");
+			Click("dormEquipDetailInfoPopup/equipCompareButton1");
+			Assert.True(Play.Wait(() => user.Units[user.playerUnitId].CharacterInformation.equipments[2] == 0));
+			Assert.True(server.Account().equipments.ContainsKey(id));
+			Assert.Equal(hp, Shown("characterInfoBottomBox/stat1ValueText"));
 			NoExceptions();
 		}
 	}
 
-	/// On the skill tab the equipped skill's popup swaps the two skill slots; the server keeps the
-	/// job's new slots and the character's job shows them.
+	/// On the skill tab the set skill's popup takes it off its slot; then its equip and the slot
+	/// choice set it in the second slot, and the server keeps the job's new slots.
 	[Fact]
-	public void SkillTabMovesTheSkillToTheOtherSlot()
+	public void SkillTabSetsTheSkillInTheChosenSlot()
 	{
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
 			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Play.Find<DormPartyEdit>().TouchEquipChangeButton();
-			Play.Find<FittingRoom>().GetComponentInChildren<TapButtons>(true).TouchTapUIButton((int)FittingRoom.FittingRoomState.skill);
-			Engine.Step();
-
+			Click("dormPartyEdit/equipButton");
+			Click("tapButtons/tab1");
 			var job = user.Units[user.playerUnitId].CharacterInformation.MyJob;
 			int skill = job.setSkills[0];
-			All<DormSkillCell>()[0].TouchButton();
-			Play.Find<DormSkillList>().TouchChangeButtonCB();
+			Click("SkillCellPrefab(Clone)");
+			Click("skillInfoPopup/choiceButton");
 			Assert.True(Play.Wait(() => user.JobBag[job.id].setSkills[0] == 0));
-			Assert.Equal(new[] { 0, skill }, user.JobBag[job.id].setSkills);
+			Click("SkillCellPrefab(Clone)");
+			Click("skillInfoPopup/choiceButton");
+			Click("selectIndexButton/skill2");
+			Assert.True(Play.Wait(() => user.JobBag[job.id].setSkills[1] == skill));
 			Assert.Equal(new[] { 0, skill }, (List<int>)server.Account().jobs[job.id].setSkills);
 			NoExceptions();
 		}
@@ -105,14 +124,41 @@ public class DormAtelierTests
 			server.Give(RewardType.fellow, 2002, 1);
 			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Play.Find<DormPartyEdit>().TouchEquipChangeButton();
-			Play.Find<FittingRoom>().TouchChangeJobButton();
-			Engine.Step();
-
-			JobCellPrefab cell = All<JobCellPrefab>().Single(c => c.GetComponentsInChildren<Button>().Any(b => b.gameObject.activeInHierarchy && b.name == "jobChnageButton"));
-			cell.TouchJobChangeButton();
+			Click("dormPartyEdit/equipButton");
+			Click("tapButtons/tab2");
+			Click("jobChnageButton");
 			Assert.True(Play.Wait(() => user.Units[user.playerUnitId].CharacterInformation.dtCharacterId == 2002));
 			Assert.Equal(user.Units[user.playerUnitId].setCharacterId, (int)server.Account().units[user.playerUnitId].setCharacterId);
+			NoExceptions();
+		}
+	}
+
+	/// The promotion tab's button stays off while the books are short; with them the promotion
+	/// raises the job's grade on the server and uses the books.
+	[Fact]
+	public void PromotionIsRefusedWithoutItsBooksAndDoneWithThem()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			server.Give(RewardType.book, 50101, 1);
+			Play.Enter("Dorm", typeof(DormLogic));
+			var user = LDHandler.Inst.m_PlayUser;
+			var job = user.Units[user.playerUnitId].CharacterInformation.MyJob;
+			Click("dormPartyEdit/equipButton");
+			Click("tapButtons/tab3");
+			Assert.Equal("1/2", Shown("promotion/book0/countText"));
+			Click("promotion/promotionButton");
+			Assert.Null(Play.Find<AlertView>());
+
+			server.Give(RewardType.book, 50101, 1);
+			user.UseItems[50101].count = 2;
+			Click("tapButtons/tab2");
+			Click("tapButtons/tab3");
+			Click("promotion/promotionButton");
+			Click("LeftButton");
+			Assert.True(Play.Wait(() => user.JobBag[job.id].grade == 2));
+			Assert.Equal(0, (int)server.Account().useItems[50101].count);
 			NoExceptions();
 		}
 	}
