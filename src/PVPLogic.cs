@@ -35,7 +35,18 @@ public class PVPLogic : SceneLogic<PVPLogic> {
 			TableExtendsMethods.GetML(Datatable.Inst.dtUIText, TextConst.PVP_RANK_LIST_ALL),
 			TableExtendsMethods.GetML(Datatable.Inst.dtUIText, TextConst.PVP_RANK_LIST_FRIENDS)
 		}, 0, TouchTapButtonCB);
+		PVPStartButtonInit();
 	}
+
+    /// <summary>
+    /// The dorm's party editor edits the versus party while isDormPVPParty is set (the dorm clears it
+    /// on leaving); its back button comes back here.
+    /// </summary>
+    public void TouchPartyButton() {
+        GameDataManager.inst.isDormPVPParty = true;
+        GameDataManager.inst.m_BackSceneList.Add("PVP");
+        Singleton<GameSceneManager>.Instance.LoadSceneLevel("Dorm");
+    }
 
     /// <summary>
     /// Exactly one ranking panel stays active; an index other than 0 or 1 hides both.

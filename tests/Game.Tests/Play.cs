@@ -52,9 +52,9 @@ static class Play
 	}
 
 	/// <summary>Runs frames until cond holds; the server answers on its own threads, so frames wait for it.</summary>
-	public static bool Wait(Func<bool> cond)
+	public static bool Wait(Func<bool> cond, int seconds = 10)
 	{
-		var until = DateTime.UtcNow.AddSeconds(10);
+		var until = DateTime.UtcNow.AddSeconds(seconds);
 		while (!cond() && DateTime.UtcNow < until)
 		{
 			Engine.Step();

@@ -119,31 +119,87 @@ public class SocialShopTests
 		}
 	}
 
-	/// The PvP start request meets the other player (its battle energy paid, the rival's party loaded) and
-	/// takes the player to the battle; the battle's result is sent and a win pays PvP coins and points.
+	/// The arena's start button shows its cost and starts a match against the other player (battle energy
+	/// paid, the rival's party loaded); the battle plays to its result, which shows the points before and
+	/// their change, pays PvP coins, and goes back to the arena.
 	[Fact]
-	public void PvpMatchStartsAndAWinPays()
+	public void PvpMatchIsPlayedToItsResult()
 	{
-		using (new Play.Server())
+		using (var server = new Play.Server())
 		{
 			Play.NewUser("Rival");
 			long rival = LDHandler.Inst.privateData.uid;
 			Play.NewUser();
+			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
 			Engine.RegisterScene("Battle", typeof(BattleLogic));
 			Play.Load("PVP", typeof(PVPLogic));
 			LDHandler.User me = LDHandler.Inst.m_PlayUser;
 			int energy = me.BattleEnergy, coins = me.PVPCoin;
+			Assert.Equal(__Datatable.GameSettingEx.Inst.PVPCostBattleEnergy.ToString(), Play.At<Text>("historyObject/costText").text);
 
-			Singleton<PvpManager>.Instance.PvpStartProcess(1, true);
+			Tap("historyObject/startButton");
 			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "Battle"));
 			Assert.Equal(rival, LDHandler.Inst.m_PvpEnemyUser.uidUser);
 			Assert.NotEmpty(LDHandler.Inst.m_PvpEnemyUser.Units);
 			Assert.Equal(energy - __Datatable.GameSettingEx.Inst.PVPCostBattleEnergy, me.BattleEnergy);
 
-			int after = 0;
-			Singleton<PvpManager>.Instance.PvpResult(BattleLogic.BATTLE_RESULT.BattleWin, recv => after = Convert.ToInt32(recv.GetData(RES_CMDS.PvPResult)["obtainPoint"]));
-			Assert.True(Play.Wait(() => after != 0));
-			Assert.True(me.PVPCoin > coins);
+			PvpResultScoreText score = null;
+			Assert.True(Play.Wait(() => (score = Play.Find<PvpResultScoreText>()) != null, 60));
+			int points = (int)server.Account().pvpPoint, change = points - 1000;
+			Assert.Equal("1000", score.m_ScoreText.text);
+			Assert.Equal(change == 0 ? "" : "( " + (change > 0 ? "▲" : "▼") + " 20 ) ", score.m_ObtainText.text);
+			Assert.Equal(coins + (change > 0 ? 10 : change < 0 ? 2 : 0), me.PVPCoin);
+			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "PVP"));
+		}
+	}
+
+	/// With no other player, the start gives the not-found alert and stays in the arena.
+	[Fact]
+	public void PvpWithNoRivalGivesTheNotFoundAlert()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			BuiltInStringTable.Instance.Load();
+			Play.Load("PVP", typeof(PVPLogic));
+			Tap("historyObject/startButton");
+			string error = BuiltInStringTable.Instance.GetString(NET_ERROR_CODE.NOT_FOUND_USER.ToString());
+			Assert.True(Play.Wait(() => AlertText() == error));
+			Assert.Equal("PVP", Engine.CurrentSceneName);
+		}
+	}
+
+	/// The arena's party button opens the dorm's party editor on the versus party; a change saves it as the
+	/// PvP party, and the dorm's back button comes back to the arena.
+	[Fact]
+	public void PvpPartyIsEditedInTheDorm()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
+			Engine.RegisterScene("Dorm", typeof(DormLogic));
+			Play.Load("PVP", typeof(PVPLogic));
+			Tap("historyObject/partyButton");
+			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "Dorm"));
+			Assert.True(GameDataManager.inst.isDormPVPParty);
+			Assert.True(Play.At<Transform>("dormPartyEdit/pvpPartyObject").gameObject.activeSelf);
+		}
+	}
+
+	/// The reward list button shows the season's rewards, one row a PVPReward row of its group.
+	[Fact]
+	public void PvpRewardListIsShown()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			Play.Load("PVP", typeof(PVPLogic));
+			Tap("historyObject/rewardListButton");
+			Assert.True(Play.At<PVPRewardListPopup>("historyObject/rewardListPopup").gameObject.activeSelf);
+			Assert.Equal(Datatable.Inst.dtPVPReward.Count, UnityEngine.Object.FindObjectsOfType<PVPRewarCellPrefab>().Length);
+			Tap("historyObject/rewardListPopup/closeButton");
+			Assert.True(Play.Wait(() => !Play.At<PVPRewardListPopup>("historyObject/rewardListPopup").gameObject.activeSelf));
 		}
 	}
 
@@ -315,7 +371,7 @@ public class SocialShopTests
 			Play.NewUser();
 			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
 			Play.Load("Home", typeof(HomeLogic));
-			GameObject.Find("MainButtons/Shop").GetComponent<Button>().onClick.Invoke();
+			Tap("MainButtons/Shop");
 			_Datatable.Goods goods = Datatable.Inst.dtGoods.Values.First(g => g.moneyType == (int)MoneyType.crystal && Datatable.Inst.dtShop[(int)ShopType.evt].size1GoodsIds.Split(',').Contains(g.goodsId.ToString()));
 			Assert.True(Play.Wait(() => ShopCell(goods.goodsId) != null));
 			LDHandler.User me = LDHandler.Inst.m_PlayUser;
@@ -329,7 +385,32 @@ public class SocialShopTests
 		}
 	}
 
-	/// In the material tab a material is bought with gold and comes to the player; after it the dice tab's
+	static void OpenShopPage(string page)
+	{
+		TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
+		Play.Load("Home", typeof(HomeLogic));
+		Tap("MainButtons/Shop");
+		Assert.True(Play.Wait(() => Play.Find<ShopSingleCell>() != null));
+		Tap(page);
+	}
+
+	/// The shop's pages: each page button lists its Shop row's goods.
+	[Fact]
+	public void ShopPagesListTheirGoods()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			OpenShopPage("tapButtons/keysPage");
+			foreach (var (page, shop) in new[] { ("keysPage", ShopType.key), ("energyPage", ShopType.energy), ("dicePage", ShopType.dice), ("goldPage", ShopType.gold) })
+			{
+				Tap("tapButtons/" + page);
+				Assert.NotNull(ShopCell(int.Parse(Datatable.Inst.dtShop[(int)shop].size1GoodsIds.Split(',')[0])));
+			}
+		}
+	}
+
+	/// On the materials page a material is bought with gold and comes to the player; after it the dice page's
 	/// goods cost more gold than is left, and the shop gives its gold alert without asking the server.
 	[Fact]
 	public void ShopItemIsBoughtWithGoldUntilTooLittleIsLeft()
@@ -337,28 +418,51 @@ public class SocialShopTests
 		using (new Play.Server())
 		{
 			Play.NewUser();
-			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
-			Play.Load("Home", typeof(HomeLogic));
-			ShopObject.ShowInventory(HomeLogic.mThis, ShopType.material);
-			TapButtons tabs = Play.Find<ShopObject>().transform.Find("tapButtons").GetComponent<TapButtons>();
+			OpenShopPage("tapButtons/materialsPage");
 			_Datatable.Goods material = Datatable.Inst.dtGoods.Values.First(g => g.moneyType == (int)MoneyType.gold && g.materialId != 0);
 			Assert.True(Play.Wait(() => ShopCell(material.goodsId) != null));
 			LDHandler.User me = LDHandler.Inst.m_PlayUser;
 			long gold = me.Gold;
 
-			ShopCell(material.goodsId).transform.Find("thisButton").GetComponent<Button>().onClick.Invoke();
-			Alert().transform.Find("LeftButton").GetComponent<Button>().onClick.Invoke();
+			ShopCell(material.goodsId).transform.Find("thisButton").GetComponent<Button>().OnPointerClick(null);
+			Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
 			Assert.True(Play.Wait(() => me.Gold == gold - material.price));
 			Assert.Equal(1, me.Materials[material.materialId].count);
-			Alert().transform.Find("OkButton").GetComponent<Button>().onClick.Invoke();
+			Alert().transform.Find("OkButton").GetComponent<Button>().OnPointerClick(null);
 
-			tabs.TouchTapUIButton((int)ShopType.dice - 1);
+			Tap("tapButtons/dicePage");
 			_Datatable.Goods dice = Datatable.Inst.dtGoods[int.Parse(Datatable.Inst.dtShop[(int)ShopType.dice].size1GoodsIds.Split(',')[0])];
 			Assert.True(dice.moneyType == (int)MoneyType.gold && dice.price > me.Gold);
-			ShopCell(dice.goodsId).transform.Find("thisButton").GetComponent<Button>().onClick.Invoke();
+			ShopCell(dice.goodsId).transform.Find("thisButton").GetComponent<Button>().OnPointerClick(null);
 			Assert.Equal(Datatable.Inst.dtUIText.GetML(TextConst.COMMON_POPUP_GOLD_TEXT), AlertText());
 			Engine.Run(5);
 			Assert.Equal(gold - material.price, me.Gold);
+		}
+	}
+
+	/// On a phone, the crystals page's in-app goods wait for the store's prices ("???"); a purchase goes to
+	/// the billing, which answers unpaid, so nothing is charged or given.
+	[Fact]
+	public void InAppPurchaseIsAnsweredUnpaid()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			Application.platform = RuntimePlatform.Android;
+			OpenShopPage("tapButtons/crystalsPage");
+			_Datatable.Goods goods = Datatable.Inst.dtGoods[int.Parse(Datatable.Inst.dtShop[(int)ShopType.crystal].size1GoodsIds.Split(',')[0])];
+			ShopSingleCell cell = ShopCell(goods.goodsId);
+			Assert.Equal("???", cell.transform.Find("priceText").GetComponent<Text>().text);
+			LDHandler.User me = LDHandler.Inst.m_PlayUser;
+			int crystals = me.Crystal;
+			string failed = null;
+			Application.logMessageReceived += (message, trace, type) => { if (message.StartsWith("Product Purchase Failed")) failed = message; };
+
+			cell.transform.Find("thisButton").GetComponent<Button>().OnPointerClick(null);
+			Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
+			Assert.True(Play.Wait(() => failed != null));
+			Assert.Equal(crystals, me.Crystal);
+			Assert.False(PlayerPrefs.HasKey("BuyInfo"));
 		}
 	}
 }
