@@ -84,7 +84,7 @@ public partial class AchievementObjects : MonoBehaviour
         if (isMax) 
         {
             Debug.LogWarning (targetId);
-            targetId = rewards.Count > 0 ? rewards [rewards.Count - 1] : 1;
+            targetId = rewards.Count > 0 ? rewards [rewards.Count - 1] : 0;
 
             if (Datatable.Inst.dtAchievementPointReward.ContainsKey (targetId + 1))
                 targetId += 1;

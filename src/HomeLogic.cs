@@ -151,6 +151,10 @@ public class HomeLogic : SceneLogic<HomeLogic>
 		quickButtons.SetActive(true);
 		topUI.gameObject.SetActive(true);
 		SetButtonNewImages();
+		// The quest list comes with Home (caller "home"); a user made in this session has no quest manager yet.
+		if (QuestManager.inst == null)
+			new GameObject("QuestManager", typeof(QuestManager));
+		StartCoroutine(QuestManager.inst.UpdateQuestInfosFromServer());
 	}
 
 	/// <summary>

@@ -282,7 +282,7 @@ namespace GameServer
 			d["Dices"] = r.a.dices;
 		}
 
-		/// <summary>A level costs the dice's levelUpPrice times the DiceExp row's levelUpCost, in the dice's money.</summary>
+		/// <summary>A level costs the dice's levelUpPrice times the DiceExp row's levelUpCost, in gold (as the dice cell shows and checks it).</summary>
 		void levelUpDice(Req r, D d)
 		{
 			User u = U(r);
@@ -291,7 +291,7 @@ namespace GameServer
 			Check(dice.level < Setting("DiceLevelMax", 10), NET_ERROR_CODE.MAX_LEVEL);
 			var row = T.Find("Dice", dice.id);
 			var exp = T.Find("DiceExp", dice.level);
-			Spend(u, (MoneyType)row.I("moneyType"), (long)(row.I("levelUpPrice") * (exp == null ? 1 : Math.Max(1, exp.D("levelUpCost")))));
+			Spend(u, MoneyType.gold, (long)(row.I("levelUpPrice") * (exp == null ? 1 : Math.Max(1, exp.D("levelUpCost")))));
 			dice.level++;
 			var next = T.Find("DiceExp", dice.level);
 			if (next != null) dice.totalExp = next.I("totalExp");

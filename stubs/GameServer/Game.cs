@@ -441,9 +441,18 @@ namespace GameServer
 			d["PostalList"] = PostalList(a);
 			d["Dices"] = a.dices;
 			d["StoreAchievements"] = new List<int>();
+			d["LineNotice"] = LineNotices();
 		}
 
-		/// <summary>The next day of the month's attendance: one reward a UTC day, sent as mail: its rewardThumb's kind, day x 500 gold or day x 5 of the others.</summary>
+		/// <summary>The line notices of data/server/LineNotice.json not yet over (start and finish in UTC milliseconds).</summary>
+		List<D> LineNotices()
+		{
+			return T["LineNotice"].Where(x => x.L("finish") > Now).Select(x => new D {
+				{ "sn", x.I("sn") }, { "start", x.L("start") }, { "finish", x.L("finish") }, { "type", x.I("type") },
+				{ "isUseRichText", x.I("isUseRichText") != 0 }, { "notice", x.S("notice") } }).ToList();
+		}
+
+		/// <summary>The next day of the month's attendance: one reward a UTC day, sent as mail: its rewardThumb's kind, as many as its rewardName says ("Crystal x20").</summary>
 		void dailyLogin(Req r, D d)
 		{
 			User u = U(r);
@@ -460,12 +469,14 @@ namespace GameServer
 					rewardId = row.I("attendanceRewardId");
 					u.Attendance = new Attendance { attendanceRewardId = rewardId.ToString(), receivedAt = Now, month = now.Month, day = day };
 					var type = ThumbType(row.S("rewardThumb"));
-					var items = new List<D> { new D { { "type", (int)type }, { "id", 0 }, { "value", day * (type == RewardType.gold ? 500 : 5) } } };
+					string name = T.Find("ML_en", "AttendanceReward.rewardName." + rewardId, "ID")?.S("Text") ?? "";
+					var items = new List<D> { new D { { "type", (int)type }, { "id", 0 }, { "value", int.Parse("0" + name.Substring(name.LastIndexOf('x') + 1)) } } };
 					SendMail(r.a, "attendance", items, row.S("mailThumb"), "attendance " + day);
 					Progress(r.a, d, AchievementObject.gamevisit, 0, 1);
 				}
 			}
 			d["DailyLogin"] = new D { { "attendanceRewardId", rewardId } };
+			d["LineNotice"] = LineNotices();
 			d["User"] = u;
 			d["PostalList"] = PostalList(r.a);
 		}

@@ -68,7 +68,8 @@ public class TutorialQuestTests
 			Play.Load("Home", typeof(HomeLogic));
 			Func<AL.NetDictionary<int, LDHandler.QuestInfo>> quests = () => LDHandler.Inst.m_PlayUser.Quests;
 			QuestManager.inst.StartCoroutine(QuestManager.inst.UpdateQuestInfosFromServer());
-			Assert.True(Play.Wait(() => quests().ContainsKey(1001)));
+			// the manager's own list: an answer left from an earlier test's Home may come in these frames too
+			Assert.True(Play.Wait(() => QuestManager.inst.npcQuestListDic.Values.Any(ids => ids.Contains(1001))));
 			Assert.Equal((int)QuestState.start, quests()[1001].status);
 			_Datatable.Quest data = Datatable.Inst.dtQuest[1001];
 
