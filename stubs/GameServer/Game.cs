@@ -447,8 +447,8 @@ namespace GameServer
 		/// <summary>The line notices of data/server/LineNotice.json not yet over (start and finish in UTC milliseconds).</summary>
 		List<D> LineNotices()
 		{
-			return T["LineNotice"].Where(x => x.L("finish") > Now).Select(x => new D {
-				{ "sn", x.I("sn") }, { "start", x.L("start") }, { "finish", x.L("finish") }, { "type", x.I("type") },
+			return T["LineNotice"].Where(x => (long)x.D("finish") > Now).Select(x => new D {
+				{ "sn", x.I("sn") }, { "start", (long)x.D("start") }, { "finish", (long)x.D("finish") }, { "type", x.I("type") },
 				{ "isUseRichText", x.I("isUseRichText") != 0 }, { "notice", x.S("notice") } }).ToList();
 		}
 
@@ -469,7 +469,7 @@ namespace GameServer
 					rewardId = row.I("attendanceRewardId");
 					u.Attendance = new Attendance { attendanceRewardId = rewardId.ToString(), receivedAt = Now, month = now.Month, day = day };
 					var type = ThumbType(row.S("rewardThumb"));
-					string name = T.Find("ML_en", "AttendanceReward.rewardName." + rewardId, "ID")?.S("Text") ?? "";
+					string name = T.Find("ML_en", "AttendanceReward.rewardName." + rewardId)?.S("Text") ?? "";
 					var items = new List<D> { new D { { "type", (int)type }, { "id", 0 }, { "value", int.Parse("0" + name.Substring(name.LastIndexOf('x') + 1)) } } };
 					SendMail(r.a, "attendance", items, row.S("mailThumb"), "attendance " + day);
 					Progress(r.a, d, AchievementObject.gamevisit, 0, 1);
