@@ -164,7 +164,8 @@ namespace GameServer
 			Check(r.a.equipments.Count < u.inventoryEquipmentSlot, NET_ERROR_CODE.INVENTORY_FULL);
 			var itemRow = T.Find("ItemEquip", row.I("craftItemId"));
 			Check(itemRow != null, NET_ERROR_CODE.NOT_FOUND_DATA);
-			Spend(u, MoneyType.gold, row.I("gold"));
+			var bonus = T.Find("RecipeBonus", recipe.count);	// the craft costs what the atelier shows: gold x the goldBonus of the recipes held
+			Spend(u, MoneyType.gold, (long)(row.I("gold") * (bonus == null ? 1 : bonus.D("goldBonus"))));
 			for (int i = 0; i < 5; i++)
 				if (row.I("materialId_" + i) != 0) r.a.materials[row.I("materialId_" + i)].count -= row.I("materialCount_" + i);
 			recipe.count--;

@@ -15,7 +15,8 @@ public class DormAtelierTests
 	/// The cell of a tab's list (not of its info panel) that holds the item.
 	static void Touch(string list, int itemId)
 	{
-		Play.At<Transform>(list + "/scrollView").GetComponentsInChildren<StrengthenCell>().Single(c => c.equipData.id == itemId).GetComponent<Button>().onClick.Invoke();
+		Play.At<Transform>(list + "/scrollView").GetComponentsInChildren<StrengthenCell>().Single(c => c.equipData.id == itemId).GetComponent<Button>().OnPointerClick(null);
+		Engine.Step();
 	}
 
 	static void NoExceptions() { Assert.True(Engine.ExceptionCount == 0, Engine.ExceptionCount + " " + Engine.LastException); }
@@ -163,34 +164,44 @@ public class DormAtelierTests
 		}
 	}
 
-	/// The atelier crafts a recipe's equipment: the recipe cell, the craft button and the confirm
-	/// popup send it; the server takes the materials and the item comes to the bag.
+	/// The atelier's craft is refused without the recipe's materials (no confirm opens); with them
+	/// the recipe cell, the craft button and the confirm popup send it, the server takes the gold
+	/// that the button shows and the materials, and the item comes to the bag.
 	[Fact]
-	public void AtelierCraftsTheRecipesEquipment()
+	public void AtelierCraftIsChargedWhatItShowsAndRefusedWithoutMaterials()
 	{
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
 			_Datatable.ItemRecipe recipe = Datatable.Inst.dtItemRecipe[40001];
-			server.Give(RewardType.recipe, 40001, 1);
+			server.Give(RewardType.recipe, 40001, 10);	// ten held take the RecipeBonus row of 10
 			server.Give(RewardType.material, recipe.materialId_0, recipe.materialCount_0);
-			server.Give(RewardType.material, recipe.materialId_1, recipe.materialCount_1);
 			Play.Enter("Atelier", typeof(AtelierLogic));
 			var user = LDHandler.Inst.m_PlayUser;
+			Click("RecipeCellPrefab(Clone)");
+			Click("craft/doButton");
+			Assert.False(Play.At<Transform>("craft/atlierConfirmPopup").gameObject.activeSelf);
 
-			All<AtlieRecipeCell>().Single(c => c.recipeData != null && c.recipeData.id == 40001).GetComponent<Button>().onClick.Invoke();
-			Play.At<Button>("craft/doButton").onClick.Invoke();
-			Play.Find<AtlierConfirmPopup>().TouchConfirmButton();
+			server.Give(RewardType.material, recipe.materialId_1, recipe.materialCount_1);
+			Play.Enter("Atelier", typeof(AtelierLogic));
+			user = LDHandler.Inst.m_PlayUser;
+			long gold = user.Gold;
+			Click("RecipeCellPrefab(Clone)");
+			int shown = int.Parse(Shown("craft/buttonLeftText"));
+			Click("craft/doButton");
+			Click("craft/atlierConfirmPopup/confirmButton");
 			Assert.True(Play.Wait(() => user.Equipments.Count == 1));
 			Assert.Equal(recipe.craftItemId, user.Equipments.Values.Single().dtItemEquipId);
+			Assert.Equal((int)(recipe.gold * Datatable.Inst.dtRecipeBonus[9].goldBonus), shown);
+			Assert.Equal(gold - shown, (long)server.Account().user.gold);
 			Assert.Equal(0, user.Materials[recipe.materialId_0].count);
-			Assert.Equal(0, (int)server.Account().recipes[40001].count);
+			Assert.Equal(9, (int)server.Account().recipes[40001].count);
 			NoExceptions();
 		}
 	}
 
-	/// The enchant tab sets a gem in the first slot of an item; the server gives the slot the gem's
-	/// effect, and once the item is worn its gem passive is among the character's passive skills.
+	/// The enchant tab sets a gem in the first slot of an item for the gem's enchant price; the
+	/// result popup shows the slot's gem; once the item is worn its gem passive is the wearer's.
 	[Fact]
 	public void AtelierEnchantsAnItemWhosePassiveTheWearerGets()
 	{
@@ -201,18 +212,18 @@ public class DormAtelierTests
 			server.Give(RewardType.enchant, 50201, 1);
 			Play.Enter("Atelier", typeof(AtelierLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Play.Find<AtelierLogic>().TouchEnchentButton();
-			Engine.Step();
-
+			long gold = user.Gold;
+			Click("enchantButton");
 			var item = user.Equipments.Values.Single();
 			Touch("enchant", item.id);
-			Play.Find<AtlierEnchantList>().TouchSelectGemCell(null);
-			Engine.Step();
-			All<EnchantGemCell>().First(c => c.gemId == 50201).GetComponent<Button>().onClick.Invoke();
-			Play.At<Button>("enchant/doButton").onClick.Invoke();
-			Play.Find<AtlierConfirmPopup>().TouchConfirmButton();
+			Click("enchantInfo/enchantGemCell");
+			All<EnchantGemCell>().First(c => c.gemId == 50201).GetComponent<Button>().OnPointerClick(null);
+			Click("enchant/doButton");
+			Click("enchant/atlierConfirmPopup/confirmButton");
 			Assert.True(Play.Wait(() => user.Equipments[item.id].enchantSlots[0].gemId == 50201));
 			Assert.Equal(1, user.Equipments[item.id].enchantSlots[0].enchantEffectId);
+			Assert.Equal(gold - Datatable.Inst.dtItemUse[50201].enchantPrice, (long)server.Account().user.gold);
+			Assert.True(Play.Wait(() => Play.At<Transform>("enchant/equipDetailInfoPopup").gameObject.activeSelf));
 
 			var character = user.Units[user.playerUnitId].CharacterInformation;
 			Play.Send(ReqObject.Create(REQ_CMDS.setEquipment).AddParam("characterId", character.id).AddParam("slotId", 2).AddParam("equipmentId", item.id),
@@ -223,8 +234,8 @@ public class DormAtelierTests
 		}
 	}
 
-	/// The strengthen tab feeds a second item to the first; the server uses up the material item
-	/// and answers the base item's new state.
+	/// The strengthen tab feeds a second item to the first for the base item's strengthen cost; the
+	/// server uses up the material item and answers the base item's new state.
 	[Fact]
 	public void AtelierStrengthensAnItemWithAnother()
 	{
@@ -234,19 +245,20 @@ public class DormAtelierTests
 			server.Give(RewardType.equip, 20001, 2);
 			Play.Enter("Atelier", typeof(AtelierLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Play.Find<AtelierLogic>().TouchStrengthenButton();
-			Engine.Step();
-
+			long gold = user.Gold;
+			Click("strengthenButton");
 			int[] ids = user.Equipments.Keys.ToArray();
 			Touch("strengthen", ids[0]);
 			// the info panel's material cell turns the list to the materials for it
-			Play.Find<AtlierStrengthenInfo>().GetComponentsInChildren<StrengthenCell>().Last().GetComponent<Button>().onClick.Invoke();
+			Play.Find<AtlierStrengthenInfo>().GetComponentsInChildren<StrengthenCell>().Last().GetComponent<Button>().OnPointerClick(null);
 			Engine.Step();
 			Touch("strengthen", ids[1]);
-			Play.At<Button>("strengthen/doButton").onClick.Invoke();
-			Play.Find<AtlierConfirmPopup>().TouchConfirmButton();
+			int shown = int.Parse(Shown("strengthen/buttonLeftText"));
+			Click("strengthen/doButton");
+			Click("strengthen/atlierConfirmPopup/confirmButton");
 			Assert.True(Play.Wait(() => !user.Equipments.ContainsKey(ids[1])));
 			Assert.Equal(new[] { ids[0] }, ((IEnumerable<int>)server.Account().equipments.Keys).ToArray());
+			Assert.Equal(gold - shown, (long)server.Account().user.gold);
 			Assert.Equal((int)server.Account().equipments[ids[0]].strengthen, user.Equipments[ids[0]].strengthen);
 			NoExceptions();
 		}
