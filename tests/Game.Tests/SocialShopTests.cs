@@ -169,8 +169,8 @@ public class SocialShopTests
 		}
 	}
 
-	/// The arena's party button opens the dorm's party editor on the versus party; a change saves it as the
-	/// PvP party, and the dorm's back button comes back to the arena.
+	/// The arena's party button opens the dorm's party editor on the versus party; a move saves it as the
+	/// PvP party (the normal party stays), and the dorm's back button comes back to the arena, which shows it.
 	[Fact]
 	public void PvpPartyIsEditedInTheDorm()
 	{
@@ -180,10 +180,19 @@ public class SocialShopTests
 			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
 			Engine.RegisterScene("Dorm", typeof(DormLogic));
 			Play.Load("PVP", typeof(PVPLogic));
+			LDHandler.User me = LDHandler.Inst.m_PlayUser;
+			int unit = me.pvpParty[0];
 			Tap("historyObject/partyButton");
 			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "Dorm"));
-			Assert.True(GameDataManager.inst.isDormPVPParty);
 			Assert.True(Play.At<Transform>("dormPartyEdit/pvpPartyObject").gameObject.activeSelf);
+
+			Tap("dormPartyEdit/changePositionButton");
+			Tap("dormPartyEdit/patyPositionChangeButton/slot4");
+			Assert.True(Play.Wait(() => me.pvpParty[4] == unit));
+			Assert.Equal(unit, me.partyList[me.usingPartyIndex][0]);
+			Tap("sceneTitle/backButton");
+			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "PVP"));
+			Assert.Equal(me.nickname, Play.At<Text>("pvpPartyObject/cell4/nameText").text);
 		}
 	}
 
