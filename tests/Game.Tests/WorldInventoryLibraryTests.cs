@@ -240,6 +240,64 @@ public class WorldInventoryLibraryTests
 		}
 	}
 
+	/// The library's small cell of an id (a recipe, a material, a unit) in the open tab.
+	static void TapCell(int id)
+	{
+		UnityEngine.Object.FindObjectsOfType<LibrarySmallCell>().First(c => c.gameObject.activeInHierarchy
+			&& (int)typeof(LibrarySmallCell).GetField("_id", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c) == id).GetComponent<Button>().OnPointerClick(null);
+		Engine.Step();
+	}
+
+	/// A fellow's cell opens the character popup: its top box, its skills on the stat tab, then
+	/// its first story on the story tab; close hides it.
+	[Fact]
+	public void LibraryCharacterPopupShowsStatsAndStory()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			server.Give(RewardType.fellow, 1101, 1);
+			Play.Enter("Library", typeof(LibraryLogic));
+			Click("tapButtons/tab2");
+			TapCell(11);
+			var mira = LDHandler.Inst.m_PlayUser.Units[11].CharacterInformation;
+			Assert.Equal(mira.UnitName, TextOf("charInfoPopup/topBox/charNameText"));
+			Assert.NotEmpty(Play.At<Transform>("charInfoPopup/statObject/scrollView/contentsRectTransform").GetComponentsInChildren<LibrarySkillCell>());
+			Play.At<Button>("charInfoPopup/storyButton").OnPointerClick(null);
+			Assert.Equal(Datatable.Inst.dtCharacter[1101].story_0, TextOf("charInfoPopup/storyObject/storyText1"));
+			Play.At<Button>("charInfoPopup/closeButton").OnPointerClick(null);
+			Assert.False(Play.At<Transform>("libraryCharObjects/charInfoPopup").gameObject.activeSelf);
+			Assert.Equal(0, Engine.ExceptionCount);
+		}
+	}
+
+	/// A material's cell lists the dungeons that drop it; a recipe's popup's make button opens the
+	/// atelier on that recipe.
+	[Fact]
+	public void LibraryMaterialListsItsDungeonsAndARecipesMakeOpensTheAtelier()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			server.Give(RewardType.recipe, 40001, 1);
+			Play.Enter("Library", typeof(LibraryLogic));
+			Click("tapButtons/tab1");
+			TapCell(30001);
+			Assert.Equal(Datatable.Inst.dtDungeon[110101].name, TextOf("materialDungeonInfoPopup/spot0/dungeonNameText"));
+			Assert.Equal(Datatable.Inst.dtDungeon[110102].name, TextOf("materialDungeonInfoPopup/spot1/dungeonNameText"));
+			Assert.False(Play.At<Transform>("materialDungeonInfoPopup/spot2").gameObject.activeSelf);
+			Play.At<Button>("materialDungeonInfoPopup/closeButton").OnPointerClick(null);
+
+			Click("tapButtons/tab0");
+			TapCell(40001);
+			Engine.RegisterScene("Atelier", typeof(AtelierLogic));
+			Play.At<Button>("libraryEquipPopup/makeButton").OnPointerClick(null);
+			string name = Datatable.Inst.dtItemEquip[Datatable.Inst.dtItemRecipe[40001].craftItemId].itemName;
+			Assert.True(Play.Wait(() => Play.Find<AtelierLogic>() != null && TextOf("craft/recipeInfo/nameText") == name));
+			Assert.Equal(0, Engine.ExceptionCount);
+		}
+	}
+
 	/// Home's inventory button opens the Inventory scene (this version's inventory holds no lists of
 	/// its own); its header's home button goes back Home.
 	[Fact]
