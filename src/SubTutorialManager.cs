@@ -9,9 +9,9 @@ using static _Datatable;
 /// the board of dungeon checkDungeonUid when the event checkDgEvent (a DgEvent) is met; the board's
 /// start counts as DgEvent.start. A played id is sent to the server (tutorial "sub"), which keeps it
 /// in the user's subTutorialSeq, so the story does not come again.
-/// This version's table holds only such dungeon rows: the dorm's skill and job guides and the
-/// achievement reward guide have none, so their calls find no step to run and leave the screens as
-/// they are.
+/// The guides off the board are rows checked by the player (checkDgEvent player, no dungeon): the
+/// dorm's skill guide, its job guide and the achievement reward guide, each played once after the
+/// main tutorial, where its screen calls it, and recorded the same way.
 /// </summary>
 public class SubTutorialManager : Singleton<SubTutorialManager>
 {
@@ -58,17 +58,47 @@ public class SubTutorialManager : Singleton<SubTutorialManager>
             cb();
     }
 
-    public void CheckDorm(DormLogic dorm) { }
+    const int SkillGuideId = 2, JobGuideId = 3, RewardGuideId = 4;
 
-    public void RunSkillLeanSubTutorial() { }
-
-    public void RunChangeJob() { }
-
-    public void CheckTutorialRewardRecive() { }
-
-    public void RunTutorialRewardRecive(Action cb)
+    /// <summary>A guide's row, while it is still to play: after the main tutorial, not yet recorded.</summary>
+    SubTutorial Pending(int id)
     {
-        if (cb != null)
-            cb();
+        SubTutorial row;
+        if (!TutorialManager.inst.isClearTutorial || LDHandler.Inst.m_PlayUser.subTutorialSeq.Contains(id)
+            || !Datatable.Inst.dtSubTutorial.TryGetValue(id, out row) || row.checkDgEvent != (int)DgEvent.player)
+            return null;
+        return row;
     }
+
+    /// <summary>
+    /// Plays a pending guide's story over the scene and records it; cb runs when it is over, or at once
+    /// (also while another story shows, so a guide called twice plays once).
+    /// </summary>
+    void RunGuide(int id, ISceneLogic scene, Action cb = null)
+    {
+        SubTutorial row = Pending(id);
+        if (row == null || FindObjectOfType<TutorialStory>() != null)
+        {
+            if (cb != null)
+                cb();
+            return;
+        }
+        TutorialStory.ShowTutorialStory(scene, row.storyEventId, false, null, () => StartCoroutine(SaveSubTutorialRoutine(id, cb)));
+    }
+
+    /// <summary>Entering the dorm after the main tutorial starts its skill guide.</summary>
+    public void CheckDorm(DormLogic dorm) { RunGuide(SkillGuideId, dorm); }
+
+    public void RunSkillLeanSubTutorial() { RunGuide(SkillGuideId, SceneLogicInfo.current); }
+
+    public void RunChangeJob() { RunGuide(JobGuideId, SceneLogicInfo.current); }
+
+    /// <summary>At Home, a pending reward guide points at the achievements (Home's achievement panel).</summary>
+    public void CheckTutorialRewardRecive()
+    {
+        if (Pending(RewardGuideId) != null)
+            HomeLogic.mThis.achievementTutorialPanel.SetActive(true);
+    }
+
+    public void RunTutorialRewardRecive(Action cb) { RunGuide(RewardGuideId, SceneLogicInfo.current, cb); }
 }

@@ -149,4 +149,24 @@ public class TutorialQuestTests
 			Assert.Equal(201, TutorialManager.inst.CurrentTutorialId);
 		}
 	}
+
+	/// After the main tutorial, the first dorm visit plays the skill guide's story; its end records it in
+	/// the server, so the next visit shows none.
+	[Fact]
+	public void DormSkillGuidePlaysOnce()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			Play.Enter("Dorm", typeof(DormLogic));
+			TutorialStory story = Story();
+			Assert.Equal(Datatable.Inst.dtSubTutorial[2].storyEventId, story.storyId);
+			Tap(story);
+			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.subTutorialSeq.Contains(2)));
+			Assert.Contains(2, (System.Collections.Generic.List<int>)server.Account().user.subTutorialSeq);
+
+			Play.Enter("Dorm", typeof(DormLogic));
+			Assert.Null(Story());
+		}
+	}
 }
