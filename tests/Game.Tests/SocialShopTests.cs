@@ -119,8 +119,8 @@ public class SocialShopTests
 		}
 	}
 
-	/// The arena's start button shows its cost and starts a match against the other player (battle energy
-	/// paid, the rival's party loaded); the battle plays to its result, which shows the points before and
+	/// The arena's header shows the battle energy full at its regen cap; the start button shows its cost and
+	/// starts a match against the other player (battle energy paid, the rival's party loaded); the battle plays to its result, which shows the points before and
 	/// their change, pays PvP coins, and goes back to the arena.
 	[Fact]
 	public void PvpMatchIsPlayedToItsResult()
@@ -136,6 +136,8 @@ public class SocialShopTests
 			LDHandler.User me = LDHandler.Inst.m_PlayUser;
 			int energy = me.BattleEnergy, coins = me.PVPCoin;
 			Assert.Equal(__Datatable.GameSettingEx.Inst.PVPCostBattleEnergy.ToString(), Play.At<Text>("historyObject/costText").text);
+			int full = __Datatable.GameSettingEx.Inst.BattleEnergyRegenMax;
+			Assert.Equal(full + "/" + full, Play.At<Text>("commonHUD/energyText").text);
 
 			Tap("historyObject/startButton");
 			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "Battle"));
