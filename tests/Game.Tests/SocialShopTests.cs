@@ -119,8 +119,8 @@ public class SocialShopTests
 		}
 	}
 
-	/// The arena's start button shows its cost and starts a match against the other player (battle energy
-	/// paid, the rival's party loaded); the battle plays to its result, which shows the points before and
+	/// The arena's header shows the battle energy full at its regen cap; the start button shows its cost and
+	/// starts a match against the other player (battle energy paid, the rival's party loaded); the battle plays to its result, which shows the points before and
 	/// their change, pays PvP coins, and goes back to the arena.
 	[Fact]
 	public void PvpMatchIsPlayedToItsResult()
@@ -136,6 +136,8 @@ public class SocialShopTests
 			LDHandler.User me = LDHandler.Inst.m_PlayUser;
 			int energy = me.BattleEnergy, coins = me.PVPCoin;
 			Assert.Equal(__Datatable.GameSettingEx.Inst.PVPCostBattleEnergy.ToString(), Play.At<Text>("historyObject/costText").text);
+			int full = __Datatable.GameSettingEx.Inst.BattleEnergyRegenMax;
+			Assert.Equal(full + "/" + full, Play.At<Text>("commonHUD/energyText").text);
 
 			Tap("historyObject/startButton");
 			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "Battle"));
@@ -169,8 +171,8 @@ public class SocialShopTests
 		}
 	}
 
-	/// The arena's party button opens the dorm's party editor on the versus party; a change saves it as the
-	/// PvP party, and the dorm's back button comes back to the arena.
+	/// The arena's party button opens the dorm's party editor on the versus party; a move saves it as the
+	/// PvP party (the normal party stays), and the dorm's back button comes back to the arena, which shows it.
 	[Fact]
 	public void PvpPartyIsEditedInTheDorm()
 	{
@@ -180,10 +182,19 @@ public class SocialShopTests
 			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
 			Engine.RegisterScene("Dorm", typeof(DormLogic));
 			Play.Load("PVP", typeof(PVPLogic));
+			LDHandler.User me = LDHandler.Inst.m_PlayUser;
+			int unit = me.pvpParty[0];
 			Tap("historyObject/partyButton");
 			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "Dorm"));
-			Assert.True(GameDataManager.inst.isDormPVPParty);
 			Assert.True(Play.At<Transform>("dormPartyEdit/pvpPartyObject").gameObject.activeSelf);
+
+			Tap("dormPartyEdit/changePositionButton");
+			Tap("dormPartyEdit/patyPositionChangeButton/slot4");
+			Assert.True(Play.Wait(() => me.pvpParty[4] == unit));
+			Assert.Equal(unit, me.partyList[me.usingPartyIndex][0]);
+			Tap("sceneTitle/backButton");
+			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "PVP"));
+			Assert.Equal(me.nickname, Play.At<Text>("pvpPartyObject/cell4/nameText").text);
 		}
 	}
 
