@@ -20,8 +20,9 @@ public class HomePopupTests
 
 	static T Shown<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy); }
 
-	/// A user past the tutorial comes to Home, whose first visit of the session checks the daily login.
-	static LoginEventObject EnterHome()
+	/// A user past the tutorial comes to Home, whose first visit of the session checks the daily login (its
+	/// popup closed when asked).
+	static LoginEventObject EnterHome(bool closeLogin = false)
 	{
 		Play.NewUser();
 		GameDataManager.inst.isCheckedLogin = false; // a new session: no login checked, no mail or shop popup open
@@ -29,6 +30,8 @@ public class HomePopupTests
 		Play.Enter("Home", typeof(HomeLogic));
 		LoginEventObject login = Play.At<LoginEventObject>("loginEventObject");
 		Assert.True(Play.Wait(() => login.gameObject.activeSelf));
+		if (closeLogin)
+			Tap("loginEventObject/closeButton");
 		return login;
 	}
 
@@ -64,8 +67,7 @@ public class HomePopupTests
 	{
 		using (new Play.Server())
 		{
-			EnterHome();
-			Tap("loginEventObject/closeButton");
+			EnterHome(true);
 			Tap("diceButton");
 			Func<int, DiceUpgradeCellPrefab> cell = id => UnityEngine.Object.FindObjectsOfType<DiceUpgradeCellPrefab>().First(c => c.dtDice.diceId == id);
 			Assert.True(Play.Wait(() => UnityEngine.Object.FindObjectsOfType<DiceUpgradeCellPrefab>().Length == 3));
@@ -97,8 +99,7 @@ public class HomePopupTests
 	{
 		using (new Play.Server())
 		{
-			EnterHome();
-			Tap("loginEventObject/closeButton");
+			EnterHome(true);
 			Tap("topUI/HUD/goldButton");
 			Assert.True(Play.Wait(() => Shown<ShopObject>() != null));
 			Tap(Shown<ShopObject>(), "CloseButton");
@@ -115,8 +116,7 @@ public class HomePopupTests
 	{
 		using (new Play.Server())
 		{
-			EnterHome();
-			Tap("loginEventObject/closeButton");
+			EnterHome(true);
 			Tap("topUI/HUD/OptionButton");
 			string option = "topUI/HUD/optionPopup/";
 			Play.At<Slider>(option + "gameSetting/bgmVolumeSlider").value = 0.25f;
@@ -203,8 +203,7 @@ public class HomePopupTests
 	{
 		using (new Play.Server())
 		{
-			EnterHome();
-			Tap("loginEventObject/closeButton");
+			EnterHome(true);
 			var quests = LDHandler.Inst.m_PlayUser.Quests;
 			QuestCharActorPrefab giver = null;
 			Assert.True(Play.Wait(() => (giver = Shown<QuestCharActorPrefab>()) != null && quests.ContainsKey(1001)));
@@ -235,8 +234,7 @@ public class HomePopupTests
 	{
 		using (new Play.Server())
 		{
-			EnterHome();
-			Tap("loginEventObject/closeButton");
+			EnterHome(true);
 			Tap("quickButtons/HelpButton");
 			HelpPopupObject help = null;
 			Assert.True(Play.Wait(() => (help = Shown<HelpPopupObject>()) != null));
@@ -255,8 +253,7 @@ public class HomePopupTests
 	{
 		using (new Play.Server())
 		{
-			EnterHome();
-			Tap("loginEventObject/closeButton");
+			EnterHome(true);
 			Tap("noticeButton");
 			NoticeCell cell = null;
 			Assert.True(Play.Wait(() => (cell = Shown<NoticeCell>()) != null));
