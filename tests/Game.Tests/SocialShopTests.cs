@@ -388,8 +388,8 @@ public class SocialShopTests
 			LDHandler.User me = LDHandler.Inst.m_PlayUser;
 			int crystals = me.Crystal;
 
-			ShopCell(goods.goodsId).transform.Find("thisButton").GetComponent<Button>().onClick.Invoke();
-			Alert().transform.Find("LeftButton").GetComponent<Button>().onClick.Invoke();
+			ShopCell(goods.goodsId).transform.Find("thisButton").GetComponent<Button>().OnPointerClick(null);
+			Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
 			Assert.True(Play.Wait(() => me.Crystal == crystals - goods.price));
 			string bill = string.Format(Datatable.Inst.dtUIText.GetML(TextConst.SHOP_POPUP_BILL_TEXT), goods.goodsName);
 			Assert.True(Play.Wait(() => AlertText() == bill));
