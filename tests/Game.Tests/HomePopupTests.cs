@@ -60,8 +60,28 @@ public class HomePopupTests
 		}
 	}
 
-	/// The crystal dice is bought, the first dice levelled up (in gold, as its button shows) and the bought one
-	/// put to use; the gold dice, now too dear, gives the gold alert.
+	/// The month's seventh day pays what its row names (Crystal x20), not a count made from the day.
+	[Fact]
+	public void SeventhLoginDayPaysWhatItsRowNames()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			dynamic attendance = server.Account().user.Attendance;
+			attendance.month = DateTime.UtcNow.Month;
+			attendance.day = 6;
+			attendance.receivedAt = DateTimeOffset.UtcNow.AddDays(-1).ToUnixTimeMilliseconds();
+			System.Collections.IDictionary postals = null;
+			Play.Send(ReqObject.Create(REQ_CMDS.dailyLogin), recv => postals = recv.GetData(RES_CMDS.PostalList));
+			var row = Datatable.Inst.dtAttendanceReward[DateTime.UtcNow.Month * 100 + 7];
+			var rewards = postals.Values.Cast<System.Collections.IDictionary>()
+				.SelectMany(p => ((System.Collections.IList)AL.Util.JsonDecode(Convert.ToString(p["rewardId"]))).Cast<System.Collections.IDictionary>());
+			Assert.Equal(row.rewardName, "Crystal x" + Convert.ToInt32(rewards.Single(r => Convert.ToInt32(r["type"]) == (int)RewardType.crystal)["value"]));
+		}
+	}
+
+	/// The crystal dice is bought, levelled up (in gold, as its button shows, not in its crystals) and put to
+	/// use; the gold dice, now too dear, gives the gold alert.
 	[Fact]
 	public void DiceIsBoughtLevelledUpUsedAndOneTooDearAlerts()
 	{
@@ -78,9 +98,9 @@ public class HomePopupTests
 			Assert.Equal(crystal - Datatable.Inst.dtDice[3].price, user.Crystal);
 
 			long gold = user.Gold;
-			Tap(cell(1), "leftLevelUpButton");
-			Assert.True(Play.Wait(() => user.Dices[1].level == 2));
-			Assert.Equal(gold - Datatable.Inst.dtDice[1].levelUpPrice, user.Gold);
+			Tap(cell(3), "leftLevelUpButton");
+			Assert.True(Play.Wait(() => user.Dices[3].level == 2));
+			Assert.Equal(gold - Datatable.Inst.dtDice[3].levelUpPrice, user.Gold);
 			Assert.Equal(crystal - Datatable.Inst.dtDice[3].price, user.Crystal);
 
 			Tap(cell(3), "rightEquipButton");
