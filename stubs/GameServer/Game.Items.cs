@@ -164,7 +164,8 @@ namespace GameServer
 			Check(r.a.equipments.Count < u.inventoryEquipmentSlot, NET_ERROR_CODE.INVENTORY_FULL);
 			var itemRow = T.Find("ItemEquip", row.I("craftItemId"));
 			Check(itemRow != null, NET_ERROR_CODE.NOT_FOUND_DATA);
-			Spend(u, MoneyType.gold, row.I("gold"));
+			var bonus = T.Find("RecipeBonus", recipe.count);	// the craft costs what the atelier shows: gold x the goldBonus of the recipes held
+			Spend(u, MoneyType.gold, (long)(row.I("gold") * (bonus == null ? 1 : bonus.D("goldBonus"))));
 			for (int i = 0; i < 5; i++)
 				if (row.I("materialId_" + i) != 0) r.a.materials[row.I("materialId_" + i)].count -= row.I("materialCount_" + i);
 			recipe.count--;
@@ -283,7 +284,7 @@ namespace GameServer
 			d["Dices"] = r.a.dices;
 		}
 
-		/// <summary>A level costs the dice's levelUpPrice times the DiceExp row's levelUpCost, in the dice's money.</summary>
+		/// <summary>A level costs the dice's levelUpPrice times the DiceExp row's levelUpCost, in gold (as the dice cell shows and checks it).</summary>
 		void levelUpDice(Req r, D d)
 		{
 			User u = U(r);
@@ -292,7 +293,7 @@ namespace GameServer
 			Check(dice.level < Setting("DiceLevelMax", 10), NET_ERROR_CODE.MAX_LEVEL);
 			var row = T.Find("Dice", dice.id);
 			var exp = T.Find("DiceExp", dice.level);
-			Spend(u, (MoneyType)row.I("moneyType"), (long)(row.I("levelUpPrice") * (exp == null ? 1 : Math.Max(1, exp.D("levelUpCost")))));
+			Spend(u, MoneyType.gold, (long)(row.I("levelUpPrice") * (exp == null ? 1 : Math.Max(1, exp.D("levelUpCost")))));
 			dice.level++;
 			var next = T.Find("DiceExp", dice.level);
 			if (next != null) dice.totalExp = next.I("totalExp");

@@ -15,38 +15,54 @@ public class DormAtelierTests
 	/// The cell of a tab's list (not of its info panel) that holds the item.
 	static void Touch(string list, int itemId)
 	{
-		Play.At<Transform>(list + "/scrollView").GetComponentsInChildren<StrengthenCell>().Single(c => c.equipData.id == itemId).GetComponent<Button>().onClick.Invoke();
+		Play.At<Transform>(list + "/scrollView").GetComponentsInChildren<StrengthenCell>().Single(c => c.equipData.id == itemId).GetComponent<Button>().OnPointerClick(null);
+		Engine.Step();
 	}
 
 	static void NoExceptions() { Assert.True(Engine.ExceptionCount == 0, Engine.ExceptionCount + " " + Engine.LastException); }
 
-	/// The party editor puts the selected member in the third slot; the server saves the party
-	/// (the friend's slot taking the first empty one) and the slot shows the member.
+	/// A tap as the host makes it: on the active Button whose path ends with path (the nth of them).
+	static void Click(string path, int nth = 0)
+	{
+		Engine.AllGameObjects.Where(g => g.activeInHierarchy && Engine.PathOf(g).EndsWith(path)).Select(g => g.GetComponent<Button>()).Where(b => b != null).ElementAt(nth).OnPointerClick(null);
+		Engine.Step();
+	}
+
+	static string Shown(string path) { return Play.At<Text>(path).text; }
+
+	/// The party editor's move puts the member in the third slot (the friend's slot taking the
+	/// first empty one); leaving the party is refused for its last member; auto party fills it.
 	[Fact]
-	public void PartyEditSavesTheMemberInItsNewSlot()
+	public void PartyEditMovesRefusesTheLastLeaverAndMakesAnAutoParty()
 	{
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
+			server.Give(RewardType.fellow, 1101, 1);
 			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			var edit = Play.Find<DormPartyEdit>();
-			edit.TouchChangePartyPositionButton();
-			edit.TouchPartyPanelCellCB(2);
-
+			Click("dormPartyEdit/changePositionButton");
+			Click("patyPositionChangeButton/slot2");
 			string name = user.Units[user.playerUnitId].CharacterInformation.UnitName;
-			Assert.True(Play.Wait(() => Play.At<Text>("partyCell2/nameText").text == name));
-			List<int> saved = server.Account().user.partyList[user.usingPartyIndex];
-			Assert.Equal(new[] { -1, 0, user.playerUnitId, 0, 0, 0 }, saved);
-			Assert.Equal(saved, user.partyList[user.usingPartyIndex]);
+			Assert.True(Play.Wait(() => Shown("partyCell2/nameText") == name));
+			Assert.Equal(new[] { -1, 0, user.playerUnitId, 0, 0, 0 }, server.Account().user.partyList[user.usingPartyIndex]);
+
+			Click("dormPartyEdit/partyOffButton");
+			Assert.True(Play.Wait(() => !LoadingManager.inst.IsShowingLoading()));
+			Assert.Equal(new[] { -1, 0, user.playerUnitId, 0, 0, 0 }, server.Account().user.partyList[user.usingPartyIndex]);
+			Assert.Equal(name, Shown("partyCell2/nameText"));
+
+			Click("dormPartyEdit/autoButton");
+			Click("LeftButton");
+			Assert.True(Play.Wait(() => ((List<int>)server.Account().user.partyList[user.usingPartyIndex]).Count(id => id > 0) == 2));
 			NoExceptions();
 		}
 	}
 
-	/// In the fitting room the equip list shows an armour of the bag; its equip button puts it on
-	/// the character (slot 2) and the server moves it to the worn items.
+	/// In the fitting room the equip list's armour goes on (slot 2) and the shown HP rises; the
+	/// worn item's popup takes it off and the HP falls back.
 	[Fact]
-	public void FittingRoomEquipsAnArmourOfTheBag()
+	public void FittingRoomEquipsAndUnequipsAnArmour()
 	{
 		using (var server = new Play.Server())
 		{
@@ -54,41 +70,45 @@ public class DormAtelierTests
 			server.Give(RewardType.equip, 20001, 1);
 			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Play.Find<DormPartyEdit>().TouchEquipChangeButton();
-			Engine.Step();
+			Click("dormPartyEdit/equipButton");
+			string hp = Shown("characterInfoBottomBox/stat1ValueText");
 
-			DormEquipInfoCell cell = Assert.Single(All<DormEquipInfoCell>());
-			int id = cell.equip.id;
-			cell.transform.Find("equipButton").GetComponent<Button>().onClick.Invoke();
-			var character = user.Units[user.playerUnitId].CharacterInformation;
+			int id = Assert.Single(All<DormEquipInfoCell>()).equip.id;
+			Click("EquipInfoCellPrefab(Clone)/equipButton");
 			Assert.True(Play.Wait(() => user.EquipmentsSet.ContainsKey(id)));
-			Assert.Equal(id, user.Characters[character.id].equipments[2]);
-			Assert.Equal(id, (int)server.Account().characters[character.id].equipments[2]);
-			Assert.False(server.Account().equipments.ContainsKey(id));
+			Assert.Equal(id, (int)server.Account().characters[user.Units[user.playerUnitId].setCharacterId].equipments[2]);
+			Assert.True(int.Parse(Shown("characterInfoBottomBox/stat1ValueText")) > int.Parse(hp));
+
+			Click("fitting/equipButton2");
+			Click("dormEquipDetailInfoPopup/equipCompareButton1");
+			Assert.True(Play.Wait(() => user.Units[user.playerUnitId].CharacterInformation.equipments[2] == 0));
+			Assert.True(server.Account().equipments.ContainsKey(id));
+			Assert.Equal(hp, Shown("characterInfoBottomBox/stat1ValueText"));
 			NoExceptions();
 		}
 	}
 
-	/// On the skill tab the equipped skill's popup swaps the two skill slots; the server keeps the
-	/// job's new slots and the character's job shows them.
+	/// On the skill tab the set skill's popup takes it off its slot; then its equip and the slot
+	/// choice set it in the second slot, and the server keeps the job's new slots.
 	[Fact]
-	public void SkillTabMovesTheSkillToTheOtherSlot()
+	public void SkillTabSetsTheSkillInTheChosenSlot()
 	{
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
 			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Play.Find<DormPartyEdit>().TouchEquipChangeButton();
-			Play.Find<FittingRoom>().GetComponentInChildren<TapButtons>(true).TouchTapUIButton((int)FittingRoom.FittingRoomState.skill);
-			Engine.Step();
-
+			Click("dormPartyEdit/equipButton");
+			Click("tapButtons/tab1");
 			var job = user.Units[user.playerUnitId].CharacterInformation.MyJob;
 			int skill = job.setSkills[0];
-			All<DormSkillCell>()[0].TouchButton();
-			Play.Find<DormSkillList>().TouchChangeButtonCB();
+			Click("SkillCellPrefab(Clone)");
+			Click("skillInfoPopup/choiceButton");
 			Assert.True(Play.Wait(() => user.JobBag[job.id].setSkills[0] == 0));
-			Assert.Equal(new[] { 0, skill }, user.JobBag[job.id].setSkills);
+			Click("SkillCellPrefab(Clone)");
+			Click("skillInfoPopup/choiceButton");
+			Click("selectIndexButton/skill2");
+			Assert.True(Play.Wait(() => user.JobBag[job.id].setSkills[1] == skill));
 			Assert.Equal(new[] { 0, skill }, (List<int>)server.Account().jobs[job.id].setSkills);
 			NoExceptions();
 		}
@@ -105,46 +125,83 @@ public class DormAtelierTests
 			server.Give(RewardType.fellow, 2002, 1);
 			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Play.Find<DormPartyEdit>().TouchEquipChangeButton();
-			Play.Find<FittingRoom>().TouchChangeJobButton();
-			Engine.Step();
-
-			JobCellPrefab cell = All<JobCellPrefab>().Single(c => c.GetComponentsInChildren<Button>().Any(b => b.gameObject.activeInHierarchy && b.name == "jobChnageButton"));
-			cell.TouchJobChangeButton();
+			Click("dormPartyEdit/equipButton");
+			Click("tapButtons/tab2");
+			Click("jobChnageButton");
 			Assert.True(Play.Wait(() => user.Units[user.playerUnitId].CharacterInformation.dtCharacterId == 2002));
 			Assert.Equal(user.Units[user.playerUnitId].setCharacterId, (int)server.Account().units[user.playerUnitId].setCharacterId);
 			NoExceptions();
 		}
 	}
 
-	/// The atelier crafts a recipe's equipment: the recipe cell, the craft button and the confirm
-	/// popup send it; the server takes the materials and the item comes to the bag.
+	/// The promotion tab's button stays off while the books are short; with them the promotion
+	/// raises the job's grade on the server and uses the books.
 	[Fact]
-	public void AtelierCraftsTheRecipesEquipment()
+	public void PromotionIsRefusedWithoutItsBooksAndDoneWithThem()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			server.Give(RewardType.book, 50101, 1);
+			Play.Enter("Dorm", typeof(DormLogic));
+			var user = LDHandler.Inst.m_PlayUser;
+			var job = user.Units[user.playerUnitId].CharacterInformation.MyJob;
+			Click("dormPartyEdit/equipButton");
+			Click("tapButtons/tab3");
+			Assert.Equal("1/2", Shown("promotion/book0/countText"));
+			Click("promotion/promotionButton");
+			Assert.Null(Play.Find<AlertView>());
+
+			server.Give(RewardType.book, 50101, 1);
+			user.UseItems[50101].count = 2;
+			Click("tapButtons/tab2");
+			Click("tapButtons/tab3");
+			Click("promotion/promotionButton");
+			Click("LeftButton");
+			Assert.True(Play.Wait(() => user.JobBag[job.id].grade == 2));
+			Assert.Equal(0, (int)server.Account().useItems[50101].count);
+			NoExceptions();
+		}
+	}
+
+	/// The atelier's craft is refused without the recipe's materials (no confirm opens); with them
+	/// the recipe cell, the craft button and the confirm popup send it, the server takes the gold
+	/// that the button shows and the materials, and the item comes to the bag.
+	[Fact]
+	public void AtelierCraftIsChargedWhatItShowsAndRefusedWithoutMaterials()
 	{
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
 			_Datatable.ItemRecipe recipe = Datatable.Inst.dtItemRecipe[40001];
-			server.Give(RewardType.recipe, 40001, 1);
+			server.Give(RewardType.recipe, 40001, 10);	// ten held take the RecipeBonus row of 10
 			server.Give(RewardType.material, recipe.materialId_0, recipe.materialCount_0);
-			server.Give(RewardType.material, recipe.materialId_1, recipe.materialCount_1);
 			Play.Enter("Atelier", typeof(AtelierLogic));
 			var user = LDHandler.Inst.m_PlayUser;
+			Click("RecipeCellPrefab(Clone)");
+			Click("craft/doButton");
+			Assert.False(Play.At<Transform>("craft/atlierConfirmPopup").gameObject.activeSelf);
 
-			All<AtlieRecipeCell>().Single(c => c.recipeData != null && c.recipeData.id == 40001).GetComponent<Button>().onClick.Invoke();
-			Play.At<Button>("craft/doButton").onClick.Invoke();
-			Play.Find<AtlierConfirmPopup>().TouchConfirmButton();
+			server.Give(RewardType.material, recipe.materialId_1, recipe.materialCount_1);
+			Play.Enter("Atelier", typeof(AtelierLogic));
+			user = LDHandler.Inst.m_PlayUser;
+			long gold = user.Gold;
+			Click("RecipeCellPrefab(Clone)");
+			int shown = int.Parse(Shown("craft/buttonLeftText"));
+			Click("craft/doButton");
+			Click("craft/atlierConfirmPopup/confirmButton");
 			Assert.True(Play.Wait(() => user.Equipments.Count == 1));
 			Assert.Equal(recipe.craftItemId, user.Equipments.Values.Single().dtItemEquipId);
+			Assert.Equal((int)(recipe.gold * Datatable.Inst.dtRecipeBonus[9].goldBonus), shown);
+			Assert.Equal(gold - shown, (long)server.Account().user.gold);
 			Assert.Equal(0, user.Materials[recipe.materialId_0].count);
-			Assert.Equal(0, (int)server.Account().recipes[40001].count);
+			Assert.Equal(9, (int)server.Account().recipes[40001].count);
 			NoExceptions();
 		}
 	}
 
-	/// The enchant tab sets a gem in the first slot of an item; the server gives the slot the gem's
-	/// effect, and once the item is worn its gem passive is among the character's passive skills.
+	/// The enchant tab sets a gem in the first slot of an item for the gem's enchant price; the
+	/// result popup shows the slot's gem; once the item is worn its gem passive is the wearer's.
 	[Fact]
 	public void AtelierEnchantsAnItemWhosePassiveTheWearerGets()
 	{
@@ -155,18 +212,18 @@ public class DormAtelierTests
 			server.Give(RewardType.enchant, 50201, 1);
 			Play.Enter("Atelier", typeof(AtelierLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Play.Find<AtelierLogic>().TouchEnchentButton();
-			Engine.Step();
-
+			long gold = user.Gold;
+			Click("enchantButton");
 			var item = user.Equipments.Values.Single();
 			Touch("enchant", item.id);
-			Play.Find<AtlierEnchantList>().TouchSelectGemCell(null);
-			Engine.Step();
-			All<EnchantGemCell>().First(c => c.gemId == 50201).GetComponent<Button>().onClick.Invoke();
-			Play.At<Button>("enchant/doButton").onClick.Invoke();
-			Play.Find<AtlierConfirmPopup>().TouchConfirmButton();
+			Click("enchantInfo/enchantGemCell");
+			All<EnchantGemCell>().First(c => c.gemId == 50201).GetComponent<Button>().OnPointerClick(null);
+			Click("enchant/doButton");
+			Click("enchant/atlierConfirmPopup/confirmButton");
 			Assert.True(Play.Wait(() => user.Equipments[item.id].enchantSlots[0].gemId == 50201));
 			Assert.Equal(1, user.Equipments[item.id].enchantSlots[0].enchantEffectId);
+			Assert.Equal(gold - Datatable.Inst.dtItemUse[50201].enchantPrice, (long)server.Account().user.gold);
+			Assert.True(Play.Wait(() => Play.At<Transform>("enchant/equipDetailInfoPopup").gameObject.activeSelf));
 
 			var character = user.Units[user.playerUnitId].CharacterInformation;
 			Play.Send(ReqObject.Create(REQ_CMDS.setEquipment).AddParam("characterId", character.id).AddParam("slotId", 2).AddParam("equipmentId", item.id),
@@ -177,8 +234,8 @@ public class DormAtelierTests
 		}
 	}
 
-	/// The strengthen tab feeds a second item to the first; the server uses up the material item
-	/// and answers the base item's new state.
+	/// The strengthen tab feeds a second item to the first for the base item's strengthen cost; the
+	/// server uses up the material item and answers the base item's new state.
 	[Fact]
 	public void AtelierStrengthensAnItemWithAnother()
 	{
@@ -188,19 +245,20 @@ public class DormAtelierTests
 			server.Give(RewardType.equip, 20001, 2);
 			Play.Enter("Atelier", typeof(AtelierLogic));
 			var user = LDHandler.Inst.m_PlayUser;
-			Play.Find<AtelierLogic>().TouchStrengthenButton();
-			Engine.Step();
-
+			long gold = user.Gold;
+			Click("strengthenButton");
 			int[] ids = user.Equipments.Keys.ToArray();
 			Touch("strengthen", ids[0]);
 			// the info panel's material cell turns the list to the materials for it
-			Play.Find<AtlierStrengthenInfo>().GetComponentsInChildren<StrengthenCell>().Last().GetComponent<Button>().onClick.Invoke();
+			Play.Find<AtlierStrengthenInfo>().GetComponentsInChildren<StrengthenCell>().Last().GetComponent<Button>().OnPointerClick(null);
 			Engine.Step();
 			Touch("strengthen", ids[1]);
-			Play.At<Button>("strengthen/doButton").onClick.Invoke();
-			Play.Find<AtlierConfirmPopup>().TouchConfirmButton();
+			int shown = int.Parse(Shown("strengthen/buttonLeftText"));
+			Click("strengthen/doButton");
+			Click("strengthen/atlierConfirmPopup/confirmButton");
 			Assert.True(Play.Wait(() => !user.Equipments.ContainsKey(ids[1])));
 			Assert.Equal(new[] { ids[0] }, ((IEnumerable<int>)server.Account().equipments.Keys).ToArray());
+			Assert.Equal(gold - shown, (long)server.Account().user.gold);
 			Assert.Equal((int)server.Account().equipments[ids[0]].strengthen, user.Equipments[ids[0]].strengthen);
 			NoExceptions();
 		}

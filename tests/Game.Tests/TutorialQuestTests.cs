@@ -68,7 +68,8 @@ public class TutorialQuestTests
 			Play.Load("Home", typeof(HomeLogic));
 			Func<AL.NetDictionary<int, LDHandler.QuestInfo>> quests = () => LDHandler.Inst.m_PlayUser.Quests;
 			QuestManager.inst.StartCoroutine(QuestManager.inst.UpdateQuestInfosFromServer());
-			Assert.True(Play.Wait(() => quests().ContainsKey(1001)));
+			// the manager's own list: an answer left from an earlier test's Home may come in these frames too
+			Assert.True(Play.Wait(() => QuestManager.inst.npcQuestListDic.Values.Any(ids => ids.Contains(1001))));
 			Assert.Equal((int)QuestState.start, quests()[1001].status);
 			_Datatable.Quest data = Datatable.Inst.dtQuest[1001];
 
@@ -146,6 +147,26 @@ public class TutorialQuestTests
 			Assert.True(Play.At<Transform>("topUI").gameObject.activeSelf);
 			Play.Load("World", typeof(WorldLogic));
 			Assert.Equal(201, TutorialManager.inst.CurrentTutorialId);
+		}
+	}
+
+	/// After the main tutorial, the first dorm visit plays the skill guide's story; its end records it in
+	/// the server, so the next visit shows none.
+	[Fact]
+	public void DormSkillGuidePlaysOnce()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			Play.Enter("Dorm", typeof(DormLogic));
+			TutorialStory story = Story();
+			Assert.Equal(Datatable.Inst.dtSubTutorial[2].storyEventId, story.storyId);
+			Tap(story);
+			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.subTutorialSeq.Contains(2)));
+			Assert.Contains(2, (System.Collections.Generic.List<int>)server.Account().user.subTutorialSeq);
+
+			Play.Enter("Dorm", typeof(DormLogic));
+			Assert.Null(Story());
 		}
 	}
 }
