@@ -9,7 +9,8 @@
 //   path | Type.field [| label]           the path's object, or its component of the field's type, put in that field
 //                                         of the nearest Type (appended when the field is a list or array; an engine
 //                                         part's property, such as Canvas.worldCamera, is set the same way); for
-//                                         an asset field (Sprite...), a blank asset named as the path's last part
+//                                         an asset field (Sprite...), a blank asset named as the path's last part;
+//                                         for a prefab kept as an Object, the path's object
 //   path | onValueChanged -> Type.Method  the control's event (an InputField unless the object has another control)
 //   path | Type [| label]                 the object carries a component of that type (a part the scene placed)
 //   path | Type.field = none              that field of the nearest Type stays empty (a runtime slot the scene left
@@ -135,7 +136,7 @@ namespace UnityEngine
             var owner = Nearest(go == root ? go : go.transform.parent.gameObject, t, root, prefab) ?? throw new ArgumentException("no " + t.Name);
             var ft = field.FieldType;
             var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && typeof(IList).IsAssignableFrom(ft) ? ft.GetGenericArguments()[0] : ft;
-            object value = none ? null : et == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(et) ? go.transform
+            object value = none ? null : et == typeof(GameObject) || et == typeof(Object) ? go : typeof(Transform).IsAssignableFrom(et) ? go.transform
                 : !typeof(Component).IsAssignableFrom(et) ? Blank(et, go.name) : go.GetComponent(et) ?? Engine.AddComponent(go, et, 0);
             if (value is Button) Label(go, label);
             var old = field.GetValue(owner);
