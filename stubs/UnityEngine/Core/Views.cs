@@ -4,7 +4,7 @@
 // One line a control, '#' starts a comment; a path is under the scene's root (or the prefab copy's root):
 //   path | Type.Method [| label]          a Button (made if missing) whose onClick calls Method on the nearest Type;
 //   path | Type.Method(arg) [| label]     Type.Method(arg) passes that value, as the editor's static argument did;
-//                                         to a method taking a component, (#N) passes the Nth live one (a place in
+//                                         to a method taking a component, (N) passes the Nth live one (a place in
 //                                         the world that a tap through the button's hole reaches)
 //   path | Type.field [| label]           the path's object, or its component of the field's type, put in that field
 //                                         of the nearest Type (appended when the field is a list or array); for
@@ -234,8 +234,8 @@ namespace UnityEngine
         {
             var target = Nearest(go, type, root, prefab);
             var p = target == null || arg is not string s ? null : Engine.FindMethod(target.GetType(), method, 1)?.GetParameters()[0].ParameterType;
-            if (p != null && typeof(Component).IsAssignableFrom(p) && ((string)arg).StartsWith("#"))
-                arg = Object.FindObjectsOfType(p).ElementAtOrDefault(int.Parse(((string)arg).Substring(1)) - 1);
+            if (p != null && typeof(Component).IsAssignableFrom(p))
+                arg = Object.FindObjectsOfType(p).ElementAtOrDefault(int.Parse((string)arg) - 1);
             else if (p != null && p != typeof(string) && p != typeof(object))
                 arg = p.IsEnum ? Enum.Parse(p, (string)arg) : Convert.ChangeType(arg, p, System.Globalization.CultureInfo.InvariantCulture);
             if (target == null || !Engine.CallByName(target, method, arg))
