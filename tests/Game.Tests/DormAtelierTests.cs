@@ -287,4 +287,23 @@ public class DormAtelierTests
 			Assert.Equal(box, (bool)a.useItems.ContainsKey(50101));
 		}
 	}
+
+	/// The server refuses what the screens refuse: a craft short of its materials, a promotion
+	/// short of its books, a party with no member; nothing is taken.
+	[Fact]
+	public void ServerRefusesACraftWithoutMaterialsAPromotionWithoutBooksAndAnEmptyParty()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			server.Give(RewardType.recipe, 40001, 1);
+			var user = LDHandler.Inst.m_PlayUser;
+			Func<ReqObject, NET_ERROR_CODE> error = req => Play.Request(req).errorCode;
+			Assert.Equal(NET_ERROR_CODE.NOT_ENOUGH_MATERIAL, error(ReqObject.Create(REQ_CMDS.makeEquipment).AddParam("recipeId", 40001)));
+			Assert.Equal(NET_ERROR_CODE.NOT_ENOUGH_ITEM, error(ReqObject.Create(REQ_CMDS.promoteCharacter).AddParam("characterId", (int)server.Account().units[user.playerUnitId].setCharacterId)));
+			Assert.Equal(NET_ERROR_CODE.INVALID_PARAMETER, error(ReqObject.Create(REQ_CMDS.updateParty).AddParam("usingPartyIndex", 0).AddParam("partyList", new List<int> { -1, 0, 0, 0, 0, 0 })));
+			Assert.Equal(1, (int)server.Account().recipes[40001].count);
+			Assert.Equal(user.Gold, (long)server.Account().user.gold);
+		}
+	}
 }
