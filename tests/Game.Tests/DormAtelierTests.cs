@@ -265,7 +265,8 @@ public class DormAtelierTests
 	}
 
 	/// A dungeon's clear gives what its DungeonInfoList rows say: the recipes of the clear, a
-	/// monster's materials for each battle won, a box's contents for each box opened.
+	/// monster's drops (materials, a book) for each battle won, a box's contents (a fellow) for
+	/// each box opened.
 	[Fact]
 	public void DungeonClearGivesTheRecipesMaterialsAndBoxOfItsTables()
 	{
@@ -283,8 +284,9 @@ public class DormAtelierTests
 			Assert.Equal(1, (int)a.recipes[40007].count);
 			int battles = ((IDictionary)events["dungeonEvent"]).Values.Cast<IDictionary>().Count(e => e.Contains("monsters"));
 			Assert.True((int)a.materials[30002].count >= battles);
+			Assert.Equal(battles, (int)a.useItems[50101].count);
 			bool box = ((IDictionary)events["dungeonEvent"]).Values.Cast<IDictionary>().Any(e => (string)e["type"] == "box");
-			Assert.Equal(box, (bool)a.useItems.ContainsKey(50101));
+			Assert.Equal(box, ((IEnumerable)a.characters.Values).Cast<dynamic>().Any(c => (int)c.dtCharacterId == 1101));
 		}
 	}
 
