@@ -265,7 +265,8 @@ public class DormAtelierTests
 	}
 
 	/// A dungeon's clear gives what its DungeonInfoList rows say: the recipes of the clear, a
-	/// monster's materials for each battle won, a box's contents for each box opened.
+	/// monster's drops (materials, a book) for each battle won, a box's contents (a fellow) for
+	/// each box opened.
 	[Fact]
 	public void DungeonClearGivesTheRecipesMaterialsAndBoxOfItsTables()
 	{
@@ -283,8 +284,28 @@ public class DormAtelierTests
 			Assert.Equal(1, (int)a.recipes[40007].count);
 			int battles = ((IDictionary)events["dungeonEvent"]).Values.Cast<IDictionary>().Count(e => e.Contains("monsters"));
 			Assert.True((int)a.materials[30002].count >= battles);
+			Assert.Equal(battles, (int)a.useItems[50101].count);
 			bool box = ((IDictionary)events["dungeonEvent"]).Values.Cast<IDictionary>().Any(e => (string)e["type"] == "box");
-			Assert.Equal(box, (bool)a.useItems.ContainsKey(50101));
+			Assert.Equal(box, ((IEnumerable)a.characters.Values).Cast<dynamic>().Any(c => (int)c.dtCharacterId == 1101));
+		}
+	}
+
+	/// The server refuses what the screens refuse: a craft short of its materials, a promotion
+	/// short of its books, a party with no member; nothing is taken.
+	[Fact]
+	public void ServerRefusesACraftWithoutMaterialsAPromotionWithoutBooksAndAnEmptyParty()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			server.Give(RewardType.recipe, 40001, 1);
+			var user = LDHandler.Inst.m_PlayUser;
+			Func<ReqObject, NET_ERROR_CODE> error = req => Play.Request(req).errorCode;
+			Assert.Equal(NET_ERROR_CODE.NOT_ENOUGH_MATERIAL, error(ReqObject.Create(REQ_CMDS.makeEquipment).AddParam("recipeId", 40001)));
+			Assert.Equal(NET_ERROR_CODE.NOT_ENOUGH_ITEM, error(ReqObject.Create(REQ_CMDS.promoteCharacter).AddParam("characterId", (int)server.Account().units[user.playerUnitId].setCharacterId)));
+			Assert.Equal(NET_ERROR_CODE.INVALID_PARAMETER, error(ReqObject.Create(REQ_CMDS.updateParty).AddParam("usingPartyIndex", 0).AddParam("partyList", new List<int> { -1, 0, 0, 0, 0, 0 })));
+			Assert.Equal(1, (int)server.Account().recipes[40001].count);
+			Assert.Equal(user.Gold, (long)server.Account().user.gold);
 		}
 	}
 }
