@@ -406,6 +406,8 @@ namespace GameServer
 			a.user = u;
 			var c = AddCharacter(a, charRow);
 			u.playerUnitId = c.unitId;
+			var equipRow = T.Find("ItemEquip", Setting("InitEquipId", 0));	// a first item in the bag (the tutorial's strengthen takes it)
+			if (equipRow != null) { var e = NewEquipment(a, equipRow); a.equipments[e.id] = e; }
 			int slots = Setting("PartyPositionCountMax", 6);
 			for (int i = 0; i < Setting("PartyCountMax", 3); i++)
 				u.partyList.Add(Enumerable.Range(0, slots).Select(x => x == 0 ? c.unitId : 0).ToList());

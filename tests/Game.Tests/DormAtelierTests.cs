@@ -73,8 +73,9 @@ public class DormAtelierTests
 			Click("dormPartyEdit/equipButton");
 			string hp = Shown("characterInfoBottomBox/stat1ValueText");
 
-			int id = Assert.Single(All<DormEquipInfoCell>()).equip.id;
-			Click("EquipInfoCellPrefab(Clone)/equipButton");
+			var cell = All<DormEquipInfoCell>().Single(c => c.equip.dtItemEquipId == 20001);	// the new user's first item is listed too
+			int id = cell.equip.id;
+			cell.transform.Find("equipButton").GetComponent<Button>().OnPointerClick(null);
 			Assert.True(Play.Wait(() => user.EquipmentsSet.ContainsKey(id)));
 			Assert.Equal(id, (int)server.Account().characters[user.Units[user.playerUnitId].setCharacterId].equipments[2]);
 			Assert.True(int.Parse(Shown("characterInfoBottomBox/stat1ValueText")) > int.Parse(hp));
@@ -190,8 +191,8 @@ public class DormAtelierTests
 			int shown = int.Parse(Shown("craft/buttonLeftText"));
 			Click("craft/doButton");
 			Click("craft/atlierConfirmPopup/confirmButton");
-			Assert.True(Play.Wait(() => user.Equipments.Count == 1));
-			Assert.Equal(recipe.craftItemId, user.Equipments.Values.Single().dtItemEquipId);
+			Assert.True(Play.Wait(() => user.Equipments.Count == 2));	// the new user's first item and the made one
+			Assert.Contains(recipe.craftItemId, user.Equipments.Values.Select(e => e.dtItemEquipId));
 			Assert.Equal((int)(recipe.gold * Datatable.Inst.dtRecipeBonus[9].goldBonus), shown);
 			Assert.Equal(gold - shown, (long)server.Account().user.gold);
 			Assert.Equal(0, user.Materials[recipe.materialId_0].count);
@@ -214,7 +215,7 @@ public class DormAtelierTests
 			var user = LDHandler.Inst.m_PlayUser;
 			long gold = user.Gold;
 			Click("enchantButton");
-			var item = user.Equipments.Values.Single();
+			var item = user.Equipments.Values.Single(e => e.dtItemEquipId == 20001);
 			Touch("enchant", item.id);
 			Click("enchantInfo/enchantGemCell");
 			All<EnchantGemCell>().First(c => c.gemId == 50201).GetComponent<Button>().OnPointerClick(null);
@@ -247,7 +248,7 @@ public class DormAtelierTests
 			var user = LDHandler.Inst.m_PlayUser;
 			long gold = user.Gold;
 			Click("strengthenButton");
-			int[] ids = user.Equipments.Keys.ToArray();
+			int[] ids = user.Equipments.Values.Where(e => e.dtItemEquipId == 20001).Select(e => e.id).ToArray();
 			Touch("strengthen", ids[0]);
 			// the info panel's material cell turns the list to the materials for it
 			Play.Find<AtlierStrengthenInfo>().GetComponentsInChildren<StrengthenCell>().Last().GetComponent<Button>().OnPointerClick(null);
@@ -257,7 +258,8 @@ public class DormAtelierTests
 			Click("strengthen/doButton");
 			Click("strengthen/atlierConfirmPopup/confirmButton");
 			Assert.True(Play.Wait(() => !user.Equipments.ContainsKey(ids[1])));
-			Assert.Equal(new[] { ids[0] }, ((IEnumerable<int>)server.Account().equipments.Keys).ToArray());
+			Assert.DoesNotContain(ids[1], (IEnumerable<int>)server.Account().equipments.Keys);
+			Assert.Contains(ids[0], (IEnumerable<int>)server.Account().equipments.Keys);
 			Assert.Equal(gold - shown, (long)server.Account().user.gold);
 			Assert.Equal((int)server.Account().equipments[ids[0]].strengthen, user.Equipments[ids[0]].strengthen);
 			NoExceptions();
