@@ -169,4 +169,44 @@ public class TutorialQuestTests
 			Assert.Null(Story());
 		}
 	}
+
+	/// The dorm's first tutorial steps go on by the party editor's Equipment (702) and the fitting
+	/// room's Close (703), which then points at the way home (704).
+	[Fact]
+	public void DormStepsGoOnByEquipmentAndClose()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			Play.LoadUserData();
+			TutorialManager.inst.CurrentTutorialId = 602;
+			Play.Load("Dorm", typeof(DormLogic));
+			Tap(Story());
+			Assert.Equal(702, TutorialManager.inst.CurrentTutorialId);
+			Click("dormPartyEdit/equipButton");
+			Assert.Equal(703, TutorialManager.inst.CurrentTutorialId);
+			Click("fitting/closeButton");
+			Assert.Equal(704, TutorialManager.inst.CurrentTutorialId);
+			Assert.True(DormLogic.mThis.homeButtonTutorialPanel.activeSelf);
+		}
+	}
+
+	/// After the tutorial, closing Home's daily login shows the achievement panel of the reward guide,
+	/// whose scene plays the guide's story once.
+	[Fact]
+	public void RewardGuidePointsAtTheAchievementsAfterTheTutorial()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			Play.Enter("Home", typeof(HomeLogic));
+			Assert.True(Play.Wait(() => Play.At<Transform>("loginEventObject").gameObject.activeSelf));
+			Click("loginEventObject/closeButton");
+			Assert.True(Play.Wait(() => HomeLogic.mThis.achievementTutorialPanel.activeSelf));
+			Engine.RegisterScene("Achievement", typeof(AchievementLogic));
+			Click("achievementTutorialPanel/Achievement");
+			Assert.True(Play.Wait(() => Play.Find<TutorialStory>() != null));
+			Assert.Equal(Datatable.Inst.dtSubTutorial[4].storyEventId, Play.Find<TutorialStory>().storyId);
+		}
+	}
 }
