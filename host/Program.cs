@@ -1,7 +1,8 @@
 // The start: registers each scene with its Logic class, loads CI (the splash, which goes on to Title; each scene
 // that loads is printed as `loaded: NAME`) and runs frames, then reads the player's lines from stdin:
-//   click NAME        a tap on the active Button or Toggle whose object name or path is NAME (the rest of
-//                     the line, spaces included); `click NAME #N` taps the Nth of several such (1 is the first)
+//   click NAME        a tap on the active Button or Toggle whose object name or path (or a path's end) is NAME
+//                     (the rest of the line, spaces included, as in `click TileObject (3, 1)/m_MoveableObject`);
+//                     `click NAME #N` taps the Nth of several such (1 is the first)
 //   type NAME TEXT    sets the text of the active InputField, or the value of the Slider, whose name or path is NAME
 //   frames N          runs N frames
 //   screen            prints the scene's name and the text of every active Text
@@ -93,11 +94,11 @@ static class Program
         }
     }
 
-    // The Nth active control of type T (and of kind, when given) whose object name or path is NAME.
+    // The Nth active control of type T (and of kind, when given) whose object name or path, or a path's end, is NAME.
     static T Find<T>(string name, int nth, Func<T, bool> kind = null) where T : Selectable
     {
         return Engine.AllGameObjects
-            .Where(go => go.activeInHierarchy && (go.name == name || Engine.PathOf(go) == name))
+            .Where(go => go.activeInHierarchy && (go.name == name || Engine.PathOf(go) == name || Engine.PathOf(go).EndsWith("/" + name)))
             .Select(go => { T c; go.TryGetComponent(out c); return c; })
             .Where(c => c != null && c.isActiveAndEnabled && (kind == null || kind(c)))
             .Skip(nth - 1).FirstOrDefault();
