@@ -108,6 +108,15 @@ public class TutorialQuestTests
 		Engine.Run(3);
 	}
 
+	/// A new user whose tutorial stands at step id enters the scene, which takes the next step.
+	static void EnterAt(int id, string scene, Type logic)
+	{
+		Play.NewUser();
+		Play.LoadUserData();
+		TutorialManager.inst.CurrentTutorialId = id;
+		Play.Load(scene, logic);
+	}
+
 	/// In World at step 201, the dungeon, its ready button and the partner choice's start each move the
 	/// tutorial on, so the board starts at 301 and shows story 4.
 	[Fact]
@@ -115,11 +124,8 @@ public class TutorialQuestTests
 	{
 		using (new Play.Server())
 		{
-			Play.NewUser();
-			Play.LoadUserData();
-			TutorialManager.inst.CurrentTutorialId = 106;
 			Engine.RegisterScene("Board", typeof(BoardLogic));
-			Play.Load("World", typeof(WorldLogic));
+			EnterAt(106, "World", typeof(WorldLogic));
 			Assert.Equal(201, TutorialManager.inst.CurrentTutorialId);
 			Click("worldMapObj/Dungeon1");
 			Click("worldMapObj/rewardInfoPopup/readyButton");
@@ -177,10 +183,7 @@ public class TutorialQuestTests
 	{
 		using (new Play.Server())
 		{
-			Play.NewUser();
-			Play.LoadUserData();
-			TutorialManager.inst.CurrentTutorialId = 602;
-			Play.Load("Dorm", typeof(DormLogic));
+			EnterAt(602, "Dorm", typeof(DormLogic));
 			Tap(Story());
 			Assert.Equal(702, TutorialManager.inst.CurrentTutorialId);
 			Click("dormPartyEdit/equipButton");
@@ -199,6 +202,7 @@ public class TutorialQuestTests
 		using (new Play.Server())
 		{
 			Play.NewUser();
+			GameDataManager.inst.isCheckedLogin = false;	// the session's first Home asks for the daily login
 			Play.Enter("Home", typeof(HomeLogic));
 			Assert.True(Play.Wait(() => Play.At<Transform>("loginEventObject").gameObject.activeSelf));
 			Click("loginEventObject/closeButton");
