@@ -83,6 +83,14 @@ namespace GameServer
 				var data = m_Data = new D();
 				try { m.Invoke(this, new object[] { r, data }); }
 				catch (TargetInvocationException e) { throw e.InnerException; }
+				// a request's tutorialSeq is the step that the tutorial saves with it (a craft's 9011, a party's 800);
+				// a skill level-up's is a sub-tutorial's id
+				int seq = r.Has("tutorialSeq") ? r.Int("tutorialSeq") : 0;
+				if (seq > 0 && r.a != null && r.a.user != null)
+				{
+					if (cmd != REQ_CMDS.levelupSkill) r.a.user.TutorialSeq = seq;
+					else if (!r.a.user.subTutorialSeq.Contains(seq)) r.a.user.subTutorialSeq.Add(seq);
+				}
 				data["time"] = new D { { "time", Now } };
 				answer["error"] = NET_ERROR_CODE.SUCCESS.ToString();
 				answer["data"] = data;

@@ -213,4 +213,27 @@ public class TutorialQuestTests
 			Assert.Equal(Datatable.Inst.dtSubTutorial[4].storyEventId, Play.Find<TutorialStory>().storyId);
 		}
 	}
+
+	/// A craft made in the tutorial saves its step (tutorialSeq 9011) in the server; a login there goes
+	/// on at Home by story 300 and the atelier panel, past the craft (1107).
+	[Fact]
+	public void CraftsSavedStepGoesOnAtHomeToTheAtelier()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			server.Give(RewardType.recipe, 40001, 1);
+			server.Give(RewardType.material, 30001, 1);
+			server.Give(RewardType.material, 30002, 1);
+			Play.Send(ReqObject.Create(REQ_CMDS.makeEquipment).AddParam("recipeId", 40001).AddParam("tutorialSeq", 9011));
+			Play.LoadUserData();
+			GameDataManager.inst.InitManagerInit();
+			Play.Load("Home", typeof(HomeLogic));
+			TutorialStory story = Story();
+			Assert.Equal(300, story.storyId);
+			Tap(story);
+			Assert.True(HomeLogic.mThis.atelierTutorialPanel.activeSelf);
+			Assert.Equal(1107, TutorialManager.inst.CurrentTutorialId);
+		}
+	}
 }
