@@ -54,7 +54,7 @@ namespace GameServer
 			}
 			int level = Math.Max(1, dungeon.I("level")) * Math.Max(1, dungeon.I("no"));
 			// "value": gold and heal amounts, boxes and materials counts, a trap's damage (added to HP)
-			var values = new Dictionary<DgEvent, int> { { DgEvent.gold, 50 * level }, { DgEvent.material, 1 }, { DgEvent.box, 1 }, { DgEvent.heal, 20 * level }, { DgEvent.trap, -10 * level } };
+			var values = new Dictionary<DgEvent, int> { { DgEvent.gold, 50 * level }, { DgEvent.material, 1 }, { DgEvent.box, 1 }, { DgEvent.heal, 20 * level }, { DgEvent.trap, -5 * level } };
 			var board = new D();
 			for (int i = 0; i < placed.Count; i++)
 			{
