@@ -51,13 +51,13 @@ public class HomeLogic : SceneLogic<HomeLogic>
 			GameDataManager.inst.letterBox.SetData(foregroundCanvas, this);
 		}
 
+		int tutoId = TutorialManager.inst.CurrentTutorialId;
 		if (TutorialManager.inst.isClearTutorial)
 		{
 			InitUI();
 		}
 		else
 		{
-			int tutoId = TutorialManager.inst.CurrentTutorialId;
 			// Ids above 9000 take the tutorial exit path instead of the step switch below.
 			if (tutoId > 9000)
 			{
@@ -108,9 +108,9 @@ public class HomeLogic : SceneLogic<HomeLogic>
 			}
 		}
 
-		// The top UI stays hidden through tutorial id 106 and is shown from 107 on, even while the
-		// tutorial is still running.
-		if (TutorialManager.inst.CurrentTutorialId > 106 || LDHandler.Inst.m_PlayUser.TutorialSeq > 106)
+		// The top UI stays hidden through tutorial id 106 and is shown from 107 on (the id Home started
+		// at, before going back to a Home panel), even while the tutorial is still running.
+		if (TutorialManager.inst.CurrentTutorialId > 106 || tutoId > 106)
 		{
 			topUI.gameObject.SetActive(true);
 		}
