@@ -155,6 +155,7 @@ public class HomeLogic : SceneLogic<HomeLogic>
 		// The quest list comes with Home (caller "home"); a user made in this session has no quest manager yet.
 		if (QuestManager.inst == null)
 			new GameObject("QuestManager", typeof(QuestManager));
+		QuestManager.inst.questNpcActorPrefabDic.Clear(); // the givers placed in an earlier Home went with it
 		StartCoroutine(QuestManager.inst.UpdateQuestInfosFromServer());
 	}
 

@@ -217,7 +217,7 @@ public class HomePopupTests
 	}
 
 	/// The quest list comes with Home: the giver stands there; tapped, the quest shows and its close accepts it;
-	/// once its dungeon is cleared, the giver's quest pays and the next quest comes.
+	/// once its dungeon is cleared, the giver's quest pays and the next quest comes; a later Home has the giver too.
 	[Fact]
 	public void QuestFromHomesGiverIsAcceptedAndRewarded()
 	{
@@ -244,6 +244,9 @@ public class HomePopupTests
 			Tap(Shown<RewardPopupScroll>(), "CloseButton");
 			Assert.True(Play.Wait(() => Shown<RewardPopupScroll>() == null));
 			Assert.True(quests.ContainsKey(int.Parse(data.nextQuest)));
+
+			Play.Enter("Home", typeof(HomeLogic)); // back to Home: its giver stands there again
+			Assert.True(Play.Wait(() => Shown<QuestCharActorPrefab>() != null));
 		}
 	}
 
