@@ -1637,6 +1637,7 @@ public partial class BoardLogic : SceneLogic<BoardLogic>
     public void EnterBattle( PropProperty _Prop)
     {
         BoardManager.inst.ReadyToBattle();
+        BoardManager.inst.OnPlayerCollisionProp(_Prop);
         BattleManager.inst.BattlePropProperty = _Prop;
         Sounds.se_dungeon_battleEnter();
         ToBattle(_Prop.propObject.GetTransform().position);
