@@ -39,6 +39,7 @@ public class DormAtelierTests
 		{
 			Play.NewUser();
 			server.Give(RewardType.fellow, 1101, 1);
+			BuiltInStringTable.Instance.Load(); // as the title does
 			Play.Enter("Dorm", typeof(DormLogic));
 			var user = LDHandler.Inst.m_PlayUser;
 			Click("dormPartyEdit/changePositionButton");
@@ -48,7 +49,8 @@ public class DormAtelierTests
 			Assert.Equal(new[] { -1, 0, user.playerUnitId, 0, 0, 0 }, server.Account().user.partyList[user.usingPartyIndex]);
 
 			Click("dormPartyEdit/partyOffButton");
-			Assert.True(Play.Wait(() => !LoadingManager.inst.IsShowingLoading()));
+			Assert.True(Play.Wait(() => Play.Find<AlertView>() != null));	// the server's refusal
+			Click("OkButton");
 			Assert.Equal(new[] { -1, 0, user.playerUnitId, 0, 0, 0 }, server.Account().user.partyList[user.usingPartyIndex]);
 			Assert.Equal(name, Shown("partyCell2/nameText"));
 
