@@ -459,21 +459,29 @@ public class SocialShopTests
 		using (new Play.Server())
 		{
 			Play.NewUser();
+			RuntimePlatform platform = Application.platform;
 			Application.platform = RuntimePlatform.Android;
-			OpenShopPage("tapButtons/crystalsPage");
-			_Datatable.Goods goods = Datatable.Inst.dtGoods[int.Parse(Datatable.Inst.dtShop[(int)ShopType.crystal].size1GoodsIds.Split(',')[0])];
-			ShopSingleCell cell = ShopCell(goods.goodsId);
-			Assert.Equal("???", cell.transform.Find("priceText").GetComponent<Text>().text);
-			LDHandler.User me = LDHandler.Inst.m_PlayUser;
-			int crystals = me.Crystal;
-			string failed = null;
-			Application.logMessageReceived += (message, trace, type) => { if (message.StartsWith("Product Purchase Failed")) failed = message; };
+			try
+			{
+				OpenShopPage("tapButtons/crystalsPage");
+				_Datatable.Goods goods = Datatable.Inst.dtGoods[int.Parse(Datatable.Inst.dtShop[(int)ShopType.crystal].size1GoodsIds.Split(',')[0])];
+				ShopSingleCell cell = ShopCell(goods.goodsId);
+				Assert.Equal("???", cell.transform.Find("priceText").GetComponent<Text>().text);
+				LDHandler.User me = LDHandler.Inst.m_PlayUser;
+				int crystals = me.Crystal;
+				string failed = null;
+				Application.logMessageReceived += (message, trace, type) => { if (message.StartsWith("Product Purchase Failed")) failed = message; };
 
-			cell.transform.Find("thisButton").GetComponent<Button>().OnPointerClick(null);
-			Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
-			Assert.True(Play.Wait(() => failed != null));
-			Assert.Equal(crystals, me.Crystal);
-			Assert.False(PlayerPrefs.HasKey("BuyInfo"));
+				cell.transform.Find("thisButton").GetComponent<Button>().OnPointerClick(null);
+				Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
+				Assert.True(Play.Wait(() => failed != null));
+				Assert.Equal(crystals, me.Crystal);
+				Assert.False(PlayerPrefs.HasKey("BuyInfo"));
+			}
+			finally
+			{
+				Application.platform = platform;
+			}
 		}
 	}
 }
