@@ -73,7 +73,7 @@ public class HomePopupTests
 			attendance.receivedAt = DateTimeOffset.UtcNow.AddDays(-1).ToUnixTimeMilliseconds();
 			System.Collections.IDictionary postals = null;
 			Play.Send(ReqObject.Create(REQ_CMDS.dailyLogin), recv => postals = recv.GetData(RES_CMDS.PostalList));
-			var row = Datatable.Inst.dtAttendanceReward[DateTime.UtcNow.Month * 100 + 7];
+			var row = Datatable.Inst.dtAttendanceReward.Values.First(r => r.day == 7);
 			var rewards = postals.Values.Cast<System.Collections.IDictionary>()
 				.SelectMany(p => ((System.Collections.IList)AL.Util.JsonDecode(Convert.ToString(p["rewardId"]))).Cast<System.Collections.IDictionary>());
 			Assert.Equal(row.rewardName, "Crystal x" + Convert.ToInt32(rewards.Single(r => Convert.ToInt32(r["type"]) == (int)RewardType.crystal)["value"]));

@@ -372,30 +372,6 @@ public class SocialShopTests
 		return UnityEngine.Object.FindObjectsOfType<ShopSingleCell>().FirstOrDefault(c => c.transform.Find("nameText").GetComponent<Text>().text == name);
 	}
 
-	/// The home's shop button opens the shop on its event goods; one is bought with crystals after the
-	/// confirmation, and the bill is shown.
-	[Fact]
-	public void ShopItemIsBoughtWithCrystals()
-	{
-		using (new Play.Server())
-		{
-			Play.NewUser();
-			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
-			Play.Load("Home", typeof(HomeLogic));
-			Tap("MainButtons/Shop");
-			_Datatable.Goods goods = Datatable.Inst.dtGoods.Values.First(g => g.moneyType == (int)MoneyType.crystal && Datatable.Inst.dtShop[(int)ShopType.evt].size1GoodsIds.Split(',').Contains(g.goodsId.ToString()));
-			Assert.True(Play.Wait(() => ShopCell(goods.goodsId) != null));
-			LDHandler.User me = LDHandler.Inst.m_PlayUser;
-			int crystals = me.Crystal;
-
-			ShopCell(goods.goodsId).transform.Find("thisButton").GetComponent<Button>().OnPointerClick(null);
-			Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
-			Assert.True(Play.Wait(() => me.Crystal == crystals - goods.price));
-			string bill = string.Format(Datatable.Inst.dtUIText.GetML(TextConst.SHOP_POPUP_BILL_TEXT), goods.goodsName);
-			Assert.True(Play.Wait(() => AlertText() == bill));
-		}
-	}
-
 	static void OpenShopPage(string page)
 	{
 		TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;

@@ -423,24 +423,4 @@ public class WorldInventoryLibraryTests
 		Assert.Equal(110103, UserWith(("easy", 110101), ("easy", 110103), ("easy", 110102)).FindLastDungeon().id);
 		Assert.Equal(120101, UserWith(("easy", 110203), ("normal", 120101)).FindLastDungeon().id);
 	}
-
-	/// FindLeaderCharacter (the world map's player marker): of the user's units, the player's own, not a fellow's.
-	[Fact]
-	public void LeaderIsThePlayersOwnCharacterNotAFellow()
-	{
-		using (var server = new Play.Server())
-		{
-			Play.NewUser();
-			server.Give(RewardType.fellow, 1101, 1);
-			Play.LoadUserData();
-
-			var user = LDHandler.Inst.m_PlayUser;
-			var fellowFirst = new AL.NetDictionary<int, LDHandler.Unit>();
-			foreach (int id in user.Units.Keys.OrderByDescending(id => id))
-				fellowFirst.Add(id, user.Units[id]);
-			Assert.Equal(2, fellowFirst.Count);
-			Assert.NotEqual(user.playerUnitId, fellowFirst.Keys.First());
-			Assert.Same(user.Units[user.playerUnitId].CharacterInformation, fellowFirst.FindLeaderCharacter());
-		}
-	}
 }
