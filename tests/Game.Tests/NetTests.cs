@@ -9,8 +9,9 @@ using Xunit;
 [Collection("engine")]
 public class NetTests
 {
+	/// The ID and a wrong passcode typed into Title's login popup show the login alert; the right one logs in to Home.
 	[Fact]
-	public void AWrongPasscodeTypedIntoTheLoginPopupShowsTheLoginAlert()
+	public void TheLoginPopupRefusesAWrongPasscodeAndTakesTheRightOneToHome()
 	{
 		Engine.Reset();
 		var global = Global.Inst;
@@ -18,15 +19,21 @@ public class NetTests
 		{
 			IDictionary account = Play.SignUp();
 			System.IO.File.Delete(AL.PersistentStore.GetPath("UserLoginData.json")); // a device that has never logged in
+			Engine.RegisterScene("Home", typeof(HomeLogic));
 			Play.Load("Title", typeof(TitleLogic));
 			Assert.True(Play.Wait(() => Play.At<Button>("deviceLoginPopup/LoginButton").isActiveAndEnabled));
 
-			Play.At<InputField>("deviceLoginPopup/idInputField").text = Convert.ToString(account["uidUser"]);
+			// the popup takes the ID that the game shows, which it turns back into the account's uid
+			Play.At<InputField>("deviceLoginPopup/idInputField").text = LDHandler.ConvertUIDUser(Convert.ToInt64(account["uidUser"])).ToString();
 			Play.At<InputField>("deviceLoginPopup/pwInputField").text = account["passcode"] + "9";
 			Play.At<Button>("deviceLoginPopup/LoginButton").OnPointerClick(null);
-
 			Assert.True(Play.Wait(() => Texts().Contains("Login failed")));
+			Assert.Contains("Dont match passcode.", Texts());
 			Assert.Equal("Title", Engine.CurrentSceneName);
+
+			Play.At<InputField>("deviceLoginPopup/pwInputField").text = Convert.ToString(account["passcode"]);
+			Play.At<Button>("deviceLoginPopup/LoginButton").OnPointerClick(null);
+			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "Home"));
 		}
 	}
 

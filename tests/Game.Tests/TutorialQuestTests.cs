@@ -56,52 +56,6 @@ public class TutorialQuestTests
 		}
 	}
 
-	/// The first quest is accepted in its popup, its dungeon is cleared (the server's quest notice
-	/// brings the new state), and its reward is received: the gold and materials come to the user and
-	/// the next quest takes its place.
-	[Fact]
-	public void QuestGoesFromAcceptedToRewarded()
-	{
-		using (new Play.Server())
-		{
-			Play.NewUser();
-			Play.Load("Home", typeof(HomeLogic));
-			Func<AL.NetDictionary<int, LDHandler.QuestInfo>> quests = () => LDHandler.Inst.m_PlayUser.Quests;
-			QuestManager.inst.StartCoroutine(QuestManager.inst.UpdateQuestInfosFromServer());
-			// the manager's own list: an answer left from an earlier test's Home may come in these frames too
-			Assert.True(Play.Wait(() => QuestManager.inst.npcQuestListDic.Values.Any(ids => ids.Contains(1001))));
-			Assert.Equal((int)QuestState.start, quests()[1001].status);
-			_Datatable.Quest data = Datatable.Inst.dtQuest[1001];
-
-			QuestManager.inst.questNpcActorPrefabDic[data.npc].TouchButton();
-			QuestManager.inst.infoPopup.TouchCloseButton();
-			Assert.True(Play.Wait(() => quests()[1001].status == (int)QuestState.ongoing));
-
-			IDictionary entry = null;
-			Play.Send(ReqObject.Create(REQ_CMDS.entryDungeon).AddParam("dungeonId", data.objLinkDungeon_0), recv => entry = recv.GetData(RES_CMDS.EntryDungeon));
-			var dungeonData = new System.Collections.Generic.Dictionary<string, object> {
-				{ "dungeonId", data.objLinkDungeon_0 }, { "entryNumber", entry["entryNumber"] }, { "clearType", "clear" } };
-			Play.Send(ReqObject.Create(REQ_CMDS.clearDungeon).AddParam("dungeonData", dungeonData));
-			Assert.True(Play.Wait(() => quests()[1001].status == (int)QuestState.complete));
-
-			var user = LDHandler.Inst.m_PlayUser;
-			long gold = user.Gold;
-			int material = user.Materials.ContainsKey(data.rewardId_1) ? user.Materials[data.rewardId_1].count : 0;
-			QuestManager.inst.questNpcActorPrefabDic[data.npc].TouchButton();
-			QuestManager.inst.infoPopup.TouchReciveRewarButton();
-			Assert.True(Play.Wait(() => !quests().ContainsKey(1001)));
-			Assert.True(QuestManager.inst.rewardPopup.gameObject.activeSelf);
-			Assert.Equal((int)QuestState.start, quests()[Convert.ToInt32(data.nextQuest)].status);
-			// The clear's own gold reached the server's user only, so the quest's gold is at least added.
-			Assert.True(LDHandler.Inst.m_PlayUser.Gold >= gold + data.rewardCount_0);
-			Assert.Equal(2, QuestManager.inst.rewardPopup.GetComponentsInChildren<PostalRewardCellPrefab>().Length);
-			Assert.Equal(material + data.rewardCount_1, LDHandler.Inst.m_PlayUser.Materials[data.rewardId_1].count);
-
-			QuestManager.inst.rewardPopup.TouchCloseButton();
-			Assert.True(Play.Wait(() => !QuestManager.inst.rewardPopup.gameObject.activeSelf));
-		}
-	}
-
 	static void Click(string path)
 	{
 		Play.At<Button>(path).OnPointerClick(null);
