@@ -169,15 +169,6 @@ public class HomePopupTests
 		}
 	}
 
-	/// A dungeon entered and cleared, as the board's end sends it.
-	static void ClearDungeon(int dungeonId)
-	{
-		System.Collections.IDictionary entry = null;
-		Play.Send(ReqObject.Create(REQ_CMDS.entryDungeon).AddParam("dungeonId", dungeonId), recv => entry = recv.GetData(RES_CMDS.EntryDungeon));
-		Play.Send(ReqObject.Create(REQ_CMDS.clearDungeon).AddParam("dungeonData", new Dictionary<string, object> {
-			{ "dungeonId", dungeonId }, { "entryNumber", entry["entryNumber"] }, { "clearType", "clear" } }));
-	}
-
 	static string[] Titles() { return UnityEngine.Object.FindObjectsOfType<AchievementCell>().Where(c => c.gameObject.activeInHierarchy).Select(c => Text(c, "titleText")).ToArray(); }
 
 	/// Each tab of the achievements and of the missions lists its own (the point gauge aims at the first
@@ -197,7 +188,7 @@ public class HomePopupTests
 			{
 				if (tab == "dailyTab")
 				{
-					ClearDungeon(Datatable.Inst.dtQuest[1001].objLinkDungeon_0);
+					Play.ClearDungeon(Datatable.Inst.dtQuest[1001].objLinkDungeon_0);
 					GameDataManager.inst.m_AchievementSceneType = AchievementSceneType.Mission;
 					Play.Enter("Achievement", typeof(AchievementLogic));
 				}
@@ -234,7 +225,7 @@ public class HomePopupTests
 			Assert.True(Play.Wait(() => Shown<QuestInfoPopup>() == null && quests[1001].status == (int)QuestState.ongoing));
 
 			_Datatable.Quest data = Datatable.Inst.dtQuest[1001];
-			ClearDungeon(data.objLinkDungeon_0);
+			Play.ClearDungeon(data.objLinkDungeon_0);
 			Assert.True(Play.Wait(() => quests[1001].status == (int)QuestState.complete));
 
 			giver.OnPointerClick(null);

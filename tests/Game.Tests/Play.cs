@@ -99,6 +99,15 @@ static class Play
 		Send(Login(uid, passcode), recv => LDHandler.Inst.Token = Convert.ToString(recv.GetData(RES_CMDS.login)["token"]));
 	}
 
+	/// <summary>A dungeon entered and cleared, as the board's end sends it.</summary>
+	public static void ClearDungeon(int dungeonId)
+	{
+		IDictionary entry = null;
+		Send(ReqObject.Create(REQ_CMDS.entryDungeon).AddParam("dungeonId", dungeonId), recv => entry = recv.GetData(RES_CMDS.EntryDungeon));
+		Send(ReqObject.Create(REQ_CMDS.clearDungeon).AddParam("dungeonData", new Dictionary<string, object> {
+			{ "dungeonId", dungeonId }, { "entryNumber", entry["entryNumber"] }, { "clearType", "clear" } }));
+	}
+
 	public static void LoadTables()
 	{
 		if (Datatable.Inst.dtDungeon.Count > 0)

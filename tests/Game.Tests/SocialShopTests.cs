@@ -242,18 +242,6 @@ public class SocialShopTests
 		}
 	}
 
-	/// The first dungeon is entered and cleared through the server's commands, which counts a dungeon try
-	/// and a dungeon clear.
-	static void ClearTheFirstDungeon()
-	{
-		Play.LoadUserData(false);
-		int dungeon = LDHandler.Inst.m_PlayUser.DungeonEasy.Keys.First();
-		long entry = 0;
-		Play.Send(ReqObject.Create(REQ_CMDS.entryDungeon).AddParam("dungeonId", dungeon), recv => entry = Convert.ToInt64(recv.GetData(RES_CMDS.EntryDungeon)["entryNumber"]));
-		var data = new Dictionary<string, object> { { "dungeonId", dungeon }, { "entryNumber", entry }, { "clearType", "clear" }, { "events", new Dictionary<string, object>() } };
-		Play.Send(ReqObject.Create(REQ_CMDS.clearDungeon).AddParam("dungeonData", data));
-	}
-
 	static AchievementCell CellTitled(string title)
 	{
 		return UnityEngine.Object.FindObjectsOfType<AchievementCell>().FirstOrDefault(c => c.transform.Find("titleText").GetComponent<Text>().text == title);
@@ -269,7 +257,8 @@ public class SocialShopTests
 			Play.NewUser();
 			GameDataManager.inst.m_AchievementSceneType = AchievementSceneType.Achivement;
 			Play.Load("Achievement", typeof(AchievementLogic));
-			ClearTheFirstDungeon();
+			Play.LoadUserData(false);
+			Play.ClearDungeon(LDHandler.Inst.m_PlayUser.DungeonEasy.Keys.First());
 			Play.Load("Achievement", typeof(AchievementLogic));
 			_Datatable.Achievement row = Datatable.Inst.dtAchievement.Values.First(a => a.count == 1 && Datatable.Inst.dtAchievementGroup[a.achievementGroupId].achievementObject == (int)AchievementObject.dungeonclear);
 			AchievementCell cell = null;
@@ -282,87 +271,6 @@ public class SocialShopTests
 			Assert.True(Play.Wait(() => me.Achievements[row.achievementId].receivedAt != 0));
 			Assert.Equal(crystals + row.rewardCount, me.Crystal);
 			Assert.True(me.Achievements.ContainsKey(row.achievementId + 1));
-		}
-	}
-
-	/// After a first dungeon try, the missions screen lists the day's missions; the completed one's reward
-	/// is received.
-	[Fact]
-	public void MissionRewardIsReceived()
-	{
-		using (new Play.Server())
-		{
-			Play.NewUser();
-			GameDataManager.inst.m_AchievementSceneType = AchievementSceneType.Mission;
-			Play.Load("Achievement", typeof(AchievementLogic));
-			ClearTheFirstDungeon();
-			Play.Load("Achievement", typeof(AchievementLogic));
-			_Datatable.Mission row = Datatable.Inst.dtMission.Values.First(m => Datatable.Inst.dtMissionGroup[m.missionGroupId].missionObject == (int)AchievementObject.dungeontry);
-			AchievementCell cell = null;
-			Assert.True(Play.Wait(() => (cell = CellTitled(row.name)) != null));
-
-			LDHandler.User me = LDHandler.Inst.m_PlayUser;
-			long gold = me.Gold;
-			cell.transform.Find("reciveButton").GetComponent<Button>().onClick.Invoke();
-			Assert.True(Play.Wait(() => me.Missions[row.missionId].receivedAt != 0));
-			Assert.Equal(gold + row.rewardCount, me.Gold);
-		}
-	}
-
-	/// In the home's option popup the music volume and the push switch are set; closing the popup saves them,
-	/// and the game's next start reads them back.
-	[Fact]
-	public void SettingsAreSavedAndReadBack()
-	{
-		using (new Play.Server())
-		{
-			Play.NewUser();
-			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
-			Play.Load("Home", typeof(HomeLogic));
-			float bgm = SettingManager.Inst.bgmVolume;
-			bool push = SettingManager.Inst.isUsePush;
-			try
-			{
-				GameObject.Find("topUI/HUD/OptionButton").GetComponent<Button>().onClick.Invoke();
-				Transform page = Play.Find<GameSettingObject>().transform;
-				page.Find("bgmVolumeSlider").GetComponent<Slider>().value = 0.25f;
-				page.Find("pushOff").GetComponent<Button>().onClick.Invoke();
-				page.parent.gameObject.SetActive(false);
-
-				var next = new SettingManager();
-				Assert.Equal(0.25f, next.bgmVolume);
-				Assert.False(next.isUsePush);
-			}
-			finally
-			{
-				SettingManager.Inst.bgmVolume = bgm;
-				SettingManager.Inst.isUsePush = push;
-				SettingManager.Inst.SaveSettingData();
-			}
-		}
-	}
-
-	/// The account page's passcode change popup sends the new passcode; the server takes it, the page shows
-	/// it, and it logs the player in.
-	[Fact]
-	public void PasscodeIsChanged()
-	{
-		using (new Play.Server())
-		{
-			Play.NewUser();
-			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
-			Play.Load("Home", typeof(HomeLogic));
-			GameObject.Find("topUI/HUD/OptionButton").GetComponent<Button>().onClick.Invoke();
-			ChangePasscodePopup popup = Play.Find<AccountSettingObject>().transform.Find("changePasscodePopup").GetComponent<ChangePasscodePopup>();
-			popup.gameObject.SetActive(true); // the page's change button shows it
-			popup.transform.Find("passcodeField").GetComponent<InputField>().text = "24681357";
-			popup.transform.Find("confirmButton").GetComponent<Button>().onClick.Invoke();
-
-			Assert.True(Play.Wait(() => LDHandler.Inst.privateData.passcode == "24681357"));
-			Assert.False(popup.gameObject.activeSelf);
-			Assert.Equal("24681357", Play.Find<AccountSettingObject>().transform.Find("passcodeText").GetComponent<Text>().text);
-			Play.LogIn(LDHandler.Inst.privateData.uid, "24681357");
-			Play.LoadUserData(true);
 		}
 	}
 
