@@ -196,6 +196,7 @@ public class BoardBattleTests
 				Assert.Single(bossMember.m_MemberActor.GameSkills);
 				Assert.Equal(new HashSet<bool> { false, true }, used);
 				Assert.True(Play.Wait(() => Play.Find<MenuSelect>() != null)); // the board's clear
+				Assert.Equal(0, Engine.ExceptionCount); // no turn is played after the result: the scene hidden stops the battle
 			}
 			finally
 			{

@@ -133,7 +133,10 @@ namespace UnityEngine
                     return p == path || !fromRoot && p.EndsWith("/" + path);
                 });
             }
-            return Engine.AllGameObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            // The scene files' root object, which CameraDirectionManager hides as "Scene", is the root that the
+            // stand-in names after its scene.
+            return Engine.AllGameObjects.FirstOrDefault(g => (g.name == name || name == "Scene" && g.transform.parentTr == null
+                && g.name == Engine.CurrentSceneName) && g.activeInHierarchy);
         }
         public static GameObject FindGameObjectWithTag(string tag) => Engine.AllGameObjects.FirstOrDefault(g => g.tagName == tag && g.activeInHierarchy);
     }
