@@ -110,15 +110,21 @@ public class TutorialQuestTests
 		}
 	}
 
-	/// After the main tutorial, the first dorm visit plays the skill guide's story; its end records it in
-	/// the server, so the next visit shows none.
+	/// After the main tutorial, the first dorm visit shows a new fellow's popup first, if a reward brought
+	/// one, then, once its Close is tapped, plays the skill guide's story; its end records it in the
+	/// server, so the next visit shows none.
 	[Fact]
 	public void DormSkillGuidePlaysOnce()
 	{
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
+			Play.LoadUserData();
+			GameDataManager.inst.newFellowList.Add(LDHandler.Inst.m_PlayUser.Units.Keys.First());
 			Play.Enter("Dorm", typeof(DormLogic));
+			Assert.Null(Story());
+			Click("newFellowAnimation/closeButton");
+			Assert.Empty(GameDataManager.inst.newFellowList);
 			TutorialStory story = Story();
 			Assert.Equal(Datatable.Inst.dtSubTutorial[2].storyEventId, story.storyId);
 			Tap(story);
