@@ -68,14 +68,20 @@ static class Program
                         Console.WriteLine("no active button " + name + (nth > 1 ? " #" + nth : ""));
                     break;
                 case "type":
-                    Selectable target = Find<Selectable>(words.ElementAtOrDefault(1), 1, c => c is InputField || c is Slider);
+                    Selectable target = Find<Selectable>(words.ElementAtOrDefault(1), 1, c => c is InputField || c is Slider || c is Toggle);
                     float value;
                     if (target is InputField)
                         ((InputField)target).text = words.ElementAtOrDefault(2) ?? "";
                     else if (target is Slider && float.TryParse(words.ElementAtOrDefault(2), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                         ((Slider)target).value = value;
+                    else if (target is Toggle)
+                    {
+                        // A player taps a toggle only when it doesn't already show the state wanted (on or off).
+                        if (((Toggle)target).isOn != (words.ElementAtOrDefault(2) == "on"))
+                            ((Toggle)target).OnPointerClick(null);
+                    }
                     else
-                        Console.WriteLine("no active input field or slider " + words.ElementAtOrDefault(1));
+                        Console.WriteLine("no active input field, slider or toggle " + words.ElementAtOrDefault(1));
                     break;
                 case "frames":
                     int n;
