@@ -117,11 +117,12 @@ namespace UnityEngine
                 return;
             }
             var field = FindField(t, name);
+            // the owner of a reference is looked for from the object's parent: a thing seldom holds what points at it
+            Component Owner() => Nearest(go == root ? go : go.transform.parent.gameObject, t, root, prefab) ?? throw new ArgumentException("no " + t.Name);
             var property = field == null ? t.GetProperty(name, AnyInstance) : null;
             if (property != null && typeof(Component).IsAssignableFrom(property.PropertyType))
             {   // an engine part's reference kept in a property (Canvas.worldCamera), set as a field is
-                var holder = Nearest(go.transform.parent.gameObject, t, root, prefab) ?? throw new ArgumentException("no " + t.Name);
-                property.SetValue(holder, go.GetComponent(property.PropertyType) ?? Engine.AddComponent(go, property.PropertyType, 0));
+                property.SetValue(Owner(), go.GetComponent(property.PropertyType) ?? Engine.AddComponent(go, property.PropertyType, 0));
                 return;
             }
             if (field == null)
@@ -132,8 +133,7 @@ namespace UnityEngine
                 Label(go, label);
                 return;
             }
-            // the owner of a reference is looked for from the object's parent: a thing seldom holds what points at it
-            var owner = Nearest(go == root ? go : go.transform.parent.gameObject, t, root, prefab) ?? throw new ArgumentException("no " + t.Name);
+            var owner = Owner();
             var ft = field.FieldType;
             var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && typeof(IList).IsAssignableFrom(ft) ? ft.GetGenericArguments()[0] : ft;
             object value = none ? null : et == typeof(GameObject) || et == typeof(Object) ? go : typeof(Transform).IsAssignableFrom(et) ? go.transform
