@@ -119,8 +119,7 @@ public class TutorialQuestTests
 		using (var server = new Play.Server())
 		{
 			Play.NewUser();
-			Play.LoadUserData();
-			GameDataManager.inst.newFellowList.Add(LDHandler.Inst.m_PlayUser.Units.Keys.First());
+			GameDataManager.inst.newFellowList.Add((int)server.Account().user.playerUnitId);
 			Play.Enter("Dorm", typeof(DormLogic));
 			Assert.Null(Story());
 			Click("newFellowAnimation/closeButton");
