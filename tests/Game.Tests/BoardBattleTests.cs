@@ -117,8 +117,6 @@ public class BoardBattleTests
 
 	const string Map = "worldMapContainerObj/worldMapObj/";
 
-	static void Click(string path) { Play.At<Button>(path).OnPointerClick(null); }
-
 	/// The user, past the tutorial, takes a dungeon of the world map's first area alone (as
 	/// WorldInventoryLibraryTests does): the entry's events become the Board's props.
 	static void EnterBoard(int no)
@@ -126,10 +124,10 @@ public class BoardBattleTests
 		Play.Enter("World", typeof(WorldLogic));
 		Engine.RegisterScene("Board", typeof(BoardLogic));
 		Engine.RegisterScene("Battle", typeof(BattleLogic));
-		Click(Map + "Dungeon" + no);
-		Click(Map + "rewardInfoPopup/normalButton");
-		Click(Map + "dungeonInfoPopup/readyButton");
-		Click(Map + "friendChoicePopup/startButton");
+		Play.Tap(Map + "Dungeon" + no);
+		Play.Tap(Map + "rewardInfoPopup/normalButton");
+		Play.Tap(Map + "dungeonInfoPopup/readyButton");
+		Play.Tap(Map + "friendChoicePopup/startButton");
 		Assert.True(Play.Wait(() => SceneManager.GetActiveScene().name == "Board" && BoardManager.inst.BoardState == BoardState.PLAYER_TURN_BEFORE_DICE));
 	}
 

@@ -10,13 +10,9 @@ using Xunit;
 [Collection("engine")]
 public class HomePopupTests
 {
-	static void Tap(string path) { Play.At<Button>(path).OnPointerClick(null); }
-
 	static void Tap(Component under, string path) { under.transform.Find(path).GetComponent<Button>().OnPointerClick(null); }
 
 	static string Text(Component under, string path) { return under.transform.Find(path).GetComponent<Text>().text; }
-
-	static AlertView Alert() { return UnityEngine.Object.FindObjectsOfType<AlertView>().LastOrDefault(); }
 
 	static T Shown<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy); }
 
@@ -31,7 +27,7 @@ public class HomePopupTests
 		LoginEventObject login = Play.At<LoginEventObject>("loginEventObject");
 		Assert.True(Play.Wait(() => login.gameObject.activeSelf));
 		if (closeLogin)
-			Tap("loginEventObject/closeButton");
+			Play.Tap("loginEventObject/closeButton");
 		return login;
 	}
 
@@ -46,11 +42,11 @@ public class HomePopupTests
 			var today = Datatable.Inst.dtAttendanceReward[int.Parse(LDHandler.Inst.m_PlayUser.Attendance.attendanceRewardId)];
 			for (int day = 1; day <= 7; day++)
 				Assert.Equal(Datatable.Inst.dtAttendanceReward[today.month * 100 + day].rewardName, Text(login, "day" + day + "/nameText"));
-			Tap("loginEventObject/closeButton");
+			Play.Tap("loginEventObject/closeButton");
 			Assert.True(Play.Wait(() => !login.gameObject.activeSelf));
 
 			long gold = LDHandler.Inst.m_PlayUser.Gold;
-			Tap("MainButtons/Mail");
+			Play.Tap("MainButtons/Mail");
 			Assert.True(Play.Wait(() => Shown<PostalCellPrefab>() != null));
 			Tap(Shown<PostalObject>(), "ReceiveAllButton");
 			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.Gold != gold));
@@ -88,7 +84,7 @@ public class HomePopupTests
 		using (new Play.Server())
 		{
 			EnterHome(true);
-			Tap("diceButton");
+			Play.Tap("diceButton");
 			Func<int, DiceUpgradeCellPrefab> cell = id => UnityEngine.Object.FindObjectsOfType<DiceUpgradeCellPrefab>().First(c => c.dtDice.diceId == id);
 			Assert.True(Play.Wait(() => UnityEngine.Object.FindObjectsOfType<DiceUpgradeCellPrefab>().Length == 3));
 			var user = LDHandler.Inst.m_PlayUser;
@@ -108,7 +104,7 @@ public class HomePopupTests
 
 			Assert.True(Datatable.Inst.dtDice[2].price > user.Gold);
 			Tap(cell(2), "buyButton");
-			Assert.Equal(Datatable.Inst.dtUIText.GetML(TextConst.COMMON_POPUP_GOLD_TITLE), Text(Alert(), "titleLabel"));
+			Assert.Equal(Datatable.Inst.dtUIText.GetML(TextConst.COMMON_POPUP_GOLD_TITLE), Text(Play.Alert(), "titleLabel"));
 			Assert.False(user.Dices.ContainsKey(2));
 		}
 	}
@@ -120,11 +116,11 @@ public class HomePopupTests
 		using (new Play.Server())
 		{
 			EnterHome(true);
-			Tap("topUI/HUD/goldButton");
+			Play.Tap("topUI/HUD/goldButton");
 			Assert.True(Play.Wait(() => Shown<ShopObject>() != null));
 			Tap(Shown<ShopObject>(), "CloseButton");
 			Assert.True(Play.Wait(() => Shown<ShopObject>() == null));
-			Tap("topUI/HUD/EnergyButton");
+			Play.Tap("topUI/HUD/EnergyButton");
 			Assert.True(Play.Wait(() => Shown<ShopObject>() != null));
 		}
 	}
@@ -137,29 +133,29 @@ public class HomePopupTests
 		using (new Play.Server())
 		{
 			EnterHome(true);
-			Tap("topUI/HUD/OptionButton");
+			Play.Tap("topUI/HUD/OptionButton");
 			string option = "topUI/HUD/optionPopup/";
 			Play.At<Slider>(option + "gameSetting/bgmVolumeSlider").value = 0.25f;
-			Tap(option + "gameSetting/pushOff");
-			Tap(option + "notiSetting/eventOn");
-			Tap(option + "accountSetting/changePasscodeButton");
+			Play.Tap(option + "gameSetting/pushOff");
+			Play.Tap(option + "notiSetting/eventOn");
+			Play.Tap(option + "accountSetting/changePasscodeButton");
 			Play.At<InputField>(option + "accountSetting/changePasscodePopup/passcodeField").text = "4321";
-			Tap(option + "accountSetting/changePasscodePopup/confirmButton");
+			Play.Tap(option + "accountSetting/changePasscodePopup/confirmButton");
 			Assert.True(Play.Wait(() => LDHandler.Inst.privateData.passcode == "4321"));
 			string old = Text(Play.At<AccountSettingObject>(option + "accountSetting"), "passcodeText") == "4321" ? "0000" : null;
 			Assert.NotNull(old);
 
-			Tap(option + "accountSetting/logoutButton");
-			Tap(option + "accountSetting/accountSettingPopup/uidButton");
+			Play.Tap(option + "accountSetting/logoutButton");
+			Play.Tap(option + "accountSetting/accountSettingPopup/uidButton");
 			string id = LDHandler.ConvertUIDUser(LDHandler.Inst.privateData.uid).ToString();
 			Play.At<InputField>(option + "accountSetting/deviceLoginPopup/idInputField").text = id;
 			Play.At<InputField>(option + "accountSetting/deviceLoginPopup/pwInputField").text = old;
-			Tap(option + "accountSetting/deviceLoginPopup/LoginButton");
-			Assert.True(Play.Wait(() => Alert() != null));
-			Assert.Equal(Datatable.Inst.dtUIText.GetML(TextConst.OPTION_POPUP_LOGINFAIL_TITLE), Text(Alert(), "titleLabel"));
-			Tap(Alert(), "OkButton");
+			Play.Tap(option + "accountSetting/deviceLoginPopup/LoginButton");
+			Assert.True(Play.Wait(() => Play.Alert() != null));
+			Assert.Equal(Datatable.Inst.dtUIText.GetML(TextConst.OPTION_POPUP_LOGINFAIL_TITLE), Text(Play.Alert(), "titleLabel"));
+			Tap(Play.Alert(), "OkButton");
 			Play.At<InputField>(option + "accountSetting/deviceLoginPopup/pwInputField").text = "4321";
-			Tap(option + "accountSetting/deviceLoginPopup/LoginButton");
+			Play.Tap(option + "accountSetting/deviceLoginPopup/LoginButton");
 			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "Home" && HomeLogic.mThis != null && !Play.At<AccountSettingObject>(option + "accountSetting").gameObject.activeInHierarchy));
 
 			var kept = new SettingManager();
@@ -192,12 +188,12 @@ public class HomePopupTests
 					GameDataManager.inst.m_AchievementSceneType = AchievementSceneType.Mission;
 					Play.Enter("Achievement", typeof(AchievementLogic));
 				}
-				Tap((tab.EndsWith("lyTab") ? "missionObject" : "achievementObjects") + "/tapButtons/" + tab);
+				Play.Tap((tab.EndsWith("lyTab") ? "missionObject" : "achievementObjects") + "/tapButtons/" + tab);
 				Assert.True(Play.Wait(() => Titles().Length > 0 && !seen.Contains(Titles()[0])));
 				seen.Add(Titles()[0]);
 			}
 
-			Tap("missionObject/tapButtons/dailyTab");
+			Play.Tap("missionObject/tapButtons/dailyTab");
 			Assert.True(Play.Wait(() => Titles().Length > 0));
 			int crystal = LDHandler.Inst.m_PlayUser.Crystal;
 			long gold = LDHandler.Inst.m_PlayUser.Gold;
@@ -249,7 +245,7 @@ public class HomePopupTests
 		using (new Play.Server())
 		{
 			EnterHome(true);
-			Tap("quickButtons/HelpButton");
+			Play.Tap("quickButtons/HelpButton");
 			HelpPopupObject help = null;
 			Assert.True(Play.Wait(() => (help = Shown<HelpPopupObject>()) != null));
 			Assert.False(help.transform.Find("upButton").gameObject.activeSelf);
@@ -268,7 +264,7 @@ public class HomePopupTests
 		using (new Play.Server())
 		{
 			EnterHome(true);
-			Tap("noticeButton");
+			Play.Tap("noticeButton");
 			NoticeCell cell = null;
 			Assert.True(Play.Wait(() => (cell = Shown<NoticeCell>()) != null));
 			Tap(cell, "thisImage");

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -174,6 +175,12 @@ static class Play
 	public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
 	/// <summary>The object at a path under the scene's root, else the first object whose path ends with it.</summary>
+	/// <summary>A tap on the button at path, as the host's click gives it.</summary>
+	public static void Tap(string path) { At<Button>(path).OnPointerClick(null); }
+
+	/// <summary>The alert shown last.</summary>
+	public static AlertView Alert() { return UnityEngine.Object.FindObjectsOfType<AlertView>().LastOrDefault(); }
+
 	public static T At<T>(string path) where T : Component
 	{
 		Transform under = SceneLogicInfo.current == null ? null : ((Component)SceneLogicInfo.current).transform.Find(path);

@@ -18,11 +18,7 @@ public class SocialShopTests
 
 	static Button CellButton(CommunityCellPrefab cell, int index) { return cell.transform.Find("Button" + index).GetComponent<Button>(); }
 
-	static AlertView Alert() { return UnityEngine.Object.FindObjectsOfType<AlertView>().LastOrDefault(); }
-
-	static string AlertText() { return Alert() == null ? null : Alert().transform.Find("subTitleLabel").GetComponent<Text>().text; }
-
-	static void Tap(string path) { Play.At<Button>(path).OnPointerClick(null); }
+	static string AlertText() { return Play.Alert() == null ? null : Play.Alert().transform.Find("subTitleLabel").GetComponent<Text>().text; }
 
 	static void Tap(CommunityCellPrefab cell, int index) { CellButton(cell, index).OnPointerClick(null); }
 
@@ -51,41 +47,41 @@ public class SocialShopTests
 			string myPasscode = LDHandler.Inst.privateData.passcode;
 
 			Play.Load("Community", typeof(CommunityLogic));
-			Tap("requestButton");
-			Tap("recommendTab");
+			Play.Tap("requestButton");
+			Play.Tap("recommendTab");
 			Assert.True(Play.Wait(() => Cell("Friend") != null));
-			Tap("searchButton");
+			Play.Tap("searchButton");
 			Engine.Run(5);
 			Assert.NotNull(Cell("Friend"));
 			Play.At<InputField>("nameField").text = "Nobody";
-			Tap("searchButton");
+			Play.Tap("searchButton");
 			Assert.True(Play.Wait(() => Cell("Friend") == null));
 			Play.At<InputField>("nameField").text = "frie";
-			Tap("searchButton");
+			Play.Tap("searchButton");
 			Assert.True(Play.Wait(() => Cell("Friend") != null));
 			Tap(Cell("Friend"), 3);
 			Assert.True(Play.Wait(() => Cell("Friend") == null));
 
 			LogInAgain(friendUid, friendPasscode);
-			Tap("requestButton");
+			Play.Tap("requestButton");
 			Assert.True(Play.Wait(() => Cell("Tester") != null));
 			Tap(Cell("Tester"), 4);
 			Assert.True(Play.Wait(() => Cell("Tester") == null));
 
 			LogInAgain(myUid, myPasscode);
-			Tap("requestButton");
-			Tap("recommendTab");
+			Play.Tap("requestButton");
+			Play.Tap("recommendTab");
 			Assert.True(Play.Wait(() => Cell("Friend") != null));
 			Tap(Cell("Friend"), 3);
 			Assert.True(Play.Wait(() => Cell("Friend") == null));
 
 			LogInAgain(friendUid, friendPasscode);
-			Tap("requestButton");
+			Play.Tap("requestButton");
 			Assert.True(Play.Wait(() => Cell("Tester") != null));
 			Tap(Cell("Tester"), 2);
 			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.Friends.ContainsKey(myUid)));
 
-			Tap("listButton");
+			Play.Tap("listButton");
 			Assert.True(Play.Wait(() => Cell("Tester") != null));
 			CommunityCellPrefab cell = Cell("Tester");
 			Tap(cell, 0);
@@ -95,7 +91,7 @@ public class SocialShopTests
 			Assert.Equal(Datatable.Inst.dtUIText.GetML(TextConst.COMMUNITY_BALLOON_LIMIT_GIFT), AlertText());
 
 			Tap(cell, 4);
-			Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
+			Play.Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
 			Assert.True(Play.Wait(() => Cell("Tester") == null));
 			Assert.Empty(LDHandler.Inst.m_PlayUser.Friends);
 		}
@@ -139,7 +135,7 @@ public class SocialShopTests
 			int full = __Datatable.GameSettingEx.Inst.BattleEnergyRegenMax;
 			Assert.Equal(full + "/" + full, Play.At<Text>("commonHUD/energyText").text);
 
-			Tap("historyObject/startButton");
+			Play.Tap("historyObject/startButton");
 			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "Battle"));
 			Assert.Equal(rival, LDHandler.Inst.m_PvpEnemyUser.uidUser);
 			Assert.NotEmpty(LDHandler.Inst.m_PvpEnemyUser.Units);
@@ -164,7 +160,7 @@ public class SocialShopTests
 			Play.NewUser();
 			BuiltInStringTable.Instance.Load();
 			Play.Load("PVP", typeof(PVPLogic));
-			Tap("historyObject/startButton");
+			Play.Tap("historyObject/startButton");
 			string error = BuiltInStringTable.Instance.GetString(NET_ERROR_CODE.NOT_FOUND_USER.ToString());
 			Assert.True(Play.Wait(() => AlertText() == error));
 			Assert.Equal("PVP", Engine.CurrentSceneName);
@@ -184,15 +180,15 @@ public class SocialShopTests
 			Play.Load("PVP", typeof(PVPLogic));
 			LDHandler.User me = LDHandler.Inst.m_PlayUser;
 			int unit = me.pvpParty[0];
-			Tap("historyObject/partyButton");
+			Play.Tap("historyObject/partyButton");
 			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "Dorm"));
 			Assert.True(Play.At<Transform>("dormPartyEdit/pvpPartyObject").gameObject.activeSelf);
 
-			Tap("dormPartyEdit/changePositionButton");
-			Tap("dormPartyEdit/patyPositionChangeButton/slot4");
+			Play.Tap("dormPartyEdit/changePositionButton");
+			Play.Tap("dormPartyEdit/patyPositionChangeButton/slot4");
 			Assert.True(Play.Wait(() => me.pvpParty[4] == unit));
 			Assert.Equal(unit, me.partyList[me.usingPartyIndex][0]);
-			Tap("sceneTitle/backButton");
+			Play.Tap("sceneTitle/backButton");
 			Assert.True(Play.Wait(() => Engine.CurrentSceneName == "PVP"));
 			Assert.Equal(me.nickname, Play.At<Text>("pvpPartyObject/cell4/nameText").text);
 		}
@@ -206,10 +202,10 @@ public class SocialShopTests
 		{
 			Play.NewUser();
 			Play.Load("PVP", typeof(PVPLogic));
-			Tap("historyObject/rewardListButton");
+			Play.Tap("historyObject/rewardListButton");
 			Assert.True(Play.At<PVPRewardListPopup>("historyObject/rewardListPopup").gameObject.activeSelf);
 			Assert.Equal(Datatable.Inst.dtPVPReward.Count, UnityEngine.Object.FindObjectsOfType<PVPRewarCellPrefab>().Length);
-			Tap("historyObject/rewardListPopup/closeButton");
+			Play.Tap("historyObject/rewardListPopup/closeButton");
 			Assert.True(Play.Wait(() => !Play.At<PVPRewardListPopup>("historyObject/rewardListPopup").gameObject.activeSelf));
 		}
 	}
@@ -284,9 +280,9 @@ public class SocialShopTests
 	{
 		TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
 		Play.Load("Home", typeof(HomeLogic));
-		Tap("MainButtons/Shop");
+		Play.Tap("MainButtons/Shop");
 		Assert.True(Play.Wait(() => Play.Find<ShopSingleCell>() != null));
-		Tap(page);
+		Play.Tap(page);
 	}
 
 	/// The shop's pages: each page button lists its Shop row's goods.
@@ -299,7 +295,7 @@ public class SocialShopTests
 			OpenShopPage("tapButtons/keysPage");
 			foreach (var (page, shop) in new[] { ("keysPage", ShopType.key), ("energyPage", ShopType.energy), ("dicePage", ShopType.dice), ("goldPage", ShopType.gold) })
 			{
-				Tap("tapButtons/" + page);
+				Play.Tap("tapButtons/" + page);
 				Assert.NotNull(ShopCell(int.Parse(Datatable.Inst.dtShop[(int)shop].size1GoodsIds.Split(',')[0])));
 			}
 		}
@@ -320,12 +316,12 @@ public class SocialShopTests
 			long gold = me.Gold;
 
 			ShopCell(material.goodsId).transform.Find("thisButton").GetComponent<Button>().OnPointerClick(null);
-			Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
+			Play.Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
 			Assert.True(Play.Wait(() => me.Gold == gold - material.price));
 			Assert.Equal(1, me.Materials[material.materialId].count);
-			Alert().transform.Find("OkButton").GetComponent<Button>().OnPointerClick(null);
+			Play.Alert().transform.Find("OkButton").GetComponent<Button>().OnPointerClick(null);
 
-			Tap("tapButtons/dicePage");
+			Play.Tap("tapButtons/dicePage");
 			_Datatable.Goods dice = Datatable.Inst.dtGoods[int.Parse(Datatable.Inst.dtShop[(int)ShopType.dice].size1GoodsIds.Split(',')[0])];
 			Assert.True(dice.moneyType == (int)MoneyType.gold && dice.price > me.Gold);
 			ShopCell(dice.goodsId).transform.Find("thisButton").GetComponent<Button>().OnPointerClick(null);
@@ -357,7 +353,7 @@ public class SocialShopTests
 				Application.logMessageReceived += (message, trace, type) => { if (message.StartsWith("Product Purchase Failed")) failed = message; };
 
 				cell.transform.Find("thisButton").GetComponent<Button>().OnPointerClick(null);
-				Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
+				Play.Alert().transform.Find("LeftButton").GetComponent<Button>().OnPointerClick(null);
 				Assert.True(Play.Wait(() => failed != null));
 				Assert.Equal(crystals, me.Crystal);
 				Assert.False(PlayerPrefs.HasKey("BuyInfo"));
