@@ -38,6 +38,7 @@ public class InventoryMaterialCell : MonoBehaviour
         // The thumbnail string supplies both the atlas name and the sprite name.
         thumnailImage.sprite = scene.GetSprite(_thumb.GetAtlasName(), _thumb.GetSpriteName());
         countText.text = data.count.ToString();
+        m_ItemNameText.text = data.dtData.itemName;
 
         _cb = cb;
 

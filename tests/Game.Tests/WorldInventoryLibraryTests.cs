@@ -298,6 +298,7 @@ public class WorldInventoryLibraryTests
 		{
 			Play.NewUser();
 			server.Give(RewardType.material, 30001, 3);
+			GameDataManager.inst.isCheckedLogin = true; // no daily login check, whose answer would come to the inventory
 			server.Give(RewardType.fellow, 1101, 1);
 			Play.Enter("Library", typeof(LibraryLogic));
 
@@ -382,26 +383,31 @@ public class WorldInventoryLibraryTests
 		}
 	}
 
-	/// Home's inventory button opens the Inventory scene (this version's inventory holds no lists of
-	/// its own); its header's home button goes back Home.
+	/// Home's inventory button opens the inventory on its equipment page, which lists the user's equipment by
+	/// name; its materials page lists the materials held with their counts.
 	[Fact]
-	public void HomeOpensTheInventoryAndItsHeaderGoesBack()
+	public void HomeInventoryListsTheUsersItems()
 	{
-		using (new Play.Server())
+		using (var server = new Play.Server())
 		{
 			Play.NewUser();
+			server.Give(RewardType.equip, 10004, 1);
+			server.Give(RewardType.material, 30001, 3);
+			GameDataManager.inst.isCheckedLogin = true; // no daily login check, whose answer would come to the inventory
 			Play.Enter("Home", typeof(HomeLogic));
 			Engine.RegisterScene("Inventory", typeof(InventoryLogic));
 
-			Click("MainButtons/Inventory");
+			Play.Tap("MainButtons/Inventory");
 			Engine.Step();
-			Assert.Equal("Inventory", SceneManager.GetActiveScene().name);
-			Assert.Same(InventoryLogic.mThis, SceneLogicInfo.current);
-			Assert.False(Play.At<Transform>("sceneTitle/backButton").gameObject.activeSelf); // no scene to go back to
+			var user = LDHandler.Inst.m_PlayUser;
+			var held = user.Equipments.Values.Concat(user.EquipmentsSet.Values).Select(e => e.dtData.itemName).ToArray();
+			Assert.Equal(2, held.Length);
+			Assert.Equal(held, Play.At<Transform>("inventoryUI/equipment").GetComponentsInChildren<EquipmentItemCell>().Select(c => c.transform.Find("m_ItemNameText").GetComponent<Text>().text));
 
-			Click("sceneTitle/homeButton");
-			Engine.Step();
-			Assert.Equal("Home", SceneManager.GetActiveScene().name);
+			Play.Tap("inventoryUI/tapButtons/materialPage");
+			var cell = Play.At<InventoryMaterialCell>("inventoryUI/materials/InventoryMaterialCell(Clone)");
+			Assert.True(cell.gameObject.activeInHierarchy);
+			Assert.Equal(Datatable.Inst.dtItemMaterial[30001].itemName + " 3", cell.transform.Find("m_ItemNameText").GetComponent<Text>().text + " " + cell.transform.Find("countText").GetComponent<Text>().text);
 			Assert.Equal(0, Engine.ExceptionCount);
 		}
 	}
