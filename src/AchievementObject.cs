@@ -57,5 +57,6 @@ public enum AchievementObject{
 	pvptry,
 	pvpwin,
 	missiondailyallcomplete,
-	missionweeklyallcomplete
+	missionweeklyallcomplete,
+	missionmonthlyallcomplete
 }

@@ -105,6 +105,8 @@ namespace GameServer
 			foreach (var mis in a.missions.Values.ToList())
 			{
 				var type = (MissionType)mis.missionType;
+				var bonus = T.Find("MissionCompleteReward", mis.id); // a tab's gauge starts over with its period
+				if (type == MissionType.clear && bonus != null) type = (MissionType)bonus.I("missionType");
 				if (type == MissionType.clear || type == MissionType.none) continue;
 				if (Period(type, DateTimeOffset.FromUnixTimeMilliseconds(mis.createAt).UtcDateTime) != Period(type, now))
 				{
@@ -187,6 +189,8 @@ namespace GameServer
 			Check(mis.completeAt != 0, NET_ERROR_CODE.NOT_COMPLETE);
 			Check(mis.receivedAt == 0, NET_ERROR_CODE.ALREADY_RECEIVED);
 			mis.receivedAt = Now;
+			AchievementObject all; // a daily, weekly or monthly one counts toward its tab's gauge (Missions 1-3)
+			if (Enum.TryParse("mission" + (MissionType)mis.missionType + "allcomplete", out all)) Progress(r.a, d, all, 0, 1);
 			var row = T.Find("Mission", mis.id);
 			var reward = new D();
 			GrantThumb(r.a, reward, row.S("rewardThumb"), row.I("rewardCount"));

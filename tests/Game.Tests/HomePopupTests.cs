@@ -203,6 +203,31 @@ public class HomePopupTests
 		}
 	}
 
+	/// The day's missions received one by one fill the daily tab's gauge (1/3, 2/3, then done); filled, its
+	/// button pays the bonus that the tab shows.
+	[Fact]
+	public void DailyMissionsReceivedFillTheDailyGaugeWhoseBonusPays()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			foreach (dynamic m in (System.Collections.IEnumerable)server.Account().missions.Values)
+				if ((int)m.missionType == (int)MissionType.daily) m.completeAt = 1L;
+			GameDataManager.inst.m_AchievementSceneType = AchievementSceneType.Mission;
+			Play.Enter("Achievement", typeof(AchievementLogic));
+			var missions = Play.At<MissionObject>("missionObject");
+			Assert.True(Play.Wait(() => Titles().Length == 3));
+			for (int i = 1; i <= 3; i++)
+			{
+				Tap(UnityEngine.Object.FindObjectsOfType<AchievementCell>().First(c => c.gameObject.activeInHierarchy && !c.transform.Find("clearImage").gameObject.activeSelf), "reciveButton");
+				Assert.True(Play.Wait(() => Text(missions, "gaugeBarText") == (i < 3 ? i + "/3" : Datatable.Inst.dtUIText.GetML(TextConst.COMMON_POPUP_COMPLETE))));
+			}
+			int crystal = LDHandler.Inst.m_PlayUser.Crystal;
+			Tap(missions, "reciveButton");
+			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.Crystal == crystal + Datatable.Inst.dtMissionCompleteReward[1].count));
+		}
+	}
+
 	/// The quest list comes with Home: the giver stands there; tapped, the quest shows and its close accepts it;
 	/// once its dungeon is cleared, the giver's quest pays and the next quest comes; a later Home has the giver too.
 	[Fact]
