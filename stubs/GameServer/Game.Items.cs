@@ -238,9 +238,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Feeds an unequipped item to another. The chance is the StrengthenSuccessRate row of the
-		/// level gap between the two; a great success adds two steps, a failure adds the row's
-		/// failBonusRate to the next try.
+		/// Feeds an unequipped item to another, for its strengthenCost times the Strengthen row's cost
+		/// of its level (as the atelier shows it). The chance is the StrengthenSuccessRate row of the
+		/// level gap between the two; a great success (the Strengthen row's rateGreat of the successes) adds two
+		/// steps, a failure adds the row's failBonusRate to the next try. The new level's Strengthen
+		/// row's value is the item's multiple.
 		/// </summary>
 		void strengthenEquipment(Req r, D d)
 		{
@@ -251,18 +253,19 @@ namespace GameServer
 			Check(baseItem.strengthen < Setting("ItemStrengthenMax", 10), NET_ERROR_CODE.MAX_LEVEL);
 			var baseRow = T.Find("ItemEquip", baseItem.dtItemEquipId);
 			var materialRow = T.Find("ItemEquip", material.dtItemEquipId);
-			Spend(u, MoneyType.gold, baseRow == null ? 0 : baseRow.I("strengthenCost"));
+			var level = T.Find("Strengthen", baseItem.strengthen);
+			Spend(u, MoneyType.gold, baseRow == null ? 0 : (int)((float)baseRow.I("strengthenCost") * level.D("cost")));
 			int gap = (baseRow == null ? 0 : baseRow.I("level")) - (materialRow == null ? 0 : materialRow.I("level"));
 			var rate = T["StrengthenSuccessRate"].OrderBy(x => Math.Abs(x.I("rankGap") - gap)).FirstOrDefault();
 			double chance = (rate == null ? 0.5 : rate.D("successRate")) + baseItem.strengthenBonus;
 			double roll = m_Random.NextDouble();
-			string result = roll < chance * 0.2 ? "great" : roll < chance ? "success" : "fail";
+			string result = roll < chance * level.D("rateGreat") ? "great" : roll < chance ? "success" : "fail";
 			if (result == "fail") baseItem.strengthenBonus += rate == null ? 0.1 : rate.D("failBonusRate");
 			else
 			{
 				baseItem.strengthen = Math.Min(Setting("ItemStrengthenMax", 10), baseItem.strengthen + (result == "great" ? 2 : 1));
 				baseItem.strengthenBonus = 0;
-				baseItem.multiple = 1 + 0.1f * baseItem.strengthen;
+				baseItem.multiple = (float)T.Find("Strengthen", baseItem.strengthen).D("value");
 			}
 			r.a.equipments.Remove(material.id);
 			Progress(r.a, d, AchievementObject.strengthentry, baseItem.dtItemEquipId, 1);

@@ -237,8 +237,9 @@ public class DormAtelierTests
 		}
 	}
 
-	/// The strengthen tab feeds a second item to the first for the base item's strengthen cost; the
-	/// server uses up the material item and answers the base item's new state.
+	/// The strengthen tab feeds a second item to a +2 one for the cost it shows (the base item's strengthen cost
+	/// times the Strengthen row's of +2); the server uses up the material item and answers the base item's new
+	/// state, its multiple the Strengthen row's value of its level, as the other screens show it.
 	[Fact]
 	public void AtelierStrengthensAnItemWithAnother()
 	{
@@ -246,6 +247,8 @@ public class DormAtelierTests
 		{
 			Play.NewUser();
 			server.Give(RewardType.equip, 20001, 2);
+			foreach (dynamic e in (IEnumerable)server.Account().equipments.Values)
+				if ((int)e.dtItemEquipId == 20001) { e.strengthen = 2; e.multiple = (float)Datatable.Inst.dtStrengthen[2].value; }
 			Play.Enter("Atelier", typeof(AtelierLogic));
 			var user = LDHandler.Inst.m_PlayUser;
 			long gold = user.Gold;
@@ -264,6 +267,7 @@ public class DormAtelierTests
 			Assert.Contains(ids[0], (IEnumerable<int>)server.Account().equipments.Keys);
 			Assert.Equal(gold - shown, (long)server.Account().user.gold);
 			Assert.Equal((int)server.Account().equipments[ids[0]].strengthen, user.Equipments[ids[0]].strengthen);
+			Assert.Equal((float)Datatable.Inst.dtStrengthen[user.Equipments[ids[0]].strengthen].value, user.Equipments[ids[0]].multiple);
 			NoExceptions();
 		}
 	}
