@@ -302,13 +302,17 @@ namespace GameServer
 		#endregion
 
 		#region mail
-		/// <summary>A mail holding rewards (its rewardId: the JSON list of {type, id, value}), kept 30 days.</summary>
-		void SendMail(Account a, string from, List<D> rewards, string thumb, string title)
+		/// <summary>
+		/// A mail holding rewards (its rewardId: the JSON list of {type, id, value}), kept 30 days. It comes from
+		/// Relena, the guild's errand-giver at Home (NPCData.name), and says its row's mailText (of the text table).
+		/// </summary>
+		void SendMail(Account a, string table, object key, List<D> rewards, string thumb)
 		{
+			string from = T.Find("ML_en", "NPCData.name.Relena")?.S("Text"), title = T.Find("ML_en", table + ".mailText." + key)?.S("Text");
 			var p = new Postal
 			{
 				uuid = Guid.NewGuid().ToString("N"), uidUser = a.uid, startAt = Now, createAt = Now, finishAt = Now + 30L * 24 * 3600 * 1000,
-				rewardId = Json.Write(rewards), rewardThumbnail = thumb, rewardMessage = title, message = title, senderName = from, postalType = 1, fromId = from, senderUid = "0",
+				rewardId = Json.Write(rewards), rewardThumbnail = thumb, rewardMessage = title, message = title, senderName = from, postalType = 1, fromId = table, senderUid = "0",
 			};
 			a.postals[p.uuid] = p;
 		}

@@ -151,7 +151,7 @@ namespace GameServer
 			foreach (var row in T["PlayerEXP"])
 				if (row.I("totalExp") <= u.totalExp) level = Math.Max(level, row.I("level"));
 			foreach (var row in T["PlayerLevelReward"].Where(x => x.I("level") > u.level && x.I("level") <= level))
-				SendMail(a, "level", RewardItems(row.S("rewardId")), row.S("mailThumb"), "level " + row.S("level"));
+				SendMail(a, "PlayerLevelReward", row.S("level"), RewardItems(row.S("rewardId")), row.S("mailThumb"));
 			u.level = level;
 			Progress(a, m_Data, AchievementObject.userlevel, 0, level, true);
 		}
@@ -481,7 +481,7 @@ namespace GameServer
 					var type = ThumbType(row.S("rewardThumb"));
 					string name = T.Find("ML_en", "AttendanceReward.rewardName." + rewardId)?.S("Text") ?? "";
 					var items = new List<D> { new D { { "type", (int)type }, { "id", 0 }, { "value", int.Parse("0" + name.Substring(name.LastIndexOf('x') + 1)) } } };
-					SendMail(r.a, "attendance", items, row.S("mailThumb"), "attendance " + day);
+					SendMail(r.a, "AttendanceReward", rewardId, items, row.S("mailThumb"));
 					Progress(r.a, d, AchievementObject.gamevisit, 0, 1);
 				}
 			}

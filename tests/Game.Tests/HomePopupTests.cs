@@ -31,8 +31,8 @@ public class HomePopupTests
 		return login;
 	}
 
-	/// The login popup lists the month's seven days and closes; the day's mail holds what the day's row names,
-	/// and received, it comes to the header's gold; a line notice of the server shows.
+	/// The login popup lists the month's seven days and closes; the day's mail, from Relena with its row's text,
+	/// holds what the day's row names, and received, it comes to the header's gold; a line notice of the server shows.
 	[Fact]
 	public void DailyLoginShowsItsDaysClosesAndItsMailPays()
 	{
@@ -48,6 +48,8 @@ public class HomePopupTests
 			long gold = LDHandler.Inst.m_PlayUser.Gold;
 			Play.Tap("MainButtons/Mail");
 			Assert.True(Play.Wait(() => Shown<PostalCellPrefab>() != null));
+			Assert.Equal(Datatable.Inst.dtNPCData["Relena"].name, Text(Shown<PostalCellPrefab>(), "senderText"));
+			Assert.Equal(today.mailText, Text(Shown<PostalCellPrefab>(), "messageText"));
 			Tap(Shown<PostalObject>(), "ReceiveAllButton");
 			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.Gold != gold));
 			Assert.Equal(today.rewardName, "Gold x" + (LDHandler.Inst.m_PlayUser.Gold - gold));
