@@ -105,6 +105,8 @@ namespace GameServer
 			foreach (var mis in a.missions.Values.ToList())
 			{
 				var type = (MissionType)mis.missionType;
+				var bonus = T.Find("MissionCompleteReward", mis.id); // a tab's gauge starts over with its period
+				if (type == MissionType.clear && bonus != null) type = (MissionType)bonus.I("missionType");
 				if (type == MissionType.clear || type == MissionType.none) continue;
 				if (Period(type, DateTimeOffset.FromUnixTimeMilliseconds(mis.createAt).UtcDateTime) != Period(type, now))
 				{
@@ -187,6 +189,8 @@ namespace GameServer
 			Check(mis.completeAt != 0, NET_ERROR_CODE.NOT_COMPLETE);
 			Check(mis.receivedAt == 0, NET_ERROR_CODE.ALREADY_RECEIVED);
 			mis.receivedAt = Now;
+			AchievementObject all; // a daily, weekly or monthly one counts toward its tab's gauge (Missions 1-3)
+			if (Enum.TryParse("mission" + (MissionType)mis.missionType + "allcomplete", out all)) Progress(r.a, d, all, 0, 1);
 			var row = T.Find("Mission", mis.id);
 			var reward = new D();
 			GrantThumb(r.a, reward, row.S("rewardThumb"), row.I("rewardCount"));
@@ -298,13 +302,17 @@ namespace GameServer
 		#endregion
 
 		#region mail
-		/// <summary>A mail holding rewards (its rewardId: the JSON list of {type, id, value}), kept 30 days.</summary>
-		void SendMail(Account a, string from, List<D> rewards, string thumb, string title)
+		/// <summary>
+		/// A mail holding rewards (its rewardId: the JSON list of {type, id, value}), kept 30 days. It comes from
+		/// Relena, the guild's errand-giver at Home (NPCData.name), and says its row's mailText (of the text table).
+		/// </summary>
+		void SendMail(Account a, string table, object key, List<D> rewards, string thumb)
 		{
+			string from = T.Find("ML_en", "NPCData.name.Relena")?.S("Text"), title = T.Find("ML_en", table + ".mailText." + key)?.S("Text");
 			var p = new Postal
 			{
 				uuid = Guid.NewGuid().ToString("N"), uidUser = a.uid, startAt = Now, createAt = Now, finishAt = Now + 30L * 24 * 3600 * 1000,
-				rewardId = Json.Write(rewards), rewardThumbnail = thumb, rewardMessage = title, message = title, senderName = from, postalType = 1, fromId = from, senderUid = "0",
+				rewardId = Json.Write(rewards), rewardThumbnail = thumb, rewardMessage = title, message = title, senderName = from, postalType = 1, fromId = table, senderUid = "0",
 			};
 			a.postals[p.uuid] = p;
 		}

@@ -31,8 +31,8 @@ public class HomePopupTests
 		return login;
 	}
 
-	/// The login popup lists the month's seven days and closes; the day's mail holds what the day's row names,
-	/// and received, it comes to the header's gold; a line notice of the server shows.
+	/// The login popup lists the month's seven days and closes; the day's mail, from Relena with its row's text,
+	/// holds what the day's row names, and received, it comes to the header's gold; a line notice of the server shows.
 	[Fact]
 	public void DailyLoginShowsItsDaysClosesAndItsMailPays()
 	{
@@ -48,6 +48,8 @@ public class HomePopupTests
 			long gold = LDHandler.Inst.m_PlayUser.Gold;
 			Play.Tap("MainButtons/Mail");
 			Assert.True(Play.Wait(() => Shown<PostalCellPrefab>() != null));
+			Assert.Equal(Datatable.Inst.dtNPCData["Relena"].name, Text(Shown<PostalCellPrefab>(), "senderText"));
+			Assert.Equal(today.mailText, Text(Shown<PostalCellPrefab>(), "messageText"));
 			Tap(Shown<PostalObject>(), "ReceiveAllButton");
 			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.Gold != gold));
 			Assert.Equal(today.rewardName, "Gold x" + (LDHandler.Inst.m_PlayUser.Gold - gold));
@@ -200,6 +202,31 @@ public class HomePopupTests
 			AchievementCell done = UnityEngine.Object.FindObjectsOfType<AchievementCell>().First(c => c.gameObject.activeInHierarchy && c.transform.Find("reciveButton").GetComponent<Button>().interactable);
 			Tap(done, "reciveButton");
 			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.Crystal != crystal || LDHandler.Inst.m_PlayUser.Gold != gold));
+		}
+	}
+
+	/// The day's missions received one by one fill the daily tab's gauge (1/3, 2/3, then done); filled, its
+	/// button pays the bonus that the tab shows.
+	[Fact]
+	public void DailyMissionsReceivedFillTheDailyGaugeWhoseBonusPays()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			foreach (dynamic m in (System.Collections.IEnumerable)server.Account().missions.Values)
+				if ((int)m.missionType == (int)MissionType.daily) m.completeAt = 1L;
+			GameDataManager.inst.m_AchievementSceneType = AchievementSceneType.Mission;
+			Play.Enter("Achievement", typeof(AchievementLogic));
+			var missions = Play.At<MissionObject>("missionObject");
+			Assert.True(Play.Wait(() => Titles().Length == 3));
+			for (int i = 1; i <= 3; i++)
+			{
+				Tap(UnityEngine.Object.FindObjectsOfType<AchievementCell>().First(c => c.gameObject.activeInHierarchy && !c.transform.Find("clearImage").gameObject.activeSelf), "reciveButton");
+				Assert.True(Play.Wait(() => Text(missions, "gaugeBarText") == (i < 3 ? i + "/3" : Datatable.Inst.dtUIText.GetML(TextConst.COMMON_POPUP_COMPLETE))));
+			}
+			int crystal = LDHandler.Inst.m_PlayUser.Crystal;
+			Tap(missions, "reciveButton");
+			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.Crystal == crystal + Datatable.Inst.dtMissionCompleteReward[1].count));
 		}
 	}
 
