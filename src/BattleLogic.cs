@@ -756,7 +756,7 @@ public class BattleLogic : SceneLogic<BattleLogic>
 				attacker.OnDamageText(DamageTextType.bonus, 0, 0);
 				skillSource = attacker.MakeNormalAttack();
 				targetUnit = BattleManager.inst.FindSkillTarget(skillSource.SimulSkill, attacker.m_MemberData);
-				yield return SkillAction(actionUnit, targetUnit, skillSource);
+				if (targetUnit != null) yield return SkillAction(actionUnit, targetUnit, skillSource);
 			}
 		}
 		yield return StartCoroutine(SwapPlaceRoutine());

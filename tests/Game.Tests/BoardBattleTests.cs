@@ -68,7 +68,8 @@ public class BoardBattleTests
 
 	/// A party of six level-20 characters of the tables against the first wave of a dungeon
 	/// battle of the tables: BattleLogic runs turns (BattleManager's targets, CombatActor's
-	/// skills and damage) until one side is down, and the result names the side left standing.
+	/// skills and damage) until one side is down, and the result names the side left standing. Each
+	/// normal attack is followed by a bonus attack, which finds no target once the last foe is down.
 	[Fact]
 	public void PartyFightsTheMonstersOfABattleToTheEnd()
 	{
@@ -96,6 +97,8 @@ public class BoardBattleTests
 
 		// The battle scene's own objects besides its logic: the PvP timer that damage reads.
 		new GameObject("PvpTimer").AddComponent<PvpTimer>();
+		float bonusMin = __Datatable.GameSettingEx.Inst.BattleBonusAttackRateMin;
+		__Datatable.GameSettingEx.Inst.BattleBonusAttackRateMin = 1f;
 		Play.Load("Battle", typeof(BattleLogic));
 		try
 		{
@@ -107,9 +110,11 @@ public class BoardBattleTests
 			Assert.All(enemies, m => Assert.False(m.isLive));
 			Assert.Contains(members, m => m.isLive);
 			Assert.Equal(BattleLogic.BATTLE_RESULT.BattleWin, BattleManager.inst.m_BattleResult);
+			Assert.Equal(0, Engine.ExceptionCount);
 		}
 		finally
 		{
+			__Datatable.GameSettingEx.Inst.BattleBonusAttackRateMin = bonusMin;
 			BoardManager.inst.Cleanup();
 			BattleManager.inst.m_BattleResult = BattleLogic.BATTLE_RESULT.None;
 		}
