@@ -278,13 +278,19 @@ namespace GameServer
 
 		/// <summary>
 		/// Only the dungeons of today's WeeklyDungeon row may be entered, while today's clears of them all
-		/// stay under WeeklyDungeonLimit (the day dungeon screen shows the limit less those clears).
+		/// stay under WeeklyDungeonLimit (the day dungeon screen shows the limit less those clears); its
+		/// normal and hard ones only as the day dungeon's cards open them.
 		/// </summary>
 		void entryWeeklyDungeon(Req r, D d)
 		{
 			int id = r.Int("dungeonId");
 			var week = T.Find("WeeklyDungeon", DayOfWeek);
 			Check(week != null && (week.I("easyDungeonId") == id || week.I("normalDungeonId") == id || week.I("hardDungeonId") == id), NET_ERROR_CODE.LOCKED_DUNGEON);
+			// Normal opens once the last easy dungeon (the highest uid of the level's rows, as the client finds it) is cleared, hard the last normal
+			int below = week.I("normalDungeonId") == id ? 1 : week.I("hardDungeonId") == id ? 2 : 0;
+			var last = T["Dungeon"].Where(x => x.I("level") == below).OrderBy(x => x.I("uid")).LastOrDefault();
+			DungeonHist lastHist;
+			Check(below == 0 || last != null && r.a.dungeons[Difficulty(below)].TryGetValue(last.I("uid"), out lastHist) && lastHist.clearCount > 0, NET_ERROR_CODE.LOCKED_DUNGEON);
 			var dungeon = T.Find("Dungeon", id);
 			Check(dungeon != null, NET_ERROR_CODE.NOT_FOUND_DATA);
 			Check(Weekly(r.a).Values.Sum(h => h.clearCount) < Setting("WeeklyDungeonLimit", 3), NET_ERROR_CODE.LOCKED_DUNGEON);

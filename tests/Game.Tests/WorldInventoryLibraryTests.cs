@@ -199,6 +199,28 @@ public class WorldInventoryLibraryTests
 		}
 	}
 
+	/// The world's last easy dungeon cleared, the normal card opens, and the server lets it enter its board;
+	/// hard stays locked until the last normal one is cleared.
+	[Fact]
+	public void DayDungeonNormalCardOpensOnceTheWorldsLastEasyDungeonIsCleared()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			int lastEasy = Datatable.Inst.dtDungeon.Values.Where(d => d.mode == 1 && d.level == 1).Max(d => d.uid);
+			Reach(server, "easy", lastEasy);
+			Play.ClearDungeon(lastEasy);
+			Transform[] cards = OpenDayDungeon();
+			Assert.Equal(new[] { false, false, true }, cards.Select(c => c.Find("m_Lock").gameObject.activeSelf));
+			Engine.RegisterScene("Board", typeof(BoardLogic));
+
+			cards[1].Find("m_DungeonButton").GetComponent<Button>().OnPointerClick(null);
+			Assert.True(Play.Wait(() => SceneManager.GetActiveScene().name == "Board"));
+			Assert.Equal(Datatable.Inst.dtWeeklyDungeon[(int)DateTime.UtcNow.DayOfWeek].normalDungeonId, BoardManager.inst.m_Dungeon.uid);
+			BoardManager.inst.Cleanup();
+		}
+	}
+
 	/// The easy card's button sends entryWeeklyDungeon; the answer spends the energy and the Board
 	/// scene loads on that dungeon as a weekly one.
 	[Fact]
