@@ -168,6 +168,23 @@ public class WorldInventoryLibraryTests
 		}
 	}
 
+	/// A reward icon of 1-1's reward list (its DungeonInfoList rows), tapped, shows that reward's name beside it.
+	[Fact]
+	public void RewardIconTappedShowsTheRewardsName()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			Play.Enter("World", typeof(WorldLogic));
+			Click(Map + "Dungeon1");
+			Engine.Run(3);
+			var box = Datatable.Inst.dungeonInfoRewardDictionary[110101].boxList[0];
+			Play.Tap("RewardIconSetterCellPrefab(Clone)");
+			Assert.Equal(GameExtendsMethod.GetRewardName(box.type, box.id), TextOf("rewardInfoTextPopup/nameText"));
+			BoardManager.inst.Cleanup();
+		}
+	}
+
 	/// Home's weekly-dungeon button asks getWeeklyDungeonInfo and opens DayDungeon; its cards.
 	static Transform[] OpenDayDungeon()
 	{
