@@ -24,6 +24,7 @@ public class HomePopupTests
 		GameDataManager.inst.isCheckedLogin = false; // a new session: no login checked, no mail or shop popup open
 		PostalObject.isMailPopup = ShopObject.isShopPopup = false;
 		Play.Enter("Home", typeof(HomeLogic));
+		Play.ConfirmEventPopup();
 		LoginEventObject login = Play.At<LoginEventObject>("loginEventObject");
 		Assert.True(Play.Wait(() => login.gameObject.activeSelf));
 		if (closeLogin)
@@ -272,7 +273,7 @@ public class HomePopupTests
 		}
 	}
 
-	/// A notice flagged for a popup shows before the daily login; its OK lets the login popup come.
+	/// The notice flagged for a popup (NoticeList) shows before the daily login; its OK lets the login popup come.
 	[Fact]
 	public void EventPopupConfirmLetsTheDailyLoginCome()
 	{
@@ -280,17 +281,12 @@ public class HomePopupTests
 		{
 			Play.NewUser();
 			GameDataManager.inst.isCheckedLogin = false;
-			Datatable.Inst.dtNoticeList[1].popupImageFlag = true;
-			try
-			{
-				Play.Enter("Home", typeof(HomeLogic));
-				EventPopup popup = null;
-				Assert.True(Play.Wait(() => (popup = Shown<EventPopup>()) != null));
-				Assert.False(Play.At<LoginEventObject>("loginEventObject").gameObject.activeSelf);
-				Tap(popup, "confirmButton");
-				Assert.True(Play.Wait(() => Play.At<LoginEventObject>("loginEventObject").gameObject.activeSelf));
-			}
-			finally { Datatable.Inst.dtNoticeList[1].popupImageFlag = false; }
+			Play.Enter("Home", typeof(HomeLogic));
+			EventPopup popup = null;
+			Assert.True(Play.Wait(() => (popup = Shown<EventPopup>()) != null));
+			Assert.False(Play.At<LoginEventObject>("loginEventObject").gameObject.activeSelf);
+			Tap(popup, "confirmButton");
+			Assert.True(Play.Wait(() => Play.At<LoginEventObject>("loginEventObject").gameObject.activeSelf));
 		}
 	}
 }

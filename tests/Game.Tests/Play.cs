@@ -178,6 +178,13 @@ static class Play
 	/// <summary>A tap on the button at path, as the host's click gives it.</summary>
 	public static void Tap(string path) { At<Button>(path).OnPointerClick(null); }
 
+	/// <summary>Home's first visit of a session shows the flagged notice's event popup before the daily login: its OK.</summary>
+	public static void ConfirmEventPopup()
+	{
+		Assert.True(Wait(() => Engine.AllGameObjects.Any(g => g.name == "EventPopupPrefab(Clone)" && g.activeInHierarchy)));
+		Tap("EventPopupPrefab(Clone)/confirmButton");
+	}
+
 	/// <summary>The alert shown last.</summary>
 	public static AlertView Alert() { return UnityEngine.Object.FindObjectsOfType<AlertView>().LastOrDefault(); }
 

@@ -221,6 +221,7 @@ public class SocialShopTests
 			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
 			GameDataManager.inst.isCheckedLogin = false;
 			Play.Load("Home", typeof(HomeLogic));
+			Play.ConfirmEventPopup();
 			Assert.True(Play.Wait(() => GameDataManager.inst.isCheckedLogin));
 
 			HomeLogic.mThis.OpenPostal();

@@ -163,6 +163,7 @@ public class TutorialQuestTests
 			Play.NewUser();
 			GameDataManager.inst.isCheckedLogin = false;	// the session's first Home asks for the daily login
 			Play.Enter("Home", typeof(HomeLogic));
+			Play.ConfirmEventPopup();
 			Assert.True(Play.Wait(() => Play.At<Transform>("loginEventObject").gameObject.activeSelf));
 			Click("loginEventObject/closeButton");
 			Assert.True(Play.Wait(() => HomeLogic.mThis.achievementTutorialPanel.activeSelf));
