@@ -168,6 +168,23 @@ public class WorldInventoryLibraryTests
 		}
 	}
 
+	/// A reward icon of 1-1's reward list (its DungeonInfoList rows), tapped, shows that reward's name beside it.
+	[Fact]
+	public void RewardIconTappedShowsTheRewardsName()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser();
+			Play.Enter("World", typeof(WorldLogic));
+			Click(Map + "Dungeon1");
+			Engine.Run(3);
+			var box = Datatable.Inst.dungeonInfoRewardDictionary[110101].boxList[0];
+			Play.Tap("RewardIconSetterCellPrefab(Clone)");
+			Assert.Equal(GameExtendsMethod.GetRewardName(box.type, box.id), TextOf("rewardInfoTextPopup/nameText"));
+			BoardManager.inst.Cleanup();
+		}
+	}
+
 	/// Home's weekly-dungeon button asks getWeeklyDungeonInfo and opens DayDungeon; its cards.
 	static Transform[] OpenDayDungeon()
 	{
@@ -196,6 +213,28 @@ public class WorldInventoryLibraryTests
 			Assert.Equal(ids.Select(id => Datatable.Inst.dtDungeon[id].name), cards.Select(c => c.Find("m_DiffiticultText").GetComponent<Text>().text));
 			Assert.Equal(ids.Select(id => Datatable.Inst.dtDungeon[id].enterCost.ToString()), cards.Select(c => c.Find("m_CostText").GetComponent<Text>().text));
 			Assert.Equal(new[] { false, true, true }, cards.Select(c => c.Find("m_Lock").gameObject.activeSelf));
+		}
+	}
+
+	/// The world's last easy dungeon cleared, the normal card opens, and the server lets it enter its board;
+	/// hard stays locked until the last normal one is cleared.
+	[Fact]
+	public void DayDungeonNormalCardOpensOnceTheWorldsLastEasyDungeonIsCleared()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			int lastEasy = Datatable.Inst.dtDungeon.Values.Where(d => d.mode == 1 && d.level == 1).Max(d => d.uid);
+			Reach(server, "easy", lastEasy);
+			Play.ClearDungeon(lastEasy);
+			Transform[] cards = OpenDayDungeon();
+			Assert.Equal(new[] { false, false, true }, cards.Select(c => c.Find("m_Lock").gameObject.activeSelf));
+			Engine.RegisterScene("Board", typeof(BoardLogic));
+
+			cards[1].Find("m_DungeonButton").GetComponent<Button>().OnPointerClick(null);
+			Assert.True(Play.Wait(() => SceneManager.GetActiveScene().name == "Board"));
+			Assert.Equal(Datatable.Inst.dtWeeklyDungeon[(int)DateTime.UtcNow.DayOfWeek].normalDungeonId, BoardManager.inst.m_Dungeon.uid);
+			BoardManager.inst.Cleanup();
 		}
 	}
 
