@@ -4,10 +4,11 @@
 //                     (the rest of the line, spaces included, as in `click TileObject (3, 1)/m_MoveableObject`);
 //                     `click NAME #N` taps the Nth of several such (1 is the first)
 //   type NAME TEXT    sets the text of the active InputField, or the value of the Slider, whose name or path is NAME
+//   back              presses the phone's back key (Escape) for one frame
 //   frames N          runs N frames
 //   screen            prints the scene's name and the text of every active Text
 //   quit
-// After each line it runs some frames so the effect shows.
+// After each line it runs some frames so the effect shows. Each address the program opens is printed as `opened: URL`.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -38,6 +39,7 @@ static class Program
         Engine.RegisterScene("DayDungeon", typeof(DayDungeonLogic));
 
         SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("loaded: " + scene.name);
+        Application.urlOpened += url => Console.WriteLine("opened: " + url);
         SceneManager.LoadScene("CI");
         Engine.Run(FramesAfterCommand);
 
@@ -83,6 +85,9 @@ static class Program
                     else
                         Console.WriteLine("no active input field, slider or toggle " + words.ElementAtOrDefault(1));
                     break;
+                case "back":
+                    Input.Press(KeyCode.Escape);
+                    break;
                 case "frames":
                     int n;
                     Engine.Run(int.TryParse(words.ElementAtOrDefault(1), out n) ? n : 1);
@@ -93,7 +98,7 @@ static class Program
                 case "quit":
                     return;
                 default:
-                    Console.WriteLine("commands: click NAME, type NAME TEXT, frames N, screen, quit");
+                    Console.WriteLine("commands: click NAME, type NAME TEXT, back, frames N, screen, quit");
                     continue;
             }
             Engine.Run(FramesAfterCommand);

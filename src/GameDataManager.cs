@@ -70,7 +70,10 @@ public class GameDataManager
     {
         if (m_PopupList.Count > 0)
         {
-            m_PopupList[m_PopupList.Count - 1].Hide();
+            // The front popup leaves the list, as its close button takes it off (the mailbox's and the shop's Hide keep it).
+            _UI front = m_PopupList[m_PopupList.Count - 1];
+            m_PopupList.RemoveAt(m_PopupList.Count - 1);
+            front.Hide();
             return;
         }
 

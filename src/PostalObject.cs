@@ -300,6 +300,7 @@ public class PostalObject : _Manager
 			// in SetData has no matching hide in this method and the background stays off.
 			InitUI();
 			mainBG.SetActive(true);
+			LoadingManager.inst.HideSoftLoading();
 
 		}, (object obj) => {
 

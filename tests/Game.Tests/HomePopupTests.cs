@@ -23,6 +23,7 @@ public class HomePopupTests
 		Play.NewUser();
 		GameDataManager.inst.isCheckedLogin = false; // a new session: no login checked, no mail or shop popup open
 		PostalObject.isMailPopup = ShopObject.isShopPopup = false;
+		GameDataManager.inst.m_PopupList.Clear();
 		Play.Enter("Home", typeof(HomeLogic));
 		LoginEventObject login = Play.At<LoginEventObject>("loginEventObject");
 		Assert.True(Play.Wait(() => login.gameObject.activeSelf));
@@ -53,6 +54,27 @@ public class HomePopupTests
 			Assert.Equal(today.rewardName, "Gold x" + (LDHandler.Inst.m_PlayUser.Gold - gold));
 			Assert.Equal(LDHandler.Inst.m_PlayUser.Gold.ToString("N0"), Text(Play.At<WorldMapHUD>("topUI/HUD"), "goldText"));
 			Assert.Contains(Engine.AllGameObjects, g => g.activeInHierarchy && g.TryGetComponent(out Text t) && t.text.StartsWith("Welcome to the guild"));
+		}
+	}
+
+	/// The back key (down for a frame, as the host's `back` presses it, once the loading cover is gone) closes the
+	/// open mailbox; at Home it asks whether to quit, and the alert's Quit ends the program.
+	[Fact]
+	public void BackKeyClosesTheMailboxThenQuits()
+	{
+		using (new Play.Server())
+		{
+			EnterHome(true);
+			Assert.True(Play.Wait(() => Shown<LoginEventObject>() == null));
+			Play.Tap("MainButtons/Mail");
+			Assert.True(Play.Wait(() => Shown<PostalCellPrefab>() != null && !LoadingManager.inst.IsShowingLoading()));
+			Input.Press(KeyCode.Escape);
+			Assert.True(Play.Wait(() => Shown<PostalObject>() == null && !LoadingManager.inst.IsShowingLoading()));
+			Input.Press(KeyCode.Escape);
+			Assert.True(Play.Wait(() => Play.Alert() != null));
+			Assert.Equal(Datatable.Inst.dtUIText.GetML(TextConst.COMMON_POPUP_QUIT_TEXT), Text(Play.Alert(), "subTitleLabel"));
+			Tap(Play.Alert(), "LeftButton");
+			Assert.True(Application.QuitRequested);
 		}
 	}
 

@@ -30,6 +30,8 @@ namespace UnityEngine
         /// Set by Quit; the host stops when it sees it.
         public static bool QuitRequested { get; private set; }
         public static string LastOpenedURL { get; private set; }
+        /// The host's hook: each address the program opens.
+        public static event Action<string> urlOpened;
 
         public static string persistentDataPath
         {
@@ -42,7 +44,7 @@ namespace UnityEngine
         }
         public static string dataPath => Engine.DataRoot;
 
-        public static void OpenURL(string url) { LastOpenedURL = url; }
+        public static void OpenURL(string url) { LastOpenedURL = url; urlOpened?.Invoke(url); }
         public static void Quit() { QuitRequested = true; }
         internal static void Reset() { logMessageReceived = null; QuitRequested = false; LastOpenedURL = null; platform = StartPlatform; }
     }

@@ -92,6 +92,7 @@ namespace UnityEngine
             try
             {
                 Time.Advance();
+                Input.BeginFrame();
                 int f = Time.frameCount;
                 foreach (var mb in behaviours.ToArray())
                     if (Live(mb) && mb.awoken && !mb.started && mb.enabled)
@@ -121,6 +122,7 @@ namespace UnityEngine
             finally
             {
                 InFrame = false;
+                Input.EndFrame();
                 coroutines.RemoveAll(c => c.done);
                 objects.RemoveAll(g => g.destroyed);
                 behaviours.RemoveAll(b => b.destroyed);
@@ -491,6 +493,7 @@ namespace UnityEngine
             destroyQueue.Clear(); timedDestroys.Clear(); sceneOps.Clear();
             CurrentSceneName = null;
             Time.Reset();
+            Input.Reset();
             Resources.Reset();
             SceneManager.Reset();
             Application.Reset();

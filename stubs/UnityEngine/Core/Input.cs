@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Input, KeyCode, Touch): the host presses no key and touches no screen
-// (its taps are clicks on controls), so no key, button or touch is ever down.
+// Stand-in for the Unity engine (UnityEngine.Input, KeyCode, Touch): the host touches no screen (its taps are clicks
+// on controls), so no button or touch is ever down; a key that the host presses (the back key) is down for one frame.
 
 namespace UnityEngine
 {
@@ -30,7 +30,14 @@ namespace UnityEngine
         public static int touchCount => 0;
         public static Touch GetTouch(int index) => throw new System.ArgumentException("Index out of bounds.");
 
-        public static bool GetKeyDown(KeyCode key) => false;
+        static KeyCode pressed, down;
+
+        public static bool GetKeyDown(KeyCode key) => key != KeyCode.None && key == down;
+        /// The host's key press: down in the next frame only.
+        public static void Press(KeyCode key) => pressed = key;
+        internal static void BeginFrame() { down = pressed; pressed = KeyCode.None; }
+        internal static void EndFrame() => down = KeyCode.None;
+        internal static void Reset() => pressed = down = KeyCode.None;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
