@@ -29,6 +29,19 @@ public class SocialShopTests
 		Play.Load("Community", typeof(CommunityLogic));
 	}
 
+	/// The request tab's received list as a player sees it before a tap: the tab's own answer in. The tab is on
+	/// while the scene loads (Start then turns to the friends), so its list is asked for then too; the cells of that
+	/// answer show as the tab opens, while the tab's request is still out, whose late answer would bring back a cell
+	/// that a tap has taken off. So that first answer is waited for (it sets the count), then the new cells.
+	static CommunityCellPrefab Received(string nickname)
+	{
+		Assert.True(Play.Wait(() => Play.At<Text>("agreeObject/reciveCountText").text.Length > 0));
+		Play.Tap("requestButton");
+		CommunityCellPrefab shown = Cell(nickname);
+		Assert.True(Play.Wait(() => Cell(nickname) != null && Cell(nickname) != shown));
+		return Cell(nickname);
+	}
+
 	/// Through the community's wired tabs, with two players: a search with no name keeps the list, an unknown
 	/// name lists nobody, a part of a nickname finds its player, who is invited; that player refuses, which
 	/// takes the request off the list; invited again, accepts; a gift goes to the new friend and a second one
@@ -63,9 +76,7 @@ public class SocialShopTests
 			Assert.True(Play.Wait(() => Cell("Friend") == null));
 
 			LogInAgain(friendUid, friendPasscode);
-			Play.Tap("requestButton");
-			Assert.True(Play.Wait(() => Cell("Tester") != null));
-			Tap(Cell("Tester"), 4);
+			Tap(Received("Tester"), 4);
 			Assert.True(Play.Wait(() => Cell("Tester") == null));
 
 			LogInAgain(myUid, myPasscode);
@@ -76,9 +87,7 @@ public class SocialShopTests
 			Assert.True(Play.Wait(() => Cell("Friend") == null));
 
 			LogInAgain(friendUid, friendPasscode);
-			Play.Tap("requestButton");
-			Assert.True(Play.Wait(() => Cell("Tester") != null));
-			Tap(Cell("Tester"), 2);
+			Tap(Received("Tester"), 2);
 			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.Friends.ContainsKey(myUid)));
 
 			Play.Tap("listButton");
