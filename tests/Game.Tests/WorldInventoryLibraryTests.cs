@@ -337,7 +337,6 @@ public class WorldInventoryLibraryTests
 		{
 			Play.NewUser();
 			server.Give(RewardType.material, 30001, 3);
-			GameDataManager.inst.isCheckedLogin = true; // no daily login check, whose answer would come to the inventory
 			server.Give(RewardType.fellow, 1101, 1);
 			Play.Enter("Library", typeof(LibraryLogic));
 
