@@ -203,7 +203,7 @@ namespace GameServer
 				case RewardType.recipe:
 					Recipe rc;
 					if (!a.recipes.TryGetValue(id, out rc)) a.recipes[id] = rc = new Recipe { id = id };
-					rc.count = Math.Min(rc.count + value, Setting("ItemRecipeMax", 99));
+					rc.count = Math.Min(rc.count + value, Setting("ItemRecipeMax", 100));
 					Add(Sub(outDic, "recipe"), id.ToString(), value);
 					break;
 				case RewardType.fellow:

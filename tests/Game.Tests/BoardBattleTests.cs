@@ -54,6 +54,28 @@ public class BoardBattleTests
 		board.Cleanup();
 	}
 
+	/// 1-1's layout (DungeonTile 1) leaves no tile where a roll of 1 to 8 offers no tile to move to.
+	[Fact]
+	public void OnTheFirstLayoutEveryRollOffersATileFromEveryTile()
+	{
+		Engine.Reset();
+		Play.LoadTables();
+		BoardManager board = BoardManager.inst;
+		board.Cleanup();
+		board.MakeBoard(Datatable.Inst.dtDungeonTile[1]);
+		board.pathFinder.Init(board);
+		for (int y = 0; y < board.height; y++)
+			for (int x = 0; x < board.width; x++)
+				for (int dice = 1; dice <= 8; dice++)
+				{
+					if (board.boardAt(x, y) <= 0) continue;
+					var routes = new List<Node>();
+					board.pathFinder.SearchTile(new Node(null, x, y), dice, routes);
+					Assert.True(routes.Count > 0, $"no tile for {dice} from ({x}, {y})");
+				}
+		board.Cleanup();
+	}
+
 	static LDMember MakeMember(int characterId, int level, int position)
 	{
 		var info = new LDHandler.CharacterInfo();
