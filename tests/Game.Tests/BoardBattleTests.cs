@@ -66,13 +66,15 @@ public class BoardBattleTests
 		board.pathFinder.Init(board);
 		for (int y = 0; y < board.height; y++)
 			for (int x = 0; x < board.width; x++)
+			{
+				if (board.boardAt(x, y) <= 0) continue;
 				for (int dice = 1; dice <= 8; dice++)
 				{
-					if (board.boardAt(x, y) <= 0) continue;
 					var routes = new List<Node>();
 					board.pathFinder.SearchTile(new Node(null, x, y), dice, routes);
 					Assert.True(routes.Count > 0, $"no tile for {dice} from ({x}, {y})");
 				}
+			}
 		board.Cleanup();
 	}
 
