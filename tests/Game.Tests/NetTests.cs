@@ -18,7 +18,8 @@ public class NetTests
 		using (new Play.Server())
 		{
 			IDictionary account = Play.SignUp();
-			System.IO.File.Delete(AL.PersistentStore.GetPath("UserLoginData.json")); // a device that has never logged in
+			string loginData = AL.PersistentStore.GetPath("UserLoginData.json");
+			if (System.IO.File.Exists(loginData)) System.IO.File.Delete(loginData); // a device that has never logged in
 			Engine.RegisterScene("Home", typeof(HomeLogic));
 			Play.Load("Title", typeof(TitleLogic));
 			Assert.True(Play.Wait(() => Play.At<Button>("deviceLoginPopup/LoginButton").isActiveAndEnabled));
