@@ -59,8 +59,8 @@ public partial class AchievementObjects : MonoBehaviour
 
         var rewards = editUser.AchievementPointRewards.Keys.ToList ();
         rewards.Sort ();
-        // A value of 1 doubles as "nothing picked yet", so milestone id 1 can be replaced by any
-        // smaller unclaimed id.
+        // isMax stays true until an unclaimed id has been picked; the starting 1 is always
+        // replaced, here or by the isMax branch below.
         int targetId = 1;
 
         int targetCount = Datatable.Inst.dtAchievementPointReward.Count;
@@ -73,7 +73,7 @@ public partial class AchievementObjects : MonoBehaviour
             if (editUser.AchievementPointRewards [rewards [i]].receivedAt == 0) 
             {
                 // Keeps the smallest id whose reward has not been received yet.
-                if (targetId == 1 || targetId > rewards [i])
+                if (isMax || targetId > rewards [i])
                     targetId = rewards [i];
                 isMax = false;
             } 
