@@ -67,7 +67,7 @@ public class AlertView : PopupUI {
 		{
 			backgroundButton.onClick.RemoveAllListeners();
 			backgroundButton.onClick.AddListener(() => { 
-				if(hidePopupDelegate != null)
+				if(hidePopupDelegate != null && !m_NotClose)
 					hidePopupDelegate(this);
 			});
 		}
