@@ -253,6 +253,10 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 				// Unload(true) also destroys fest. Only the hashNames strings are used after this.
 				assetBundle.Unload(true);
 			}
+			else
+			{
+				ReDownLoadBundleFiles.Add(string.Format("{0}{1}", AL.PersistentStore.ObjDir, NameToHash(GetPlatformName())));
+			}
 		};
 
 		// The manifest bundle is named after the platform folder, for example
@@ -335,6 +339,9 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
                 if(!m_BundleHashMap.ContainsKey(hashNameFileName))
                 {
                     m_BundleHashMap.Add(hashNameFileName, keyName);
+                }
+                if(!downloadFileNameList.Contains(hashNameFileName))
+                {
                     downloadFileNameList.Add(hashNameFileName);
                 }
             }
@@ -400,10 +407,11 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
                     _downloadUI.UpdateLoadingValue((float)(downloadSize + currentSize) / (float)downloadTotalSize, m_BundleHashMap[id]);
                 }
 
-                // A failed download is only logged, and the file is not written.
+                // A failed download is logged and recorded for the restart, and the file is not written.
                 if (www.error != null)
                 {
                     Debug.LogError(Logger.Write("AssetBundleManager.StartDownload", "error!", www.error));
+                    ReDownLoadBundleFiles.Add(string.Format("{0}{1}", AL.PersistentStore.ObjDir, id));
                 }
                 else
                 {
