@@ -130,6 +130,7 @@ public class AtlierCraftList : MonoBehaviour
 			leftBGGameObject.gameObject.SetActive (false);
 			enchantInfo.SetActive (false);
 			strengthenInfo.SetActive (false);
+			doButton.onClick.RemoveAllListeners ();
 			doButton.GetComponent<Image> ().color = Color.gray;
 			buttonLeftText.color = Color.gray;
 			buttonRightText.color = Color.gray;
@@ -420,6 +421,7 @@ public class AtlierCraftList : MonoBehaviour
 		}, 
 		delegate(object obj) {
 			Debug.LogError(obj);
+			MonoSingle<AtelierLogic>.mThis.isUseBackButton = true;
 		},
 		true, true)) { 
 			// The coroutine polls once per frame until the request finishes; the success callback
