@@ -638,13 +638,14 @@ public class AtlierEnchantList : MonoBehaviour
 
                                           // A gem with stock left keeps its cell. At zero it is
                                           // removed from both the list and the scroll view by the
-                                          // cell's stored index.
+                                          // gem's current position in the list.
                                           if (EditUser.UseItems[_gemCell.gemId].count > 0)
                                               _gemCell.SetData (_gemCell.gemId, TouchGemItem, _gemCell.index);
                                           else
                                           {
-                                              gemList.RemoveAt (_gemCell.index);
-                                              scrollView.removeAt (_gemCell.index);
+                                              int gemIndex = gemList.FindIndex (g => g.id == _gemCell.gemId);
+                                              gemList.RemoveAt (gemIndex);
+                                              scrollView.removeAt (gemIndex);
                                               _gemCell = null;
 
                                               if (gemList.Count <= 0)
