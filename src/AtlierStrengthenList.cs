@@ -523,6 +523,7 @@ public class AtlierStrengthenList : MonoBehaviour
 		}, delegate(object obj)
 		{
 			Debug.LogError(obj);
+			MonoSingle<AtelierLogic>.mThis.isUseBackButton = true;
 		}, true, true))
 		{
 			while (!hander.isDone)
