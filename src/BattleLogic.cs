@@ -528,10 +528,17 @@ public class BattleLogic : SceneLogic<BattleLogic>
 			case BATTLE_STATE.START:
 				yield return Singleton<PassiveSkillManager>.Instance.BattleStartCheck(this);
 				yield return StartCoroutine(CheckResultRoutine());
-				BattleManager.inst.BattleState = BATTLE_STATE.IDLE;
+				if (BattleManager.inst.BattleState != BATTLE_STATE.END)
+				{
+					BattleManager.inst.BattleState = BATTLE_STATE.IDLE;
+				}
 				break;
 			case BATTLE_STATE.IDLE:
 				yield return StartCoroutine(CheckResultRoutine());
+				if (BattleManager.inst.BattleState == BATTLE_STATE.END)
+				{
+					break;
+				}
 				BattleManager.inst.InCreaseActionPower();
 				if (OnDelegateOnTurnAdd != null)
 				{
