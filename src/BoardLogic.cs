@@ -2074,7 +2074,7 @@ public partial class BoardLogic : SceneLogic<BoardLogic>
                             ApplyRewards(recv, BoardManager.inst.EntryDungeonType);
 
                             // result is set only in the success callback. On error it stays null,
-                            // and ShowRewardPanel below receives null.
+                            // and the board returns to the map instead of showing rewards.
                             result = recv;
                         }, (error) =>
                             {
@@ -2100,7 +2100,14 @@ public partial class BoardLogic : SceneLogic<BoardLogic>
             case BoardState.BOARD_SUCCESS:
             case BoardState.BOARD_FAIL:
                 BattleManager.inst.m_BattleResult = BattleLogic.BATTLE_RESULT.None;
-                ShowRewardPanel(result, BoardManager.inst.EntryDungeonType);
+                if (result != null)
+                {
+                    ShowRewardPanel(result, BoardManager.inst.EntryDungeonType);
+                }
+                else
+                {
+                    ReturnToMap();
+                }
                 // The coroutine never exits. The board stays parked on the result screen until a
                 // scene load ends it.
                 while (true)
