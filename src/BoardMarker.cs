@@ -93,8 +93,8 @@ public class BoardMarker : MonoBehaviour {
             float hw = m_Trans.sizeDelta.x * 0.5f;
             float hh = m_Trans.sizeDelta.y * 0.5f;
             m_MaxPos = new Vector2(parent.sizeDelta.x * 0.5f - hw, parent.sizeDelta.y * 0.5f - hh);
-            // The lower y bound uses the full parent height, not half, unlike the other three.
-            m_MinPos = new Vector2(-parent.sizeDelta.x * 0.5f + hw, -parent.sizeDelta.y + hh);
+            // The lower y bound uses half the parent height, like the other three.
+            m_MinPos = new Vector2(-parent.sizeDelta.x * 0.5f + hw, -parent.sizeDelta.y * 0.5f + hh);
         }
     }
 
