@@ -36,12 +36,12 @@ public class BoardQuestPanel : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Runs before SetBoardQuest can assign the quest, so quest must already be set here.
+    /// Runs before SetBoardQuest can assign the quest, so quest may still be null here.
     /// </summary>
     void Awake()
     {
         // 완료 되어있으면
-        if (currentVal == quest.goalVal)
+        if (quest != null && currentVal == quest.goalVal)
         {
             ClearChecker.SetActive(true);
         }
