@@ -10,11 +10,16 @@ public class ButtonClickSE : MonoBehaviour
 
     void OnEnable()
     {
-        // A listener is added on every enable and never removed, so each re-enable adds another
-        // click sound.
+        // A listener is added on every enable and removed again on disable.
         _button = this.GetComponent<Button>();
         if (_button != null)
-            _button.onClick.AddListener(() => PlaySound());
+            _button.onClick.AddListener(PlaySound);
+    }
+
+    void OnDisable()
+    {
+        if (_button != null)
+            _button.onClick.RemoveListener(PlaySound);
     }
 
     void PlaySound()
