@@ -22,6 +22,7 @@ public class CameraDirectionManager : Singleton<CameraDirectionManager> {
     private SpriteRenderer m_WhiteSpriteRenderer = null;
     private SpriteRenderer m_DirectionBackBGRenderer = null;
     private SpriteRenderer m_BlinkFGRenderer = null;
+    private Coroutine m_BlinkRoutine = null;
 
     private Transform m_Target = null;
     /// <summary>
@@ -356,10 +357,11 @@ public class CameraDirectionManager : Singleton<CameraDirectionManager> {
 
                 }
 
-                VFX.DontstickyEffect.RestoreDirectionLayerInfo();
-
-
                 m_DirectActorList.Clear();
+            }
+            if (m_DirectionFading)
+            {
+                VFX.DontstickyEffect.RestoreDirectionLayerInfo();
             }
             m_DirectionFading = false;
         });
@@ -373,6 +375,11 @@ public class CameraDirectionManager : Singleton<CameraDirectionManager> {
     {
         m_BlinkFGRenderer.enabled = false;
         LeanTween.cancel(m_BlinkFGRenderer.gameObject);
+        if (m_BlinkRoutine != null)
+        {
+            StopCoroutine(m_BlinkRoutine);
+            m_BlinkRoutine = null;
+        }
         // Stops by name; this catches only coroutines started with a string name.
         StopCoroutine("BlinkFG");
         StopCoroutine("BlinkFGRoutine");
@@ -381,7 +388,8 @@ public class CameraDirectionManager : Singleton<CameraDirectionManager> {
 
     public Coroutine BlinkFG(Color _blinkColor, float _fadeInTime, float _keepTime, float _fadeOutTime, int _repeatCount, float _GapTime)
     {
-        return StartCoroutine(BlinkFGRoutine(_blinkColor, _fadeInTime, _keepTime, _fadeOutTime,  _repeatCount,  _GapTime));
+        m_BlinkRoutine = StartCoroutine(BlinkFGRoutine(_blinkColor, _fadeInTime, _keepTime, _fadeOutTime,  _repeatCount,  _GapTime));
+        return m_BlinkRoutine;
     }
 
     IEnumerator BlinkFGRoutine(Color _blinkColor, float _fadeInTime, float _keepTime, float _fadeOutTime, int _repeatCount, float _GapTime)
@@ -433,6 +441,7 @@ public class CameraDirectionManager : Singleton<CameraDirectionManager> {
     public void Focus(Vector3 targetPos, float _ZoomValue , float _time)
     {
         LeanTween.cancel(ControlCamera.gameObject);
+        m_UnFocusing = false;
         // Clears any follow target so LateUpdate does not pull the camera back.
         m_Target = null;
         m_OffsetHeight = 0;
@@ -467,6 +476,7 @@ public class CameraDirectionManager : Singleton<CameraDirectionManager> {
         {
             Debug.Log("Focus() call");
             LeanTween.cancel(ControlCamera.gameObject);
+            m_UnFocusing = false;
             {
                 if (m_SaveCameraSize == 0)
                 {
