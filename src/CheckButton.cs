@@ -37,7 +37,9 @@ public class CheckButton : Selectable, IEventSystemHandler, IPointerClickHandler
     }
     public void OnPointerClick(PointerEventData eventData )
     {
-        // A click always flips the state and notifies, unlike the setter.
+        if (!IsActive() || !IsInteractable())
+            return;
+        // A click on an active, interactable control always flips the state and notifies, unlike the setter.
         m_Checked = !m_Checked;
         OnChangeCheck(m_Checked);
     }
