@@ -543,7 +543,10 @@ public class CombatActor : SpineActor, ICombatAction, IPauseable
                         }, null).setOnComplete(
                         () => {
                             //셰도우 위치 잡아주기
-                            Shadow.transform.localPosition = Vector3.zero;
+                            if( Shadow != null )
+                            {
+                                Shadow.transform.localPosition = Vector3.zero;
+                            }
                         });
  
         // Waits until every tween on this object, including the chained fall, has finished.
@@ -1832,6 +1835,7 @@ public class CombatActor : SpineActor, ICombatAction, IPauseable
         else
         {
             this.transform.position = pos;
+            m_SaveOriginPos = pos;
         }
         return null;
     }
