@@ -103,8 +103,8 @@ public class DayDungeonLogic : SceneLogic<DayDungeonLogic>
 
     #region UPDATE_RESET_TIME
     /// <summary>
-    /// Runs once a second until the object is destroyed. Only the Hours and Minutes fields are
-    /// shown, so a span of 1 day 3 h 5 min reads "03:05". After the reset time passes, the last
+    /// Runs once a second until the object is destroyed. Whole days are counted into the hours,
+    /// so a span of 1 day 3 h 5 min reads "27:05". After the reset time passes, the last
     /// text stays.
     /// </summary>
     private IEnumerator UpdateTimeTextRoutine()
@@ -114,7 +114,7 @@ public class DayDungeonLogic : SceneLogic<DayDungeonLogic>
             if(m_ResetDate > LDHandler.Inst.SyncUtcNow)
             {
                 var spanTime = m_ResetDate - LDHandler.Inst.SyncUtcNow;
-                m_DungeonListPopup.SetTimeText(string.Format("{0:00}:{1:00}", spanTime.Hours, spanTime.Minutes));
+                m_DungeonListPopup.SetTimeText(string.Format("{0:00}:{1:00}", (int)spanTime.TotalHours, spanTime.Minutes));
             }
 
             yield return new WaitForSeconds(1.0f);
