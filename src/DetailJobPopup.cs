@@ -124,7 +124,7 @@ public class DetailJobPopup : PopupUI {
         stats[10].SetData(Stat.penetration, charInfo.penetration, charInfo.MyJob.penetration, charInfo.MyJob.PassivePenetration);
         stats[11].SetData(Stat.drain, charInfo.drain, charInfo.MyJob.drain, charInfo.MyJob.PassiveDrain);
         stats[12].SetData(Stat.counterAttack, charInfo.counterAttack, charInfo.MyJob.counterAttack, charInfo.MyJob.PassiveCounterAttack);
-        stats[13].SetData(Stat.bonusAttack, charInfo.bonusAttack, charInfo.MyJob.bonusAttack, charInfo.MyJob.PassiveEndurance);
+        stats[13].SetData(Stat.bonusAttack, charInfo.bonusAttack, charInfo.MyJob.bonusAttack, charInfo.MyJob.PassiveBonusAttack);
         stats[14].SetData(Stat.resistDmg, charInfo.resistDmg, charInfo.MyJob.resistDmg, charInfo.MyJob.PassiveResistDmg);
         stats[15].SetData(Stat.resistNormal, charInfo.resistNormal, charInfo.MyJob.resistNormal, charInfo.MyJob.PassiveResistNormal);
         stats[16].SetData(Stat.resistSpecial, charInfo.resistSpecial, charInfo.MyJob.resistSpecial, charInfo.MyJob.PassiveResistSpecial);
