@@ -52,8 +52,13 @@ public class DiceSelectPanel : _UI
                     _selectDiceBox.Select(false);
                 }
 
-                // A tap that deselects a box still records it as the selection, so confirming
-                // spends it even with its check hidden.
+                // A tap on the box that is already selected unchecks it and clears the selection.
+                if (_selectDiceBox == _diceBox)
+                {
+                    _selectDiceBox = null;
+                    return;
+                }
+
                 _selectDiceBox = _diceBox;
                 m_SelectItem = _diceBox.dtItem;
             },(_diceBox,_dtItem)=>{
