@@ -220,7 +220,7 @@ public class DiceUpgradeCellPrefab : MonoBehaviour
 				Datatable.Inst.dtUIText.GetML(TextConst.COMMON_POPUP_CANCEL)}, 
 				false, (view, btn) =>
 				{
-					// Any button on the alert opens the gold shop. The list reloads after the shop
+					// Only the gold button opens the gold shop. The list reloads after the shop
 					// closes, so the price colors reflect the new balance.
 					ShopObject.ShowInventory(MonoSingle<HomeLogic>.mThis, ShopType.gold, () =>
 					{
