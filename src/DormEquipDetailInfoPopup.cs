@@ -97,6 +97,7 @@ public class DormEquipDetailInfoPopup : PopupUI {
 				// Random starting angle; the endless tween then turns it one full circle every 20
 				// seconds.
 				backEffectImage.transform.Rotate(0f, 0f, randomRot);
+				LeanTween.cancel(backEffectImage.gameObject);
 				LeanTween.value(backEffectImage.gameObject, randomRot, randomRot + 360f, 20f)
 					.setOnUpdate((float obj) => {
 						backEffectImage.transform.rotation = Quaternion.Euler(0, 0, obj);
