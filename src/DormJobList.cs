@@ -112,8 +112,7 @@ public class DormJobList : MonoBehaviour
         .AddParam("CharacterId", charId);
 
         // The success callback writes the server's unit data into the user, notifies the owner,
-        // re-sorts and hides the loading overlay. On error only a log is written, so the overlay
-        // is not hidden here.
+        // re-sorts and hides the loading overlay. On error a log is written and the overlay is hidden.
         using (PacketHandler hander = PacketHandler.Request(ReqAccout, (recv) =>
         {
             Debug.LogWarning("job change complete...");
@@ -128,7 +127,11 @@ public class DormJobList : MonoBehaviour
             SortListByLevel();
 
             LoadingManager.inst.HideSoftLoading();
-        }, (obj) => Debug.LogError(obj)))
+        }, (obj) =>
+        {
+            Debug.LogError(obj);
+            LoadingManager.inst.HideSoftLoading();
+        }))
         {
             while (!hander.isDone)
                 yield return null;
@@ -145,21 +148,22 @@ public class DormJobList : MonoBehaviour
 
     #region local methord
     /// <summary>
-    /// The sort is always ascending by charUnlockValue. isLevelSortDesc only toggles the arrow
-    /// images, and the comparer returns 0 for equal values.
+    /// The sort is by charUnlockValue, ascending when isLevelSortDesc is true and descending
+    /// otherwise, and the comparer returns 0 for equal values.
     /// </summary>
     void SortListByLevel()
     {
         var user = LDHandler.Inst.m_PlayUser;
+        var order = isLevelSortDesc ? 1 : -1;
         _keys.Sort((x, y) =>
         {
             var jobIndex_x = Datatable.Inst.dtCharacter[x].charUnlockValue;
             var jobIndex_y = Datatable.Inst.dtCharacter[y].charUnlockValue;
 
             if (jobIndex_x > jobIndex_y)
-                return 1;
+                return order;
             else if (jobIndex_x < jobIndex_y)
-                return -1;
+                return -order;
             else
                 return 0;
         });
