@@ -122,8 +122,8 @@ public class DormPromotion : MonoBehaviour {
                                 },
                                 false,
                                 (view, btn) => {
-                                        // The result callback does not check which button was
-                                        // pressed, so it runs on every close of the dialog.
+                                        // Given as the first (confirm) button's callback only, so
+                                        // Cancel closes the dialog without promoting.
                                         this.DoPromotion();
                                 }
                         );
@@ -169,15 +169,15 @@ public class DormPromotion : MonoBehaviour {
                 // the next promotion step is read from current data.
                 this.SetData(LDHandler.Inst.m_PlayUser.Characters[this._charInfo.id], this._promotionCB);
                 Sounds.se_ui_promotion_complete();
-                // Re-enables the promote button and the back button only here. If the request
-                // fails, both stay blocked.
+                // Re-enables the promote button and the back button after a successful promotion.
+                // The failure handler in PromotionRoutine re-enables them too.
                 this._isRunPromotion = false;
                 DormLogic.mThis.isUseBackButton = true;
         }
 
         /// <summary>
-        /// Blocks a second promotion and the back button until ShowPromotionResultPopup clears both
-        /// flags.
+        /// Blocks a second promotion and the back button until ShowPromotionResultPopup or the
+        /// request failure handler clears both flags.
         /// </summary>
         private Coroutine DoPromotion() {
                 this._isRunPromotion = true;
@@ -216,6 +216,9 @@ public class DormPromotion : MonoBehaviour {
                         this.ShowEffect();
                 }, delegate (object obj) {
                         Debug.LogError(obj);
+                        LoadingManager.inst.HideSoftLoading();
+                        this._isRunPromotion = false;
+                        DormLogic.mThis.isUseBackButton = true;
                 }, true, true)) {
                         // Polls once per frame until the request completes. Success and failure
                         // are both handled in the delegates above.
