@@ -244,7 +244,7 @@ public class DormSkillList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Soft loading is hidden only in the success callback; the error path leaves it as it is.
+	/// Soft loading is hidden in both the success and the error callback.
 	/// </summary>
 	private Coroutine SetSkill(int [] keys)
 	{
@@ -285,6 +285,7 @@ public class DormSkillList : MonoBehaviour
 				LoadingManager.inst.HideSoftLoading();
 			}, (obj) => {
 					Debug.LogError(obj);
+					LoadingManager.inst.HideSoftLoading();
 			}))
 		{
 			while(hander.isDone == false)
