@@ -353,6 +353,7 @@ public class EquipList : MonoBehaviour
         delegate (object obj)
         {
             Debug.LogError(obj);
+            LoadingManager.inst.HideSoftLoading();
         })) {
             while(!hander.isDone)
                 yield return null;
