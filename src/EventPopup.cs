@@ -59,10 +59,13 @@ public class EventPopup : PopupUI
             LoadingManager.inst.ShowSoftLoading(0f);
             var www = new WWW(imageURL);
             yield return www;
-            // The download result is not checked before it is encoded and written to the cache.
+            // The download result is checked before it is encoded and written to the cache.
             www.LoadImageIntoTexture(texture);
-            data = texture.EncodeToPNG();
-            File.WriteAllBytes(path, data);
+            if (string.IsNullOrEmpty(www.error))
+            {
+                data = texture.EncodeToPNG();
+                File.WriteAllBytes(path, data);
+            }
             LoadingManager.inst.HideSoftLoading();
         }
 
