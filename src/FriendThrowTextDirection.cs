@@ -15,7 +15,7 @@ public class FriendThrowTextDirection : MonoSingle<FriendThrowTextDirection> {
 		m_Group.alpha = 0;
 		// Starts 100 right, slides to x 0 while fading in, holds 1.5 s, then slides to -100 fading
 		// out: 2.5 s total.
-		transform.localPosition += Vector3.right * 100;
+		transform.localPosition = new Vector3(100, transform.localPosition.y, transform.localPosition.z);
 		LeanTween.moveLocalX(gameObject, 0, _dulation).setEase(LeanTweenType.easeInOutExpo);
 		LeanTween.value(gameObject, 0, 1, _dulation).setEase(LeanTweenType.easeInOutExpo).setOnUpdate((float x)=>{
 			m_Group.alpha = x;
