@@ -608,7 +608,7 @@ public class GameManager : Singleton<GameManager>
     public void evt_Iap(string uid, string sku, string currency, string price)
     {
         // Every event method checks isEnableSend first and returns early based on it.
-        if (isEnableSend) return;
+        if (!isEnableSend) return;
 
         Debug.Info("GameManger.evt_Iap  called..");
         Dictionary<string, string> eventValue = new Dictionary<string, string>();
@@ -622,7 +622,7 @@ public class GameManager : Singleton<GameManager>
 
     public void evt_Login(string uid)
     {
-        if (isEnableSend) return;
+        if (!isEnableSend) return;
 
         Debug.Info("GameManger.evt_Login  called..");
         // The customer user ID is set before the event is sent so the event is tied to this uid.
@@ -635,7 +635,7 @@ public class GameManager : Singleton<GameManager>
 
     public void evt_LevelUp(int level)
     {
-        if (isEnableSend) return;
+        if (!isEnableSend) return;
 
         Debug.Info("GameManger.evt_LevelUp : " + level);
         Dictionary<string, string> eventValue = new Dictionary<string, string>();
@@ -647,7 +647,7 @@ public class GameManager : Singleton<GameManager>
 
     public void evt_EndTutorial(string uid)
     {
-        if (isEnableSend) return;
+        if (!isEnableSend) return;
 
         Dictionary<string, string> eventValue = new Dictionary<string, string>();
         eventValue.Add("uid", uid);
