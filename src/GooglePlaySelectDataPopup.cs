@@ -27,6 +27,8 @@ public class GooglePlaySelectDataPopup : MonoBehaviour
         idText.text = aid;
         leftData.SetData(info1, TouchLeftDataCB);
         rightData.SetData(info2, TouchRightDataCB);
+        _selectId = 0;
+        SetButtons();
         googleImage.gameObject.SetActive(true);
         appleImage.gameObject.SetActive(false);
         gameObject.SetActive(true);
@@ -38,6 +40,8 @@ public class GooglePlaySelectDataPopup : MonoBehaviour
         idText.text = iosId;
         leftData.SetData(info1, TouchLeftDataCB);
         rightData.SetData(info2, TouchRightDataCB);
+        _selectId = 0;
+        SetButtons();
         googleImage.gameObject.SetActive(false);
         appleImage.gameObject.SetActive(true);
         gameObject.SetActive(true);
