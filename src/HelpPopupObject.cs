@@ -27,10 +27,17 @@ public class HelpPopupObject : _Manager
         // This clears the guard so that ShowHelpPopup can open a new popup after this one is
         // disabled.
         isHelpPopuped = false;
+        while (_softLoadingCount > 0)
+        {
+            _softLoadingCount--;
+            LoadingManager.inst.HideSoftLoading();
+        }
     }
 
     private HelpTitleCellPrefab _firstCell;
     private HelpSubTitleCellPrefab _selectCell;
+    private int _imageRequest;
+    private int _softLoadingCount;
 
     [SerializeField]
     private ScrollView titleScrollView;
@@ -173,13 +180,12 @@ public class HelpPopupObject : _Manager
     IEnumerator SetImage(_Datatable.HelpList help)
     {
         
+        int request = ++_imageRequest;
         bool isNeedDownload = false;
-        // Opening a topic records its version as read, which also removes its new mark the next
-        // time the list is built. A newer version forces a fresh download.
+        // A topic's version is recorded as read once its image is ready, which also removes its
+        // new mark the next time the list is built. A newer version forces a fresh download.
         if (!SettingManager.Inst.helpReadDic.Keys.Contains(help.helpID))
         {
-            SettingManager.Inst.helpReadDic.Add(help.helpID, help.helpVersion);
-            SettingManager.Inst.SaveSettingData();
             isNeedDownload = true;
         }
         else
@@ -190,8 +196,6 @@ public class HelpPopupObject : _Manager
             int newVersion = help.helpVersion;
             if (versionId < newVersion)
             {
-                SettingManager.Inst.helpReadDic[help.helpID] = newVersion;
-                SettingManager.Inst.SaveSettingData();
                 isNeedDownload = true;
             }
             else //다운로드 안함.
@@ -220,6 +224,7 @@ public class HelpPopupObject : _Manager
                 // The image is hidden while loading, and the tween below fades it back in.
                 helpImage.color = new Color(1f, 1f, 1f, 0);
                 LoadingManager.inst.ShowSoftLoading();
+                _softLoadingCount++;
 
 
                 if (File.Exists(dataPath) == true)
@@ -230,13 +235,28 @@ public class HelpPopupObject : _Manager
                 WWW loadSender = new WWW(help.helpImageURL);
                 yield return loadSender;
 
+                if (!string.IsNullOrEmpty(loadSender.error))
+                {
+                    _softLoadingCount--;
+                    LoadingManager.inst.HideSoftLoading();
+                    yield break;
+                }
+
                 Debug.LogWarning(loadSender.texture.format);
 
                 loadSender.LoadImageIntoTexture(texture);
                 texByte = texture.EncodeToPNG();
                 File.WriteAllBytes(dataPath, texByte);
+                SettingManager.Inst.helpReadDic[help.helpID] = help.helpVersion;
+                SettingManager.Inst.SaveSettingData();
 
+                _softLoadingCount--;
                 LoadingManager.inst.HideSoftLoading();
+
+                if (request != _imageRequest)
+                {
+                    yield break;
+                }
             }
 
 
@@ -256,6 +276,8 @@ public class HelpPopupObject : _Manager
         }
         else
         {
+            SettingManager.Inst.helpReadDic[help.helpID] = help.helpVersion;
+            SettingManager.Inst.SaveSettingData();
             helpImage.gameObject.SetActive(false);
         }
     }
