@@ -459,9 +459,8 @@ public class LDHandler
 
 		public bool IsOpenable()
 		{
-			// This checks the cached field, not openStartAt. Until OpenStartTime has been read
-			// once, the box reports as not openable even when openStartAt is set.
-			if (m_OpenStartTime != default(DateTime))
+			// This reads OpenStartTime, which converts openStartAt on first use.
+			if (this.OpenStartTime != default(DateTime))
 			{
 				TimeSpan elapsed = Inst.SyncUtcNow - this.OpenStartTime;
 				return (int)elapsed.TotalSeconds >= GameSetting.Inst.InventoryBoxOpenTime;
@@ -471,7 +470,7 @@ public class LDHandler
 
 		public bool IsOpenStarted()
 		{
-			return m_OpenStartTime != default(DateTime);
+			return this.OpenStartTime != default(DateTime);
 		}
 
 		public float GetRemainSec()
@@ -2164,9 +2163,9 @@ public class LDHandler
 		/// <returns></returns>
 		public List<SimulationSkill> GetJobAllSkills()
 		{
-			// The check is on the active id list. A job with passive ids but no active ids returns
-			// null, and GetEnableSkillCount then fails on Count.
-			if (skills.Count > 0) 
+			// The check covers both id lists. A job with neither returns null, and
+			// GetEnableSkillCount then fails on Count.
+			if (skills.Count > 0 || this.passiveSkills.Count > 0) 
 			{
 				List<SimulationSkill> skills = new List<SimulationSkill>();
 				List<SimulationPassiveSkill> passiveSkills = this.GetJobPassiveSkills ();
@@ -2239,9 +2238,9 @@ public class LDHandler
 			if (setSkills.Count > 0)
 			{
 				Dictionary<int, SimulationSkill> skillDic = new Dictionary<int, SimulationSkill>();
-				// As with the active map, all job skills found among the user's passives are
-				// included, keyed by skill id, and null is returned when setSkills is empty.
-				foreach (var skillId in this.skills)
+				// As with the active map, the job's passive skills found among the user's passives
+				// are included, keyed by skill id, and null is returned when setSkills is empty.
+				foreach (var skillId in this.passiveSkills)
 				{
 					if(this.User.PassiveSkills.ContainsKey(skillId))
 					{
@@ -2831,16 +2830,16 @@ public class LDHandler
 			{  
 				if (m_CharacterInformation == null || m_CharacterInformation.id != this.setCharacterId)
 				{
-					// A setCharacterId of 0 keeps whatever was cached. The back-link assignment
-					// that follows throws when nothing is cached or the id is not among the user's
-					// characters.
+					// A setCharacterId of 0 keeps whatever was cached. When nothing is cached or the
+					// id is not among the user's characters, null is returned.
 					if (setCharacterId != 0) 
 					{
 						m_User.Characters.TryGetValue (setCharacterId, out m_CharacterInformation);
 					}
 				}
 			    // Each read re-points the character's parent to this unit.
-			    m_CharacterInformation.ParentUnit = this;
+			    if (m_CharacterInformation != null)
+			        m_CharacterInformation.ParentUnit = this;
 				return m_CharacterInformation;
 			}
 			set
