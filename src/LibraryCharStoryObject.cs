@@ -57,9 +57,9 @@ public class LibraryCharStoryObject : MonoBehaviour
 
             storyText1.text = !Level1 ? string.Empty : info.dtCharacter.story_0;
 
-            storyText2.text = !Level2 ? string.Empty : info.dtCharacter.story_2;
+            storyText2.text = !Level2 ? string.Empty : info.dtCharacter.story_1;
 
-            storyText3.text = !Level3 ? string.Empty : info.dtCharacter.story_1;
+            storyText3.text = !Level3 ? string.Empty : info.dtCharacter.story_2;
 
             // Vertical scrolling is turned on only when the text is taller than its viewport.
             scrollView1.SetVerticalScroll(storyText1.preferredHeight > scrollView1.GetScrollRectHeight());
