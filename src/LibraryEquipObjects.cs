@@ -57,17 +57,19 @@ public class LibraryEquipObjects : MonoBehaviour
         {
             // Assumes every type from 2 to scrollViews.Length + 1 has at least one entry; a
             // missing type throws.
-            _keys = equipDictionary[i + 2].Keys.ToList<int>();
-            _keys.Sort();
+            int type = i + 2;
+            List<int> keys = equipDictionary[type].Keys.ToList<int>();
+            keys.Sort();
+            _keys = keys;
             scrollViews[i].countOfCellDelegate = () =>
             {
-                return this._keys.Count;
+                return keys.Count;
             };
             scrollViews[i].makeCellDelegate = (RectTransform contentsRectTransform, GameObject cellPreb, int index) =>
             {
                 GameObject skillCell = Singleton<ObjectFactory>.Instance.CreateGameObject(Strings.Path.LibraryEquipBigCellPrefab);
-                string title = ((EquipTypeSub)this._keys[index]).ToString();
-                skillCell.GetComponent<LibraryBigCell>().SetData(title, equipDictionary[i + 2][_keys[index]], LibraryType.EquipType, TouchEquipButton);
+                string title = ((EquipTypeSub)keys[index]).ToString();
+                skillCell.GetComponent<LibraryBigCell>().SetData(title, equipDictionary[type][keys[index]], LibraryType.EquipType, TouchEquipButton);
                 ((Transform)contentsRectTransform).AddChild(skillCell);
                 
                 return skillCell;
