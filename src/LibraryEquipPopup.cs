@@ -147,10 +147,10 @@ public class LibraryEquipPopup : PopupUI
 			rightBG.gameObject.transform.SetLocalPosX(rightBGOffSetX);
 			nGonObject.gameObject.transform.SetLocalPosX(rightBGOffSetX);
 			// Opening the popup again without closing it would otherwise leave an earlier actor on
-			// screen. Only the actor is destroyed here; the weapon id it held is not restored at
-			// this point.
+			// screen. The original weapon id is put back before the earlier actor is destroyed.
 			if (actor != null)
 			{
+				_charInfo.weaponItemEquipId = originalWeaponId;
 				UnityEngine.Object.Destroy(actor.gameObject);
 			}
 			_charInfo = mPlayUser.Units[mPlayUser.playerUnitId].CharacterInformation;
