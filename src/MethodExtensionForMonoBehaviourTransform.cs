@@ -129,8 +129,8 @@ public static class MethodExtensionForMonoBehaviourTransform
     }
 
     /// <summary>
-    /// The object's own component is also returned by GetComponentsInChildren, so it can appear
-    /// twice in the list.
+    /// The object's own component is also returned by GetComponentsInChildren, so it is skipped
+    /// there and appears only once in the list.
     /// </summary>
     public static List<T> GetAllComponents<T> ( this Component me ) where T : Component
     {
@@ -145,20 +145,20 @@ public static class MethodExtensionForMonoBehaviourTransform
         T[] childRenderers = me.GetComponentsInChildren<T> ();
         if ( childRenderers != null && childRenderers.Length > 0 )
         {
-            ret.AddRange ( childRenderers );
+            ret.AddRange ( Array.FindAll ( childRenderers, c => c != mySelf ) );
         }
 
         return ret;
     }
 
     /// <summary>
-    /// If no transform is found, t is null and GetComponent throws instead of returning null.
+    /// If no transform is found, t is null and null is returned.
     /// </summary>
     public static T FindTransRecursively<T> ( this Component me, string name, bool isError = false ) where T : Component
     {
         Transform t = me.FindTransRecursively ( name, isError );
 
-        return t.GetComponent<T> ();
+        return t != null ? t.GetComponent<T> () : null;
     }
 
     /// <summary>
