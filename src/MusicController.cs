@@ -59,6 +59,7 @@ public class MusicController : MonoBehaviour
             control.StopCoroutine("StartRoutine");
             control.FadeOut(0.2f);
         });
+        m_List.Clear();
     }
 
 	IEnumerator StartRoutine()
