@@ -75,7 +75,7 @@ public class MusicController_Ambience : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Every scene load fades this ambience out over one second and destroys it.
+	/// Every scene load fades this ambience out over one second and destroys it, once its audio source exists.
 	/// </summary>
 	void OnLevelLoaded( Scene _scene, LoadSceneMode _mode )
 	{
@@ -96,6 +96,10 @@ public class MusicController_Ambience : MonoBehaviour
 
     void FadeOut(float _Time)
     {
+        if (m_Audio == null)
+        {
+            return;
+        }
         LeanTween.cancel(gameObject);
         LeanTween.value(gameObject, m_Audio.volume, 0f, _Time).setOnUpdate((float vol) =>
         {
