@@ -52,8 +52,11 @@ public class NoticeCell : MonoBehaviour
             
             // The download is stored as JPG data under a .png name; LoadImage detects the format,
             // so reading it back still works.
-            data = texture.EncodeToJPG();
-            File.WriteAllBytes(path, data);
+            if (string.IsNullOrEmpty(www.error))
+            {
+                data = texture.EncodeToJPG();
+                File.WriteAllBytes(path, data);
+            }
         }
 
         Sprite targetSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
