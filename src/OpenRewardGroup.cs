@@ -104,10 +104,10 @@ public partial class OpenRewardGroup : MonoBehaviour {
 
             // 인벤에서 보상된 갯수를
             System.Collections.IDictionary Items = rewards["box"] as System.Collections.IDictionary;
-            // Same bonus rule as rare boxes: the first (entries - BoardGetBox) box icons are
+            // Same bonus rule as rare boxes: the first (icons - BoardGetBox) box icons are
             // flagged as bonus.
-            int BoxBonusCount = Items.Count - BoardManager.inst.BoardGetBox;
             List<RewardDirectionIconInfo> BoxItemsList = GetItemSprites(Items, true);            
+            int BoxBonusCount = BoxItemsList.Count - BoardManager.inst.BoardGetBox;
             Items = rewards["bag"] as System.Collections.IDictionary;
             List<RewardDirectionIconInfo> BagItemsList = GetItemSprites(Items, false);
 
