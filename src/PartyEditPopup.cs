@@ -41,8 +41,8 @@ public class PartyEditPopup : MonoBehaviour
 
     private Action<long, int> _cb = null;
     /// <summary>
-    /// This is the same list object as the user's partyList, not a copy, so AutoPartyMake writes
-    /// into the user's data before the server has answered.
+    /// This starts as the same list object as the user's partyList; AutoPartyMake edits a copy, so
+    /// the user's data changes only when the server answers.
     /// </summary>
     private List<List<int>> _tempPartyLists = null;
     private bool isChangeIndex = false;
@@ -324,6 +324,7 @@ public class PartyEditPopup : MonoBehaviour
         }
 
         // The chosen tab's list is replaced by the top units; the other tabs are left as they are.
+        _tempPartyLists = new List<List<int>>(_tempPartyLists);
         _tempPartyLists[_partyIndex] = tmpList;
 
         StartSaveData(_tempPartyLists, _partyIndex);
