@@ -63,7 +63,7 @@ public class Projectile : ManageObject<Projectile>, IPauseable
     {
         // Target, skill data and event data must all be set before the delay ends, because the
         // callback reads them when it runs.
-        LeanTween.delayedCall(_shootDelay, () =>
+        LeanTween.delayedCall(gameObject, _shootDelay, () =>
         {
             transform.SetParent(null);
             var target = GetTargetPos(m_Target, m_SkillData.SimulSkill.SkillData);
@@ -96,7 +96,7 @@ public class Projectile : ManageObject<Projectile>, IPauseable
                         rend.enabled = false;
                     }
 
-                    LeanTween.delayedCall((float)m_SkillEventData.projectileDestroyDelay,
+                    LeanTween.delayedCall(gameObject, (float)m_SkillEventData.projectileDestroyDelay,
                         () => ObjectFactory.SafeDestroy(gameObject));
                 }
                 else
