@@ -49,6 +49,7 @@ public class PromotionBookThumb : MonoBehaviour
             thumbImage.gameObject.SetActive(false);
             noneImage.gameObject.SetActive(true);
             countText.gameObject.SetActive(false);
+            thisButton.onClick.RemoveAllListeners();
         }
     }
 }
