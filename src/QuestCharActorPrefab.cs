@@ -144,11 +144,12 @@ public class QuestCharActorPrefab : Button
 
     void PlayRandomAnimation()
     {
+        if (_animationStrs.Length == 0)
+            return;
         relenaIdleParent.SetActive(false);
         // The random generator is reseeded from the clock on every pick.
         Random.seed = (int)System.DateTime.Now.Ticks;
-        // This index needs at least one action name; with an empty list it reads past the end of
-        // the array.
+        // This index needs at least one action name; the check above returns on an empty list.
         var name = _animationStrs[UnityEngine.Random.Range(0, _animationStrs.Length)];
         if (name.Contains("sleep") == true)
         {
