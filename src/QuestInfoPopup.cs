@@ -359,8 +359,7 @@ public class QuestInfoPopup : PopupUI {
             StartCoroutine(ChangeQuestStateRoutine(questInfo.questId, tempString));
         }
 
-        // This waits on the flag set in the success handler; the error handler leaves the flag
-        // unset, so the loop keeps waiting.
+        // This waits on the flag set in the success or error handler, so the loop ends either way.
         while(_isChangeEnd == false)
         {
             yield return null;
@@ -408,7 +407,7 @@ public class QuestInfoPopup : PopupUI {
             QuestManager.inst.UpdateQuestListByDic(questListDic);
 
             _isChangeEnd = true;
-        } , (obj) => { }, true, true))
+        } , (obj) => { _isChangeEnd = true; }, true, true))
         {
             while (hd.isDone == false)
                 yield return null;
