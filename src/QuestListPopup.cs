@@ -85,7 +85,11 @@ public class QuestListPopup : PopupUI {
 
     public void UpdateUI()
     {
-        GetIsShowPopup(npcName);
+        if (!GetIsShowPopup(npcName))
+        {
+            Hide(true, false);
+            return;
+        }
         
         InitUI();
     }
@@ -132,11 +136,12 @@ public class QuestListPopup : PopupUI {
     public void TouchCellButtonCB(QuestListCell cell)
     {
         // The list is hidden while a detail is shown and comes back through the detail's end
-        // callback.
+        // callback, unless UpdateUI has closed it meanwhile (Hide clears listPopup).
         gameObject.SetActive(false);
         QuestManager.inst.ShowQuestInfoPopup(cell.info.questId, false,(time,b) => 
         {
-            gameObject.SetActive(true);
+            if (QuestManager.inst.listPopup == this)
+                gameObject.SetActive(true);
         },QuestManager.inst.ReciveQuestReward);
     }
 
