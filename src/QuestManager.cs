@@ -163,7 +163,7 @@ public class QuestManager : _Manager {
     //퀘스트 변경확인
     public void CheckChageQuest(object dic) {   //Notify
         // Takes one hold on the touch-blocking panel. It is released by
-        // SetActiveDontTouchPannel(false) in the success callback of UpdateQuestListRoutin.
+        // SetActiveDontTouchPannel(false) in the success or failure callback of UpdateQuestListRoutin.
         SetActiveDontTouchPannel(true);
         _isInitList = false;
         StartCoroutine(UpdateQuestListRoutin(false));
@@ -183,8 +183,8 @@ public class QuestManager : _Manager {
     /// <summary>
     /// Fetches the quest list from the server. isSendHome only picks the "caller" value, "home" or
     /// "other". The success callback sets _isInitList and releases the one panel hold taken by the
-    /// notify path. The failure callback does nothing, so after a failed request _isInitList stays
-    /// false.
+    /// notify path. On the notify path the failure callback also sets _isInitList and releases that
+    /// hold; on the home path it does nothing, so _isInitList stays false.
     /// </summary>
     private IEnumerator UpdateQuestListRoutin(bool isSendHome) {
         string caller = isSendHome ? "home" : "other";
@@ -195,6 +195,10 @@ public class QuestManager : _Manager {
             _isInitList = true;
             SetActiveDontTouchPannel(false);
         }, (recv) => {
+            if (!isSendHome) {
+                _isInitList = true;
+                SetActiveDontTouchPannel(false);
+            }
         }, true, true)) {
             while (!hd.isDone) { yield return null; }
         }
