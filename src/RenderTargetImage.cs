@@ -47,8 +47,9 @@ public class RenderTargetImage : MonoBehaviour {
 		
 		// Cameras sit far below the scene, spaced 200 units on x and z per registered instance, so
 		// each sees only its own target.
-		m_RenderCamera.transform.position = new Vector3(m_List.Count * CameraTabDistance, -20000, m_List.Count * CameraTabDistance );
-		m_List.Add(this);
+		int slot = m_List.IndexOf(null);
+		if (slot < 0) { slot = m_List.Count; m_List.Add(this); } else { m_List[slot] = this; }
+		m_RenderCamera.transform.position = new Vector3(slot * CameraTabDistance, -20000, slot * CameraTabDistance );
 	}
 
 
@@ -69,6 +70,7 @@ public class RenderTargetImage : MonoBehaviour {
 			Destroy (m_Texture);
 		}
 
-		m_List.Remove(this);
+		int index = m_List.IndexOf(this);
+		if (index >= 0) { m_List[index] = null; }
 	}
 }
