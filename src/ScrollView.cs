@@ -267,8 +267,8 @@ public class ScrollView : Selectable, IDragHandler, IEndDragHandler {
         // range is correct while cells arrive over several frames.
         SetContentsSizeDelta();
 
-        // The counter is never reset inside the loop. Once it reaches cellCount, every later cell
-        // also yields, so after the first batch it creates one cell per frame.
+        // The counter is reset after each yield, so one frame is skipped per batch of cellCount
+        // cells.
         _currentCellCount = 0;
 
         // Cell Async Create
@@ -283,6 +283,7 @@ public class ScrollView : Selectable, IDragHandler, IEndDragHandler {
                 _currentCellCount++;
                 if (_currentCellCount >= cellCount)
                 {
+                    _currentCellCount = 0;
                     yield return null; // 1 Frame 끊어..
                 }
             }
@@ -646,16 +647,15 @@ public class ScrollView : Selectable, IDragHandler, IEndDragHandler {
     public void MoveCenter(Vector2 position)
     {
         Vector3 scrollViewPosition = contentsRectTransform.localPosition;
-        // Keeps the content between originalX and the last snap point. The 250 here is a fixed
-        // per-cell step, separate from cellWidth.
+        // Keeps the content between originalX and the last snap point, one cellWidth per cell.
         if (scrollViewPosition.x > originalX)
         {
             contentsRectTransform.SetLocalPosX(originalX);
         }
 
-        else if (contentsRectTransform.localPosition.x < originalX - (cellObjList.Count - 1) * 250)
+        else if (contentsRectTransform.localPosition.x < originalX - (cellObjList.Count - 1) * cellWidth)
         {
-            contentsRectTransform.SetLocalPosX(originalX - (cellObjList.Count - 1) * 250);
+            contentsRectTransform.SetLocalPosX(originalX - (cellObjList.Count - 1) * cellWidth);
         }
     }
 
@@ -726,7 +726,7 @@ public class ScrollView : Selectable, IDragHandler, IEndDragHandler {
                 _isCheckBottomMoreScroll = true;
             }
             //left
-            else if (-thisRectTransform.rect.width * moreScrollingTargetRate < position.y * contentsRectTransform.rect.width)
+            else if (-thisRectTransform.rect.width * moreScrollingTargetRate > position.x * contentsRectTransform.rect.width)
             {
                 _isCheckTopMoreScroll = true;
             }
@@ -831,12 +831,13 @@ public class ScrollView : Selectable, IDragHandler, IEndDragHandler {
     {
         if (ThisScrollRect.horizontal)
         {
-            // Computes a target x but never applies it; only the vertical branch moves the
-            // content.
+            // Column of the index; the content moves left by the computed x.
             Int32 cellX = (index / gridLayoutGroup.constraintCount);
             Single posX = gridLayoutGroup.padding.left;
             posX += (gridLayoutGroup.cellSize.x * cellX);
             posX += (gridLayoutGroup.spacing.x * (cellX - 1));
+
+            contentsRectTransform.anchoredPosition = new Vector2(-posX, contentsRectTransform.anchoredPosition.y);
         }
         else if (ThisScrollRect.vertical)
         {
