@@ -36,6 +36,11 @@ public class SplitText : MonoBehaviour
 	/// </summary>
 	void ShowText(string str)
     {
+		foreach (Text oldText in textList)
+		{
+			Destroy(oldText.gameObject);
+		}
+		textList.Clear();
 		int totalLength = str.Length;
 		int splitLength = totalLength / _maxLength;
 		splitLength++;
