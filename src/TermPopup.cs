@@ -37,7 +37,7 @@ public class TermPopup : MonoBehaviour
     bool _isCheckRight = false;
     /// <summary>
     /// With isNotCheck the boxes are hidden and treated as checked, so confirm is enabled at once;
-    /// in that path the callback is not stored, so confirming runs none.
+    /// the callback is stored in either path and runs on confirm.
     /// </summary>
     public void SetData(System.Action cb, bool isNotCheck = false)
     {
@@ -48,6 +48,7 @@ public class TermPopup : MonoBehaviour
         rightAgreeText.gameObject.SetActive(!isNotCheck);
         if (isNotCheck)
         {
+            _endCB = cb;
             _isCheckLeft = _isCheckRight = true;
             SetConfirmButton();
         }
