@@ -48,11 +48,14 @@ public class TimeEventNotiPopup : MonoBehaviour
 					int finalHour = ConvertGMTDeltaHour(now.Hour);
 
 					// A window that passes midnight, such as 22 to 3, becomes 22 to 27. Hour 23
-					// becomes 47, outside that range, while 1 becomes 25 and counts.
+					// stays 23 and counts, while 1 becomes 25 and counts.
 					if (startHour > finishHour)
 					{
 						finishHour += 24;
-						finalHour += 24;
+						if (finalHour < startHour)
+						{
+							finalHour += 24;
+						}
 					}
 
 					if (startHour <= finalHour && finalHour < finishHour)
