@@ -805,12 +805,14 @@ public class TutorialManager : Singleton<TutorialManager> {
 
     private IEnumerator evt_BoardMovePointRoutine() {
         bool endThisScene = false;
-        // At 900 and above, the wait flag is never set, so this coroutine keeps yielding every
-        // frame and never finishes.
+        // At 900 and above, the tutorial is not stepped here, so the wait flag is set after one
+        // frame and this coroutine finishes.
         if (CurrentTutorialId < 900)
             inst.NextSetpTutorial(() => endThisScene = true);
-        else
+        else {
             yield return null;
+            endThisScene = true;
+        }
 
         while (!endThisScene) {
             yield return null;
