@@ -132,7 +132,7 @@ public class TutorialRegistPopup : MonoBehaviour
             }
         }
 
-        // isRun stays true after this point; no path below resets it.
+        // isRun stays true after this point unless the account request fails.
         RegistLogin();
     }
 
@@ -252,8 +252,9 @@ public class TutorialRegistPopup : MonoBehaviour
         },
         (object obj) =>
         {
-            // On failure only an error is logged; the popup stays open.
+            // On failure an error is logged and submit is re-enabled; the popup stays open.
             Debug.LogError(obj);
+            isRun = false;
         }))
         {
             // The handler is held until the request completes so the using block disposes it only
