@@ -215,8 +215,8 @@ public class VFXPlay : MonoBehaviour
     {
         if (m_VfxList.ContainsKey(_timing))
         {
-            // SafeDestroy can fire OnDestroyVFX, which removes from this same list while it is
-            // being looped over.
+            // SafeDestroy only queues the destroy, so OnDestroyVFX runs after this loop and the
+            // Clear below, and finds nothing left to remove.
             foreach (var vfx in m_VfxList[_timing])
             {
                 ObjectFactory.SafeDestroy(vfx.gameObject);
