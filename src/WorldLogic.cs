@@ -56,6 +56,8 @@ public class WorldLogic : SceneLogic<WorldLogic>
 
     bool bButtonClick = false;
 
+    bool _timeSandFailed = false;
+
     private int _rewardGold;
     private int _rewardExp;
 
@@ -128,7 +130,7 @@ public class WorldLogic : SceneLogic<WorldLogic>
         }
 
         // 월드맵 메인 캐릭터에 HP 바가 보일 시
-        Transform HpTr = FindChildByName(m_PlayerActor.transform, "HP");
+        Transform HpTr = m_PlayerActor != null ? FindChildByName(m_PlayerActor.transform, "HP") : null;
         if (HpTr != null)
         {
             HpTr.gameObject.layer = 0;
@@ -377,6 +379,7 @@ public class WorldLogic : SceneLogic<WorldLogic>
             },
             (error) => {
                 Debug.LogError(error);
+                _timeSandFailed = true;
             },
             true, false
             )
@@ -466,6 +469,7 @@ public class WorldLogic : SceneLogic<WorldLogic>
     {
         // The back button stays disabled until the white fade completes.
         isUseBackButton = false;
+        _timeSandFailed = false;
         return StartCoroutine(ShowTimeSandAnimationRoutine());
     }
 
@@ -478,7 +482,7 @@ public class WorldLogic : SceneLogic<WorldLogic>
 
         // The loop animation holds at least 1.3 seconds and then until the server response has
         // activated the reward popup. If the request fails, the popup never appears and this wait
-        // does not end.
+        // ends on the failure instead.
         yield return StartCoroutine(TimeSandAnimationWaitEnd());
         timeSandAnimationLoof.SetBool("end", true);
         yield return new WaitForSeconds(1f);
@@ -496,7 +500,7 @@ public class WorldLogic : SceneLogic<WorldLogic>
 
     IEnumerator TimeSandAnimationWaitEnd()
     {
-        while (!WorldLogic.mThis.timeSandRewardPopup.isActiveAndEnabled)
+        while (!WorldLogic.mThis.timeSandRewardPopup.isActiveAndEnabled && !_timeSandFailed)
         {
             yield return null;
         }
