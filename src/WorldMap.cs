@@ -158,10 +158,11 @@ public class WorldMap : MonoBehaviour
         {
             var dungeon = GameDataManager.GetDungeonByAreaNo(areaId, no, level);
             // The first missing dungeon number ends the layout, so numbers must be contiguous.
-            // Buttons past that point keep their earlier state.
+            // Buttons past that point are hidden.
             if(dungeon == null)
             {
-                break;
+                button.SetActive(false);
+                continue;
             }
 
             button.GetComponent<RectTransform>().anchoredPosition = new Vector2(dungeon.posX, dungeon.posY);
