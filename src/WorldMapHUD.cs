@@ -276,8 +276,9 @@ public class WorldMapHUD : MonoBehaviour
         else
         {
             energyChargingText.gameObject.SetActive(false);
-            // This branch also writes energySync rather than battleEnergySync.
-            user.energySync = -1;
+            // Clearing battleEnergySync to -1 and stopping the timer once battle energy is full or
+            // has no countdown.
+            user.battleEnergySync = -1;
 
             if (IsInvoking("SetBattleEnergyChargingTimeText"))
                 CancelInvoke("SetBattleEnergyChargingTimeText");
