@@ -17,6 +17,8 @@ public class XScaleModifayer : MonoBehaviour {
 	public void Calculate() {
 
 		Rect objectBoundsSize = PreviewScreenUtil.getObjectBounds (gameObject);
+		if (objectBoundsSize.width <= 0)
+			return;
 
 		// XMaxSize is a percent of screen width, e.g. 10 on 1080 px gives 108.
 		float maxSize = Screen.width / 100f * XMaxSize;
