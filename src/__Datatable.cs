@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Globalization;
 using AL;
 
 
@@ -459,13 +460,13 @@ public class __Datatable : _Datatable
         if (Datatable.Inst.dtAttackTypeTable.TryGetValue(typeId, out atkt))
 		{
 			// dmgMod is a comma-separated list indexed by defender id, e.g. "1,1.5,0.5" gives 1.5
-			// for id 1. Parsing uses the current culture.
+			// for id 1. Parsing uses the invariant culture.
 			var values = atkt.dmgMod.Split(',');
 			
 			if (values.Length > dmgDefenceID)
 			{
 				float returnValue;
-				if (float.TryParse(values[dmgDefenceID], out returnValue))
+				if (float.TryParse(values[dmgDefenceID], NumberStyles.Float, CultureInfo.InvariantCulture, out returnValue))
 				{
 					return returnValue;
 				}
@@ -499,7 +500,7 @@ public class __Datatable : _Datatable
 			{
 				float returnValue;
 				
-				if (float.TryParse(values[defenceAttributeID], out returnValue))
+				if (float.TryParse(values[defenceAttributeID], NumberStyles.Float, CultureInfo.InvariantCulture, out returnValue))
 				{
 					return returnValue;
 				}
