@@ -78,6 +78,8 @@ public class SortButton : Selectable, IEventSystemHandler, IPointerClickHandler,
 
     public void OnPointerClick(PointerEventData eventData)
     {
+        if (!IsActive() || !IsInteractable())
+            return;
         // Clicks toggle between down and up only; None moves to down and can be reached only
         // through the setter.
         if (m_SortDirection == SortDirectionType.DownDirection )
