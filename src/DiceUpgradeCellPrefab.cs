@@ -162,10 +162,10 @@ public class DiceUpgradeCellPrefab : MonoBehaviour
 		// speed and excellentBonus are comma lists with one entry per level, read at index
 		// level-1. Each list needs at least DiceLevelMax entries, or the max lookup throws.
 		string[] dtDiceSpeedArray = dtDice.speed.Split(',');
-		float speed = float.Parse(dtDiceSpeedArray[_diceLevel-1]);
+		float speed = float.Parse(dtDiceSpeedArray[_diceLevel-1], System.Globalization.CultureInfo.InvariantCulture);
 		string[] dtDiceExcellentBonusArray = dtDice.excellentBonus.Split(',');
-		float excellentBonus = float.Parse(dtDiceExcellentBonusArray[_diceLevel-1]);
-		float excellentBonusMax = float.Parse(dtDiceExcellentBonusArray[GameSetting.Inst.DiceLevelMax-1]);
+		float excellentBonus = float.Parse(dtDiceExcellentBonusArray[_diceLevel-1], System.Globalization.CultureInfo.InvariantCulture);
+		float excellentBonusMax = float.Parse(dtDiceExcellentBonusArray[GameSetting.Inst.DiceLevelMax-1], System.Globalization.CultureInfo.InvariantCulture);
 
 		speedGaugeText.text = string.Format(Datatable.Inst.dtUIText.GetML(TextConst.HOME_DICE_STAT_SPEED_DESC), speed);
 		accuracyGaugeText.text = string.Format(Datatable.Inst.dtUIText.GetML(TextConst.HOME_DICE_STAT_EXCELLENTBONUS_DESC), excellentBonus*100f, excellentBonusMax*100f);
