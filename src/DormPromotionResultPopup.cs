@@ -35,6 +35,7 @@ public class DormPromotionResultPopup : MonoBehaviour {
                 // forever.
                 float rand = UnityEngine.Random.Range(0f, 360f);
                 backEffectImage.transform.Rotate(0f, 0f, rand);
+                LeanTween.cancel(backEffectImage.gameObject);
                 LeanTween.value(backEffectImage.gameObject, rand, rand - 360f, 20f).
                 setOnUpdate((float obj) => {
                         backEffectImage.transform.rotation = Quaternion.Euler(0f, 0f, obj);
