@@ -656,6 +656,7 @@ public class AtlierEnchantList : MonoBehaviour
                                       }, (obj) =>
                                       {
                                           Debug.LogError (obj);
+                                          AtelierLogic.mThis.isUseBackButton = true;
                                       }, true, true))
         {
             while (!hander.isDone)
