@@ -297,7 +297,7 @@ public class PostalObject : _Manager
 			EditUser.Postals.UpdateValues( postalDic );
 			
 			// The UI is only built after a successful response. On failure the soft loading shown
-			// in SetData has no matching hide in this method and the background stays off.
+			// in SetData is hidden too, and the background stays off.
 			InitUI();
 			mainBG.SetActive(true);
 			LoadingManager.inst.HideSoftLoading();
@@ -306,7 +306,7 @@ public class PostalObject : _Manager
 
 			
 			Debug.LogError( obj );
-			
+			LoadingManager.inst.HideSoftLoading();
         }) )
 		{
 			while( !hander.isDone )
