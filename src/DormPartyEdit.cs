@@ -570,7 +570,9 @@ public class DormPartyEdit : MonoBehaviour
 			StartPVPSaveData(partyList);
 			return;
 		}
-		// Stores the new list for the current team, then sends only that team to the server.
+		// Stores the new list for the current team in a copy of the teams, so a failed save leaves
+		// the user's lists as they were, then sends only that team to the server.
+		_tempPartyLists = new List<List<int>>(_tempPartyLists);
 		_tempPartyLists[_partyIndex] = partyList;
 		StartNormalSaveData(_tempPartyLists, _partyIndex);
 	}
