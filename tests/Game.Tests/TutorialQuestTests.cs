@@ -56,6 +56,35 @@ public class TutorialQuestTests
 		}
 	}
 
+	/// The sign-up form refuses a name that another player has, and its Done then takes another name.
+	[Fact]
+	public void SignUpFormTakesANewNameAfterATakenOne()
+	{
+		using (new Play.Server())
+		{
+			Play.NewUser("Taken");
+			IDictionary account = Play.SignUp();
+			Play.LogIn(Convert.ToInt64(account["uidUser"]), Convert.ToString(account["passcode"]));
+			BuiltInStringTable.Instance.Load(); // as the title does
+			Engine.RegisterScene("Home", typeof(HomeLogic));
+			SceneManager.LoadScene("Home");
+			for (TutorialStory story = Story(); story != null; story = Story())
+				Tap(story);
+			var name = Play.At<InputField>("tutorialRegistPopup/NameField");
+			Assert.True(name.gameObject.activeInHierarchy);
+
+			name.text = "Taken";
+			Play.Tap("tutorialRegistPopup/SubmitButton");
+			string taken = BuiltInStringTable.Instance.GetString(NET_ERROR_CODE.DUPLICATE_NICKNAME.ToString());
+			Assert.True(Play.Wait(() => Play.Alert() != null && Play.Alert().transform.Find("subTitleLabel").GetComponent<Text>().text == taken));
+			Play.Tap("OkButton");
+
+			name.text = "Fresh";
+			Play.Tap("tutorialRegistPopup/SubmitButton");
+			Assert.True(Play.Wait(() => LDHandler.Inst.m_PlayUser.nickname == "Fresh"));
+		}
+	}
+
 	static void Click(string path)
 	{
 		Play.At<Button>(path).OnPointerClick(null);
