@@ -113,6 +113,10 @@ public class DormAtelierTests
 			Click("selectIndexButton/skill2");
 			Assert.True(Play.Wait(() => user.JobBag[job.id].setSkills[1] == skill));
 			Assert.Equal(new[] { 0, skill }, (List<int>)server.Account().jobs[job.id].setSkills);
+			// The passive page lists the job's passive skills.
+			Click("skillList/passiveButton");
+			Assert.NotEmpty(job.passiveSkills);
+			Assert.Equal(job.passiveSkills.Count, UnityEngine.Object.FindObjectsOfType<DormSkillCell>().Length);
 			NoExceptions();
 		}
 	}
