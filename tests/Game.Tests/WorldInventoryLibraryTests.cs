@@ -372,7 +372,7 @@ public class WorldInventoryLibraryTests
 	}
 
 	/// A fellow's cell opens the character popup: its top box, its skills on the stat tab, then
-	/// its first story on the story tab; close hides it.
+	/// its stories in order on the story tab, at the level that opens all three; close hides it.
 	[Fact]
 	public void LibraryCharacterPopupShowsStatsAndStory()
 	{
@@ -380,6 +380,9 @@ public class WorldInventoryLibraryTests
 		{
 			Play.NewUser();
 			server.Give(RewardType.fellow, 1101, 1);
+			foreach (dynamic c in server.Account().characters.Values)	// Mira at the level that opens her third story
+				if (c.dtCharacterId == 1101)
+					server.Account().jobs[c.jobId].level = __Datatable.GameSettingEx.Inst.LibraryOpenCharacterStory3;
 			Play.Enter("Library", typeof(LibraryLogic));
 			Click("tapButtons/tab2");
 			TapCell(11);
@@ -388,6 +391,8 @@ public class WorldInventoryLibraryTests
 			Assert.NotEmpty(Play.At<Transform>("charInfoPopup/statObject/scrollView/contentsRectTransform").GetComponentsInChildren<LibrarySkillCell>());
 			Play.At<Button>("charInfoPopup/storyButton").OnPointerClick(null);
 			Assert.Equal(Datatable.Inst.dtCharacter[1101].story_0, TextOf("charInfoPopup/storyObject/storyText1"));
+			Assert.Equal(Datatable.Inst.dtCharacter[1101].story_1, TextOf("charInfoPopup/storyObject/storyText2"));
+			Assert.Equal(Datatable.Inst.dtCharacter[1101].story_2, TextOf("charInfoPopup/storyObject/storyText3"));
 			Play.At<Button>("charInfoPopup/closeButton").OnPointerClick(null);
 			Assert.False(Play.At<Transform>("libraryCharObjects/charInfoPopup").gameObject.activeSelf);
 			Assert.Equal(0, Engine.ExceptionCount);
