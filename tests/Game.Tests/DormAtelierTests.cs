@@ -241,6 +241,45 @@ public class DormAtelierTests
 		}
 	}
 
+	/// Two gems used up one after the other on an item's two slots each leave the gem list, the one
+	/// whose cell came after the first too.
+	[Fact]
+	public void AtelierEnchantUsesUpTwoGemsInTurn()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			server.Give(RewardType.equip, 20001, 1);
+			server.Give(RewardType.enchant, 50201, 1);
+			server.Give(RewardType.enchant, 50202, 1);
+			foreach (dynamic e in (IEnumerable)server.Account().equipments.Values)
+				if ((int)e.dtItemEquipId == 20001)
+				{
+					dynamic slot = System.Activator.CreateInstance(((object)e.enchantSlots).GetType().GetGenericArguments()[1]);
+					slot.id = 1;
+					e.enchantSlots[1] = slot;
+				}
+			Play.Enter("Atelier", typeof(AtelierLogic));
+			var user = LDHandler.Inst.m_PlayUser;
+			Click("enchantButton");
+			var item = user.Equipments.Values.Single(e => e.dtItemEquipId == 20001);
+			Touch("enchant", item.id);
+			Click("enchantInfo/enchantGemCell");
+			for (int slot = 0; slot < 2; slot++)
+			{
+				EnchantGemCell gem = All<EnchantGemCell>().Where(c => c.transform.parent.name != "enchantInfo").OrderBy(c => c.index).First();
+				int gemId = gem.gemId;
+				gem.GetComponent<Button>().OnPointerClick(null);
+				Click("enchant/doButton");
+				Click("enchant/atlierConfirmPopup/confirmButton");
+				Assert.True(Play.Wait(() => user.Equipments[item.id].enchantSlots[slot].gemId == gemId));
+				Assert.True(Play.Wait(() => Play.At<Transform>("enchant/equipDetailInfoPopup").gameObject.activeSelf));
+				Click("enchant/equipDetailInfoPopup/closeButton1");
+			}
+			NoExceptions();
+		}
+	}
+
 	/// The strengthen tab feeds a second item to a +2 one for the cost it shows (the base item's strengthen cost
 	/// times the Strengthen row's of +2); the server uses up the material item and answers the base item's new
 	/// state, its multiple the Strengthen row's value of its level, as the other screens show it.
