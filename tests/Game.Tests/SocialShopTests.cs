@@ -254,11 +254,12 @@ public class SocialShopTests
 	}
 
 	/// After a first dungeon clear, the achievements screen lists the dungeon achievements of the tables; the
-	/// completed one's reward is received, and the next of its group takes its place.
+	/// completed one's reward is received, and the next of its group takes its place; of two point milestones
+	/// that reward reached, the first is shown and received.
 	[Fact]
 	public void AchievementRewardIsReceived()
 	{
-		using (new Play.Server())
+		using (var server = new Play.Server())
 		{
 			Play.NewUser();
 			GameDataManager.inst.m_AchievementSceneType = AchievementSceneType.Achivement;
@@ -273,10 +274,20 @@ public class SocialShopTests
 
 			LDHandler.User me = LDHandler.Inst.m_PlayUser;
 			int crystals = me.Crystal;
+			server.Account().user.achievementPoint = Datatable.Inst.dtAchievementPointReward[2].achievementPoint;
 			cell.transform.Find("reciveButton").GetComponent<Button>().onClick.Invoke();
 			Assert.True(Play.Wait(() => me.Achievements[row.achievementId].receivedAt != 0));
 			Assert.Equal(crystals + row.rewardCount, me.Crystal);
 			Assert.True(me.Achievements.ContainsKey(row.achievementId + 1));
+
+			Play.LoadUserData(false);
+			Play.Load("Achievement", typeof(AchievementLogic));
+			Assert.Equal(2, me.AchievementPointRewards.Count);
+			Assert.True(Play.Wait(() => Play.At<Text>("achievementObjects/rewardCountText").text != ""));
+			Assert.Equal(Datatable.Inst.dtAchievementPointReward[1].count.ToString(), Play.At<Text>("achievementObjects/rewardCountText").text);
+			Play.Tap("achievementObjects/reciveButton");
+			Assert.True(Play.Wait(() => me.AchievementPointRewards[1].receivedAt != 0));
+			Assert.Equal(0, me.AchievementPointRewards[2].receivedAt);
 		}
 	}
 
