@@ -113,6 +113,10 @@ public class DormAtelierTests
 			Click("selectIndexButton/skill2");
 			Assert.True(Play.Wait(() => user.JobBag[job.id].setSkills[1] == skill));
 			Assert.Equal(new[] { 0, skill }, (List<int>)server.Account().jobs[job.id].setSkills);
+			// The passive page lists the job's passive skills.
+			Click("skillList/passiveButton");
+			Assert.NotEmpty(job.passiveSkills);
+			Assert.Equal(job.passiveSkills.Count, UnityEngine.Object.FindObjectsOfType<DormSkillCell>().Length);
 			NoExceptions();
 		}
 	}
@@ -233,6 +237,45 @@ public class DormAtelierTests
 				recv => { user.EquipmentsSet.UpdateValues(recv.GetData(RES_CMDS.EquipmentsSet)); user.Characters.UpdateValue(character.id, recv.GetData(RES_CMDS.Character)); });
 			string skill = Datatable.Inst.dtEnchantEffect[1].skillUid;
 			Assert.Contains(character.MyJob.GetPassiveSkills(), p => p.skillId == Datatable.Inst.dtSkill[skill].skillId);
+			NoExceptions();
+		}
+	}
+
+	/// Two gems used up one after the other on an item's two slots each leave the gem list, the one
+	/// whose cell came after the first too.
+	[Fact]
+	public void AtelierEnchantUsesUpTwoGemsInTurn()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser();
+			server.Give(RewardType.equip, 20001, 1);
+			server.Give(RewardType.enchant, 50201, 1);
+			server.Give(RewardType.enchant, 50202, 1);
+			foreach (dynamic e in (IEnumerable)server.Account().equipments.Values)
+				if ((int)e.dtItemEquipId == 20001)
+				{
+					dynamic slot = System.Activator.CreateInstance(((object)e.enchantSlots).GetType().GetGenericArguments()[1]);
+					slot.id = 1;
+					e.enchantSlots[1] = slot;
+				}
+			Play.Enter("Atelier", typeof(AtelierLogic));
+			var user = LDHandler.Inst.m_PlayUser;
+			Click("enchantButton");
+			var item = user.Equipments.Values.Single(e => e.dtItemEquipId == 20001);
+			Touch("enchant", item.id);
+			Click("enchantInfo/enchantGemCell");
+			for (int slot = 0; slot < 2; slot++)
+			{
+				EnchantGemCell gem = All<EnchantGemCell>().Where(c => c.transform.parent.name != "enchantInfo").OrderBy(c => c.index).First();
+				int gemId = gem.gemId;
+				gem.GetComponent<Button>().OnPointerClick(null);
+				Click("enchant/doButton");
+				Click("enchant/atlierConfirmPopup/confirmButton");
+				Assert.True(Play.Wait(() => user.Equipments[item.id].enchantSlots[slot].gemId == gemId));
+				Assert.True(Play.Wait(() => Play.At<Transform>("enchant/equipDetailInfoPopup").gameObject.activeSelf));
+				Click("enchant/equipDetailInfoPopup/closeButton1");
+			}
 			NoExceptions();
 		}
 	}
