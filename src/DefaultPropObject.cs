@@ -506,8 +506,8 @@ public class DefaultPropObject : GObject, IPropObject
                                 , new string[] {Datatable.Inst.dtUIText.GetML(TextConst.COMMON_POPUP_CONFIRM),Datatable.Inst.dtUIText.GetML(TextConst.COMMON_POPUP_CANCEL)}
                                 ,false,(view,button)=>
                                     {
-                                        // Any button sets success, cancel included; the wait below
-                                        // ends once the alert reference becomes null.
+                                        // Only the confirm button sets success (the callback is its
+                                        // alone); the wait below ends once the alert reference becomes null.
                                         bGoSucess = true;
                                     });
                             MonoSingle<BoardLogic>.mThis.HideMovableTiles();

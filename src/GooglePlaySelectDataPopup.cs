@@ -110,8 +110,8 @@ public class GooglePlaySelectDataPopup : MonoBehaviour
             new[] { TableExtendsMethods.GetML(Datatable.Inst.dtUIText, TextConst.COMMON_POPUP_CONFIRM), TableExtendsMethods.GetML(Datatable.Inst.dtUIText, TextConst.COMMON_POPUP_CANCEL) },
             false, delegate(AlertView view, Button button)
             {
-                // The delegate runs for whichever alert button is pressed, since the button
-                // argument is never checked.
+                // The delegate is the confirm button's alone, so Cancel closes the alert
+                // without assigning.
                 Singleton<GameManager>.Instance.AssignAccount(id);
             });
     }
