@@ -27,8 +27,8 @@ public class DungeonInfoPopup : PopupUI
     private Action<long, int> _cb;
 
     /// <summary>
-    /// dungeonId must be a key of dtDungeon. The title is written as RewardInfoPopup writes it:
-    /// "[area-no] name".
+    /// dungeonId must be a key of dtDungeon. The title is "[area-no] name" (RewardInfoPopup puts
+    /// the difficulty in brackets before it).
     /// </summary>
     public void SetData(int dungeonId, Action<long, int> cb)
     {

@@ -194,8 +194,8 @@ namespace AL
 		public static string Utf8Decode(byte[] b) { return Encoding.UTF8.GetString(b); }
 
 		/// <summary>
-		/// The saved files' light scrambling: the low bits of each byte flipped, so UTF-8 text stays
-		/// UTF-8 (ShopObject keeps the result as a string). Decoding is the same step again.
+		/// The saved files' light scrambling: bits 0 and 2 of each byte flipped, so ASCII text stays
+		/// ASCII (ShopObject keeps the result as a string). Decoding is the same step again.
 		/// </summary>
 		public static byte[] ALEEncode(byte[] b)
 		{
