@@ -272,7 +272,7 @@ public static partial class GameExtendsMethod
     {
         foreach (LDHandler.Unit unit in units.Values)
         {
-            if (unit.dtUnitData.unitType == 1)
+            if (unit.dtUnitData.unitType == (int)UnitType.LEADER)
                 return unit.CharacterInformation;
         }
         return null;
@@ -319,7 +319,7 @@ public static partial class GameExtendsMethod
     #endregion
 
     /// <summary>
-    /// Puts a UI object under parent, at target's position, at its own scale.
+    /// Puts a UI object under parent, at target's position, with a local scale of one.
     /// </summary>
     public static void SetMonoUI(GameObject obj, Transform parent, Transform target)
     {

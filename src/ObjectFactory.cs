@@ -131,7 +131,7 @@ public class ObjectFactory : Singleton<ObjectFactory>
         foreach (int setId in info.MyJob.dtJob.defaultSkillSetIds.GetInts())
         {
             _Datatable.JobSkillSet set;
-            if (!Datatable.Inst.dtJobSkillSet.TryGetValue(setId, out set) || set.skillType == 3)
+            if (!Datatable.Inst.dtJobSkillSet.TryGetValue(setId, out set) || (SkillType)set.skillType == SkillType.passive)
                 continue;
             SimulationActiveSkill skill = new SimulationActiveSkill();
             skill.skillId = set.skillId;
