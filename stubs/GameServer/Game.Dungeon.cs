@@ -126,8 +126,8 @@ namespace GameServer
 		/// <summary>
 		/// Checks the run's entry number, grades it by the share of its battles the player won
 		/// (all: S, two thirds: A, a third: B, else C; a fail or give-up is F), pays the exp and
-		/// gold (rewards.exp holds the exp too, as the result's readers take it), and on a clear opens the
-		/// next dungeon.
+		/// gold (rewards.exp holds the exp too, as the result's readers take it), and gives the party's jobs
+		/// their exp on a clear.
 		/// </summary>
 		D Clear(Req r, D d, string kind, Row dungeon)
 		{
@@ -332,7 +332,7 @@ namespace GameServer
 			d["DungeonTowerFriendPos"] = friends;
 		}
 
-		/// <summary>A tower floor is reached by clearing the previous one (the board of the floor's dungeon).</summary>
+		/// <summary>Clears a tower floor (the board of the floor's dungeon); a clear records the floor as the player's tower hist.</summary>
 		void clearTowerDungeon(Req r, D d)
 		{
 			var data = (r.Obj("dungeonData") as D) ?? new D();

@@ -253,13 +253,13 @@ namespace GameServer
 			Check(baseItem.strengthen < Setting("ItemStrengthenMax", 10), NET_ERROR_CODE.MAX_LEVEL);
 			var baseRow = T.Find("ItemEquip", baseItem.dtItemEquipId);
 			var materialRow = T.Find("ItemEquip", material.dtItemEquipId);
-			var level = T.Find("Strengthen", baseItem.strengthen);
-			Spend(u, MoneyType.gold, baseRow == null ? 0 : (int)((float)baseRow.I("strengthenCost") * level.D("cost")));
+			var levelRow = T.Find("Strengthen", baseItem.strengthen);
+			Spend(u, MoneyType.gold, baseRow == null ? 0 : (int)(baseRow.I("strengthenCost") * levelRow.D("cost")));
 			int gap = (baseRow == null ? 0 : baseRow.I("level")) - (materialRow == null ? 0 : materialRow.I("level"));
 			var rate = T["StrengthenSuccessRate"].OrderBy(x => Math.Abs(x.I("rankGap") - gap)).FirstOrDefault();
 			double chance = (rate == null ? 0.5 : rate.D("successRate")) + baseItem.strengthenBonus;
 			double roll = m_Random.NextDouble();
-			string result = roll < chance * level.D("rateGreat") ? "great" : roll < chance ? "success" : "fail";
+			string result = roll < chance * levelRow.D("rateGreat") ? "great" : roll < chance ? "success" : "fail";
 			if (result == "fail") baseItem.strengthenBonus += rate == null ? 0.1 : rate.D("failBonusRate");
 			else
 			{
