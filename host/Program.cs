@@ -8,7 +8,7 @@
 //   frames N          runs N frames
 //   screen            prints the scene's name and the text of every active Text
 //   quit
-// After each line it runs some frames so the effect shows. Each address the program opens is printed as `opened: URL`.
+// After each click, type or back it runs some frames so the effect shows. Each address the program opens is printed as `opened: URL`.
 using System;
 using System.Globalization;
 using System.Linq;

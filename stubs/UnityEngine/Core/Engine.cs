@@ -98,8 +98,7 @@ namespace UnityEngine
                     if (Live(mb) && mb.awoken && !mb.started && mb.enabled)
                     {
                         mb.started = true;
-                        var r = Call(mb, "Start");
-                        if (r is IEnumerator e) StartCoroutine(mb, e, null);
+                        if (Call(mb, "Start") is IEnumerator e) StartCoroutine(mb, e, null);
                     }
                 Pass("FixedUpdate");
                 Pass("Update");
@@ -273,8 +272,7 @@ namespace UnityEngine
                     var p = m.GetParameters()[0];
                     args = new[] { arg ?? (p.HasDefaultValue ? p.DefaultValue : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null) };
                 }
-                var r = m.Invoke(target, args);
-                if (r is IEnumerator e && target is MonoBehaviour mb) StartCoroutine(mb, e, name);
+                if (m.Invoke(target, args) is IEnumerator e && target is MonoBehaviour mb) StartCoroutine(mb, e, name);
             }
             catch (Exception e) { ReportException(e); }
             return true;
