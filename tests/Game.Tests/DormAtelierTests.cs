@@ -330,14 +330,14 @@ public class DormAtelierTests
 			var data = new Dictionary<string, object> { { "dungeonId", 110101 }, { "entryNumber", events["entryNumber"] }, { "clearType", "" }, { "events", hit } };
 			Play.Send(ReqObject.Create(REQ_CMDS.clearDungeon).AddParam("dungeonData", data));
 
-			var a = server.Account();
-			Assert.Equal(1, (int)a.recipes[40004].count);
-			Assert.Equal(1, (int)a.recipes[40007].count);
+			var account = server.Account();
+			Assert.Equal(1, (int)account.recipes[40004].count);
+			Assert.Equal(1, (int)account.recipes[40007].count);
 			int battles = ((IDictionary)events["dungeonEvent"]).Values.Cast<IDictionary>().Count(e => e.Contains("monsters"));
-			Assert.True((int)a.materials[30002].count >= battles);
-			Assert.Equal(battles, (int)a.useItems[50101].count);
+			Assert.True((int)account.materials[30002].count >= battles);
+			Assert.Equal(battles, (int)account.useItems[50101].count);
 			bool box = ((IDictionary)events["dungeonEvent"]).Values.Cast<IDictionary>().Any(e => (string)e["type"] == "box");
-			Assert.Equal(box, ((IEnumerable)a.characters.Values).Cast<dynamic>().Any(c => (int)c.dtCharacterId == 1101));
+			Assert.Equal(box, ((IEnumerable)account.characters.Values).Cast<dynamic>().Any(c => (int)c.dtCharacterId == 1101));
 		}
 	}
 

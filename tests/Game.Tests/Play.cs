@@ -46,7 +46,7 @@ static class Play
 		{
 			MethodInfo grant = Game.GetType().GetMethod("Grant", BindingFlags.Instance | BindingFlags.NonPublic);
 			lock (Game)
-				grant.Invoke(Game, new object[] { (object)Account(), new Dictionary<string, object>(), Enum.ToObject(grant.GetParameters()[2].ParameterType, (int)type), id, value });
+				grant.Invoke(Game, new object[] { Account(), new Dictionary<string, object>(), Enum.ToObject(grant.GetParameters()[2].ParameterType, (int)type), id, value });
 		}
 
 		public void Dispose() { m_Running.GetType().GetMethod("Stop").Invoke(m_Running, null); }
@@ -174,7 +174,6 @@ static class Play
 
 	public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
-	/// <summary>The object at a path under the scene's root, else the first object whose path ends with it.</summary>
 	/// <summary>A tap on the button at path, as the host's click gives it.</summary>
 	public static void Tap(string path) { At<Button>(path).OnPointerClick(null); }
 
@@ -188,6 +187,7 @@ static class Play
 	/// <summary>The alert shown last.</summary>
 	public static AlertView Alert() { return UnityEngine.Object.FindObjectsOfType<AlertView>().LastOrDefault(); }
 
+	/// <summary>The object at a path under the scene's root, else the first object whose path ends with it.</summary>
 	public static T At<T>(string path) where T : Component
 	{
 		Transform under = SceneLogicInfo.current == null ? null : ((Component)SceneLogicInfo.current).transform.Find(path);

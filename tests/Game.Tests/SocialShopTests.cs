@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Community, PvP, mail, achievements, settings and the shop, driven by their own touch handlers against the
+// Community, PvP, mail, achievements and the shop, driven by their own touch handlers against the
 // game-server stand-in.
 [Collection("engine")]
 public class SocialShopTests

@@ -8,8 +8,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The main tutorial's first steps and a quest's way from accepted to rewarded, for a user that the
-// game-server stand-in has just made.
+// The main tutorial's steps and the sub-tutorials' guides, for a user that the game-server stand-in
+// has just made.
 [Collection("engine")]
 public class TutorialQuestTests
 {

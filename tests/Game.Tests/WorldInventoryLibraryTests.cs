@@ -344,7 +344,7 @@ public class WorldInventoryLibraryTests
 			Click("tapButtons/tab1");
 			Engine.Step();
 			Assert.False(Play.At<Transform>("libraryEquipObject").gameObject.activeSelf);
-			for (int type = 1; type <= 6; type++)
+			for (int type = (int)MaterialType.metal; type <= (int)MaterialType.magic; type++)
 			{
 				int[] ids = Datatable.Inst.dtItemMaterial.Where(m => m.Value.type == type).Select(m => m.Key).ToArray();
 				var cells = Play.At<Transform>("libraryMaterialObject/list" + (type - 1) + "/contentsRectTransform").GetComponentsInChildren<LibrarySmallCell>(true);
