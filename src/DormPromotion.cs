@@ -216,7 +216,6 @@ public class DormPromotion : MonoBehaviour {
                         this.ShowEffect();
                 }, delegate (object obj) {
                         Debug.LogError(obj);
-                        LoadingManager.inst.HideSoftLoading();
                         this._isRunPromotion = false;
                         DormLogic.mThis.isUseBackButton = true;
                 }, true, true)) {
