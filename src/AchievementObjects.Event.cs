@@ -208,9 +208,9 @@ public partial class AchievementObjects : MonoBehaviour
             int exp = System.Convert.ToInt32 (dic["exp"]);
             if (exp != 0) 
             {
-                // The "exp" amount is added to FriendPoint, the same field as "fp", while it is
-                // listed as an exp reward.
-                editUser.FriendPoint += exp;
+                // The "exp" amount is added to the user's total experience; the level is not
+                // recomputed here.
+                editUser.totalExp += exp;
                 rewardList.Add (new RewardObject (RewardType.exp, 0, exp));
             }
         }

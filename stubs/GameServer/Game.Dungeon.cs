@@ -126,8 +126,8 @@ namespace GameServer
 		/// <summary>
 		/// Checks the run's entry number, grades it by the share of its battles the player won
 		/// (all: S, two thirds: A, a third: B, else C; a fail or give-up is F), pays the exp and
-		/// gold (rewards.exp holds the exp too, as the result's readers take it), and gives the party's jobs
-		/// their exp on a clear.
+		/// gold (the exp in rewards.exp alone, as the result's readers take it: the board sets the user's exp from
+		/// userInfo and then adds the bag), and gives the party's jobs their exp on a clear.
 		/// </summary>
 		D Clear(Req r, D d, string kind, Row dungeon)
 		{
@@ -146,10 +146,11 @@ namespace GameServer
 			int oldExp = u.totalExp, oldLevel = u.level;
 			var bag = new D();
 			var box = new D();
+			int exp = 0;
 			if (clear)
 			{
-				int exp = 10 * Math.Max(1, dungeon.I("level")) * (5 + dungeon.I("no"));
-				Grant(r.a, bag, RewardType.exp, 0, exp);
+				exp = 10 * Math.Max(1, dungeon.I("level")) * (5 + dungeon.I("no"));
+				Grant(r.a, new D(), RewardType.exp, 0, exp);
 				long gold = 0;
 				foreach (var e in entry.events.Where(x => hit.ContainsKey(x.Key)).Select(x => (D)x.Value))
 				{
@@ -184,7 +185,7 @@ namespace GameServer
 					QuestProgress(r.a, d, QuestObjectiveType.killcharacter, Convert.ToInt32(killed), 1, false);
 			return new D {
 				{ "dungeonId", dungeon.I("uid") }, { "clearType", clear ? "clear" : clearType }, { "currentGrade", s_Ranks[rank] },
-				{ "rewards", new D { { "box", box }, { "bag", bag }, { "exp", clear ? bag["exp"] : 0 }, { "rarebox", new List<object>() } } },
+				{ "rewards", new D { { "box", box }, { "bag", bag }, { "exp", exp }, { "rarebox", new List<object>() } } },
 				{ "jobInfo", new D { { "old", jobOld }, { "new", jobNew } } },
 				{ "userInfo", new D { { "oldExp", oldExp }, { "newExp", u.totalExp }, { "oldLevel", oldLevel }, { "newLevel", u.level }, { "newEnergy", u.energy } } },
 				{ "passiveBonusRate", new D() } };

@@ -49,6 +49,15 @@ static class Play
 				grant.Invoke(Game, new object[] { Account(), new Dictionary<string, object>(), Enum.ToObject(grant.GetParameters()[2].ParameterType, (int)type), id, value });
 		}
 
+		/// <summary>The server mails the user a reward (as its level-up mails are sent).</summary>
+		public void Mail(RewardType type, int value)
+		{
+			MethodInfo send = Game.GetType().GetMethod("SendMail", BindingFlags.Instance | BindingFlags.NonPublic);
+			var reward = new Dictionary<string, object> { { "type", (int)type }, { "id", 0 }, { "value", value } };
+			lock (Game)
+				send.Invoke(Game, new object[] { Account(), "PlayerLevelReward", "2", new List<Dictionary<string, object>> { reward }, "icon_common/mail_gift" });
+		}
+
 		public void Dispose() { m_Running.GetType().GetMethod("Stop").Invoke(m_Running, null); }
 	}
 

@@ -220,11 +220,12 @@ public class SocialShopTests
 	}
 
 	/// A player past the tutorial comes home, where the day's attendance reward arrives as mail; the mailbox
-	/// lists it, and receiving it gives its reward to the player.
+	/// lists it, and receiving it gives its reward to the player. A mail of exp, received, adds to the
+	/// player's exp, not to the friend points.
 	[Fact]
 	public void MailIsListedAndItsRewardReceived()
 	{
-		using (new Play.Server())
+		using (var server = new Play.Server())
 		{
 			Play.NewUser();
 			TutorialManager.inst.CurrentTutorialId = TutorialManager.inst.EndTutorialId;
@@ -245,6 +246,16 @@ public class SocialShopTests
 			Assert.True(Play.Wait(() => me.Postals.Count == 0));
 			Assert.True(me.Gold + me.Crystal + me.FriendPoint > wealth);
 			Assert.Null(Play.Find<PostalCellPrefab>());
+
+			server.Mail(RewardType.exp, 30);
+			int exp = me.totalExp, friendPoints = me.FriendPoint;
+			Play.Tap("PostalObject(Clone)/CloseButton");
+			Play.Tap("MainButtons/Mail");
+			Assert.True(Play.Wait(() => (cell = Play.Find<PostalCellPrefab>()) != null));
+			cell.transform.Find("reciveButton").GetComponent<Button>().onClick.Invoke();
+			Assert.True(Play.Wait(() => me.Postals.Count == 0));
+			Assert.Equal(exp + 30, me.totalExp);
+			Assert.Equal(friendPoints, me.FriendPoint);
 		}
 	}
 
