@@ -496,8 +496,8 @@ public class BattleManager
                 break;
             case SkillTarget.deadally:
             case SkillTarget.ally:
-                // Only the first action event decides whether this is a revive. An empty id list
-                // leaves the result null.
+                // Only the first action event decides whether this is a heal or revive. An empty id
+                // list leaves the result null.
                 var nActionIndex = 1; // Me
                 var actionList = _SimulSkill.SkillData.actionEventIds.GetInts(',');
                 if (actionList != null && actionList.Count > nActionIndex - 1)
@@ -506,7 +506,7 @@ public class BattleManager
                     var skillAction = Datatable.Inst.dtSkillActionEvent[actionEventId];
                     var skillEffect = Datatable.Inst.dtSkillEffect[skillAction.skillEffectId];
                     resultUnit = FindAllyTarget(_actionUnit, SkillTarget.deadally == targetType,
-                        (int)SkillEffectType.ressurection == skillEffect.effectType);
+                        (int)SkillEffectType.heal == skillEffect.effectType || (int)SkillEffectType.ressurection == skillEffect.effectType);
                 }
                 break;
         }

@@ -94,6 +94,7 @@ public class BoardBattleTests
 	/// battle of the tables: BattleLogic runs turns (BattleManager's targets, CombatActor's
 	/// skills and damage) until one side is down, and the result names the side left standing. Each
 	/// normal attack is followed by a bonus attack, which finds no target once the last foe is down.
+	/// A heal's target is the ally lowest on HP.
 	[Fact]
 	public void PartyFightsTheMonstersOfABattleToTheEnd()
 	{
@@ -126,6 +127,17 @@ public class BoardBattleTests
 		Play.Load("Battle", typeof(BattleLogic));
 		try
 		{
+			// A heal (skill 103, whose first action heals) finds no ally while all are above the heal rate,
+			// then the ally lowest on HP of those at or below it.
+			var heal = new SimulationActiveSkill { skillId = 103, level = 1 };
+			List<LDMember> allies = BattleManager.inst.MemberList.Where(m => m != null).ToList();
+			allies.ForEach(m => m.CurrentHp = m.MaxHp);
+			Assert.Null(BattleManager.inst.FindSkillTarget(heal, allies[0]));
+			allies[1].CurrentHp = allies[1].MaxHp / 2;
+			allies[2].CurrentHp = allies[2].MaxHp / 4;
+			Assert.Same(allies[2], BattleManager.inst.FindSkillTarget(heal, allies[0]));
+			allies.ForEach(m => m.CurrentHp = m.MaxHp);
+
 			Assert.True(Engine.RunUntil(() => BattleManager.inst.m_BattleResult != BattleLogic.BATTLE_RESULT.None, 30000));
 
 			List<LDMember> members = BattleManager.inst.MemberList.Where(m => m != null).ToList();
