@@ -169,22 +169,22 @@ public class CommunityListObject : MonoBehaviour
         long x = _friendDic[id1].lastLogin;
         long y = _friendDic[id2].lastLogin;
 
-        // With _isDescDateSort true a larger lastLogin compares as greater (1); with it false the
-        // result is inverted. Equal values return 0, and List.Sort is not stable, so ties may
-        // change places between sorts.
+        // With _isDescDateSort true a larger lastLogin compares as smaller (-1), so the latest
+        // login comes first; with it false the result is inverted. Equal values return 0, and
+        // List.Sort is not stable, so ties may change places between sorts.
         if (x > y)
         {
             if (_isDescDateSort)
-                return 1;
-            else
                 return -1;
+            else
+                return 1;
         }
         else if (x < y)
         {
             if (_isDescDateSort)
-                return -1;
-            else
                 return 1;
+            else
+                return -1;
         }
         else
             return 0;
@@ -202,16 +202,16 @@ public class CommunityListObject : MonoBehaviour
         if (x > y)
         {
             if (_isDescLevelSort)
-                return 1;
-            else
                 return -1;
+            else
+                return 1;
         }
         else if (x < y)
         {
             if (_isDescLevelSort)
-                return -1;
-            else
                 return 1;
+            else
+                return -1;
         }
         else
             return 0;

@@ -35,10 +35,10 @@ static class Play
 			Game = m_Running.GetType().GetField("Game").GetValue(m_Running);
 		}
 
-		/// <summary>The logged-in user's account in the server.</summary>
-		public dynamic Account()
+		/// <summary>The account of uid in the server, by default the logged-in user's.</summary>
+		public dynamic Account(long uid = 0)
 		{
-			return Game.GetType().GetMethod("FindAccount").Invoke(Game, new object[] { LDHandler.Inst.privateData.uid });
+			return Game.GetType().GetMethod("FindAccount").Invoke(Game, new object[] { uid == 0 ? LDHandler.Inst.privateData.uid : uid });
 		}
 
 		/// <summary>The server gives the user a reward, as a dungeon or a quest would have given it by then.</summary>

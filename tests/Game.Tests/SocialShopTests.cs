@@ -106,6 +106,40 @@ public class SocialShopTests
 		}
 	}
 
+	/// The friend list opens sorted oldest login first; the login sort button turns it to the latest login
+	/// first; the level sort button sorts the highest level first, and a second tap the lowest first.
+	[Fact]
+	public void FriendListIsSortedByLoginAndLevel()
+	{
+		using (var server = new Play.Server())
+		{
+			Play.NewUser("Ann");
+			long ann = LDHandler.Inst.privateData.uid;
+			Play.NewUser("Bob");
+			long bob = LDHandler.Inst.privateData.uid;
+			Play.NewUser();
+			lock (server.Game)
+			{
+				server.Account().friends[ann] = 0L;
+				server.Account().friends[bob] = 0L;
+				server.Account(ann).user.lastLogin -= 3600000L;
+				server.Account(ann).user.level = 3;
+				server.Account(bob).user.level = 2;
+			}
+			Func<string> order = () => string.Join(",", UnityEngine.Object.FindObjectsOfType<CommunityCellPrefab>()
+				.Select(c => c.transform.Find("nameText").GetComponent<Text>().text.Split('(')[0]));
+
+			Play.Load("Community", typeof(CommunityLogic));
+			Assert.True(Play.Wait(() => order() == "Ann,Bob"));
+			Play.Tap("listObject/dateSortButton");
+			Assert.True(Play.Wait(() => order() == "Bob,Ann"));
+			Play.Tap("listObject/levelSortButton");
+			Assert.True(Play.Wait(() => order() == "Ann,Bob"));
+			Play.Tap("listObject/levelSortButton");
+			Assert.True(Play.Wait(() => order() == "Bob,Ann"));
+		}
+	}
+
 	/// A gift to someone who is no friend (the list out of date) gives the client's error.
 	[Fact]
 	public void AGiftToNoFriendGivesTheError()
