@@ -56,7 +56,7 @@ public class DetailJobPopup : PopupUI {
 
         //attribute
         tempString = TableExtendsMethods.GetML(Datatable.Inst.dtUIImage,
-            string.Format("{0}{1}", Strings.Prefix.enumAttr, ((Attr)charInfo.MyJob.dtJob.typeId).ToString().ToUpper()));
+            string.Format("{0}{1}", Strings.Prefix.enumAttr, ((Attr)charInfo.MyJob.dtJob.attrId).ToString().ToUpper()));
         attributeImage.sprite = MonoSingle<DormLogic>.mThis.GetSprite(
             GameExtendsMethod.GetAtlasName(tempString),
             GameExtendsMethod.GetSpriteName(tempString));
