@@ -150,7 +150,7 @@ namespace GameServer
 			if (clear)
 			{
 				exp = 10 * Math.Max(1, dungeon.I("level")) * (5 + dungeon.I("no"));
-				Grant(r.a, new D(), RewardType.exp, 0, exp);
+				AddUserExp(r.a, exp);
 				long gold = 0;
 				foreach (var e in entry.events.Where(x => hit.ContainsKey(x.Key)).Select(x => (D)x.Value))
 				{
